@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HideRendererAction : ActionWithDuration {
+    protected override void StartAction()
+    {
+        base.StartAction();
+        PhasedObjectInstance.SetActive(false);
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+class ManualLocalScalePulse : ActionBasic {
+
+}

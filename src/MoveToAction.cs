@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MoveToAction : MoveAction {
+    public override void SetSourceAndDestination() {
+        base.SetSourceAndDestination();
+        Source = phasedObjectInstance.transform.position;
+    }
+}
