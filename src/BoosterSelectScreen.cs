@@ -209,7 +209,7 @@ public class BoosterSelectScreen : GuiRoot, IDialog
 		{
 			int num = -1;
 			InventoryItemRecipe inventoryItemRecipe = o as InventoryItemRecipe;
-			if (inventoryItemRecipe.RecipeGameState == InventoryItemRecipe.GameState.InGame)
+			if (inventoryItemRecipe.RecipeGameState == InventoryItemRecipe.RECIPE_EXPERIMENTAL_STATE.IS_KNOWN)
 			{
 				if (inventoryItemRecipe is InventoryItemSpecialRecipe)
 				{
@@ -802,7 +802,7 @@ public class BoosterSelectScreen : GuiRoot, IDialog
 		{
 			return;
 		}
-		if (InGameSerializedSingleton<MineManager>.Instance.selectedMineData.mineBGType >= MineBackgroundManager.BACKGROUND_TYPE.SUGAR)
+		if (InGameSerializedSingleton<MineManager>.Instance.selectedMineData.mineBGType >= DataForMine.MineBG.bg2)
 		{
 			return;
 		}

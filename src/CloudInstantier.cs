@@ -12,7 +12,7 @@ public class CloudInstantier : GuiInstantier
 
 	protected override IGuiContainable CreateContainableInstance()
 	{
-		return contentToShow.PoolInstantiate();
+		return contentToShow.PoolInstantiate() as IGuiContainable;
 	}
 
 	public override UnityEngine.Vector3 getOffset(object item)

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Assets.VisualDesigner.TypeConverters;
 
 
 

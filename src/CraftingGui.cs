@@ -376,7 +376,7 @@ public class FullInventoryDialog : GuiContentHandler, IDialog {
 
         title.text = "are_you_sure";
         title.color = DialogGui.red;
-        bool hasContent = md.mineLimitedType == ItemsLimit.AS_MUCH_AS_CARRY && ingredients.Count > 0;
+        bool hasContent = md.mineLimitedType == DataForMine.MineLimitType.Unlimited && ingredients.Count > 0;
         if (hasContent) {
             message.text = Language.Get("are_you_sure2");
             bg1.fillAmount = 1f;

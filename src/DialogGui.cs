@@ -751,7 +751,7 @@ public class DialogGui : GuiRoot , IDialog
 	}
 
 
-	public void showWithItemDialog(SpinnerItem.SpinnerItemData toShow, string title, string text, string buttonText, Action<object> callback, bool bothCallback)
+	public void showWithItemDialog(SpinnerItem.SpinnerItemData toShow, string title, string text, string buttonText, Action<object> callback, bool bothCallback = false)
 	{
 		hideAndResetAll();
 
@@ -1615,7 +1615,7 @@ public class DialogGui : GuiRoot , IDialog
 
 	}
 
-	public void showStruglingTwo(string titleText, string maintext, string itemtext, string itemOneSprite, string itemTwoSprite, string buttonText, Action<object> callback, object callbackObject)
+	public void showStruglingTwo(string titleText, string maintext, string itemtext, string itemOneSprite, string itemTwoSprite, string buttonText, Action<object> callback, object callbackObject = null)
 	{
 		hideAndResetAll();
 
@@ -1748,7 +1748,7 @@ public class DialogGui : GuiRoot , IDialog
 		Show();
 	}
 
-	public void showStruglingtypeOne(string titleText, string maintext, string itemtext, string downText, string buttonText, string itemSprite, float scale, Action<object> callback, object callbackObject)
+	public void showStruglingtypeOne(string titleText, string maintext, string itemtext, string downText, string buttonText, string itemSprite, float scale, Action<object> callback, object callbackObject = null)
 	{
 		if(maintext == Language.Get("HINT_MINE_SKIP") || maintext == Language.Get("hint_strugling_text"))
 		{
@@ -1889,7 +1889,7 @@ public class DialogGui : GuiRoot , IDialog
 
 	}
 
-	public void showTextAndOneButtons(string titleText, bool positive, string mainText, string buttonText, bool big, Action<object> callback, object callbackObject, bool mustButtonClick, float addSizeY = 0f, bool canSmaller = false, bool mainTextAlignCenter = false, int forceLine1Width = -1)
+	public void showTextAndOneButtons(string titleText, bool positive, string mainText, string buttonText, bool big = false, Action<object> callback = null, object callbackObject = null, bool mustButtonClick = false, float addSizeY = 0f, bool canSmaller = false, bool mainTextAlignCenter = false, int forceLine1Width = -1)
 	{
 		if(mainText == Language.Get("HINT_MINE_SKIP") || mainText == Language.Get("hint_strugling_text"))
 		{
@@ -2295,7 +2295,7 @@ public class DialogGui : GuiRoot , IDialog
 		fourthButton.transform.localPosition = nDownButtonPos + add;
 	}
 
-	public void showGainDialog(string title, string message, string button, string spriteName, Action<object> callback, object callbackObject, string submessage = null, bool sameSize = false, bool forceBig = false)
+	public void showGainDialog(string title, string message, string button, string spriteName, Action<object> callback, object callbackObject = null, string submessage = null, bool sameSize = false, bool forceBig = false)
 	{
 		hideAndResetAll();
 
@@ -2652,7 +2652,7 @@ public class DialogGui : GuiRoot , IDialog
 		Show();
 	}
 
-	public void showTextAndTwoButtons(string titleText, string mainText, string buttonLeftText, string buttonRightText, Action<object> leftCallback, object leftCallbackObject, Action<object> rightCallback, object rightCallbackObject, Action<object> hidecallback = null, object hideObject = null)
+	public void showTextAndTwoButtons(string titleText, string mainText, string buttonLeftText, string buttonRightText, Action<object> leftCallback, object leftCallbackObject = null, Action<object> rightCallback = null, object rightCallbackObject = null, Action<object> hidecallback = null, object hideObject = null)
 	{
 		showTextAndTwoButtons(titleText, mainText, buttonLeftText, buttonRightText, leftCallback, leftCallbackObject, rightCallback, rightCallbackObject, hidecallback, hideObject, null, null);
 	}
@@ -2796,7 +2796,7 @@ public class DialogGui : GuiRoot , IDialog
 		if (itemObject is InventoryItemRecipe)
 		{
 			targetRecipe = itemObject as InventoryItemRecipe;
-			if (targetRecipe.RecipeGameState == InventoryItemRecipe.ReceptGameState.Recipe)
+			if (targetRecipe.RecipeGameState == InventoryItemRecipe.RECIPE_EXPERIMENTAL_STATE.IS_KNOWN)
 			{
 				targetEq = targetRecipe.result;
 				equipCode = 1;

@@ -19,7 +19,7 @@ public class EndDigAnimator : MonoBehaviour
     bool isFlawless;
     bool isFromFinish = true;
 
-    public void presetAndStart(bool flawless)
+    public void presetAndStart(bool flawless = false)
     {
         isFromFinish = true;
         isFlawless = flawless;

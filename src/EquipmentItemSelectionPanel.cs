@@ -132,7 +132,7 @@ public class EquipmentItemSelectionPanel : Gui
         items = new List<EquipmentItemData>(allItems.Count);
         for (int i = 0; i < allItems.Count; i++)
         {
-            if (allItems[i].onMarket == ItemOnMarketState.onPlayer)
+            if (allItems[i].onMarket == EquipmentItemData.MarketState.Local)
             {
                 items.Add(allItems[i]);
             }
@@ -230,7 +230,7 @@ public class EquipmentItemSelectionPanel : Gui
         items = new List<EquipmentItemData>(allItems.Count);
         for (int i = 0; i < allItems.Count;i++)
         {
-            if (allItems[i].onMarket == ItemOnMarketState.onPlayer)
+            if (allItems[i].onMarket == EquipmentItemData.MarketState.Local)
             {
                 items.Add(allItems[i]);
             }

@@ -299,7 +299,7 @@ public class ExperimentProgressManager : InGameSerializedSingleton<ExperimentPro
         {
             if (experimentsSlots[id].isExperiment)
             {
-                if (TutorialProgressManager.Instance.craftTutorialState >= TutorialProgressManager.CraftingTutorialState.tutorialSpeedup)
+                if (TutorialProgressManager.Instance.craftTutorialState >= TutorialProgressManager.CraftingTutorialState.experimentCollected)
                 {
                     SpecialInvetory.Instance.logSpendCrystals("speedup - experiment", cost);
                     SpecialInvetory.Instance.Add("speedup - experiment", cost, false);
@@ -307,7 +307,7 @@ public class ExperimentProgressManager : InGameSerializedSingleton<ExperimentPro
             }
             else
             {
-                if (TutorialProgressManager.Instance.craftTutorialState >= TutorialProgressManager.CraftingTutorialState.tutorialCraftingSpeedup)
+                if (TutorialProgressManager.Instance.craftTutorialState >= TutorialProgressManager.CraftingTutorialState.craftingCollected)
                 {
                     SpecialInvetory.Instance.logSpendCrystals("speedup - crafting", cost);
                     SpecialInvetory.Instance.Add("speedup - crafting", cost, false);
@@ -559,7 +559,7 @@ public class ExperimentProgressManager : InGameSerializedSingleton<ExperimentPro
             missingTime = targetTime;
             if (!isExperiment)
             {
-                equipmentResult = new EquipmentItemData(recipeLoaded.result, first ? EquipmentItemData.EquipmentGenerateType.firstCrafting : EquipmentItemData.EquipmentGenerateType.byCrafting);
+                equipmentResult = new EquipmentItemData(recipeLoaded.result, first ? EquipmentItemData.EquipmentGenerateType.byFirstCrafting : EquipmentItemData.EquipmentGenerateType.byCrafting);
             }
             else
             {

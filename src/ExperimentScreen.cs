@@ -1,4 +1,3 @@
-using RO;
 using UnityEngine;
 
 public class ExperimentScreen : GuiRoot
@@ -161,7 +160,7 @@ public class ExperimentScreen : GuiRoot
 					}
 					else
 					{
-						DialogGui.Instance.showNoSlotsAwailable(experiment: true, asGameRecipe, InGameSerializedSingleton<ExperimentProgressManager>.Instance.getFirstId());
+						DialogGui.Instance.showNoSlotsAwailable(forExperiment: true, asGameRecipe, InGameSerializedSingleton<ExperimentProgressManager>.Instance.getFirstId());
 					}
 				}
 				else if (asGameRecipe.CanBeCrafted())
@@ -183,7 +182,7 @@ public class ExperimentScreen : GuiRoot
 					}
 					else
 					{
-						DialogGui.Instance.showNoSlotsAwailable(experiment: false, asGameRecipe, InGameSerializedSingleton<ExperimentProgressManager>.Instance.getFirstId());
+						DialogGui.Instance.showNoSlotsAwailable(forExperiment: false, asGameRecipe, InGameSerializedSingleton<ExperimentProgressManager>.Instance.getFirstId());
 					}
 				}
 				else

@@ -1,4 +1,3 @@
-using RO;
 using UnityEngine;
 
 public class FilterCheckButton : MonoBehaviour

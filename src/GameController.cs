@@ -271,7 +271,7 @@ internal class GameController : FunSingleton<GameController>
         EnergyManagerWithBatteries.Instance.isFlawless = false;
     }
 
-    public void setMenu(string menuName,bool isMain)
+    public void setMenu(string menuName,bool isMain = true)
     {
         if (isMain)
         {

@@ -500,7 +500,7 @@ public class GuiContainerMain_Missions : GuiRoot
 			// of 0.5 shows 0.45 and then 0.5.
 			if(missions[missionUpdating].completeFract > missionList[missionUpdating].missionCompleteFiller.fillAmount)
 			{
-				if(missions[missionUpdating].completeFract >= 1 && missions[missionUpdating].reward.rewardType == Multyplier.MultyplierType.Coin 
+				if(missions[missionUpdating].completeFract >= 1 && missions[missionUpdating].reward.rewardType == SpinnerItem.SpinnerItemData.RewardType.coin 
 				   && SpecialInvetory.Instance.haveCoinDoubler)
 				{
 					missionList[missionUpdating].missionReward.x2.SetActive(true);

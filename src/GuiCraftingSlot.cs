@@ -1,10 +1,4 @@
 using UnityEngine;
-using com.calvaria.tacticsfootball;
-using com.calvaria.tacticsfootball.model;
-using com.calvaria.tacticsfootball.networking;
-using com.dalleno.extensions.objects;
-using com.calvaria.tacticsfootball.impl_gms.gms;
-using com.dalleno.extensions.eventargs;
 
 public class GuiCraftingSlot : FunBehaviour {
 
@@ -54,7 +48,7 @@ public class GuiCraftingSlot : FunBehaviour {
 
 	public void setSelect(bool selected) {
 		ExperimentProgressManager.ExperimentData expData = ExperimentProgressManager.Instance.getExperimentData(myId);
-		if(expData==null || expData.state == ExperimentProgressManager.ExperimentState.none)
+		if(expData==null || expData.state == ExperimentProgressManager.ExperimentState.empty)
 		{
 			HandleAccepted();
 			isSelected = false;
@@ -106,7 +100,7 @@ public class GuiCraftingSlot : FunBehaviour {
 
 		ItemSprite.enabled = false;
 		ExperimentProgressManager.ExperimentData expData = ExperimentProgressManager.Instance.getExperimentData(myId);
-		if(expData == null || expData.state == ExperimentProgressManager.ExperimentState.none)
+		if(expData == null || expData.state == ExperimentProgressManager.ExperimentState.empty)
 		{
 			HandleAccepted();
 			return;
@@ -246,7 +240,7 @@ public class GuiCraftingSlot : FunBehaviour {
 
 	public void HandleFinish() {
 		ExperimentProgressManager.ExperimentData expData = ExperimentProgressManager.Instance.getExperimentData(myId);
-		if(expData!=null && expData.state != ExperimentProgressManager.ExperimentState.none)
+		if(expData!=null && expData.state != ExperimentProgressManager.ExperimentState.empty)
 		{
 			setActualState(expData);
 			if(badge!=null && !isSelected && gameObject.activeInHierarchy)
@@ -280,7 +274,7 @@ public class GuiCraftingSlot : FunBehaviour {
 	public void checkBlicking ()
 	{
 		ExperimentProgressManager.ExperimentData expData = ExperimentProgressManager.Instance.getExperimentData(myId);
-		if(expData==null || expData.state == ExperimentProgressManager.ExperimentState.none)
+		if(expData==null || expData.state == ExperimentProgressManager.ExperimentState.empty)
 			return;
 		if(expData.isFirst)
 		{

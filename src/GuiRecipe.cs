@@ -1,6 +1,4 @@
 using UnityEngine;
-using com.calvaria.tacticsfootball.model;
-using com.calvaria.tacticsfootball.networking;
 
 public class GuiRecipe : GuiElementWithContent {
 
@@ -100,7 +98,7 @@ public class GuiRecipe : GuiElementWithContent {
 			GuiItem3.UILabelCounter.color = GuiItem3.RepresentedItemAmount () >= tempRecipe.item3Count ? Color.white : DialogGui.red;
 		}
 
-		bool show = TypedContent.RecipeGameState == InventoryItemRecipe.RecipeState.Idle || alwaysShowItemCount;
+		bool show = TypedContent.RecipeGameState == InventoryItemRecipe.RECIPE_EXPERIMENTAL_STATE.IS_KNOWN || alwaysShowItemCount;
 
 		this.GuiItem1.canShowCount = show;
 		this.GuiItem2.canShowCount = show;
@@ -123,22 +121,22 @@ public class GuiRecipe : GuiElementWithContent {
 			int seconds = Mathf.CeilToInt(time);
 			if (hours > 0)
 			{
-				craftTime.text = string.Format("{0:0}" + com.dalleno.extensions.Language.Get("hour_symbol") + "{1:0}" + com.dalleno.extensions.Language.Get("minutes_symbol"), hours, minutes);
+				craftTime.text = string.Format("{0:0}" + Language.Get("hour_symbol") + "{1:0}" + Language.Get("minutes_symbol"), hours, minutes);
 			}
 			else if (minutes > 0)
 			{
 				if (seconds > 0)
 				{
-					craftTime.text = string.Format("{0:0}" + com.dalleno.extensions.Language.Get("minutes_symbol") + "{1:0}" + com.dalleno.extensions.Language.Get("seconds_symbol"), minutes, seconds);
+					craftTime.text = string.Format("{0:0}" + Language.Get("minutes_symbol") + "{1:0}" + Language.Get("seconds_symbol"), minutes, seconds);
 				}
 				else
 				{
-					craftTime.text = string.Format("{0:0}" + com.dalleno.extensions.Language.Get("minutes_symbol"), minutes, seconds);
+					craftTime.text = string.Format("{0:0}" + Language.Get("minutes_symbol"), minutes, seconds);
 				}
 			}
 			else
 			{
-				craftTime.text = string.Format("{0:0}" + com.dalleno.extensions.Language.Get("seconds_symbol"), seconds);
+				craftTime.text = string.Format("{0:0}" + Language.Get("seconds_symbol"), seconds);
 			}
 		}
 	}

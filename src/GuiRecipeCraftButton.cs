@@ -39,7 +39,7 @@ public class GuiRecipeCraftButton : GuiRecipeWithButton
             int slotNumber = InGameSerializedSingleton<ExperimentProgressManager>.Instance.getFreeSlot();
             if (slotNumber >= 0)
             {
-                ScreenGuiContainer.Instance.setSpriteAndMove(TypedContent.result.SpriteName, (ScreenGuiContainer.MoverSpriteTarget)(ScreenGuiContainer.MoverSpriteTarget.craftMesh0 + slotNumber),
+                ScreenGuiContainer.Instance.setSpriteAndMove(TypedContent.result.SpriteName, (ScreenGuiContainer.MoverSpriteTarget)(ScreenGuiContainer.MoverSpriteTarget.craft1 + slotNumber),
                                                              GuiItemResult.UIItemSprite.cachedTransform.position, 1.0f, true);
 
                 TypedContent.Craft();

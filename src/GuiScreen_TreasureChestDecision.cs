@@ -8,7 +8,6 @@
  */
 using System;
 using UnityEngine;
-using Com.QH.QPS.Tool;
 public class GuiScreen_TreasureChestDecision : GuiRoot
 {
 	public GameObject UIButton_Sell;

@@ -39,7 +39,7 @@ public class GuiScreen_TreasureChestItemFound : Gui, IDialog
         canBlick = isFirst;
         tmpBool = fromResultScreen;
         fromMegaquest = false;
-        canShowSecondbutton = InGameSerializedSingleton<TutorialProgressManager>.Instance.craftTutorialState > TutorialProgressManager.CraftTutorialState.ItemCollected;
+        canShowSecondbutton = InGameSerializedSingleton<TutorialProgressManager>.Instance.craftTutorialState > TutorialProgressManager.CraftingTutorialState.craftingCollected;
         secondBUttonText.text = "CRAFT";
         updateSecondButtonTextSize();
         loaded = param;/////this is recipe
@@ -278,8 +278,8 @@ public class GuiScreen_TreasureChestItemFound : Gui, IDialog
 	{
         x2.SetActive(false);
 		ScreenGuiContainer.Instance.setTopholder(ScreenGuiContainer.Instance.MainScreenInstance.IsShowed ? 
-             ScreenGuiContainer.TopHolderState.visibleWithoutMain : 
-             ScreenGuiContainer.TopHolderState.onlyTop);
+             ScreenGuiContainer.TopHolderState.visible : 
+             ScreenGuiContainer.TopHolderState.visible);
 		
 		if (!started)
 			init();
@@ -436,7 +436,7 @@ public class GuiScreen_TreasureChestItemFound : Gui, IDialog
                             else
                             {
                                 foundEquipment = new EquipmentItemData(foundItem as InventoryItemEquipment,
-                                (EquipmentItemData.EquipmentGenerateType)EquipmentItemData.EquipmentGenerateType.TreasureChest + TreasureChestManager.Instance.getTreasureChestType(fromHeroic));
+                                (EquipmentItemData.EquipmentGenerateType)EquipmentItemData.EquipmentGenerateType.treasurechestWood + TreasureChestManager.Instance.getTreasureChestType(fromHeroic));
                             }
                         }
                         shareButton.actionId = 8;
@@ -515,7 +515,7 @@ public class GuiScreen_TreasureChestItemFound : Gui, IDialog
             buttonGetChest.gameObject.SetActive(false);
 			itemCount.gameObject.SetActive(false);	
 			
-			Vector3 cachedPos = mainItemPos;
+			cachedPos = mainItemPos;
 			cachedPos.y += 200;
             if (ItemFoundSpriteInstance.atlas == NGUIManager.Instance.nguiAtlas)
             {
@@ -579,14 +579,14 @@ public class GuiScreen_TreasureChestItemFound : Gui, IDialog
             description.text = loaded.result.Description;
             requiredLabel.setPositionForCenterText(description);
 
-            if (loaded.result.defaultEffect >= 0 && loaded.result.defaultEffect < ((int)EquipmentEffect.ENUM_END))
+            if (loaded.result.defaultEffect >= 0 && loaded.result.defaultEffect < ItemsEffects.isPositive.Length)
             {
                 if (effectLine == null)
                 {
                     effectLine = FunSingleton<GuiManager>.Instance.effectLinePrefab.InstantiateAsChildAtLocal(
                         Vector3.zero, Quaternion.identity, description.cachedTransform.parent) as EffectLine;
                 }
-                effectLine.setContent(EffectLine.EquipmentPartEffectStatus.AutomaticEffect, ItemsEffects.getAutoEffectString(loaded.result.defaultEffect));
+                effectLine.setContent(3, ItemsEffects.getAutoEffectString(loaded.result.defaultEffect));
                 effectLine.gameObject.SetActive(false);
             }
             else if(effectLine != null)

@@ -19,7 +19,7 @@ public class HandTapper : MonoBehaviour {
 
 	float lastRot = -10f;
 	
-	public void startTappingInLocal(Vector3 pos,Transform parent,bool msg = false) {
+	public void startTappingInLocal(Vector3 pos,Transform parent,bool clickFirstTap = false) {
 		transform.parent = parent;
 		transform.localScale = Vector3.one;
 		isStarted = true;
@@ -37,10 +37,10 @@ public class HandTapper : MonoBehaviour {
 		gameObject.SetActive(true);
 		toCheckTransform = null;
 		
-		label.SetActive(msg);
+		label.SetActive(clickFirstTap);
 	}
 	
-	public void startTapping(Vector3 globalCenter,Vector3 localOffset,bool msg =false) {
+	public void startTapping(Vector3 globalCenter,Vector3 localOffset,bool clickFirstTap =false) {
 		transform.parent = baseparent;
 		transform.localScale = Vector3.one;
 		isStarted = true;
@@ -63,7 +63,7 @@ public class HandTapper : MonoBehaviour {
 		gameObject.SetActive(true);
 		toCheckTransform = null;
 		
-		label.SetActive(msg);
+		label.SetActive(clickFirstTap);
 
 	}
 

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.Linq;
-using PeldeNor;
 
 public class IngredientObjectGetter : SingleObjectGetter
 {

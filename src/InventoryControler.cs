@@ -179,7 +179,7 @@ public class InventoryControler : InGameSerializedSingleton<InventoryControler>,
 		return freeSlots > 0;
 	}
 
-	public bool canAdd(bool shop, Action added, Action notAdded) {
+	public bool canAdd(bool shop = false, Action added = null, Action notAdded = null) {
 		bool res =  freeSlots > 0;
 		if (!res) {
 			if (shop) {

@@ -37,7 +37,7 @@ public class InventoryOfItems : Inventory<string> {
 		return InvetoryBag.GetAmount(recipe.item1.name) > 0 && InvetoryBag.GetAmount(recipe.item2.name) > 0;
 	}
 
-	public override void Add (string item, int addAmount, bool save)
+	public override void Add (string item, int addAmount, bool save = true)
 	{
 		if(IsEquipment (item))
 		{
@@ -77,7 +77,7 @@ public class InventoryOfItems : Inventory<string> {
 	{
 		return ResourcesManager.Instance.isEquipment (item);
 	}
-	public bool Remove(InventoryItem item, int amount, bool save) {
+	public bool Remove(InventoryItem item, int amount, bool save = true) {
 		if (item.IsEquipment)
 		{
 			EquipmentInventory.Instance.Remove(item as InventoryItemEquipment, amount, save);

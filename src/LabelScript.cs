@@ -59,7 +59,7 @@ public class LabelScript : PoolableObject
 
     
     bool wasFreeCalled = true;
-    public LabelScript setLabel(string txt,Vector3 position , Transform parent , Color col , float delay,float offset,bool shake , bool blick )
+    public LabelScript setLabel(string txt,Vector3 position , Transform parent , Color col , float delay,float offset,bool shake , bool blick = false)
     {
         TextAnchor setAnchor = TextAnchor.LowerLeft;
         if (position.x > 0)

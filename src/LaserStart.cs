@@ -102,7 +102,7 @@ public class LaserStart : Enemy
 
 				if(damageDone > 0)
 				{
-					FunSingleton<Miner>.Instance.onEnemyCollision(-damageDone, labelOffset, line, doColor:true);
+					FunSingleton<Miner>.Instance.onEnemyCollision(-damageDone, labelOffset, line, hit:true);
 					EnergyManagerWithBatteries.Instance.DecreaseGameEnergy(damageDone, "Laser", false, true);
 				}
 			}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using com.ootii.Messages;
 
 public class LeaderBoardData : ScriptableObject, IComparable
 {

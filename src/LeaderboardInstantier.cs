@@ -14,7 +14,7 @@ public class LeaderboardInstantier : GuiInstantier
     }
     protected override IGuiContainable CreateContainableInstance ()
     {
-        return ldbGuiPrefab.PoolInstantiate();
+        return ldbGuiPrefab.PoolInstantiate() as IGuiContainable;
     }
     #endregion
     

@@ -22,7 +22,7 @@ public class LineWithSprites : MonoBehaviour {
 		}
 	}
 
-	public void setByText(string[] text, string[] spriteNames, Vector3 point, UIWidget.Pivot pivot){
+	public void setByText(string[] text, string[] spriteNames, Vector3 point = default(Vector3), UIWidget.Pivot pivot = UIWidget.Pivot.Center){
 		disableAll();
 		float[] singleSizesLab = new float[text.Length];
 		float[] singleSizesSpr = new float[spriteNames.Length];

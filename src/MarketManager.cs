@@ -1,5 +1,3 @@
-using CI.QuickSave.Core.IO;
-using P31RestKit;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -837,12 +835,12 @@ public class MarketManager : InGameSerializedSingleton<MarketManager>
         InventoryItem item = FunSingleton<TreasureChestManager>.Instance.GetFoundItemByName(myData.boughtChest.rewardName);
         if (item.IsEquipment)
         {
-            myData.boughtChestEquipment = new EquipmentItemData(item as InventoryItemEquipment, (EquipmentItemData.EquipmentGenerateType)(EquipmentItemData.EquipmentGenerateType.TreasuryBoughtLegendary + type));
+            myData.boughtChestEquipment = new EquipmentItemData(item as InventoryItemEquipment, (EquipmentItemData.EquipmentGenerateType)(EquipmentItemData.EquipmentGenerateType.treasurechestWood + type));
         }
         Save();
     }
 
-    public bool addBoughtChestReward(bool withoutExpandInventory, Action expanded, Action notExpanded)
+    public bool addBoughtChestReward(bool withoutExpandInventory, Action expanded = null, Action notExpanded = null)
     {
         if (myData.boughtChest != null && !myData.boughtChest.added)
         {

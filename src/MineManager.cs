@@ -656,7 +656,7 @@ public class MineManager : InGameSerializedSingleton<MineManager>
                 }
             }
         }
-        TrophyManager.Instance.checkTrophy(TrophyType.Classic, TrophyType.Quest, TrophyType.Special);
+        TrophyManager.Instance.checkTrophy(1, 2, 3, 5, 21, 22, 23, 24);
         if (wasNotComplete)
         {
             mineData.lastCompleteMine = mineData.selectedMine;
@@ -677,7 +677,7 @@ public class MineManager : InGameSerializedSingleton<MineManager>
         return GoldMineTimeLimit.Subtract(DateTime.Now.Subtract(mineData.mineLimits[mine.name]));
     }
 
-    public bool isNotTemporaryLocked(DataForMine mine, bool heroic)
+    public bool isNotTemporaryLocked(DataForMine mine, bool heroic = false)
     {
         if (mine.mineLimitedType == DataForMine.MineLimitType.PerTime || heroic)
         {
@@ -988,7 +988,7 @@ public class MineManager : InGameSerializedSingleton<MineManager>
         DialogGui.Instance.showWithMineDialog(Language.Get("Mine_world_lock"), string.Format(Language.Get("Mine_lock_quest"), getMineNum(playMine.unlockLevel) + 1), Language.Get("OK"), null, null, null, null, MinemapSetter.mineSpriteNames[(int)playMine.mineType], "menu-map-lock-blue");
     }
 
-    public void tryPlayMine(DataForMine playMine, bool fromMinegate = false) 
+    public void tryPlayMine(DataForMine playMine = null, bool fromMinegate = false) 
     {
         if (playMine == null) {
             playMine = selectedMineData;

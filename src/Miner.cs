@@ -1592,7 +1592,7 @@ public class Miner : FunSingleton<Miner>
             }
             else
             {
-                endAnimator.presetAndStart(addAnim: true);
+                endAnimator.presetAndStart(flawless: true);
                 StartCoroutine(flawlessMineStart());
             }
         }

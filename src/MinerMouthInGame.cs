@@ -33,7 +33,7 @@ public class MinerMouthInGame : MonoBehaviour
         get { return locked; }
     }
 
-    public void updateMouth(MouthState state, float time)
+    public void updateMouth(MouthState state, float time = -1f)
     {
         if (!locked)
         {

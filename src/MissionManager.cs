@@ -51,7 +51,7 @@ public class MissionManager : InGameSerializedObject
 		public Mission(int id, int level)
 		{
 			reward = new SpinnerItem.SpinnerItemData();
-			if(id >= 0 && id < MissionProgresClass.MAX_MISSION_COUNT)
+			if(id >= 0 && id < MissionProgresClass.missionsTypesCount)
 			{
 				formaterData = MissionProgresClass.missionsStringsFormatArgs[id](level);
 				int reward = MissionProgresClass.getRewardFor(id, level);
@@ -110,7 +110,7 @@ public class MissionManager : InGameSerializedObject
         public bool finishedAll3InOneDig;
         public MissionData()
         {
-            missionsLevels = new int[MissionProgresClass.MAX_MISSION_COUNT];
+            missionsLevels = new int[MissionProgresClass.missionsTypesCount];
             for (int i = 0; i < missionsLevels.Length; i++)
                 missionsLevels[i] = -1;
             missions = new List<Mission>(3);
@@ -191,7 +191,7 @@ public class MissionManager : InGameSerializedObject
 
 	List <int> notAllowedIds = new List<int>(6);
 
-	List<int> allowedIds=new List<int>(MissionProgresClass.MAX_MISSION_COUNT);
+	List<int> allowedIds=new List<int>(MissionProgresClass.missionsTypesCount);
     void buildAllowedIds()
     {
         allowedIds.Clear();
@@ -244,7 +244,7 @@ public class MissionManager : InGameSerializedObject
             }
         }
         notAllowedIdsID = 0;
-        for (int i = 0; i < MissionProgresClass.MAX_MISSION_COUNT; i++)
+        for (int i = 0; i < MissionProgresClass.missionsTypesCount; i++)
         {
             for (; notAllowedIdsID < notAllowedIds.Count && notAllowedIds[notAllowedIdsID] < i; notAllowedIdsID++) ;
             if (notAllowedIdsID < notAllowedIds.Count && notAllowedIds[notAllowedIdsID] == i) continue;
@@ -282,9 +282,9 @@ public class MissionManager : InGameSerializedObject
             }
         }
 
-        if (missionData.missionsLevels.Length < MissionProgresClass.MAX_MISSION_COUNT)
+        if (missionData.missionsLevels.Length < MissionProgresClass.missionsTypesCount)
         {
-            int[] ls = new int[MissionProgresClass.MAX_MISSION_COUNT];
+            int[] ls = new int[MissionProgresClass.missionsTypesCount];
             for (int i = 0; i < missionData.missionsLevels.Length; i++)
                 ls[i] = missionData.missionsLevels[i];
             for (int i = missionData.missionsLevels.Length; i < ls.Length; i++)
@@ -515,7 +515,7 @@ public class MissionManager : InGameSerializedObject
     /// Add megaquest reward to inventory
     /// </summary>
     /// <returns>existence reward</returns>
-    public bool addMegaquestReward(bool withoutExpandInventory, Action expanded, Action notExpanded)
+    public bool addMegaquestReward(bool withoutExpandInventory, Action expanded = null, Action notExpanded = null)
     {
         if (missionData.lastReward != null && !missionData.lastReward.added)
         {

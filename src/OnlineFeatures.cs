@@ -47,6 +47,12 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
         failed = 2,
     }
 
+    /// <summary>Request codes named where the callers use a name.</summary>
+    public static class ActionType
+    {
+        public const int REQ_4_UNLOCK = 28;
+    }
+
     public enum SocialNetworks
     {
         facebook = 0,
@@ -67,8 +73,10 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
     public bool allowSocialPlatform = false;
     public const int rewardFBlogin = 15;
     public static TimeSpan myItemsCheckRate = new TimeSpan(0, 5, 0);
-    public const string adress = "https://miner-backend.example/miner-release/Miner-interface.aspx?";
-    public const string validateAdress = "https://miner-backend.example/miner-release/validation.aspx";
+    /// <summary>Base address of the game server, a setting (GAME_SERVER_URL); content downloads live under it too.</summary>
+    public static readonly string serverAdress = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8642/";
+    public static readonly string adress = serverAdress + "interface?";
+    public static readonly string validateAdress = serverAdress + "validation";
     public static string sec = "SECRET_SALT_PLACEHOLDER";
 
     private OnlineData onlineData = null;
@@ -1217,6 +1225,7 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
 
     public void sendStarter(int action, WWWForm form, StringBuilder forHash, Action<string, object> okCallback = null, Action<string, int, object> errorCallback = null, object checkObject = null, bool withoutID = false)
     {
+        StartCoroutine(sendToDBco(adress + "action=" + action, form, forHash, okCallback, errorCallback, checkObject, withoutID));
     }
 
     public void validateInapp(WWWForm form, Action<int, string, string, string> callback, string bundle, string transactionIdentifier)
@@ -1283,9 +1292,38 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
         }
     }
 
+    /// <summary>
+    /// Posts the form with the player id (none when asking for one) and the hash. The server answers with JSON, or with "code - text";
+    /// JSON and code 1 go to okCallback with the whole reply, any other code (-1 when unreachable) to errorCallback.
+    /// </summary>
     public IEnumerator sendToDBco(string adres, WWWForm form, StringBuilder forHash, Action<string, object> okCallback = null, Action<string, int, object> errorCallback = null, object checkObject = null, bool idAsk = false)
     {
-        yield return true;
+        if (onlineData.isSet && !idAsk)
+        {
+            form.AddField("myId", onlineData.myId.ToString());
+        }
+        form.AddField("hash", genHash(forHash.ToString()));
+        form.AddField("version", myVersion.ToString());
+
+        using (WWW www = new WWW(adres, form))
+        {
+            yield return www;
+            bool failed = www.error != null && www.error.Length > 0;
+            string text = failed ? www.error : www.text;
+            int code = failed ? -1 : 1;
+            if (!failed && !text.StartsWith("{"))
+            {
+                parseValildationResult(text, (n, s, b, t) => code = n, null, null);
+            }
+            if (code == 1)
+            {
+                if (okCallback != null) okCallback(text, checkObject);
+            }
+            else if (errorCallback != null)
+            {
+                errorCallback(text, code, checkObject);
+            }
+        }
     }
 
     public string getMyFotoPath()
@@ -1887,7 +1925,7 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
         return false;
     }
 
-    public void commonOpengraphAction(int id, Dictionary<string, object> fbDict, bool isExplicit, Action<string, object> callback)
+    public void commonOpengraphAction(int id, Dictionary<string, object> fbDict, bool isExplicit = false, Action<string, object> callback = null)
     {
         if (fbHolder != null && isFBonline)
         {

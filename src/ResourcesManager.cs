@@ -8,6 +8,8 @@ public class ResourcesManager : MonoBehaviour
     private static string platformString = "android/";
 
     public static string[] names = new string[] { "ingredients-n", "equipment-n", "levelUps" };
+    public enum ConfigName { Ingredients, Equipment, Ranks }
+    public enum RanksColumsName { ID, RANK, INCREMENT, LVLXP, DISKS }
 
 
     //config data

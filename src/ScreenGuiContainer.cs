@@ -88,7 +88,7 @@ public class ScreenGuiContainer : SwitchingGuiContainer
         inappShop.showShop(ShopControler.ShopType.Crystal, action);
     }
 
-    public void playExplosionOnPos(Vector3 position, Transform parent, float wait, int type = 0)
+    public void playExplosionOnPos(Vector3 position, Transform parent, float wait = 0f, int type = 0)
     {
         if (parent == null)
         {

@@ -57,7 +57,7 @@ public class Settings
 		"notifications_accept_general"
 	};
 	
-	public void tryAskForNotifications(NotificationAskType askType, bool forceUse)
+	public void tryAskForNotifications(NotificationAskType askType, bool forceUse = false)
 	{
 		if (!forceUse) {
 			if (socialNotification || myData.notificationAsked > 1 || (myData.lastTimeDialogShowed.AddDays(5) > DateTime.UtcNow)) {

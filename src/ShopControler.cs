@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SimpleJSON;
-using FunMiner.TreasureChest;
 
 
 public class ShopControler : FunSingleton<ShopControler>, IDialog
@@ -245,7 +243,7 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 		}
 	}
 	
-	public void showShop(ShopType shop, Action<object> closeAction)
+	public void showShop(ShopType shop, Action<object> closeAction = null)
 	{
 		closeCallback = closeAction;
 		
@@ -325,7 +323,7 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 		tabs.Hide();
 	}
 	
-	public void hideShop(GameObject go)
+	public void hideShop(GameObject go = null)
 	{
 		FunSingleton<GuiManager>.Instance.dialogManager.RegisterHide(this);
 		
@@ -712,7 +710,7 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 	}
 	
 	
-	public void UpdateIAPDescription(InAppDescription description, bool allowReload, bool force)
+	public void UpdateIAPDescription(InAppDescription description, bool allowReload, bool force = false)
 	{
 		if(description.id[1] == '.')
 			return;

@@ -127,7 +127,7 @@ public class SocialPlatform
 		return string.Empty;
 	}
 
-	public virtual string GetNameForId(string playerId, bool clanMate)
+	public virtual string GetNameForId(string playerId, bool clanMate = false)
 	{
 		return ClanManager.noName;
 	}

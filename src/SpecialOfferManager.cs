@@ -150,8 +150,8 @@ public class SpecialOfferManager
 	private List<bool> specialOfferMinesLoaded;
 	private List<bool> startLoadidgMine;
 	
-	public static string baseWebImagePath = "https://content.example/miner-release/images/";
-	public static string baseWebMinepath = "https://content.example/miner-release/mines/";
+	public static string baseWebImagePath = OnlineFeatures.serverAdress + "content/images/";
+	public static string baseWebMinepath = OnlineFeatures.serverAdress + "content/mines/";
 	
 	public SpecialOfferManager() {
 		specialOfferMinesLoaded = new List<bool>();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 using System.Collections.Generic;
 
 public class StatsAnimController : MonoBehaviour
@@ -369,13 +368,13 @@ public class StatsAnimController : MonoBehaviour
 				Debug.LogError(string.Format(
 					"Score displayed is wrong!!!\n score is {0}\n coins {1}\n env {2}\n gem {3}\n treasure {4}\n unknow {5}\n items {6}\n newaMiss {7}",
 					ScoreManager.Instance.digScore,
-					ScoreManager.Instance.typedScores[(int)ScoreType.Coins],
-					ScoreManager.Instance.typedScores[(int)ScoreType.Env],
-					ScoreManager.Instance.typedScores[(int)ScoreType.Gems],
-					ScoreManager.Instance.typedScores[(int)ScoreType.Treasure],
-					ScoreManager.Instance.typedScores[(int)ScoreType.Unknown],
-					ScoreManager.Instance.typedScores[(int)ScoreType.Items],
-					ScoreManager.Instance.typedScores[(int)ScoreType.NewDrilledNearMiss]));
+					ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.coins],
+					ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.enviroment],
+					ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.manaPotions],
+					ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.treasures],
+					ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.unknow],
+					ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.items],
+					ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.nearMiss]));
 			}
 			progressTarget.GetComponent<ColorBlick>().startBlick();
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DigitalOpus.MB.Core;
 
 public class StatsScreen : GuiRoot
 {
@@ -314,14 +313,14 @@ public class StatsScreen : GuiRoot
 
         statLines[0].setValues(ScoreManager.Instance.treasureScored, ScoreManager.Instance.prewTreasureScore, ScoreManager.Instance.actualTreasureScore, ScoreManager.Instance.nonMultiplayerTreasureScore, ScoreManager.Instance.scoreMultiplay, !noAnim, isNewBest);
 
-        statLines[1].setValues(ScoreManager.Instance.itemsScored, ScoreManager.Instance.typedScorePrewForMine[(int)ScoreRecord.ScoreType.treasure], ScoreManager.Instance.typedScores[(int)ScoreRecord.ScoreType.treasure], ScoreManager.Instance.nonmultiplayScoreParts[(int)ScoreRecord.ScoreType.treasure], ScoreManager.Instance.scoreMultiplay, !noAnim, isNewBest);
+        statLines[1].setValues(ScoreManager.Instance.itemsScored, ScoreManager.Instance.typedScorePrewForMine[(int)ScoreManager.scoreType.treasures], ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.treasures], ScoreManager.Instance.nonmultiplayScoreParts[(int)ScoreManager.scoreType.treasures], ScoreManager.Instance.scoreMultiplay, !noAnim, isNewBest);
 
         statLines[2].setValues(ScoreManager.Instance.enemyScored, ScoreManager.Instance.prewEnemyScore, ScoreManager.Instance.actualEnemyScore, ScoreManager.Instance.nonMultiplayerEnemyScore, ScoreManager.Instance.scoreMultiplay, !noAnim, isNewBest);
 
         statLines[3].setValues(ScoreManager.Instance.nearMisses + ScoreManager.Instance.perfectDrills, 
-            ScoreManager.Instance.typedScorePrewForMine[(byte)ScoreRecord.ScoreType.nearMiss] + ScoreManager.Instance.typedScorePrewForMine[(byte)ScoreRecord.ScoreType.perfectDrill],
-            ScoreManager.Instance.typedScores[(byte)ScoreRecord.ScoreType.nearMiss] + ScoreManager.Instance.typedScores[(byte)ScoreRecord.ScoreType.perfectDrill],
-            ScoreManager.Instance.nonmultiplayScoreParts[(byte)ScoreRecord.ScoreType.nearMiss] + ScoreManager.Instance.nonmultiplayScoreParts[(byte)ScoreRecord.ScoreType.perfectDrill],
+            ScoreManager.Instance.typedScorePrewForMine[(byte)ScoreManager.scoreType.nearMiss] + ScoreManager.Instance.typedScorePrewForMine[(byte)ScoreManager.scoreType.perfectDrill],
+            ScoreManager.Instance.typedScores[(byte)ScoreManager.scoreType.nearMiss] + ScoreManager.Instance.typedScores[(byte)ScoreManager.scoreType.perfectDrill],
+            ScoreManager.Instance.nonmultiplayScoreParts[(byte)ScoreManager.scoreType.nearMiss] + ScoreManager.Instance.nonmultiplayScoreParts[(byte)ScoreManager.scoreType.perfectDrill],
             ScoreManager.Instance.scoreMultiplay, !noAnim, isNewBest);
 
         
@@ -389,8 +388,8 @@ public class StatsScreen : GuiRoot
             }
         }
 
-        if (ScoreManager.Instance.typedScores[(int)ScoreRecord.ScoreType.remainingTime] > 0)
-            statsScreen.timeBonus.preset(ScoreManager.Instance.remainingTime, ScoreManager.Instance.typedScores[(int)ScoreRecord.ScoreType.remainingTime]);
+        if (ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.timeBonus] > 0)
+            statsScreen.timeBonus.preset(ScoreManager.Instance.remainingTime, ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.timeBonus]);
         else
             statsScreen.timeBonus.noPreset();
 

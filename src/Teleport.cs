@@ -1,5 +1,4 @@
 using UnityEngine;
-using Jacovone.AssetBundleMagic;
 
 public class Teleport : TakeableObject  {
 

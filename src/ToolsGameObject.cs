@@ -85,7 +85,7 @@ public static class ToolsGameObject
         UpdateLocalYPosition(go, go.localPosition.y + y);
     }
 
-    public static void BroadcastAll(string fun, object msg)
+    public static void BroadcastAll(string fun, object msg = null)
     {
         GameObject[] gos = (GameObject[])GameObject.FindObjectsOfType(typeof(GameObject));
 

@@ -1,4 +1,3 @@
-using Jacovone.AssetBundleMagic;
 using UnityEngine;
 
 internal class TreasureChest : TakeableObject {

@@ -204,6 +204,7 @@ public class TreasureChestManager : FunSingleton<TreasureChestManager>
 
 	[System.Serializable]
 	public class TreasureChestData {
+		public const int TYPE_COINS = 0, TYPE_PURE_COINS_EQ = 1, TYPE_EQUIPMENT = 2, TYPE_CRYSTALS = 3, TYPE_EQUIPMENT_CRS_EQ = 4;
 		static int[] coinProbability = new int[]{50,35,28,6,2,30};
 
 		static int[] equipmentPoints = new int[]{2,5,10,25,60,17};
@@ -247,15 +248,15 @@ public class TreasureChestManager : FunSingleton<TreasureChestManager>
 		public static int getMineNum(DataForMine mine) {
 			int ret = 0;
 			var all= FunSingleton<MinesInstanceManager>.Instance.GetAllReferences();
-			if(mine.mineLimitedType != LimitedTimeMineType.noLimited) {
+			if(mine.mineLimitedType != DataForMine.MineLimitType.Unlimited) {
 				for(int i=0;i<all.Count && all[i].mineBGType<=mine.mineBGType;i++) {
-					if(all[i].mineLimitedType == LimitedTimeMineType.noLimited) {
+					if(all[i].mineLimitedType == DataForMine.MineLimitType.Unlimited) {
 						ret++;
 					}
 				}
 			} else {
 				for(int i=0;i<all.Count && i<mine.mineIndex;i++) {
-					if(all[i].mineLimitedType == LimitedTimeMineType.noLimited) {
+					if(all[i].mineLimitedType == DataForMine.MineLimitType.Unlimited) {
 						ret++;
 					}
 				}

@@ -7,6 +7,7 @@ public class TrophyManager : FunSingleton<TrophyManager>
     private delegate float GetTrophyCompleteFract();
 
     public const int   trophyCount = 46;
+    public enum TrophyNames { LEVEL1 = 6, LEVEL2 = 7, LEVEL3 = 8 }
     public const int   trophyValueToCoins = 50;
     
     public static int[] trophyValue = 
@@ -124,7 +125,7 @@ public class TrophyManager : FunSingleton<TrophyManager>
         }
     }
 
-    public void checkTrophy(int[] ids)
+    public void checkTrophy(params int[] ids)
     {
         List<int> newTrophy = new List<int>(ids.Length);
         for (int j = 0; j < ids.Length;j++)
@@ -184,7 +185,7 @@ public class TrophyManager : FunSingleton<TrophyManager>
     HashSet<int> missingTrophyShow = new HashSet<int>();
 
     GetTrophyCompleteFract[] getTrophyCompleteFract = {
-                      () => { return((int)InGameSerializedSingleton<TutorialProgressManager>.Instance.craftTutorialState >= (int)TutorialProgressManager.CraftTutorialState.DONE) ? 1 : 0; },
+                      () => { return((int)InGameSerializedSingleton<TutorialProgressManager>.Instance.craftTutorialState >= (int)TutorialProgressManager.CraftingTutorialState.finished) ? 1 : 0; },
             () => {return InGameSerializedSingleton<MineManager>.Instance.starsForMine(InGameSerializedSingleton<MineManager>.Instance.getMineDataByNum(10).name) >= 1 ? 1 : 0;},
             () => {return InGameSerializedSingleton<MineManager>.Instance.isMineUnlocked(InGameSerializedSingleton<MineManager>.Instance.getMineForMinegate(0)) ? 1 : 0; },
             () => {return InGameSerializedSingleton<MineManager>.Instance.isMineUnlocked(InGameSerializedSingleton<MineManager>.Instance.getMineForMinegate(1)) ? 1 : 0; },

@@ -124,7 +124,7 @@ public class TutorialProgressManager : InGameSerializedSingleton<TutorialProgres
                 return false;
             List<DataForMine> intlist = FunSingleton<MinesInstanceManager>.Instance.GetAllReferences();
             for (int a = 0; a < intlist.Count; ++a)
-                if (intlist[a].mineLimitedType == DataForMine.MineType.Normal && InGameSerializedSingleton<MineManager>.Instance.starsForMine(intlist[a].name) >= 4.0f)
+                if (intlist[a].mineLimitedType == DataForMine.MineLimitType.Unlimited && InGameSerializedSingleton<MineManager>.Instance.starsForMine(intlist[a].name) >= 4.0f)
                     return true;
             return false;
         }

@@ -37,7 +37,7 @@ public class UITableDynamic : GuiRootRepositioned
         {
             HeaderInstance = (UITableHeader)FunSingleton<GuiManager>.Instance.UITableHeaderPrefab.PoolInstantiate();
             HeaderInstance.SetHeaderText(this._categoryName, UIWidget.Pivot.Center);
-            base.AddToNewSlotAtSlotPosition(HeaderInstance, 0);
+            AddToNewSlotAtSlotPosition(HeaderInstance, 0);
             headerCreated = true;
         }
     }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ToolsC;
 using UnityEngine;
 
 public abstract class UITableDynamicUpdated : UITableDynamic

@@ -1,4 +1,3 @@
-using Jacovone.AssetBundleMagic;
 using UnityEngine;
 
 public class WarningSign : PoolableHideable {

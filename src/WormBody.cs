@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Jacovone.AssetBundleMagic;
 using UnityEngine;
 
 public class WormBody : FunBehaviour {

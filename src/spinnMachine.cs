@@ -288,7 +288,7 @@ public class spinnMachine : InGameSerializedSingleton<spinnMachine>, IDialog
 			}
 			for (int i = 0; i < num; i++)
 			{
-				ScreenGuiContainer.Instance.setSpriteAndMove(stateData.winData.SpriteName, mst, position, stateData.winData.getScale(), fade: true, 0.2f, 0.05f * (float)i);
+				ScreenGuiContainer.Instance.setSpriteAndMove(stateData.winData.SpriteName, mst, position, stateData.winData.getScale(), scale: true, 0.2f, 0.05f * (float)i);
 			}
 			for (int j = 0; j < spinners.Length; j++)
 			{
@@ -364,7 +364,7 @@ public class spinnMachine : InGameSerializedSingleton<spinnMachine>, IDialog
 					if (stateData.winData.data is InventoryItemIngredient)
 					{
 						num3 = UnityEngine.Random.Range(1, 4);
-						if ((stateData.winData.data as InventoryItemIngredient).itemRarity == InventoryItem.ItemRarity.COMMON)
+						if ((stateData.winData.data as InventoryItemIngredient).itemRarity == 0)
 						{
 							num3 *= 3;
 						}
@@ -405,7 +405,7 @@ public class spinnMachine : InGameSerializedSingleton<spinnMachine>, IDialog
 		{
 			return;
 		}
-		SpinnerItem.presetIngredients(sapphire: true);
+		SpinnerItem.presetIngredients(superspin: true);
 		stateData.winData = null;
 		stateData.state = SpinMachineData.SpinMachineState.megaSpin;
 		winTransform.gameObject.SetActive(false);
@@ -452,7 +452,7 @@ public class spinnMachine : InGameSerializedSingleton<spinnMachine>, IDialog
 		{
 			return;
 		}
-		SpinnerItem.presetIngredients(sapphire: false);
+		SpinnerItem.presetIngredients(superspin: false);
 		stateData.winData = null;
 		stateData.state = SpinMachineData.SpinMachineState.basicSpin;
 		winTransform.gameObject.SetActive(false);

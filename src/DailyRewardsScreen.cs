@@ -1,0 +1,109 @@
+/*
+ * The daily reward screen: the seven rewards of the week from MarketManager, each with its day,
+ * picture and amount, the claimed ones marked and today's one lit. The claim button takes today's
+ * reward and closes the screen.
+ */
+using System;
+using UnityEngine;
+
+public class DailyRewardsScreen : Gui
+{
+	/// <summary>
+	/// One day's reward: what it gives, whether it was taken and its day in the week (1-7).
+	/// </summary>
+	[Serializable]
+	public class DailyRewardData
+	{
+		public SpinnerItem.SpinnerItemData itemData;
+		public bool claimed;
+		public int day;
+
+		public DailyRewardData()
+		{
+			itemData = new SpinnerItem.SpinnerItemData();
+		}
+
+		public DailyRewardData(SpinnerItem.SpinnerItemData.RewardType type, int amount, bool claimed, int day)
+		{
+			itemData = new SpinnerItem.SpinnerItemData();
+			itemData.rewardType = type;
+			itemData.count = amount;
+			this.claimed = claimed;
+			this.day = day;
+		}
+
+		/// <summary>
+		/// Gives the reward to the player and marks it taken.
+		/// </summary>
+		public void claim()
+		{
+			if (claimed)
+			{
+				return;
+			}
+			claimed = true;
+			itemData.addToInventory(false);
+		}
+	}
+
+	public UILabel[] dayLabels;
+	public UISprite[] rewardSprites;
+	public UILabel[] amountLabels;
+	public GameObject[] claimedMarks;
+	public GameObject[] todayMarks;
+	public GameObject claimButton;
+
+	protected override void Awake()
+	{
+		base.Awake();
+		if (claimButton != null)
+		{
+			UIEventListener.Get(claimButton).onClick += delegate(GameObject go)
+			{
+				MarketManager market = InGameSerializedSingleton<MarketManager>.Instance;
+				if (market.haveDailyrewardToClaim)
+				{
+					market.claimDailyRewardLocal();
+				}
+				Hide();
+			};
+		}
+	}
+
+	public override void UpdateContent()
+	{
+		base.UpdateContent();
+		MarketManager market = InGameSerializedSingleton<MarketManager>.Instance;
+		SerializableList<DailyRewardData> rewards = market.dailyRewardData;
+		int today = market.dayToClaim;
+		bool canClaim = market.haveDailyrewardToClaim;
+		for (int i = 0; i < rewards.Count; i++)
+		{
+			DailyRewardData reward = rewards[i];
+			if (dayLabels != null && i < dayLabels.Length)
+			{
+				dayLabels[i].text = string.Format(Language.Get("DAY_X"), reward.day);
+			}
+			if (rewardSprites != null && i < rewardSprites.Length)
+			{
+				FunSingleton<NGUIManager>.Instance.LoadUISpriteProportionally(rewardSprites[i], reward.itemData.SpriteName, reward.itemData.getScale());
+			}
+			if (amountLabels != null && i < amountLabels.Length)
+			{
+				amountLabels[i].text = reward.itemData.count.ToString();
+			}
+			if (claimedMarks != null && i < claimedMarks.Length)
+			{
+				claimedMarks[i].SetActive(reward.claimed || i < today);
+			}
+			if (todayMarks != null && i < todayMarks.Length)
+			{
+				todayMarks[i].SetActive(canClaim && i == today);
+			}
+		}
+		if (claimButton != null)
+		{
+			claimButton.SetActive(canClaim);
+		}
+	}
+}

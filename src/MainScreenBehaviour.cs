@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// The main menu screen's behaviour; its tutorial layer names the phases the gear lesson can start
+/// from (TutorialGameController.startFirstEquipment takes them as an int).
+/// </summary>
+public class MainScreenBehaviour : MonoBehaviour
+{
+	public class TutorialLayer
+	{
+		public enum LayerTypePhase
+		{
+			// The chest decision screen is about to show: point at its open button first.
+			treasureShowDecisionOn5thMegaQuest = 0,
+			// The item-found screen is about to show: point at its OK button first.
+			treasureShownShow5thMegaquest = 1,
+			// Back on the main screen: go straight to equipping.
+			homeClosed = 2
+		}
+	}
+}

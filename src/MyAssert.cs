@@ -1,0 +1,24 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Checks that report a broken expectation in the log and let the game go on.
+/// </summary>
+public static class MyAssert
+{
+	public static void IsEmptyList(ICollection list, string listName)
+	{
+		if (list != null && list.Count > 0)
+		{
+			Debug.LogError("Assert failed: " + listName + " is not empty (" + list.Count + " items)");
+		}
+	}
+
+	public static void EqualsObj(object expected, object actual, string message)
+	{
+		if (!object.Equals(expected, actual))
+		{
+			Debug.LogError("Assert failed: " + message + " (expected " + expected + ", got " + actual + ")");
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Switches its game object off after delay seconds of being enabled.
+/// </summary>
+public class SelfDeactiver : MonoBehaviour
+{
+	public float delay = 1f;
+
+	private float enabledAt;
+
+	private void OnEnable()
+	{
+		enabledAt = Time.time;
+	}
+
+	private void Update()
+	{
+		if (Time.time - enabledAt >= delay)
+		{
+			gameObject.SetActive(false);
+		}
+	}
+}

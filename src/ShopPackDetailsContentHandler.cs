@@ -1,0 +1,19 @@
+/*
+ * Content of the shop's pack details table: the items that the pack of forButton (the pack button
+ * whose details are open) still gives.
+ */
+using System.Collections.Generic;
+
+public class ShopPackDetailsContentHandler : GuiContentHandler
+{
+	public ShopPackButton forButton;
+
+	public override List<object> GetContentToBeDisplayed()
+	{
+		if (forButton == null || forButton.myDesc == null)
+		{
+			return new List<object>();
+		}
+		return new List<object>(forButton.myDesc.content);
+	}
+}

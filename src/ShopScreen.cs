@@ -1,0 +1,103 @@
+/*
+ * One tab of the shop (coins, crystals, packs, chests). Its offers are myInapps, plus the special
+ * offers (coin doubler, free crystals) in specialInapps. reDraw lays them out down the content
+ * transform: special rows first, then one button per offer, each taken from the prefab that fits
+ * the offer (chest, pack or plain) and kept in the shop's showed* lists. A limited-time offer is
+ * listed only while MarketManager has it running. Store offers get their store price first.
+ * Redrawing without force only redraws the buttons this screen already laid out.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ShopScreen : Gui
+{
+	public List<InAppDescription> myInapps = new List<InAppDescription>();
+
+	public List<InAppDescription> specialInapps = new List<InAppDescription>();
+
+	public Transform content;
+
+	public float spacing = 220f;
+
+	public float specialSpacing = 120f;
+
+	private static ShopScreen laidOutBy;
+
+	public override void UpdateContent()
+	{
+		base.UpdateContent();
+		reDraw(false);
+	}
+
+	public void reDraw(bool force)
+	{
+		ShopControler shop = FunSingleton<ShopControler>.Instance;
+		if (!force && laidOutBy == this)
+		{
+			shop.showedSpecialButtons.ForEach(o => o.reDraw());
+			shop.showedButtons.ForEach(o => o.reDraw());
+			shop.showedPackButtons.ForEach(o => o.reDraw());
+			shop.showedChestButtons.ForEach(o => o.reDraw());
+			return;
+		}
+		free(shop.showedSpecialButtons);
+		free(shop.showedButtons);
+		free(shop.showedPackButtons);
+		free(shop.showedChestButtons);
+		laidOutBy = this;
+		Vector3 position = Vector3.zero;
+		for (int i = 0; i < specialInapps.Count; i++)
+		{
+			SpecialShopButton special = shop.specialButtonPrefab.InstantiateGui(content) as SpecialShopButton;
+			special.loadData(specialInapps[i], shop);
+			special.show(content, position);
+			shop.showedSpecialButtons.Add(special);
+			position.y -= specialSpacing;
+		}
+		for (int i = 0; i < myInapps.Count; i++)
+		{
+			InAppDescription desc = myInapps[i];
+			if (!desc.regular && !InGameSerializedSingleton<MarketManager>.Instance.havOffrerReady(desc.id))
+			{
+				continue;
+			}
+			shop.UpdateIAPDescription(desc, false, false);
+			ShopButton button;
+			float step = spacing;
+			if (desc.type == ShopControler.OtherInApp.treasurechest)
+			{
+				ShopChestButton chest = shop.chestButtonPrefab.InstantiateGui(content) as ShopChestButton;
+				shop.showedChestButtons.Add(chest);
+				button = chest;
+			}
+			else if (desc.type == ShopControler.OtherInApp.recipePack || desc.type == ShopControler.OtherInApp.dustPack
+			         || desc.type == ShopControler.OtherInApp.equipmentPack || desc.type == ShopControler.OtherInApp.equipmentAndIngredient)
+			{
+				ShopPackButton pack = shop.packButtonPrefab.InstantiateGui(content) as ShopPackButton;
+				shop.showedPackButtons.Add(pack);
+				button = pack;
+			}
+			else
+			{
+				button = shop.buttonPrefab.InstantiateGui(content) as ShopButton;
+				shop.showedButtons.Add(button);
+			}
+			button.loadDescription(desc, shop);
+			button.show(content, position);
+			if (button is ShopChestButton)
+			{
+				step = (button as ShopChestButton).ySize;
+			}
+			position.y -= step;
+		}
+	}
+
+	private static void free<T>(List<T> buttons) where T : PoolableObject
+	{
+		for (int i = 0; i < buttons.Count; i++)
+		{
+			buttons[i].MarkAsPoolFree();
+		}
+		buttons.Clear();
+	}
+}

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Coins, crystals, magic dust, batteries, bought specials and the run counters (kills, potions, totals...),
+/// with the session bag of the current dig. Saved like the other inventories.
+/// </summary>
+public class SpecialInvetory : Inventory<string>
+{
+	public static string magicDustName = "magic_dust";
+	public static string batteryName = "battery";
+
+	public string coinItem = "item-coin";
+	public string diamondItem = "item-crystal";
+	public string coinDoublerItem = "coin_doubler";
+
+	static SpecialInvetory _instance;
+	public static SpecialInvetory Instance
+	{
+		get
+		{
+			if (_instance == null)
+				_instance = FindObjectOfType(typeof(SpecialInvetory)) as SpecialInvetory;
+			return _instance;
+		}
+	}
+
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		_instance = null;
+	}
+
+	public string CoinItem { get { return coinItem; } }
+	public string DiamondItem { get { return diamondItem; } }
+
+	public int CoinsCount { get { return GetAmount(CoinItem); } }
+	public int DiamondsCount { get { return GetAmount(DiamondItem); } }
+
+	public int SessionCoins { get { return GetAmountInSessionBag(CoinItem); } }
+	public int SessionDiamonds { get { return GetAmountInSessionBag(DiamondItem); } }
+	public int sessionBombs { get { return GetAmountInSessionBag("bomb"); } }
+	public int sessionBatteries { get { return GetAmountInSessionBag(batteryName); } }
+
+	/// <summary>Coins the greed effect adds on top of the collected ones at the end of a dig.</summary>
+	public int greededCoins { get; set; }
+
+	public bool haveCoinDoubler { get { return GetAmount(coinDoublerItem) > 0; } }
+
+	public void Add(string item, int addAmount, bool save = true, bool withMessage = false)
+	{
+		base.Add(item, addAmount, save);
+		if (withMessage && addAmount > 0 && DialogGui.Instance != null)
+		{
+			DialogGui.Instance.showGainDialog(Language.Get("hurray"), addAmount.ToString("N0", Language.usedCultureInfo),
+				Language.Get("OK"), item, null);
+		}
+	}
+
+	public void Remove(string item, int amount)
+	{
+		Remove(item, amount, true);
+	}
+
+	/// <summary>Collected during a dig; coins and crystals also count to the lifetime totals.</summary>
+	public override void AddSession(string item, int addAmount)
+	{
+		base.AddSession(item, addAmount);
+		if (item == CoinItem)
+			base.AddSession("total-coins", addAmount);
+		else if (item == DiamondItem)
+			base.AddSession("total-crystals", addAmount);
+	}
+
+	/// <summary>Bonus added to the session without counting to the totals (map bonus, coin doubler).</summary>
+	public void AddSessionNoCheck(string item, int addAmount)
+	{
+		base.AddSession(item, addAmount);
+	}
+
+	/// <summary>True when the crystals cover the cost; otherwise shows the not-enough dialog (if asked) whose
+	/// button opens the crystal shop, handing on callback; hideCallback runs when it is closed.</summary>
+	public bool canPayCrystals(int cost, bool showDialog = true, Action<object> callback = null, Action<object> hideCallback = null)
+	{
+		if (DiamondsCount >= cost)
+			return true;
+		if (showDialog && DialogGui.Instance != null)
+		{
+			DialogGui.Instance.showNotEnought(DialogGui.notEnoughtType.Crystals, ScreenGuiContainer.Instance.getCrystals, hideCallback, callback);
+		}
+		return false;
+	}
+
+	public bool canPayCoins(int cost, bool showDialog = true, Action<object> callback = null)
+	{
+		if (CoinsCount >= cost)
+			return true;
+		if (showDialog && DialogGui.Instance != null)
+		{
+			DialogGui.Instance.showNotEnought(DialogGui.notEnoughtType.Coins, ScreenGuiContainer.Instance.getCoins, null, callback);
+		}
+		return false;
+	}
+
+	/// <summary>Counts the spent crystals and reports the spending to analytics.</summary>
+	public void logSpendCrystals(string reason, int amount)
+	{
+		base.Add("spent-crystals", amount, false);
+		_FlurryManager flurry = FindObjectOfType(typeof(_FlurryManager)) as _FlurryManager;
+		if (flurry != null)
+		{
+			flurry.LogEvent("spend crystals", new Dictionary<string, string> { { "reason", reason }, { "amount", amount.ToString() } }, false);
+		}
+	}
+}

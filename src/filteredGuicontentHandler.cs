@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// A content handler whose content is split into categories that a filter switches between.
+/// </summary>
+public interface filteredGuicontentHandler
+{
+	List<int> getContentCounts();
+
+	List<int> getUnseenCount();
+
+	void setCategoryForItems(int num);
+
+	int getSelectedCategory();
+
+	void registerUpdateCountEvent(Action toHandle);
+
+	void unRegisterUpdateCountEvent(Action toHandle);
+
+	void setCondition(bool cond);
+}

@@ -1,0 +1,73 @@
+// Stands in for the Unity engine: Time (fixed frame step) and Input (fed by the host).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static partial class Time
+    {
+        internal const float Step = 0.02f;
+        static double s_time, s_unscaled; static float s_scale = 1f;
+        static int s_frame;
+        internal static void Reset() { s_time = 0; s_unscaled = 0; s_scale = 1f; s_frame = 0; fixedDeltaTime = Step; }
+        internal static void Advance() { s_frame++; s_time += 0.02 * s_scale; s_unscaled += 0.02; }
+        public static float time { get { return (float)s_time; } }
+        public static float deltaTime { get { return Step * s_scale; } }
+        public static float unscaledDeltaTime { get { return Step; } }
+        public static float unscaledTime { get { return (float)s_unscaled; } }
+        public static float fixedDeltaTime { get; set; } = Step;
+        public static float realtimeSinceStartup { get { return (float)s_unscaled; } }
+        public static float timeScale { get { return s_scale; } set { s_scale = Math.Max(0f, value); } }
+        public static int frameCount { get { return s_frame; } }
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public partial struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 rawPosition { get { return position; } }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static partial class Input
+    {
+        internal static readonly Queue<KeyValuePair<Vector2, bool>> s_queue = new Queue<KeyValuePair<Vector2, bool>>();
+        internal static KeyValuePair<Vector2, bool> s_want;
+        internal static HashSet<KeyCode> s_keysNext = new HashSet<KeyCode>(), s_keys = new HashSet<KeyCode>(), s_keysPrev = new HashSet<KeyCode>();
+        static Vector2 s_pos, s_prevPos;
+        static bool s_down, s_prevDown;
+        internal static void Reset() { s_queue.Clear(); s_want = default; s_keysNext.Clear(); s_keys.Clear(); s_keysPrev.Clear(); s_pos = s_prevPos = Vector2.zero; s_down = s_prevDown = false; }
+        internal static void Advance()
+        {
+            if (s_queue.Count > 0) s_want = s_queue.Dequeue();
+            s_prevPos = s_pos; s_prevDown = s_down;
+            s_pos = s_want.Key; s_down = s_want.Value;
+            s_keysPrev = s_keys; s_keys = s_keysNext; s_keysNext = new HashSet<KeyCode>();
+        }
+        public static Vector3 mousePosition { get { return s_pos; } }
+        public static bool GetMouseButton(int button) { return button == 0 && s_down; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && s_down && !s_prevDown; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && !s_down && s_prevDown; }
+        public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return s_keys.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return s_keysPrev.Contains(key) && !s_keys.Contains(key); }
+        public static bool GetKey(string name) { return GetKey(ParseKey(name)); }
+        public static bool GetKeyDown(string name) { return GetKeyDown(ParseKey(name)); }
+        public static bool GetKeyUp(string name) { return GetKeyUp(ParseKey(name)); }
+        static KeyCode ParseKey(string n) { KeyCode k; return Enum.TryParse(n.Replace(" ", ""), true, out k) ? k : KeyCode.None; }
+        public static int touchCount { get { return s_down || s_prevDown ? 1 : 0; } }
+        public static Touch GetTouch(int index)
+        {
+            if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
+            var ph = s_down && !s_prevDown ? TouchPhase.Began : !s_down ? TouchPhase.Ended : s_pos != s_prevPos ? TouchPhase.Moved : TouchPhase.Stationary;
+            return new Touch { fingerId = 0, position = s_pos, deltaPosition = ph == TouchPhase.Began ? Vector2.zero : s_pos - s_prevPos, deltaTime = Time.deltaTime, tapCount = 1, phase = ph };
+        }
+        public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) }; } }
+    }
+}
