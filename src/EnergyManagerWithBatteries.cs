@@ -307,6 +307,8 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 				loss += burnPerSecond * dt;
 			if (biting)
 				loss += biteDamagePerSecond * dt;
+			if (regeneration < 0f)
+				loss -= regeneration * dt;
 			if (loss > 0f)
 				changeGameEnergy(-loss);
 			else if (regeneration > 0f && gameEnergy < maxGameEnergy)

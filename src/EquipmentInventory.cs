@@ -50,6 +50,10 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		set
 		{
 			data = value as SerializableEquipmentDataObject ?? (SerializableEquipmentDataObject)EmptySerializedObject;
+			// XmlSerializer appends the loaded category lists to the empty ones the constructor made.
+			int surplus = data.Inventories.Count - (int)CATEGORIES.MAX_NUM;
+			if (surplus > 0)
+				data.Inventories.RemoveRange(0, surplus);
 			cachedEffects = null;
 		}
 	}
