@@ -106,12 +106,12 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 	}
 
 	/// <summary>
-	/// Whether an object may cover rows row..row+rowTaken-1 in columns minC..maxC-1: all those
-	/// cells are free and inside the grid.
+	/// Whether rows row..row+rowTaken-1 may be generated; minC..maxC-1 are the grid's columns in
+	/// use, which a subclass fills across (the finish rows).
 	/// </summary>
 	protected virtual bool canGenerateForRow(int row, int rowTaken, int minC, int maxC)
 	{
-		return cellsFree(row, rowTaken, minC, maxC);
+		return minC >= GeneratorController.MinColGenerated && maxC <= GeneratorController.MaxColGenerated;
 	}
 
 	bool cellsFree(int row, int rowTaken, int minC, int maxC)
@@ -168,7 +168,7 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 			for (int i = 0; i < maxC - minC; i++)
 			{
 				int col = minC + (start + i) % (maxC - minC);
-				if (cellsFree(row, length, col, col + 1) && canGenerateForRow(row, length, col, col + 1))
+				if (cellsFree(row, length, col, col + 1) && canGenerateForRow(row, length, minC, maxC))
 				{
 					generateShape(shape, col, row);
 					break;
@@ -183,7 +183,7 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 			if (cells.ContainsKey(key(col, row)) || Random.value >= config.ProbabilityToGenerate)
 				continue;
 			GeneratedObjectGetter single = config.SingleItems.chooseGetter();
-			if (single == null || !canGenerateForRow(row, 1, col, col + 1) || !single.setObjectToGenerate(helper, 0))
+			if (single == null || !canGenerateForRow(row, 1, minC, maxC) || !single.setObjectToGenerate(helper, 0))
 				continue;
 			if (cellsFree(row, helper.GO.TakenRows, col, col + helper.GO.TakenCols))
 				GeneratePrefabAt(helper, new MapPosition(col, row), col, col + helper.GO.TakenCols);
@@ -204,7 +204,7 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 				continue;
 			}
 			GeneratedObject prefab = helper.GO;
-			if (!cellsFree(row, prefab.TakenRows, col, col + prefab.TakenCols) || !canGenerateForRow(row, prefab.TakenRows, col, col + prefab.TakenCols))
+			if (!cellsFree(row, prefab.TakenRows, col, col + prefab.TakenCols) || !canGenerateForRow(row, prefab.TakenRows, GeneratorController.MinColGenerated, GeneratorController.MaxColGenerated))
 				return;
 			GeneratePrefabAt(helper, new MapPosition(col, row), col, col + prefab.TakenCols);
 			row += prefab.TakenRows;

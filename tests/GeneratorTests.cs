@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 7 / job 5: the mine generator places the rows of a mine from its DataForMine.
+public class GeneratorTests : EngineTest
+{
+	// Points a singleton at an object the test built (as a scene loader would find it).
+	class Slot<T> : FunSingleton<T> where T : FunSingleton<T>
+	{
+		public static void Set(T t) { m_Instance = t; }
+	}
+
+	static T Make<T>(string name, bool active = true, Transform parent = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (!active)
+			go.SetActive(false);
+		if (parent != null)
+			go.transform.parent = parent;
+		return go.AddComponent<T>();
+	}
+
+	static T Prefab<T>(string name) where T : GeneratedObject
+	{
+		return Make<T>(name, false);
+	}
+
+	GeneratorController controller;
+	GeneratorWithCustomConfigs gen;
+	Transform dig;
+
+	void BuildDig()
+	{
+		GuiManager gui = Make<GuiManager>("gui", false);
+		gui.GuiLayerGameobject = new GameObject("layer");
+		Slot<GuiManager>.Set(gui);
+		ObjectPoolsManager pools = Make<ObjectPoolsManager>("pools", false);
+		pools.Ingame = Make<ObjectPool>("ingame");
+		Slot<ObjectPoolsManager>.Set(pools);
+		dig = new GameObject("dig").transform;
+		Miner miner = Make<Miner>("miner", false, dig);
+		Slot<Miner>.Set(miner);
+		miner.gridGenerator = controller = Make<GeneratorController>("grid");
+		Make<InventoryOfItems>("items");
+		ResourcesManager res = Make<ResourcesManager>("resources", false);
+		res.itemSprites = Make<tk2dSpriteCollectionData>("sprites");
+		res.defaultEquipmentSprite = new string[(int)EquipmentInventory.CATEGORIES.TOTAL_NUM];
+		res.gameObject.SetActive(true);
+		Make<MinesInstanceManager>("mines");
+		Make<SpecialOfferManager>("offers").specialOfferMines = new List<DataForMine>();
+		Make<MineManager>("mineManager");
+		Make<EquipmentInventory>("equipment");
+		Make<ScoreManager>("score");
+		Make<GemSetManager>("gems");
+		Make<Camera>("camera").tag = "MainCamera";
+		ParticlesPlayer particles = Make<ParticlesPlayer>("particles");
+		particles.itemParticles = particles.bigItemParticles = Make<PoolableParticleLoop>("shine", false);
+		particles.itemParticles.particles = particles.itemParticles.gameObject.AddComponent<ParticleSystem>();
+
+		gen = Make<GeneratorWithCustomConfigs>("generator");
+		SpiderNetEnemy net = Prefab<SpiderNetEnemy>("SpiderNetEnemy");
+		net.TakenCols = controller.MaxColGenerated - controller.MinColGenerated;
+		net.partPrefab = Make<PoolableObject>("netPart", false);
+		net.boxCollider = net.gameObject.AddComponent<BoxCollider>();
+		gen.Prefabs.AddRange(new GeneratedObject[] { Prefab<Coin>("Coin"), Prefab<Diamond>("Diamond"), Prefab<Enemy>("Enemy"), net });
+		gen.Prefabs.Add(Prefab<EmptyManaVial>("EmptyManaVial"));
+		gen.insteadNonGeneratedPrefab = Prefab<Coin>("EndCoin");
+		gen.ShapeObjectGetterPrefab = Make<ShapeObjectGetter>("shapeGetter", false);
+		gen.aappPrefab = Make<AttributeAffectedProbabilityPool>("aapp", false);
+		gen.endMineObject = Make<EndMineLine>("end", false, dig);
+		gen.endMineObject.lineCol = Make<LineCollider>("line", true, gen.endMineObject.transform);
+		gen.pool.ingredients = Make<IngredientObjectGetter>("ingredients");
+		gen.pool.ingredients.prefabToGenerate = Prefab<IngredientObject>("Ingredient");
+		gen.pool.ingredients.stonePrefab = Prefab<SubstituedEnemy>("Stone");
+		gen.pool.MagicFlask = Make<SingleObjectGetter>("flask");
+		gen.pool.MagicFlask.prefabToGenerate = Prefab<Gem>("Gem");
+		gen.itemIngredientPool = Make<ProbabilityPool>("items");
+		gen.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = gen.pool.MagicFlask });
+		gen.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = gen.pool.ingredients });
+	}
+
+	List<GeneratedObject> Placed()
+	{
+		return dig.GetComponentsInChildren<GeneratedObject>().Where(o => o.gameObject.activeSelf).ToList();
+	}
+
+	void StartDig()
+	{
+		BuildDig();
+		EngineHost.SetSeed(7);
+		EngineHost.Step();
+		MineManager.Instance.forceSetSelectedMine(MineManager.Instance.getMineDataByNum(1));
+		gen.mineData = MineManager.Instance.selectedMineData;
+		gen.OnMineSelected();
+		gen.OnPrepareStart(false);
+		controller.OnPregenerate();
+	}
+
+	// Every placed object sits on its own cells inside the grid, at the mapper's position, and is one the mine names.
+	void CheckPlaced(int fromRow, int toRow, params string[] extra)
+	{
+		DataForMine mine = gen.mineData;
+		HashSet<string> names = new HashSet<string>(mine.goodShapes.Concat(mine.easyShapes).Concat(mine.hardShapes).Concat(mine.badShapes).SelectMany(s => s.data).Concat(extra)) { "Gem", "Ingredient", "Stone", "EmptyManaVial" };
+		HashSet<string> cells = new HashSet<string>();
+		foreach (GeneratedObject o in Placed())
+		{
+			MapPosition at = o.mappedPositions[0];
+			Assert.InRange(at.col, controller.MinColGenerated, controller.MaxColGenerated - o.TakenCols);
+			Assert.InRange(at.row, fromRow, toRow);
+			Assert.Equal(controller.positionMapper.GetScenePositionFromMapped(at, 0f), o.transform.localPosition);
+			for (int r = at.row; r < at.row + o.TakenRows; r++)
+				for (int c = at.col; c < at.col + o.TakenCols; c++)
+					Assert.True(cells.Add(c + "," + r), "two objects on " + c + "," + r);
+			Assert.Contains(o.Prefab.name, names);
+		}
+	}
+
+	[Fact]
+	public void GeneratesTheRowsOfAMineFromItsDataAndClearsThem()
+	{
+		StartDig();
+		Assert.True(Placed().Count >= 8);
+		CheckPlaced(controller.FirstRow, controller.RowsAhead + 2);
+		Assert.Contains(Placed(), o => o is Enemy);
+		Assert.Contains(Placed(), o => o is Coin);
+		Assert.Equal(0, gen.UsedConfigIndex);
+		Assert.Equal(0, EngineHost.ErrorCount);
+
+		gen.OnClearGame();
+		Assert.Empty(Placed());
+	}
+
+	// Job 5: rows follow the miner down, the second config takes over at its depth, rows left behind
+	// are freed, and past the mine's depth the finish rows of coins fill every column.
+	[Fact]
+	public void FollowsTheMinerSwitchesConfigByDepthAndEndsWithTheFinishRows()
+	{
+		StartDig();
+		int depthRow = Mathf.CeilToInt(gen.mineData.configs[0].toMeters * Miner.coordToMeter / controller.positionMapper.RowDistance);
+		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(depthRow), 0f);
+		EngineHost.Step();
+		Assert.Equal(1, gen.UsedConfigIndex);
+		CheckPlaced(depthRow - controller.RowsBehind, depthRow + controller.RowsAhead + 2);
+
+		int endRow = Mathf.CeilToInt(gen.mineData.mineDepth * Miner.coordToMeter / controller.positionMapper.RowDistance);
+		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(endRow + 2), 0f);
+		EngineHost.Step();
+		CheckPlaced(endRow - 2 - controller.RowsBehind, endRow + 2 + controller.RowsAhead, "EndCoin");
+		for (int c = controller.MinColGenerated; c < controller.MaxColGenerated; c++)
+			Assert.Contains(Placed(), o => o.Prefab.name == "EndCoin" && o.mappedPositions[0].col == c && o.mappedPositions[0].row == endRow + 1);
+		Assert.Equal(-gen.mineData.mineDepth * Miner.coordToMeter - 3f, gen.endMineObject.transform.localPosition.y, 3);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+}
