@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static class Scenes
@@ -34,8 +35,69 @@ public static class Scenes
 		},
 	};
 
+	// The rest of the game scene's file, for what the filled references can't hold: which references are
+	// prefabs (assets that never wake), the parts an object keeps beside it or under it, and set values.
+	static readonly string[] PrefabFields = { "Checker_WorldPosition", "explosionParticles", "blueExplosionParticles", "yellowExplosionParticles" };
+	static readonly Dictionary<string, Type[]> Beside = new Dictionary<string, Type[]>
+	{
+		{ "UISpriteOnOff", new[] { typeof(UISprite) } },
+		{ "CircleShadow", new[] { typeof(MeshFilter) } },
+	};
+
+	static void Build(string scene, GameObject[] roots)
+	{
+		if (scene != Names[2])
+		{
+			return;
+		}
+		Component[] all = roots.SelectMany(r => r.GetComponentsInChildren(typeof(Component), true)).ToArray();
+		foreach (Component c in all)
+		{
+			Type[] beside;
+			if (Beside.TryGetValue(c.GetType().Name, out beside))
+			{
+				foreach (Type t in beside.Where(t => c.GetComponent(t) == null))
+				{
+					c.gameObject.AddComponent(t);
+				}
+			}
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				Component value = f.GetValue(c) as Component;
+				if (value == null || value == c)
+				{
+					continue;
+				}
+				if (f.Name == "_HideActionPrefab" || f.Name == "_ShowUpActionPrefab")
+				{
+					// no show or hide animation: a screen appears at once
+					f.SetValue(c, null);
+					value.gameObject.SetActive(false);
+				}
+				else if (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || PrefabFields.Contains(f.Name))
+				{
+					if (value.name == f.Name && value.transform.parent == c.transform)
+					{
+						value.gameObject.SetActive(false);
+					}
+					else
+					{
+						// the filling shared a scene object: the prefab is a copy of it that never wakes
+						value.gameObject.SetActive(false);
+						Component copy = UnityEngine.Object.Instantiate(value);
+						value.gameObject.SetActive(true);
+						copy.name = f.Name;
+						copy.transform.parent = c.transform;
+						f.SetValue(c, copy);
+					}
+				}
+			}
+		}
+	}
+
 	public static void Register()
 	{
+		EngineHost.SceneBuilt = Build;
 		for (int i = 0; i < Names.Length; i++)
 		{
 			EngineHost.AddScene(Names[i], Roots[i].Select(n => typeof(Starter).Assembly.GetType(n)).Where(t => t != null).ToArray());

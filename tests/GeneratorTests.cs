@@ -7,12 +7,12 @@ using Xunit;
 public class GeneratorTests : EngineTest
 {
 	// Points a singleton at an object the test built (as a scene loader would find it).
-	class Slot<T> : FunSingleton<T> where T : FunSingleton<T>
+	internal class Slot<T> : FunSingleton<T> where T : FunSingleton<T>
 	{
 		public static void Set(T t) { m_Instance = t; }
 	}
 
-	static T Make<T>(string name, bool active = true, Transform parent = null) where T : Component
+	internal static T Make<T>(string name, bool active = true, Transform parent = null) where T : Component
 	{
 		GameObject go = new GameObject(name);
 		if (!active)

@@ -38,6 +38,10 @@ namespace UnityEngine
             Input.s_queue.Enqueue(new KeyValuePair<Vector2, bool>(to, false));
         }
         public static void SetSeed(int seed) { Random.Reset(seed); }
+        // the rest of a scene file, set by the start: called with a scene's filled roots before any of them wakes
+        public static Action<string, GameObject[]> SceneBuilt;
+        // fills a component's null references as scene loading does (for a part the start adds to a scene)
+        public static void Fill(Component c) { Runtime.FillFields(c, Scenes.s_instances, c.transform, 0); }
     }
 
     internal static partial class Scenes
@@ -45,6 +49,7 @@ namespace UnityEngine
         internal static readonly List<KeyValuePair<string, Type[]>> s_scenes = new List<KeyValuePair<string, Type[]>>();
         internal static int s_pending = -1, s_loaded = -1;
         internal static AsyncOperation s_pendingOp;
+        internal static Dictionary<Type, Component> s_instances = new Dictionary<Type, Component>();
         internal static AsyncOperation Request(int index)
         {
             if (index < 0 || index >= s_scenes.Count) { Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings."); return new AsyncOperation { m_done = true }; }
@@ -63,7 +68,7 @@ namespace UnityEngine
             s_pending = -1; s_pendingOp = null;
             foreach (var g in Runtime.GameObjects.Where(x => x.transform.m_parent == null && !x.m_dontDestroy).ToArray()) Runtime.DestroyNow(g);
             s_loaded = index;
-            var instances = new Dictionary<Type, Component>();
+            var instances = s_instances = new Dictionary<Type, Component>();
             var roots = new List<GameObject>();
             Runtime.s_suspend++;
             try
@@ -76,6 +81,7 @@ namespace UnityEngine
                     foreach (var x in g.m_components) instances[x.GetType()] = x;
                 }
                 foreach (var g in roots) foreach (var c in g.m_components.ToArray()) Runtime.FillFields(c, instances, g.transform, 0);
+                if (EngineHost.SceneBuilt != null) EngineHost.SceneBuilt(s_scenes[index].Key, roots.ToArray());
             }
             finally { Runtime.s_suspend--; }
             Runtime.ActivateScene(roots);
