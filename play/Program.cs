@@ -28,7 +28,7 @@ public static class Scenes
 			"MissionManager", "ScoreManager", "EndGameProgressManager", "ClanManager", "SpecialOfferManager", "spinnMachine",
 			"NGUIManager", "MinesInstanceManager", "ObjectPoolsManager", "SizeManagerForGeneratig", "GemSetManager",
 			"ExplanantionMarks", "TreasureChestManager", "TrophyManager", "LeaderboardControler", "ChartboostManager",
-			"_FlurryManager", "EgameStart",
+			"_FlurryManager", "EgameStart", "ParticlesPlayer",
 			"GuiManager", "ScreenGuiContainer", "ShopControler", "ClanNameInserter", "DialogBG", "DialogGui", "BigDialog",
 			"AchievmentDialog", "ClanMissionResultDialog", "FullInventoryDialog", "InputDialog", "ShopPackPopupper",
 			"Miner", "GameController",
@@ -37,11 +37,12 @@ public static class Scenes
 
 	// The rest of the game scene's file, for what the filled references can't hold: which references are
 	// prefabs (assets that never wake), the parts an object keeps beside it or under it, and set values.
-	static readonly string[] PrefabFields = { "Checker_WorldPosition", "explosionParticles", "blueExplosionParticles", "yellowExplosionParticles" };
+	static readonly string[] PrefabFields = { "packContentLine", "Checker_WorldPosition", "ingameSoundObject", "itemParticles", "bigItemParticles", "explosionParticles", "blueExplosionParticles", "yellowExplosionParticles" };
 	static readonly Dictionary<string, Type[]> Beside = new Dictionary<string, Type[]>
 	{
 		{ "UISpriteOnOff", new[] { typeof(UISprite) } },
 		{ "CircleShadow", new[] { typeof(MeshFilter) } },
+		{ "ItemToFoundInChest", new[] { typeof(GuiArea) } },
 	};
 
 	static void Build(string scene, GameObject[] roots)
@@ -50,49 +51,239 @@ public static class Scenes
 		{
 			return;
 		}
-		Component[] all = roots.SelectMany(r => r.GetComponentsInChildren(typeof(Component), true)).ToArray();
-		foreach (Component c in all)
+		// parts added here can hold prefabs and parts of their own: a few rounds until nothing is new
+		HashSet<Component> done = new HashSet<Component>();
+		templates.Clear();
+		for (int round = 0; round < 8; round++)
 		{
-			Type[] beside;
-			if (Beside.TryGetValue(c.GetType().Name, out beside))
+			Component[] all = roots.SelectMany(r => r.GetComponentsInChildren(typeof(Component), true)).ToArray();
+			Component[] fresh = all.Where(done.Add).ToArray();
+			if (fresh.Length == 0)
 			{
-				foreach (Type t in beside.Where(t => c.GetComponent(t) == null))
-				{
-					c.gameObject.AddComponent(t);
-				}
+				break;
 			}
-			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			foreach (Component c in fresh)
 			{
-				Component value = f.GetValue(c) as Component;
-				if (value == null || value == c)
-				{
-					continue;
-				}
-				if (f.Name == "_HideActionPrefab" || f.Name == "_ShowUpActionPrefab")
-				{
-					// no show or hide animation: a screen appears at once
-					f.SetValue(c, null);
-					value.gameObject.SetActive(false);
-				}
-				else if (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || PrefabFields.Contains(f.Name))
-				{
-					if (value.name == f.Name && value.transform.parent == c.transform)
-					{
-						value.gameObject.SetActive(false);
-					}
-					else
-					{
-						// the filling shared a scene object: the prefab is a copy of it that never wakes
-						value.gameObject.SetActive(false);
-						Component copy = UnityEngine.Object.Instantiate(value);
-						value.gameObject.SetActive(true);
-						copy.name = f.Name;
-						copy.transform.parent = c.transform;
-						f.SetValue(c, copy);
-					}
-				}
+				Prefabs(c);
+			}
+			foreach (Component c in all)
+			{
+				Unshare(c, all);
+			}
+			Set(all);
+		}
+	}
+
+	static void Prefabs(Component c)
+	{
+		Type[] beside;
+		if (Beside.TryGetValue(c.GetType().Name, out beside))
+		{
+			foreach (Type t in beside.Where(t => c.GetComponent(t) == null))
+			{
+				c.gameObject.AddComponent(t);
 			}
 		}
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			Component value = f.GetValue(c) as Component;
+			if (value == c)
+			{
+				// the filling gave a base-typed reference its own holder: the shown screen, the prefab an instance
+				// came from and a default start empty, a sub-screen is a part of its own
+				value = f.Name == "CurrentDisplayedInstance" || f.Name == "Prefab" || f.Name == "DefaultGui" || f.FieldType.IsAbstract ? null : Part(f.FieldType, c, f.Name);
+				f.SetValue(c, value);
+			}
+			if (value == null)
+			{
+				continue;
+			}
+			if (f.Name == "_HideActionPrefab" || f.Name == "_ShowUpActionPrefab")
+			{
+				// no show or hide animation: a screen appears at once
+				f.SetValue(c, null);
+				value.gameObject.SetActive(false);
+			}
+			else if (IsPrefab(f))
+			{
+				if (value.name != f.Name || value.transform.parent != c.transform)
+				{
+					// the filling shared a scene object: the prefab is an object of its own
+					value = f.FieldType.IsAbstract ? UnityEngine.Object.Instantiate(value) : Part(f.FieldType, c, f.Name);
+					value.name = f.Name;
+					value.transform.parent = c.transform;
+					f.SetValue(c, value);
+				}
+				value.gameObject.SetActive(false);
+				templates.Add(value.gameObject);
+			}
+		}
+	}
+
+	static readonly HashSet<GameObject> templates = new HashSet<GameObject>();
+
+	static bool IsPrefab(FieldInfo f)
+	{
+		return f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || PrefabFields.Contains(f.Name);
+	}
+
+	static GameObject TemplateOf(Transform t)
+	{
+		for (; t != null && !templates.Contains(t.gameObject); t = t.parent)
+		{
+		}
+		return t == null ? null : t.gameObject;
+	}
+
+	// a scene object never sits inside a prefab: a reference the filling shared with a prefab's part gets its own part
+	static void Unshare(Component c, Component[] all)
+	{
+		GameObject own = TemplateOf(c.transform);
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && !IsPrefab(f)))
+		{
+			Component value = f.GetValue(c) as Component;
+			GameObject template = value == null ? null : TemplateOf(value.transform);
+			if (template != null && template != own)
+			{
+				// the holder's own parent of that type, else one in the scene, else a part of its own
+				Component parent = c.GetComponentsInParent(f.FieldType, true).FirstOrDefault(p => p != c && TemplateOf(p.transform) == own);
+				f.SetValue(c, parent ?? all.FirstOrDefault(a => f.FieldType.IsInstanceOfType(a) && TemplateOf(a.transform) == null) ?? Part(f.FieldType, c, f.Name));
+			}
+		}
+	}
+
+	// The set values and parts of particular objects.
+	static void Set(Component[] all)
+	{
+		foreach (ResourcesManager r in all.OfType<ResourcesManager>())
+		{
+			// the sprite shown for an item whose own sprite the atlas lacks, per equipment category
+			r.defaultEquipmentSprite = Enum.GetNames(typeof(EquipmentInventory.CATEGORIES)).Select(n => n.ToLower()).ToArray();
+		}
+		foreach (OnlineFeatures o in all.OfType<OnlineFeatures>())
+		{
+			// the platform's game service (its sign-in answers not signed in)
+			o.allowSocialPlatform = true;
+		}
+		foreach (HandTapper h in all.OfType<HandTapper>())
+		{
+			// the hand's place when it taps at a global point: the panel that holds it
+			h.baseparent = h.transform.parent;
+		}
+		foreach (ShopControler s in all.OfType<ShopControler>().Where(s => s.tabs.Tabs.Length == 0))
+		{
+			// the shop's own switcher with a screen and a tab per shop type
+			if (s.switcher.transform.parent != s.transform)
+			{
+				s.switcher = Part<SwitchingGuiContainer>(s, "switcher");
+			}
+			string[] types = Enum.GetNames(typeof(ShopControler.ShopType));
+			s.switcher.AllSwitchingGuis = types.Select(n => (Gui)Part<ShopScreen>(s.switcher, n)).ToList();
+			s.tabs.Switcher = s.switcher;
+			s.tabs.Tabs = types.Select((n, i) => Part<Tab>(s.tabs, n + "Tab")).ToArray();
+			for (int i = 0; i < types.Length; i++)
+			{
+				s.tabs.Tabs[i].AssociatedScreen = s.switcher.AllSwitchingGuis[i];
+			}
+		}
+		foreach (Generator g in all.OfType<Generator>().Where(g => g.Prefabs.Count == 0 && TemplateOf(g.transform) == null))
+		{
+			// a prefab per kind of generated object, named after it as the mine shapes name them
+			foreach (Type t in typeof(Generator).Assembly.GetTypes().Where(t => typeof(GeneratedObject).IsAssignableFrom(t) && !t.IsAbstract))
+			{
+				Component prefab = Part(t, g, t.Name);
+				prefab.gameObject.SetActive(false);
+				templates.Add(prefab.gameObject);
+				g.Prefabs.Add((GeneratedObject)prefab);
+			}
+		}
+		foreach (CameraFollow f in all.OfType<CameraFollow>().Where(f => f.GetComponent<Camera>() == null))
+		{
+			// the camera that follows the miner is the main one
+			f.gameObject.AddComponent<Camera>();
+			f.gameObject.tag = "MainCamera";
+		}
+		foreach (NearMissChecker n in all.OfType<NearMissChecker>().Where(n => n.glowIds.Length == 0))
+		{
+			// a glow (sprite and place) per mine world, two each
+			int worlds = 2 * Enum.GetValues(typeof(DataForMine.MineBG)).Length;
+			n.glowIds = new int[worlds];
+			n.glowPos = new Vector3[worlds];
+		}
+		foreach (StatsScreen st in all.OfType<StatsScreen>().Where(st => st.statLines.Length == 0))
+		{
+			// the score lines: treasures, items and two more
+			st.statLines = Parts<StatsLinePreparer>(st, "statLine", 4);
+		}
+		foreach (MagicBarDislpayer b in all.OfType<MagicBarDislpayer>().Where(b => b.bottle.Find("bg") == null))
+		{
+			Part<UISprite>(b.bottle, "bg");
+			Part<UISprite>(b.bottle, "over");
+		}
+		foreach (DialogGui d in all.OfType<DialogGui>().Where(d => d.texts.Length == 0))
+		{
+			// the dialog's labels, icons, lines and holders, as many as its layouts use
+			d.texts = Parts<UILabel>(d, "text", 7);
+			d.sprites = Parts<UISprite>(d, "sprite", 6);
+			d.lines = Parts<UISprite>(d, "line", 4);
+			d.holders = Parts<UISprite>(d, "holder", 5);
+		}
+		foreach (MinemapSetter m in all.OfType<MinemapSetter>().Where(m => m.stars[0] == null))
+		{
+			m.stars[0] = Part<UISprite>(m, "star").transform;
+			Add<TweenScale>(m.stars[0].gameObject);
+		}
+		foreach (MegaquestProgressBar b in all.OfType<MegaquestProgressBar>().Where(b => b.transform.childCount == 0))
+		{
+			Part<UISprite>(b, "progress");
+		}
+		foreach (StatsAnimController a in all.OfType<StatsAnimController>().Where(a => a.progressTarget.GetComponent<ColorBlick>() == null))
+		{
+			Add<ColorBlick>(a.progressTarget.gameObject);
+		}
+		foreach (RecipeFilter f in all.OfType<RecipeFilter>().Where(f => !(f.pooledTable.contentHandler is filteredGuicontentHandler)))
+		{
+			f.pooledTable.contentHandler = Part<GuiContentHandlerMarketItems>(f.pooledTable, "content");
+		}
+		foreach (EndScreen e in all.OfType<EndScreen>())
+		{
+			List<Gui> map = e.MainScreenSwitchableContainer.GuiSubscreen_MineMap.StaticSubGuis;
+			if (map.Count == 0)
+			{
+				map.Add(all.OfType<MinemapSetter>().FirstOrDefault() ?? Part<MinemapSetter>(e.MainScreenSwitchableContainer.GuiSubscreen_MineMap, "map"));
+			}
+			List<Gui> inventory = e.MainScreenSwitchableContainer.GuiSubscreen_Inventory.StaticSubGuis;
+			if (inventory.Count == 0)
+			{
+				inventory.Add(all.OfType<EquipmentSwitchingContainer>().FirstOrDefault() ?? Part<EquipmentSwitchingContainer>(e, "equipment"));
+			}
+		}
+	}
+
+	static T Part<T>(Component holder, string name) where T : Component
+	{
+		return (T)Part(typeof(T), holder, name);
+	}
+
+	static T[] Parts<T>(Component holder, string name, int count) where T : Component
+	{
+		return Enumerable.Range(0, count).Select(i => Part<T>(holder, name + i)).ToArray();
+	}
+
+	static Component Part(Type type, Component holder, string name)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.parent = holder.transform;
+		Component part = g.AddComponent(type);
+		EngineHost.Fill(part);
+		return part;
+	}
+
+	static T Add<T>(GameObject g) where T : Component
+	{
+		T part = g.AddComponent<T>();
+		EngineHost.Fill(part);
+		return part;
 	}
 
 	public static void Register()
@@ -104,7 +295,8 @@ public static class Scenes
 		}
 	}
 
-	// Resets the engine, loads scene 0 and runs frames until the game scene is open.
+	// Resets the engine, loads scene 0 and runs frames until the game scene is open, then a second's worth
+	// more so that its first screen is up.
 	public static void Start(string dataPath, Action<string> log)
 	{
 		EngineHost.Reset();
@@ -121,6 +313,7 @@ public static class Scenes
 				log("scene " + EngineHost.LoadedLevel + ": " + scene);
 			}
 		}
+		EngineHost.Run(50);
 	}
 
 	public static GameObject FindActive(string name)

@@ -574,10 +574,10 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		foreach (object o in items)
 		{
 			Dictionary<string, object> entry = o as Dictionary<string, object>;
-			if (entry == null || !entry.ContainsKey("id"))
+			if (entry == null || !entry.ContainsKey("Id"))
 				continue;
-			string id = Convert.ToString(entry["id"]);
-			bool sold = entry.ContainsKey("sold") && Convert.ToBoolean(entry["sold"]);
+			string id = Convert.ToString(entry["Id"]);
+			bool sold = entry.ContainsKey("sold") && Convert.ToString(entry["sold"]) == "1";
 			foreach (EquipmentItemData item in GetAllItems())
 			{
 				if (item.guId != id || item.onMarket != EquipmentItemData.MarketState.OnMarket)

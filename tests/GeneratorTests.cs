@@ -3,8 +3,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 7 / job 5: the mine generator places the rows of a mine from its DataForMine.
-public class GeneratorTests : EngineTest
+// A dig built as the game scene would hold it (the scene doesn't hold the miner and the generator yet):
+// the managers the generated objects reach, the miner with its drill, the generator and its prefabs.
+public abstract class DigTest : EngineTest
 {
 	// Points a singleton at an object the test built (as a scene loader would find it).
 	internal class Slot<T> : FunSingleton<T> where T : FunSingleton<T>
@@ -27,9 +28,10 @@ public class GeneratorTests : EngineTest
 		return Make<T>(name, false);
 	}
 
-	GeneratorController controller;
-	GeneratorWithCustomConfigs gen;
-	Transform dig;
+	protected GeneratorController controller;
+	protected GeneratorWithCustomConfigs gen;
+	protected Transform dig;
+	protected Collider drill;
 
 	void BuildDig()
 	{
@@ -42,6 +44,18 @@ public class GeneratorTests : EngineTest
 		dig = new GameObject("dig").transform;
 		Miner miner = Make<Miner>("miner", false, dig);
 		Slot<Miner>.Set(miner);
+		LabelScript label = miner.labelScriptPrefab = Make<LabelScript>("label", false);
+		label.gameObject.AddComponent<tk2dTextMesh>();
+		label.curve = label.alphaShowUp = label.moveXCurve = label.moveYCurve = label.shakeCurve = new AnimationCurve();
+		label.blickColor = new[] { Color.white };
+		miner.followMinerY = dig;
+		miner.hitFlash = miner.nearMissFlash = new GameObject("flash");
+		miner.mouth = Make<MinerMouthInGame>("mouth");
+		miner.mouth.mouthSprite = miner.mouth.clonemouthSprite = Make<tk2dSprite>("mouthSprite");
+		Slot<SizeManagerForGeneratig>.Set(Make<SizeManagerForGeneratig>("size", false));
+		drill = Make<BoxCollider>("MinerDrill");
+		drill.tag = "Miner";
+		drill.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 		miner.gridGenerator = controller = Make<GeneratorController>("grid");
 		Make<InventoryOfItems>("items");
 		ResourcesManager res = Make<ResourcesManager>("resources", false);
@@ -53,7 +67,11 @@ public class GeneratorTests : EngineTest
 		Make<MineManager>("mineManager");
 		Make<EquipmentInventory>("equipment");
 		Make<ScoreManager>("score");
-		Make<GemSetManager>("gems");
+		Make<TutorialProgressManager>("tutorial").enabled = false;
+		Make<AttributeManager>("attributes");
+		Make<EnergyManagerWithBatteries>("energy");
+		GemSetManager gems = Make<GemSetManager>("gems", false);
+		Slot<GemSetManager>.Set(gems);
 		Make<Camera>("camera").tag = "MainCamera";
 		ParticlesPlayer particles = Make<ParticlesPlayer>("particles");
 		particles.itemParticles = particles.bigItemParticles = Make<PoolableParticleLoop>("shine", false);
@@ -64,7 +82,13 @@ public class GeneratorTests : EngineTest
 		net.TakenCols = controller.MaxColGenerated - controller.MinColGenerated;
 		net.partPrefab = Make<PoolableObject>("netPart", false);
 		net.boxCollider = net.gameObject.AddComponent<BoxCollider>();
-		gen.Prefabs.AddRange(new GeneratedObject[] { Prefab<Coin>("Coin"), Prefab<Diamond>("Diamond"), Prefab<Enemy>("Enemy"), net });
+		net.tag = "spiderNet";
+		Enemy enemy = Prefab<Enemy>("Enemy");
+		enemy.tag = "spider";
+		enemy.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		Coin coin = Prefab<Coin>("Coin");
+		coin.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		gen.Prefabs.AddRange(new GeneratedObject[] { coin, Prefab<Diamond>("Diamond"), enemy, net });
 		gen.Prefabs.Add(Prefab<EmptyManaVial>("EmptyManaVial"));
 		gen.insteadNonGeneratedPrefab = Prefab<Coin>("EndCoin");
 		gen.ShapeObjectGetterPrefab = Make<ShapeObjectGetter>("shapeGetter", false);
@@ -75,29 +99,34 @@ public class GeneratorTests : EngineTest
 		gen.pool.ingredients.prefabToGenerate = Prefab<IngredientObject>("Ingredient");
 		gen.pool.ingredients.stonePrefab = Prefab<SubstituedEnemy>("Stone");
 		gen.pool.MagicFlask = Make<SingleObjectGetter>("flask");
-		gen.pool.MagicFlask.prefabToGenerate = Prefab<Gem>("Gem");
-		gen.itemIngredientPool = Make<ProbabilityPool>("items");
+		gen.pool.MagicFlask.prefabToGenerate = gems.gemPrefab = Prefab<Gem>("Gem");
+		gems.gemPrefab.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		gen.itemIngredientPool = Make<ProbabilityPool>("itemPool");
 		gen.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = gen.pool.MagicFlask });
 		gen.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = gen.pool.ingredients });
 	}
 
-	List<GeneratedObject> Placed()
+	protected List<GeneratedObject> Placed()
 	{
 		return dig.GetComponentsInChildren<GeneratedObject>().Where(o => o.gameObject.activeSelf).ToList();
 	}
 
-	void StartDig()
+	protected void StartDig()
 	{
 		BuildDig();
 		EngineHost.SetSeed(7);
 		EngineHost.Step();
 		MineManager.Instance.forceSetSelectedMine(MineManager.Instance.getMineDataByNum(1));
 		gen.mineData = MineManager.Instance.selectedMineData;
-		gen.OnMineSelected();
-		gen.OnPrepareStart(false);
-		controller.OnPregenerate();
+		ToolsGameObject.BroadcastAll("OnMineSelected");
+		ToolsGameObject.BroadcastAll("OnPrepareStart", false);
+		ToolsGameObject.BroadcastAll("OnPregenerate");
 	}
+}
 
+// Issue 7 / job 5: the mine generator places the rows of a mine from its DataForMine.
+public class GeneratorTests : DigTest
+{
 	// Every placed object sits on its own cells inside the grid, at the mapper's position, and is one the mine names.
 	void CheckPlaced(int fromRow, int toRow, params string[] extra)
 	{
@@ -117,6 +146,8 @@ public class GeneratorTests : EngineTest
 		}
 	}
 
+	// Issue 7's check: the rows ahead of the miner hold the mine's shapes and items (a shape of three
+	// started on the last row runs two rows on), and clearing the game removes them all.
 	[Fact]
 	public void GeneratesTheRowsOfAMineFromItsDataAndClearsThem()
 	{

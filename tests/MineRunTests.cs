@@ -1,15 +1,12 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 4-6: paying for boosters, steering the miner by swipes, and levelling up from the run's experience.
-public class MineRunTests : EngineTest
+// Jobs 4-6: paying for boosters; in the dig, swipes, enemy hits, near misses, magic flasks and the score;
+// levelling up from the run's experience.
+public class MineRunTests : DigTest
 {
-	static T Make<T>(string name, bool active = true) where T : Component
-	{
-		return GeneratorTests.Make<T>(name, active);
-	}
-
 	// Job 4: a booster uses its free use first, then crystals; closing the screen gives back what was
 	// paid, and once the dig starts the payment stays spent.
 	[Fact]
@@ -96,5 +93,128 @@ public class MineRunTests : EngineTest
 		Assert.Equal(10, levels.experiences);
 		Assert.True(AttributeManager.Instance.LevelUpRewardToAdd);
 		Assert.False(levels.levelCompleted());
+	}
+
+	// Job 5: running into an enemy the generator placed costs the miner the enemy's damage in game
+	// energy, once, and frees its cell; in the tutorial dig the miner takes no damage.
+	[Fact]
+	public void EnemyHitCostsGameEnergyOnceAndFreesItsCellButNotInTheTutorialDig()
+	{
+		StartDig();
+		AttributeManager.Instance.digHealth = 50;
+		EnergyManagerWithBatteries energy = EnergyManagerWithBatteries.Instance;
+		Enemy[] enemies = Placed().OfType<Enemy>().Where(e => !(e is SpiderNetEnemy)).ToArray();
+
+		energy.startGame(false);
+		PassDown(enemies[0], 0f);
+		Assert.Equal(50f, energy.GameEnergy);
+		Assert.False(enemies[0].gameObject.activeSelf);
+
+		energy.tutorialImortality = false;
+		PassDown(enemies[1], 0f);
+		Assert.Equal(50f - enemies[1].EnergyDecrease, energy.GameEnergy);
+		Assert.DoesNotContain(enemies[1], Placed());
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	// Jobs 5-6: what the miner takes scores; at the end of the dig the score is multiplied by
+	// the mine's multiplier, kept as the mine's best and given to the level as experience.
+	[Fact]
+	public void RunScoreIsMultipliedAtTheEndKeptAsTheMinesBestAndGivenAsExperience()
+	{
+		StartDig();
+		Make<OnlineFeatures>("online");
+		Make<LevelManager>("levels");
+		Make<DepthController>("depth");
+		Make<ClanManager>("clans");
+		Make<TrophyManager>("trophies");
+		ScoreManager score = ScoreManager.Instance;
+		int mult = MineManager.Instance.getActualMineMultiplier;
+		Assert.True(mult > 1);
+		Coin[] coins = Placed().OfType<Coin>().Take(2).ToArray();
+		int taken = coins.Sum(c => c.takenScore) * mult;
+		Assert.True(taken > 0);
+		foreach (Coin c in coins)
+			PassDown(c, 0f);
+		Assert.Equal(taken, score.digScore);
+
+		ToolsGameObject.BroadcastAll("OnGameEnd");
+		Assert.Equal(taken, score.digScore);
+		Assert.Equal(taken, score.aMine.highScore);
+		Assert.Equal(taken, LevelManager.Instance.experiences);
+	}
+
+	// Job 5: each magic flask the miner takes fills one flask of the bar and adds a mana potion to the
+	// dig's bag; the last one needed starts the magic, and flasks taken or generated after it do not count.
+	[Fact]
+	public void MagicFlasksFillTheBarAndTheLastNeededStartsTheMagic()
+	{
+		StartDig();
+		SpecialInvetory wallet = Make<SpecialInvetory>("wallet");
+		GemSetManager gems = GemSetManager.Instance;
+		Transform bottle = new GameObject("bottle").transform;
+		Make<UISprite>("bg", true, bottle);
+		Make<UISprite>("over", true, bottle);
+		gems.magicDisplayer = Make<MagicBarDislpayer>("magicBar");
+		gems.magicDisplayer.bottle = bottle;
+		gems.GemsToCollect = 3;
+		gems.magicDisplayer.gamePreset(3);
+		int magic = 0;
+		gems.GemsCollected += () => magic++;
+		Gem[] flasks = Placed().OfType<Gem>().ToArray();
+
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal(0, magic);
+			PassDown(flasks[i], 0f);
+		}
+		PassDown(flasks[3], 0f);
+		Assert.Equal(1, magic);
+		Assert.Equal(3, gems.CollectedGems);
+		Assert.Equal(4, wallet.GetAmountInSessionBag("ManaPotion"));
+
+		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(12), 0f);
+		EngineHost.Step();
+		Gem[] later = dig.GetComponentsInChildren<Gem>(true).Where(g => g.StateInPool == PoolableObject.STATE_IN_POOL.USED && g.mappedPositions[0].row > 12).ToArray();
+		Assert.NotEmpty(later);
+		Assert.All(later, g => Assert.False(g.gameObject.activeSelf));
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	// Job 5: passing close by an enemy without touching it is a near miss that scores; running into
+	// it is none.
+	[Fact]
+	public void PassingBesideAnEnemyIsANearMissButHittingItIsNot()
+	{
+		StartDig();
+		Enemy[] enemies = Placed().OfType<Enemy>().Where(e => !(e is SpiderNetEnemy)).Take(2).ToArray();
+		foreach (Enemy e in enemies)
+		{
+			NearMissChecker near = Make<NearMissChecker>("nearMiss", false, e.transform);
+			near.baseEnemy = e;
+			near.transform.localPosition = Vector3.zero;
+			near.particles = new ParticleSystem[0];
+			BoxCollider box = near.gameObject.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(3f * controller.positionMapper.ColDistance, 1f, 1f);
+			near.gameObject.SetActive(true);
+		}
+		PassDown(enemies[0], controller.positionMapper.ColDistance);
+		Assert.Equal(1, ScoreManager.Instance.nearMisses);
+		PassDown(enemies[1], 0f);
+		Assert.Equal(1, ScoreManager.Instance.nearMisses);
+		Assert.False(enemies[1].gameObject.activeSelf);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	// Moves the miner's drill down past the object, dx to its side.
+	void PassDown(GeneratedObject e, float dx)
+	{
+		Vector3 at = e.transform.position;
+		for (float y = 4f; y > -4.5f; y -= 1f)
+		{
+			drill.transform.position = at + new Vector3(dx, y, 0f);
+			EngineHost.Step();
+		}
 	}
 }

@@ -398,7 +398,14 @@ namespace UnityEngine
             if (depth > 8) return;
             foreach (var f in SerializedFields(target.GetType()))
             {
-                if (IsEngineType(f.DeclaringType) || f.GetValue(target) != null) continue;
+                if (IsEngineType(f.DeclaringType)) continue;
+                var cur = f.GetValue(target);
+                if (cur != null)
+                {
+                    // a plain serializable value made by a field initializer: its own references are filled too
+                    if (!(cur is Object) && IsPlainSerializable(cur.GetType())) FillFields(cur, instances, owner, depth + 1);
+                    continue;
+                }
                 var ft = f.FieldType;
                 object v = null;
                 if (ft == typeof(string)) v = "";

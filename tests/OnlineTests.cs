@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Starts the server stand-in (built first if need be) on a free port when GAME_SERVER_URL isn't set (CI sets
+// it), before OnlineFeatures reads the address. A shell stops it when the test process ends and closes its input.
+static class GameServer
+{
+	static Process s_server; // kept: its input closes when it is collected
+
+	[ModuleInitializer]
+	internal static void Init()
+	{
+		if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") != null) return;
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		string port = ((IPEndPoint)l.LocalEndpoint).Port.ToString();
+		l.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
+		string root = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
+		string project = Path.Combine(root, "stubs", "Server"), bin = Path.Combine(project, "bin");
+		if (!Directory.Exists(bin)) Process.Start("dotnet", new[] { "build", project, "-v", "q" }).WaitForExit();
+		string dll = Directory.GetFiles(bin, "Server.dll", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTimeUtc).Last();
+		ProcessStartInfo psi = new ProcessStartInfo("sh") { RedirectStandardInput = true, RedirectStandardOutput = true };
+		foreach (string a in new[] { "-c", "dotnet \"$0\" $1 & read x; kill $!", dll, port }) psi.ArgumentList.Add(a);
+		s_server = Process.Start(psi);
+		string line;
+		while ((line = s_server.StandardOutput.ReadLine()) != null && !line.Contains("listening")) { }
+	}
+}
+
+// Jobs 9, 14 and 15: the market, clans and scores through the game's own classes against the server stand-in.
+// Each player is a game with its own save folder; the server keeps what they sent.
+public class OnlineTests : EngineTest
+{
+	// The sign-in stand-ins say not signed in: a player signed in to Game Center, with friends, exists in the tests alone.
+	class SignedIn : SocialPlatformGamecenter
+	{
+		public SignedIn(IEnumerable<SocialPlatformPlayer> players) : base(OnlineFeatures.Instance) { friends.AddRange(players); }
+		public override bool IsOnline() { return true; }
+	}
+
+	// The last player leaves (the game saves as on pause) and WHO opens the game and signs in; the game asks the server for an id.
+	void Play(string who, params string[] friends)
+	{
+		if (EngineHost.LoadedLevelName == Scenes.Names[2]) InGameSerializedObject.SaveObjects(true);
+		string path = Path.Combine(DataPath, who);
+		Directory.CreateDirectory(path);
+		Scenes.Start(path, _ => { });
+		OnlineFeatures online = OnlineFeatures.Instance;
+		online.socialPlatform = new SignedIn(friends.Select(f => new SocialPlatformPlayer(f, f + DataPath)));
+		// A new player's game took on the id that the last game kept in memory (GameSaver's check object).
+		if (online.dataObject.myIds.Count == 0) online.dataObject.isSet = false;
+		online.setSocialId(OnlineFeatures.SocialNetworks.gamecenter, who + DataPath);
+		Until(() => online.dataObject.isSet);
+	}
+
+	// Runs frames until the server's reply has been handled (at most 10 s).
+	static void Until(Func<bool> done)
+	{
+		for (Stopwatch w = Stopwatch.StartNew(); w.ElapsedMilliseconds < 10000 && !done();)
+		{
+			EngineHost.Step();
+			Thread.Sleep(5);
+		}
+		Assert.True(done());
+	}
+
+	// A run that scores COINS; its end sends the scores.
+	static int Run(int coins)
+	{
+		ScoreManager.Instance.OnPrepareStart(false);
+		ScoreManager.Instance.addScore(coins, ScoreManager.scoreType.coins);
+		ScoreManager.Instance.SendMessage("OnGameEnd", null);
+		Assert.True(ScoreManager.Instance.getHighLdbScore > 0);
+		return ScoreManager.Instance.getHighLdbScore;
+	}
+
+	string Unique(string prefix) { return prefix + DataPath.Substring(DataPath.Length - 8); }
+
+	[Fact]
+	public void ClanIsCreatedFoundJoinedAndLeft()
+	{
+		string name = Unique("c");
+		Play("anna");
+		long founder = OnlineFeatures.Instance.dataObject.myId;
+		Assert.True(ClanManager.Instance.tryCreateClan(name, "Anna"));
+		Until(() => ClanManager.Instance.inClan);
+
+		Play("bob");
+		ClanManager clans = ClanManager.Instance;
+		clans.trySearchClans(name);
+		Until(() => clans.clanInfoList.Count == 1);
+		Assert.Equal(1, clans.clanInfoList[0].memberCount);
+		Assert.True(clans.tryJoinClan(new Tuple<long, string>(clans.clanInfoList[0].clanId, "Bob")));
+		Until(() => clans.inClan);
+		Assert.True(clans.tryGetClanDetails());
+		Until(() => clans.savedData.members.Count == 1);
+		Assert.Equal(founder, clans.savedData.founder);
+		Assert.Equal("Anna", clans.savedData.members[0]._name);
+
+		clans.leaveClan();
+		Until(() => !clans.inClan);
+		clans.clanInfoList.Clear();
+		clans.trySearchClans(name);
+		Until(() => clans.clanInfoList.Count == 1);
+		Assert.Equal(1, clans.clanInfoList[0].memberCount);
+	}
+
+	// A name too long is refused before sending, a taken name by the server; only the first clan pays its crystals.
+	[Fact]
+	public void ClanNamesAreCheckedAndFirstClanRewardIsPaidOnce()
+	{
+		string name = Unique("n");
+		Play("anna");
+		Assert.True(ClanManager.Instance.tryCreateClan(name, "Anna"));
+		Until(() => ClanManager.Instance.inClan);
+
+		Play("bob");
+		ClanManager clans = ClanManager.Instance;
+		Assert.False(clans.tryCreateClan("a clan name too long", "Bob"));
+		Assert.True(clans.tryCreateClan(name.ToUpperInvariant(), "Bob"));
+		Until(() => DialogGui.Instance.IsShowed);
+		Assert.False(clans.inClan);
+		Assert.Equal(0, SpecialInvetory.Instance.DiamondsCount);
+
+		Assert.True(clans.tryCreateClan(name + "b", "Bob"));
+		Until(() => clans.inClan);
+		Assert.Equal(ClanManager.firstClanReward, SpecialInvetory.Instance.DiamondsCount);
+		clans.leaveClan();
+		Until(() => !clans.inClan);
+		Assert.True(clans.tryCreateClan(name + "c", "Bob"));
+		Until(() => clans.inClan);
+		Assert.Equal(ClanManager.firstClanReward, SpecialInvetory.Instance.DiamondsCount);
+	}
+
+	// The founder invites a player, who finds the invitation and joins through it; the founder kicks him out and his game learns it.
+	[Fact]
+	public void InvitedPlayerJoinsAndIsKicked()
+	{
+		Play("bob");
+		long bob = OnlineFeatures.Instance.dataObject.myId;
+		Play("anna");
+		ClanManager clans = ClanManager.Instance;
+		Assert.True(clans.tryCreateClan(Unique("i"), "Anna"));
+		Until(() => clans.inClan);
+		bool invited = false;
+		clans.inviteFriendToClan(bob, ok => invited = ok);
+		Until(() => invited);
+
+		Play("bob");
+		clans = ClanManager.Instance;
+		clans.invitationsCheck(true);
+		Until(() => clans.invitations.Count == 1);
+		Assert.True(clans.tryJoinClan(new Tuple<long, string>(clans.invitations[0].clanId, "Bob")));
+		Until(() => clans.inClan && clans.invitations.Count == 0);
+
+		Play("anna");
+		clans = ClanManager.Instance;
+		Assert.True(clans.tryGetClanDetails());
+		Until(() => clans.savedData.members.Count == 1);
+		clans.kickClan(bob);
+		Until(() => clans.savedData.members.Count == 0);
+
+		Play("bob");
+		Assert.True(ClanManager.Instance.tryGetClanDetails());
+		Until(() => !ClanManager.Instance.inClan);
+	}
+
+	// A clan member's run counts to the clan's week on the clan leaderboard; the clan's quests load.
+	[Fact]
+	public void MembersRunCountsOnClanLeaderboardAndQuestsLoad()
+	{
+		Play("anna");
+		ClanManager clans = ClanManager.Instance;
+		Assert.True(clans.tryCreateClan(Unique("q"), "Anna"));
+		Until(() => clans.inClan);
+		int score = Run(120);
+		for (int i = 0; i < 50; i++, Thread.Sleep(5)) EngineHost.Step(); // the score's reply comes back
+		clans.getClanLeaderboardData();
+		Until(() => clans.getMyClanLDBObject != null);
+		Assert.Equal(score, clans.getMyClanLDBObject.xp);
+		Assert.True(clans.loadClanQuestData());
+		Until(() => !clans.loadQuestInProgress);
+		Assert.Equal(3, clans.clanQuestsData.missions.Count);
+	}
+
+	// Anna's item, put on the market as BigDialog.offerFor does (the dialog is not driven here).
+	EquipmentItemData Offer(int cost)
+	{
+		EquipmentItemData item = EquipmentInventory.Instance.Add(ResourcesManager.Instance.equipments["Basic helmet"], EquipmentItemData.EquipmentGenerateType.basicItem);
+		item.onMarket = EquipmentItemData.MarketState.OnMarket;
+		item.onlineCost = cost;
+		OnlineFeatures.Instance.sellItem(item, cost, (n, s, o) =>
+		{
+			item.guId = n == 1 ? s.Substring(4) : "failed";
+			EquipmentInventory.Instance.SaveImmediately();
+		});
+		Until(() => item.guId.Length > 0);
+		return item;
+	}
+
+	// The market screen opens with the current offer: the server's items come with it.
+	OnlineMarket.OnlineItemToBuy Find(EquipmentItemData item)
+	{
+		MarketManager.Instance.getCurrentOffer();
+		Until(() => MarketManager.Instance.mData.equipmentList.Any(i => i.id == item.guId));
+		return MarketManager.Instance.mData.equipmentList.First(i => i.id == item.guId);
+	}
+
+	[Fact]
+	public void EquipmentIsPutOnMarketBoughtAndPaidToSeller()
+	{
+		Play("anna");
+		EquipmentItemData item = Offer(70);
+
+		Play("bob");
+		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, 70);
+		MarketManager.Instance.buyEquipment(Find(item));
+		Until(() => MarketManager.Instance.mData.equipmentList.Count == 0);
+		Assert.Equal(0, SpecialInvetory.Instance.CoinsCount);
+		Assert.Equal(1, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
+
+		Play("anna");
+		OnlineFeatures.Instance.checkInventory(true);
+		Until(() => SpecialInvetory.Instance.CoinsCount == 70);
+		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
+	}
+
+	// An item someone else bought first leaves the offer and costs nothing.
+	[Fact]
+	public void ItemSoldMeanwhileLeavesOfferAndKeepsCoins()
+	{
+		Play("anna");
+		EquipmentItemData item = Offer(40);
+		Play("carl");
+		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, 40);
+		Find(item);
+
+		Play("bob");
+		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, 40);
+		MarketManager.Instance.buyEquipment(Find(item));
+		Until(() => MarketManager.Instance.mData.equipmentList.Count == 0);
+
+		Play("carl");
+		MarketManager market = MarketManager.Instance;
+		market.buyEquipment(market.getCurrentOffer().Value2.First(i => i.id == item.guId));
+		Until(() => market.mData.equipmentList.Count == 0);
+		Assert.Equal(40, SpecialInvetory.Instance.CoinsCount);
+		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
+	}
+
+	// Job 15: the best score of a run reaches the server and the mine's leaderboard of a friend who is signed in.
+	[Fact]
+	public void RunScoreReachesFriendsLeaderboard()
+	{
+		Play("anna");
+		int score = Run(120);
+
+		Play("bob", "anna");
+		LeaderboardControler.Instance.getDataForSelectedMine();
+		Until(() => LeaderboardControler.Instance.getDataForSelectedMine(false).Any(d => d.playerName == "anna" && d.score == score));
+	}
+}

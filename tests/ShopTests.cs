@@ -1,0 +1,150 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 10: the shop. Its tabs lay their offers out as buttons; a tap buys a game-currency offer at once,
+// while a store offer goes to the app store, which answers unpaid, so nothing is granted.
+public class ShopTests : EngineTest
+{
+	ShopControler shop;
+	SpecialInvetory wallet;
+
+	// The game scene on the main menu, its shop tabs holding these offers as the scene's shop would
+	// (tab labels and button lines are the scene's art), opened on the tab of the given type.
+	void OpenShop(ShopControler.ShopType type, int crystals, params InAppDescription[] offers)
+	{
+		OpenShop(type, crystals, null, offers);
+	}
+
+	void OpenShop(ShopControler.ShopType type, int crystals, System.Action before, params InAppDescription[] offers)
+	{
+		Menu.Open(DataPath);
+		shop = FunSingleton<ShopControler>.Instance;
+		wallet = SpecialInvetory.Instance;
+		wallet.Add(wallet.DiamondItem, crystals);
+		shop.addEnergy = new InAppDescription { id = ".energyadd", type = ShopControler.OtherInApp.OtherInApps, costInUSD = "1.99" };
+		shop.tabs.Tabs = new Tab[4];
+		for (int i = 0; i < 4; i++)
+		{
+			ShopScreen screen = Child<ShopScreen>(shop.switcher.transform);
+			screen.content = screen.transform;
+			shop.switcher.AllSwitchingGuis.Add(screen);
+			shop.tabs.Tabs[i] = Child<Tab>(shop.tabs.transform);
+			shop.tabs.Tabs[i].Background = shop.tabs.Tabs[i].gameObject.AddComponent<UISprite>();
+			shop.tabs.Tabs[i].ButtonCollider = shop.tabs.Tabs[i].gameObject.AddComponent<BoxCollider>();
+		}
+		(shop.switcher.AllSwitchingGuis[(int)type] as ShopScreen).myInapps.AddRange(offers);
+		foreach (ShopButton prefab in new ShopButton[] { shop.buttonPrefab, shop.packButtonPrefab, shop.chestButtonPrefab })
+		{
+			prefab.button.SetActive(true);
+			prefab.firstLine.label = prefab.costLine.label = new[] { Child<UILabel>(prefab.transform), Child<UILabel>(prefab.transform) };
+			prefab.firstLine.sprites = prefab.costLine.sprites = new[] { Child<UISprite>(prefab.transform), Child<UISprite>(prefab.transform) };
+		}
+		before?.Invoke();
+		shop.showShop(type);
+		EngineHost.Run(30);
+	}
+
+	static T Child<T>(Transform parent) where T : Component
+	{
+		T part = new GameObject(typeof(T).Name).AddComponent<T>();
+		part.transform.parent = parent;
+		return part;
+	}
+
+	static InAppDescription Offer(string id, string cost, int coins, ShopControler.OtherInApp type = ShopControler.OtherInApp.Basic)
+	{
+		bool store = id[1] != '.';
+		return new InAppDescription { id = id, type = type, formatedCost = store ? "" : cost, costInUSD = store ? cost : "", coins = coins };
+	}
+
+	void Tap(InAppDescription offer)
+	{
+		UICamera.Click(shop.showedButtons.Concat(shop.showedPackButtons).Concat(shop.showedChestButtons).First(b => b.myDesc == offer).button);
+		EngineHost.Run(30);
+	}
+
+	[Fact]
+	public void CrystalOfferIsBoughtAndStoreOfferEndsUnpaid()
+	{
+		InAppDescription soft = Offer("..coins1", "50 item-crystal", 1000);
+		InAppDescription store = Offer(".coins2", "0.99", 5000);
+		OpenShop(ShopControler.ShopType.Coin, 60, soft, store);
+		int errors = EngineHost.ErrorCount, lives = EnergyManagerWithBatteries.Instance.livesLimit;
+		Assert.Equal(2, shop.showedButtons.Count);
+
+		Tap(soft);
+		Assert.Equal(1000, wallet.CoinsCount);
+		Assert.Equal(10, wallet.DiamondsCount);
+
+		Tap(store);
+		Assert.Equal("$0.99", store.formatedCost);
+		Assert.Equal(1000, wallet.CoinsCount);
+		Assert.False(shop.waitObject.activeSelf);
+		Assert.True(DialogGui.Instance.IsShowed);
+		Assert.Equal(lives, EnergyManagerWithBatteries.Instance.livesLimit);
+		Assert.Equal(errors, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void WithoutEnoughCrystalsNothingIsBoughtAndTheShopCloses()
+	{
+		InAppDescription soft = Offer("..coins1", "50 item-crystal", 1000);
+		OpenShop(ShopControler.ShopType.Coin, 49, soft);
+		Tap(soft);
+		Assert.Equal(0, wallet.CoinsCount);
+		Assert.Equal(49, wallet.DiamondsCount);
+		Assert.False(shop.gameObject.activeSelf);
+	}
+
+	// A pack gives coins, magic dust and its other content; a recipe the player owns is not on offer.
+	[Fact]
+	public void PackGivesItsContentButNoRecipeAlreadyOwned()
+	{
+		InAppDescription pack = Offer("..pack1", "100 item-crystal", 500, ShopControler.OtherInApp.recipePack);
+		pack.magicDust = 5;
+		pack.otherContent = new[] { "recipe_Basic helmet", "recipe_Basic clothes", "iron" };
+		pack.otherContentCounts = new[] { 1, 1, 3 };
+		OpenShop(ShopControler.ShopType.Pack, 100, () => InventoryOfRecipes.Instance.Add("Basic helmet", 1, true), pack);
+		Assert.Equal(2, pack.content.Count);
+
+		Tap(pack);
+		Assert.Equal(0, wallet.DiamondsCount);
+		Assert.Equal(500, wallet.CoinsCount);
+		Assert.Equal(5, wallet.GetAmount(SpecialInvetory.magicDustName));
+		Assert.Equal(1, InventoryOfRecipes.Instance.GetAmount("Basic clothes"));
+		Assert.Equal(3, InventoryOfItems.Instance.GetAmount("iron"));
+		Assert.Single(pack.content);
+	}
+
+	// A chest bought for crystals closes the shop and shows what the chest holds, to be taken.
+	[Fact]
+	public void ChestBoughtForCrystalsIsOpenedAndItsContentTaken()
+	{
+		InAppDescription wooden = Offer("..WoodenChest", "30 item-crystal", 0, ShopControler.OtherInApp.treasurechest);
+		OpenShop(ShopControler.ShopType.Chests, 30, wooden);
+		Tap(wooden);
+		Assert.Equal(0, wallet.DiamondsCount);
+		Assert.False(shop.gameObject.activeSelf);
+		GuiScreen_TreasureChestItemFound found = ScreenGuiContainer.Instance.GuiScreen_TreasureChestItemFoundInstance;
+		Assert.True(found.IsShowed);
+		MarketManager market = InGameSerializedSingleton<MarketManager>.Instance;
+		Assert.True(market.haveBoughtChestToShow);
+		string content = market.getBoughtChest.rewardName;
+		Assert.True(market.addBoughtChestReward(false));
+		Assert.False(market.haveBoughtChestToShow);
+		Assert.Equal(market.getBoughtChest.contentCount, wallet.GetAmount(content) + InventoryOfItems.Instance.GetAmount(content));
+	}
+}
+
+// The game scene opened on the main menu: a save past the first (tutorial) dig, missions allowed.
+static class Menu
+{
+	public static void Open(string dataPath)
+	{
+		PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
+			new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
+		PlayerPrefs.Save();
+		Scenes.Start(dataPath, _ => { });
+	}
+}
