@@ -43,6 +43,7 @@ public static class Scenes
 		{ "UISpriteOnOff", new[] { typeof(UISprite) } },
 		{ "CircleShadow", new[] { typeof(MeshFilter) } },
 		{ "ItemToFoundInChest", new[] { typeof(GuiArea) } },
+		{ "LeaderboardGui", new[] { typeof(GuiArea) } },
 	};
 
 	static void Build(string scene, GameObject[] roots)
@@ -98,7 +99,7 @@ public static class Scenes
 			{
 				continue;
 			}
-			if (f.Name == "_HideActionPrefab" || f.Name == "_ShowUpActionPrefab")
+			if (f.Name == "_HideActionPrefab" || f.Name == "_ShowUpActionPrefab" || f.Name == "showScaleActionPrefab")
 			{
 				// no show or hide animation: a screen appears at once
 				f.SetValue(c, null);
@@ -165,6 +166,17 @@ public static class Scenes
 			// the platform's game service (its sign-in answers not signed in)
 			o.allowSocialPlatform = true;
 		}
+		foreach (LeaderboardControler l in all.OfType<LeaderboardControler>().Where(l => l.offlineUsers.Count == 0))
+		{
+			// the offline leaderboard's players, whom the mines' offline rows name by index
+			l.offlineUsers.Add(new LeaderboardControler.OfflineLeaderboarUser { name = "Digger" });
+			l.offlineUsers.Add(new LeaderboardControler.OfflineLeaderboarUser { name = "Driller" });
+		}
+		foreach (EgameStart e in all.OfType<EgameStart>())
+		{
+			// the object the billing answers by name, as EgameStart names it
+			e.gameObject.name = "Egame";
+		}
 		foreach (HandTapper h in all.OfType<HandTapper>())
 		{
 			// the hand's place when it taps at a global point: the panel that holds it
@@ -197,6 +209,12 @@ public static class Scenes
 				g.Prefabs.Add((GeneratedObject)prefab);
 			}
 		}
+		foreach (GeneratorWithCustomConfigs g in all.OfType<GeneratorWithCustomConfigs>().Where(g => g.itemIngredientPool.ProbablityNodes.Count == 0))
+		{
+			// the free single items, whose points each mine config sets: a mana potion, then an ingredient
+			g.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = g.pool.MagicFlask });
+			g.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = g.pool.ingredients });
+		}
 		foreach (CameraFollow f in all.OfType<CameraFollow>().Where(f => f.GetComponent<Camera>() == null))
 		{
 			// the camera that follows the miner is the main one
@@ -215,6 +233,13 @@ public static class Scenes
 			// the score lines: treasures, items and two more
 			st.statLines = Parts<StatsLinePreparer>(st, "statLine", 4);
 		}
+		foreach (StatsScreen st in all.OfType<StatsScreen>().Where(st => !(st.ldbTable.contentHandler is LeaderboardContentHandler)))
+		{
+			// the stats screen's own leaderboard table, not one the filling shared
+			st.ldbTable = Part<UITableWithPooledContent>(st, "ldbTable");
+			st.ldbTable.contentHandler = Part<LeaderboardContentHandler>(st.ldbTable, "content");
+			st.ldbTable.contentInstantier = Part<LeaderboardInstantier>(st.ldbTable, "instantier");
+		}
 		foreach (MagicBarDislpayer b in all.OfType<MagicBarDislpayer>().Where(b => b.bottle.Find("bg") == null))
 		{
 			Part<UISprite>(b.bottle, "bg");
@@ -227,6 +252,12 @@ public static class Scenes
 			d.sprites = Parts<UISprite>(d, "sprite", 6);
 			d.lines = Parts<UISprite>(d, "line", 4);
 			d.holders = Parts<UISprite>(d, "holder", 5);
+		}
+		foreach (LineWithSprites l in all.OfType<LineWithSprites>().Where(l => l.label.Length == 0))
+		{
+			// a cost line's labels and icons, as many as its callers set
+			l.label = Parts<UILabel>(l, "label", 3);
+			l.sprites = Parts<UISprite>(l, "sprite", 3);
 		}
 		foreach (MinemapSetter m in all.OfType<MinemapSetter>().Where(m => m.stars[0] == null))
 		{

@@ -12,7 +12,7 @@ public class CraftingTests : EngineTest
 
 	void Open(bool known, int plastic = 3)
 	{
-		Menu.Open(DataPath);
+		MenuSave.Open(DataPath);
 		lab = ExperimentProgressManager.Instance;
 		helmet = ResourcesManager.Instance.getRecipeByName("Basic helmet");
 		if (known)
@@ -85,7 +85,7 @@ public class MissionTests : EngineTest
 	[Fact]
 	public void FinishedMissionsPayAndFillTheMegaquestWhoseChestOpens()
 	{
-		Menu.Open(DataPath);
+		MenuSave.Open(DataPath);
 		MissionManager missions = MissionManager.Instance;
 		SpecialInvetory wallet = SpecialInvetory.Instance;
 		int errors = EngineHost.ErrorCount;
@@ -110,11 +110,36 @@ public class MissionTests : EngineTest
 		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
+	// A coin mission counts the coins of the dig: it shows as done in the dig once they reach its goal,
+	// and is finished when the dig ends.
+	[Fact]
+	public void CoinsOfADigCompleteACoinMission()
+	{
+		MenuSave.Open(DataPath);
+		MissionManager missions = MissionManager.Instance;
+		SpecialInvetory wallet = SpecialInvetory.Instance;
+		MissionManager.Mission coins = missions.getMissions()[0] = new MissionManager.Mission(0, 0);
+		int goal = (int)coins.formaterData[0];
+		missions.OnGameStart();
+		wallet.AddSession(wallet.CoinItem, goal - 1);
+		while (missions.checkMissionInGame() >= 0)
+		{
+		}
+		Assert.False(missions.wasMissionCompleted(0));
+		wallet.AddSession(wallet.CoinItem, 1);
+		while (missions.checkMissionInGame() >= 0)
+		{
+		}
+		Assert.True(missions.wasMissionCompleted(0));
+		missions.checkMissions(false);
+		Assert.Contains(0, missions.getCompletedMissions());
+	}
+
 	// Job 12: from the second megaquest on, its chest may be sold for coins instead.
 	[Fact]
 	public void LaterMegaquestChestSellsForCoins()
 	{
-		Menu.Open(DataPath);
+		MenuSave.Open(DataPath);
 		MissionManager missions = MissionManager.Instance;
 		MissionManager.Megaquest second = missions.getMegaquest();
 		second.count = 2;
@@ -136,7 +161,7 @@ public class MissionTests : EngineTest
 	[Fact]
 	public void SkipCostsCrystalsAndRefusesWithoutThem()
 	{
-		Menu.Open(DataPath);
+		MenuSave.Open(DataPath);
 		MissionManager missions = MissionManager.Instance;
 		MissionManager.Mission first = missions.getMissions()[0];
 		Assert.False(missions.skipMission(0, null));

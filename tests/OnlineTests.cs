@@ -87,6 +87,8 @@ public class OnlineTests : EngineTest
 
 	string Unique(string prefix) { return prefix + DataPath.Substring(DataPath.Length - 8); }
 
+	// Job 14 (issue 8): a clan is created, a second player finds it, joins (the clan's details name its founder and
+	// member) and leaves it.
 	[Fact]
 	public void ClanIsCreatedFoundJoinedAndLeft()
 	{
@@ -194,18 +196,16 @@ public class OnlineTests : EngineTest
 		Assert.Equal(3, clans.clanQuestsData.missions.Count);
 	}
 
-	// Anna's item, put on the market as BigDialog.offerFor does (the dialog is not driven here).
-	EquipmentItemData Offer(int cost)
+	// Anna puts an item on the market through its dialog, at the price the price dialog offers (the item's cost).
+	EquipmentItemData Offer()
 	{
 		EquipmentItemData item = EquipmentInventory.Instance.Add(ResourcesManager.Instance.equipments["Basic helmet"], EquipmentItemData.EquipmentGenerateType.basicItem);
-		item.onMarket = EquipmentItemData.MarketState.OnMarket;
-		item.onlineCost = cost;
-		OnlineFeatures.Instance.sellItem(item, cost, (n, s, o) =>
-		{
-			item.guId = n == 1 ? s.Substring(4) : "failed";
-			EquipmentInventory.Instance.SaveImmediately();
-		});
+		BigDialog.instance.showBigSellDialog(item);
+		UICamera.Click(BigDialog.instance.button1);
+		GameObject ok = InputDialog.Instance.okButton; // an inactive stand-in object in this scene, so its handler is called
+		UIEventListener.Get(ok).onClick(ok);
 		Until(() => item.guId.Length > 0);
+		Assert.Equal(item.cost, item.onlineCost);
 		return item;
 	}
 
@@ -217,14 +217,15 @@ public class OnlineTests : EngineTest
 		return MarketManager.Instance.mData.equipmentList.First(i => i.id == item.guId);
 	}
 
+	// Job 9 (issue 8): an item put on the market is bought by another player; the seller's next check pays her.
 	[Fact]
 	public void EquipmentIsPutOnMarketBoughtAndPaidToSeller()
 	{
 		Play("anna");
-		EquipmentItemData item = Offer(70);
+		EquipmentItemData item = Offer();
 
 		Play("bob");
-		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, 70);
+		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, item.onlineCost);
 		MarketManager.Instance.buyEquipment(Find(item));
 		Until(() => MarketManager.Instance.mData.equipmentList.Count == 0);
 		Assert.Equal(0, SpecialInvetory.Instance.CoinsCount);
@@ -232,8 +233,31 @@ public class OnlineTests : EngineTest
 
 		Play("anna");
 		OnlineFeatures.Instance.checkInventory(true);
-		Until(() => SpecialInvetory.Instance.CoinsCount == 70);
+		Until(() => SpecialInvetory.Instance.CoinsCount == item.onlineCost);
 		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
+	}
+
+	// A gift to a friend who plays: it arrives with his next check and goes into his inventory.
+	[Fact]
+	public void GiftReachesFriendsInventory()
+	{
+		Play("bob");
+		Play("anna", "bob");
+		OnlineFeatures online = OnlineFeatures.Instance;
+		Assert.True(online.getFriendsToGift(true));
+		Until(() => online.friendsToGift.Count == 1);
+		EquipmentItemData item = EquipmentInventory.Instance.Add(ResourcesManager.Instance.equipments["Basic helmet"], EquipmentItemData.EquipmentGenerateType.basicItem);
+		int sent = 0;
+		online.giftItem(item, online.friendsToGift[0].id, (n, s, o) => sent = n);
+		Until(() => sent != 0);
+		Assert.Equal(1, sent);
+
+		Play("bob");
+		TutorialProgressManager.Instance.equipmentAllowed = true; // past the crafting lessons
+		OnlineFeatures.Instance.checkGifts(true);
+		Until(() => BigDialog.instance.IsShowed);
+		UICamera.Click(BigDialog.instance.button2);
+		Assert.Equal(1, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
 	}
 
 	// An item someone else bought first leaves the offer and costs nothing.
@@ -241,13 +265,13 @@ public class OnlineTests : EngineTest
 	public void ItemSoldMeanwhileLeavesOfferAndKeepsCoins()
 	{
 		Play("anna");
-		EquipmentItemData item = Offer(40);
+		EquipmentItemData item = Offer();
 		Play("carl");
-		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, 40);
+		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, item.onlineCost);
 		Find(item);
 
 		Play("bob");
-		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, 40);
+		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, item.onlineCost);
 		MarketManager.Instance.buyEquipment(Find(item));
 		Until(() => MarketManager.Instance.mData.equipmentList.Count == 0);
 
@@ -255,7 +279,7 @@ public class OnlineTests : EngineTest
 		MarketManager market = MarketManager.Instance;
 		market.buyEquipment(market.getCurrentOffer().Value2.First(i => i.id == item.guId));
 		Until(() => market.mData.equipmentList.Count == 0);
-		Assert.Equal(40, SpecialInvetory.Instance.CoinsCount);
+		Assert.Equal(item.onlineCost, SpecialInvetory.Instance.CoinsCount);
 		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
 	}
 
@@ -269,5 +293,21 @@ public class OnlineTests : EngineTest
 		Play("bob", "anna");
 		LeaderboardControler.Instance.getDataForSelectedMine();
 		Until(() => LeaderboardControler.Instance.getDataForSelectedMine(false).Any(d => d.playerName == "anna" && d.score == score));
+	}
+
+	// Job 15 on the sign-in stand-ins: not signed in, the game stays offline: the mine's leaderboard is the offline
+	// one with the player in it, and the market offers its ingredients without asking the server for equipment.
+	[Fact]
+	public void NotSignedInGameStaysOffline()
+	{
+		Scenes.Start(DataPath, _ => { });
+		Assert.False(OnlineFeatures.Instance.isOnline);
+		List<LeaderBoardData> ldb = LeaderboardControler.Instance.getDataForSelectedMine();
+		Assert.Single(ldb, d => d.isMe);
+		Assert.True(ldb.Count > 1);
+		Tuple<List<InventoryItem>, List<OnlineMarket.OnlineItemToBuy>> offer = MarketManager.Instance.getCurrentOffer();
+		Assert.NotEmpty(offer.Value1);
+		Assert.Empty(offer.Value2);
+		Assert.False(MarketManager.Instance.mData.lastEquipmentError);
 	}
 }

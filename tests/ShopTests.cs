@@ -18,7 +18,7 @@ public class ShopTests : EngineTest
 
 	void OpenShop(ShopControler.ShopType type, int crystals, System.Action before, params InAppDescription[] offers)
 	{
-		Menu.Open(DataPath);
+		MenuSave.Open(DataPath);
 		shop = FunSingleton<ShopControler>.Instance;
 		wallet = SpecialInvetory.Instance;
 		wallet.Add(wallet.DiamondItem, crystals);
@@ -34,12 +34,14 @@ public class ShopTests : EngineTest
 			shop.tabs.Tabs[i].ButtonCollider = shop.tabs.Tabs[i].gameObject.AddComponent<BoxCollider>();
 		}
 		(shop.switcher.AllSwitchingGuis[(int)type] as ShopScreen).myInapps.AddRange(offers);
-		foreach (ShopButton prefab in new ShopButton[] { shop.buttonPrefab, shop.packButtonPrefab, shop.chestButtonPrefab })
+		foreach (ShopButton prefab in new ShopButton[] { shop.buttonPrefab, shop.packButtonPrefab, shop.chestButtonPrefab, ShopPackPopupper.instance.button })
 		{
 			prefab.button.SetActive(true);
 			prefab.firstLine.label = prefab.costLine.label = new[] { Child<UILabel>(prefab.transform), Child<UILabel>(prefab.transform) };
 			prefab.firstLine.sprites = prefab.costLine.sprites = new[] { Child<UISprite>(prefab.transform), Child<UISprite>(prefab.transform) };
 		}
+		shop.packButtonPrefab.detailsButton.SetActive(true);
+		shop.detailBuyButton.SetActive(true);
 		before?.Invoke();
 		shop.showShop(type);
 		EngineHost.Run(30);
@@ -94,12 +96,14 @@ public class ShopTests : EngineTest
 		Tap(soft);
 		Assert.Equal(0, wallet.CoinsCount);
 		Assert.Equal(49, wallet.DiamondsCount);
+		Assert.True(DialogGui.Instance.IsShowed);
 		Assert.False(shop.gameObject.activeSelf);
 	}
 
-	// A pack gives coins, magic dust and its other content; a recipe the player owns is not on offer.
+	// A pack gives coins, magic dust and its other content, listed on its details; a recipe the player
+	// owns is not on offer.
 	[Fact]
-	public void PackGivesItsContentButNoRecipeAlreadyOwned()
+	public void PackBoughtFromItsDetailsGivesItsContentButNoOwnedRecipe()
 	{
 		InAppDescription pack = Offer("..pack1", "100 item-crystal", 500, ShopControler.OtherInApp.recipePack);
 		pack.magicDust = 5;
@@ -107,14 +111,42 @@ public class ShopTests : EngineTest
 		pack.otherContentCounts = new[] { 1, 1, 3 };
 		OpenShop(ShopControler.ShopType.Pack, 100, () => InventoryOfRecipes.Instance.Add("Basic helmet", 1, true), pack);
 		Assert.Equal(2, pack.content.Count);
+		UICamera.Click(shop.showedPackButtons[0].detailsButton);
+		Assert.True(shop.contentDetail.IsShowed);
+		Assert.Equal(pack.content, shop.contentHandler.GetContentToBeDisplayed());
 
-		Tap(pack);
+		UICamera.Click(shop.detailBuyButton);
+		EngineHost.Run(30);
+		Assert.False(shop.contentDetail.IsShowed);
 		Assert.Equal(0, wallet.DiamondsCount);
 		Assert.Equal(500, wallet.CoinsCount);
 		Assert.Equal(5, wallet.GetAmount(SpecialInvetory.magicDustName));
 		Assert.Equal(1, InventoryOfRecipes.Instance.GetAmount("Basic clothes"));
 		Assert.Equal(3, InventoryOfItems.Instance.GetAmount("iron"));
 		Assert.Single(pack.content);
+	}
+
+	// A limited pack is listed only while its offer runs; the offer's start announces it in a pop-up,
+	// and buying it there ends the offer.
+	[Fact]
+	public void LimitedPackShowsWhenItsOfferStartsAndBuyingItEndsTheOffer()
+	{
+		InAppDescription limited = Offer("..limitedCrystals", "40 item-crystal", 0, ShopControler.OtherInApp.dustPack);
+		limited.regular = false;
+		limited.magicDust = 20;
+		OpenShop(ShopControler.ShopType.Pack, 40, limited);
+		Assert.Empty(shop.showedPackButtons);
+		MarketManager market = InGameSerializedSingleton<MarketManager>.Instance;
+		market.offerStart(limited.id, System.TimeSpan.FromHours(1));
+		ShopPackPopupper popup = ShopPackPopupper.instance;
+		Assert.True(popup.IsShowed);
+		Assert.Same(limited, popup.button.myDesc);
+		UICamera.Click(popup.button.button);
+		EngineHost.Run(30);
+		Assert.Equal(20, wallet.GetAmount(SpecialInvetory.magicDustName));
+		Assert.Equal(0, wallet.DiamondsCount);
+		Assert.False(market.havOffrerReady(limited.id));
+		Assert.False(popup.IsShowed);
 	}
 
 	// A chest bought for crystals closes the shop and shows what the chest holds, to be taken.
@@ -138,7 +170,7 @@ public class ShopTests : EngineTest
 }
 
 // The game scene opened on the main menu: a save past the first (tutorial) dig, missions allowed.
-static class Menu
+static class MenuSave
 {
 	public static void Open(string dataPath)
 	{

@@ -1,0 +1,237 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 5 and 6 through the game scene: the miner's death and revive, the end of the run (the dig's bags
+// into the inventories, the results kept over a restart, worn-out items, the chest), the results screen,
+// level up and trophies.
+public class EndOfRunTests : EngineTest
+{
+	static Miner Digger { get { return Miner.Instance; } }
+	static SpecialInvetory Wallet { get { return SpecialInvetory.Instance; } }
+	static EnergyManagerWithBatteries Energy { get { return EnergyManagerWithBatteries.Instance; } }
+	static ScreenGuiContainer Screens { get { return ScreenGuiContainer.Instance; } }
+	static EndGameProgressManager EndGame { get { return EndGameProgressManager.Instance; } }
+
+	// A player past the first (tutorial) dig: the game opens in the main menu.
+	void Start()
+	{
+		if (!PlayerPrefs.HasKey("TutorialProgressManager"))
+		{
+			PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
+				new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
+			PlayerPrefs.Save();
+		}
+		Scenes.Start(DataPath, _ => { });
+	}
+
+	// A dig in mine 1 under way, with 2 wood and 30 coins in the dig's bags. (The scene's dig start
+	// doesn't run yet: the miner's copies and time display aren't filled in, and the revive dialog's panel is missing.)
+	void Dig()
+	{
+		foreach (MonoBehaviour b in Digger.GetComponentsInChildren<MinerCopy>(true).Concat<MonoBehaviour>(Digger.GetComponentsInChildren<RemainingTime>(true)))
+			b.enabled = false;
+		if (Digger.reviveDialog.GetComponent<UIPanel>() == null)
+			Digger.reviveDialog.gameObject.AddComponent<UIPanel>();
+		Digger.reviveDialog.gameObject.SetActive(false);
+		StatsScreen stats = Screens.StatsScreenInstance;
+		if (stats.statLines.Length == 0)
+			stats.statLines = Enumerable.Range(0, 4).Select(i => Part<StatsLinePreparer>(stats, "line" + i)).ToArray();
+		Digger.gameObject.SetActive(true);
+		MineManager.Instance.forceSetSelectedMine(MineManager.Instance.getMineDataByNum(1));
+		AttributeManager.Instance.digHealth = 50;
+		ToolsGameObject.BroadcastAll("OnPrepareStart", false);
+		Energy.startGame(false);
+		Digger.IsAlive = true;
+		GameController.Instance.isInGame = true;
+		InventoryOfItems.Instance.AddSession("wood", 2);
+		Wallet.AddSession(Wallet.CoinItem, 30);
+	}
+
+	// A part the scene lacks, with its references filled as the scene's are.
+	static T Part<T>(Component holder, string name) where T : Component
+	{
+		GameObject g = new GameObject(name);
+		g.transform.parent = holder.transform;
+		T part = g.AddComponent<T>();
+		EngineHost.Fill(part);
+		return part;
+	}
+
+	static void Tap(Component c)
+	{
+		UICamera.Click(c.gameObject);
+		EngineHost.Run(30);
+	}
+
+	// Job 5: with no energy left the miner stops and is offered a revive. The revive bought in the app
+	// goes to the carrier billing, which answers unpaid: nothing is given and the miner stays down. A
+	// revive for crystals takes nothing while too few, then 50, brings the miner back with 10 energy, and
+	// the next one costs 100.
+	[Fact]
+	public void OutOfEnergyOffersReviveUnpaidInAppGivesNothingCrystalRevivesGetDearer()
+	{
+		Start();
+		Dig();
+		Energy.DecreaseGameEnergy(1000, "spider", false, true);
+		Assert.False(Digger.IsAlive);
+		Assert.True(Digger.reviveDialog.gameObject.activeSelf);
+		Assert.True(Digger.reviveDialog.reviveButton.activeInHierarchy);
+
+		Tap(Digger.reviveDialog.reviveButton.transform);
+		Assert.Equal(0, Wallet.DiamondsCount);
+		Assert.Equal(0f, Energy.GameEnergy);
+		Assert.False(Digger.IsAlive);
+		Assert.True(Digger.reviveDialog.gameObject.activeSelf);
+
+		Wallet.SetAmountOfItem(Wallet.DiamondItem, 49);
+		Digger.reviveDo(false);
+		Assert.Equal(49, Wallet.DiamondsCount);
+		Assert.False(Digger.IsAlive);
+
+		Wallet.SetAmountOfItem(Wallet.DiamondItem, 150);
+		Digger.reviveDo(false);
+		EngineHost.Run(100);
+		Assert.Equal(100, Wallet.DiamondsCount);
+		Assert.True(Digger.IsAlive);
+		Assert.Equal(10f, Energy.GameEnergy);
+		Assert.False(Digger.reviveDialog.gameObject.activeSelf);
+
+		Energy.DecreaseGameEnergy(1000, "spider", false, true);
+		Digger.reviveDo(false);
+		Assert.Equal(0, Wallet.DiamondsCount);
+	}
+
+	// Jobs 5-6: a death ends the dig on the results screen; going on keeps the dig's coins but not its
+	// ingredients and opens the menu. A dig that reaches the finish keeps the ingredients too.
+	[Fact]
+	public void DeathKeepsCoinsButNotIngredientsAFinishedDigKeepsBoth()
+	{
+		Start();
+		Dig();
+		Energy.forceDie();
+		EngineHost.Run(100);
+		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
+		Assert.Equal(EndGameProgressManager.DataToSend.SeeNextEndLevel.Items, EndGame.data.endLevelState);
+		Tap(Screens.StatsScreenInstance.ContinueButton);
+		Assert.Same(Screens.MainScreenInstance, Screens.CurrentDisplayedInstance);
+		Assert.Equal(30, Wallet.CoinsCount);
+		Assert.Equal(0, InventoryOfItems.Instance.GetAmount("wood"));
+		Assert.Equal(EndGameProgressManager.DataToSend.SeeNextEndLevel.Complete, EndGame.data.endLevelState);
+
+		Dig();
+		// the finish line stops the miner and its end animation ends the dig (the scene lacks the animation's parts)
+		Digger.IsAlive = false;
+		DepthController.Instance.updateToEndMeters();
+		Digger.finishMineFinished();
+		EngineHost.Run(100);
+		Tap(Screens.StatsScreenInstance.ContinueButton);
+		Assert.Equal(60, Wallet.CoinsCount);
+		Assert.Equal(2, InventoryOfItems.Instance.GetAmount("wood"));
+	}
+
+	// Job 5: the results of a dig outlive a restart on the results screen: the game opens on them with
+	// the dig's bag as it was, and going on then stores it.
+	[Fact]
+	public void ResultsComeBackAfterRestartWithTheDigsBag()
+	{
+		Start();
+		Dig();
+		Energy.forceDie();
+		EngineHost.Run(100);
+
+		Start();
+		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
+		Assert.Equal(30, Wallet.SessionCoins);
+		Assert.Equal(0, Wallet.CoinsCount);
+		Tap(Screens.StatsScreenInstance.ContinueButton);
+		Assert.Equal(30, Wallet.CoinsCount);
+		Assert.Same(Screens.MainScreenInstance, Screens.CurrentDisplayedInstance);
+	}
+
+	// Job 5: the end of the run leads on to what the dig left: a chest taken opens the chest screen instead
+	// of the results and is kept for it; an equipped item worn out in the dig leads from the results to repair.
+	[Fact]
+	public void ChestTakenOpensChestScreenAndWornOutItemLeadsToRepair()
+	{
+		Start();
+		Dig();
+		TreasureChestManager chests = TreasureChestManager.Instance;
+		chests.TreasureChestTaken(chests.found);
+		Energy.forceDie();
+		EngineHost.Run(100);
+		Assert.Same(Screens.GuiScreen_TreasureChestDecisionInstance, Screens.CurrentDisplayedInstance);
+		Assert.Equal(EndGameProgressManager.DataToSend.SeeNextEndLevel.TreasureChest, EndGame.data.endLevelState);
+		Assert.Same(chests.chestData, EndGame.data.chestData);
+
+		EquipmentInventory equipment = EquipmentInventory.Instance;
+		EquipmentItemData helmet = equipment.Add(ResourcesManager.Instance.getEquipmentByName("Basic helmet"), EquipmentItemData.EquipmentGenerateType.basicItem);
+		equipment.SetEquippedItem(EquipmentInventory.CATEGORIES.HELMET, helmet);
+		helmet.Durability = 1;
+		Dig();
+		Energy.forceDie();
+		EngineHost.Run(100);
+		Tap(Screens.StatsScreenInstance.ContinueButton);
+		Assert.Same(Screens.DestroyedItemScreen, Screens.CurrentDisplayedInstance);
+		Assert.Equal(EndGameProgressManager.DataToSend.SeeNextEndLevel.Repair, EndGame.data.endLevelState);
+	}
+
+	// Job 6: a level reached in the run shows the level-up screen over the results and switches the level;
+	// while it shows, the results can't be left; its button returns to them, and going on opens the menu.
+	[Fact]
+	public void LevelUpHoldsTheResultsUntilDone()
+	{
+		Start();
+		Dig();
+		LevelManager levels = LevelManager.Instance;
+		levels.addExperience(levels.NextLevelIn);
+		Energy.forceDie();
+		EngineHost.Run(100);
+		StatsScreen stats = Screens.StatsScreenInstance;
+		// what going on from the results does with a level reached (the scene's results screen can't
+		// finish showing yet: its leaderboard table has no line maker)
+		stats.showLevelUp();
+		// its done button (the scene holds it apart, as a template)
+		stats.LevelUpDone.transform.parent = stats.levelUpScreen.doneButton;
+		stats.LevelUpDone.SetActive(true);
+		EngineHost.Run(30);
+		Assert.True(stats.levelUpScreen.isShowed);
+		Assert.Equal(1, levels.CurrentLevel);
+		Tap(stats.ContinueButton);
+		Assert.Same(stats, Screens.CurrentDisplayedInstance);
+
+		Tap(stats.LevelUpDone.transform);
+		Assert.False(stats.levelUpScreen.isShowed);
+		Assert.Same(stats, Screens.CurrentDisplayedInstance);
+		Tap(stats.ContinueButton);
+		Assert.Same(Screens.MainScreenInstance, Screens.CurrentDisplayedInstance);
+		Assert.Equal(1, levels.CurrentLevel);
+	}
+
+	// Job 6: a trophy earned waits for the Facebook list (not signed in) instead of showing. Shown, the
+	// trophy dialog pays 50 coins a trophy point on closing and marks them shown; a shown trophy is no
+	// longer reported as new.
+	[Fact]
+	public void TrophyDialogPaysItsTrophiesOnceAndMarksThemShown()
+	{
+		Start();
+		LevelManager.Instance.CurrentLevel = 4;
+		TrophyManager.Instance.checkTrophy(6);
+		AchievmentDialog dialog = AchievmentDialog.instance;
+		Assert.False(dialog.IsShowed);
+		// its pages, which the scene lacks
+		dialog.pages = Enumerable.Range(0, 3).Select(i => Part<AchievmentPage>(dialog, "page" + i)).ToArray();
+
+		dialog.showForAchievment(new System.Collections.Generic.List<int> { 6, 14 });
+		EngineHost.Run(30);
+		Assert.True(dialog.IsShowed);
+		// closing it, as its x button does (the scene holds that button apart, as a template)
+		dialog.DoClose();
+		EngineHost.Run(30);
+		Assert.False(dialog.IsShowed);
+		Assert.Equal((5 + 20) * 50, Wallet.CoinsCount);
+		Assert.Equal((1L << 6) | (1L << 14), EndGame.trophyDialogShowed);
+		Assert.False(OnlineFeatures.Instance.ReportAchievement(6, 1f));
+		Assert.True(OnlineFeatures.Instance.ReportAchievement(7, 1f));
+	}
+}
