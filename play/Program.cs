@@ -44,6 +44,7 @@ public static class Scenes
 		{ "CircleShadow", new[] { typeof(MeshFilter) } },
 		{ "ItemToFoundInChest", new[] { typeof(GuiArea) } },
 		{ "LeaderboardGui", new[] { typeof(GuiArea) } },
+		{ "EndMineLine", new[] { typeof(tk2dSprite), typeof(BoxCollider) } },
 	};
 
 	static void Build(string scene, GameObject[] roots)
@@ -214,6 +215,23 @@ public static class Scenes
 			// the free single items, whose points each mine config sets: a mana potion, then an ingredient
 			g.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = g.pool.MagicFlask });
 			g.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = g.pool.ingredients });
+		}
+		foreach (EndDigAnimator e in all.OfType<EndDigAnimator>())
+		{
+			// the mine's end titles wait hidden until the miner reaches the end
+			e.gameObject.SetActive(false);
+		}
+		foreach (EndMineLine e in all.OfType<EndMineLine>())
+		{
+			// the finish line: a trigger across the mine that the miner's drill, known by its name and tag, passes
+			BoxCollider line = e.GetComponent<BoxCollider>();
+			line.isTrigger = true;
+			line.size = new Vector3(1000f, 1f, 10f);
+		}
+		foreach (Miner m in all.OfType<Miner>())
+		{
+			m.drillCollider.name = "MinerDrill";
+			m.drillCollider.tag = "Miner";
 		}
 		foreach (CameraFollow f in all.OfType<CameraFollow>().Where(f => f.GetComponent<Camera>() == null))
 		{

@@ -13,7 +13,7 @@ public class SpecialInvetory : Inventory<string>
 
 	public string coinItem = "item-coin";
 	public string diamondItem = "item-crystal";
-	public string coinDoublerItem = "coin_doubler";
+	public string coinDoublerItem = ".coinsdoubler";
 
 	static SpecialInvetory _instance;
 	public static SpecialInvetory Instance

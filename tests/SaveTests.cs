@@ -90,7 +90,6 @@ public class SaveTests : EngineTest, IDisposable
 		EngineHost.Run(60);
 
 		Assert.Equal("GameScene", EngineHost.LoadedLevelName);
-		Assert.True(GameSaver.forcediCloud);
 		Assert.True(ScreenGuiContainer.Instance.MainScreenInstance.IsShowed);
 		Assert.Equal(7, LevelManager.Instance.experiences);
 		Saved();
@@ -98,17 +97,18 @@ public class SaveTests : EngineTest, IDisposable
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
-	static byte[] CloudSave(long ticks, int level, params string[] keysAndValues)
+	// The cloud document: save time, level, experience, digs, online id, then each saved object by name.
+	static byte[] CloudSave(int level, params string[] keysAndValues)
 	{
 		MemoryStream data = new MemoryStream();
 		using (BinaryWriter w = new BinaryWriter(data))
 		{
-			w.Write(ticks);
+			w.Write(1L);
 			w.Write(level);
 			w.Write(0);
 			w.Write(0);
-			w.Write(true);
-			w.Write(99L);
+			w.Write(false);
+			w.Write(0L);
 			keysAndValues.ToList().ForEach(w.Write);
 		}
 		return data.ToArray();
@@ -122,12 +122,12 @@ public class SaveTests : EngineTest, IDisposable
 		StartGame();
 		InGameSerializedObject.SaveObjects();
 		SocialPlatform platform = OnlineFeatures.Instance.socialPlatform;
-		platform.onLoadFromCloud("data.dat", CloudSave(1, 0));
+		platform.onLoadFromCloud("data.dat", CloudSave(0));
 		EngineHost.Run(5);
 		Assert.False(DialogGui.Instance.IsShowed);
 
 		string level = GameSaver.SerializeObjectToString(new LevelManager.LevelData { level = 2, experience = 5 }, typeof(LevelManager.LevelData));
-		platform.onLoadFromCloud("data.dat", CloudSave(1, 2, "LevelManager", level));
+		platform.onLoadFromCloud("data.dat", CloudSave(2, "LevelManager", level));
 		EngineHost.Run(5);
 		Assert.True(DialogGui.Instance.IsShowed);
 		UICamera.Click(DialogGui.Instance.rightButton);

@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // Job 10: the shop. Its tabs lay their offers out as buttons; a tap buys a game-currency offer at once,
-// while a store offer goes to the app store, which answers unpaid, so nothing is granted.
+// while a store offer (coins, the coin doubler) goes to the app store, which answers unpaid, so nothing
+// is granted.
 public class ShopTests : EngineTest
 {
 	ShopControler shop;
@@ -24,6 +25,7 @@ public class ShopTests : EngineTest
 		wallet.Add(wallet.DiamondItem, crystals);
 		shop.addEnergy = new InAppDescription { id = ".energyadd", type = ShopControler.OtherInApp.OtherInApps, costInUSD = "1.99" };
 		shop.tabs.Tabs = new Tab[4];
+		shop.switcher.AllSwitchingGuis.Clear();
 		for (int i = 0; i < 4; i++)
 		{
 			ShopScreen screen = Child<ShopScreen>(shop.switcher.transform);
@@ -33,7 +35,12 @@ public class ShopTests : EngineTest
 			shop.tabs.Tabs[i].Background = shop.tabs.Tabs[i].gameObject.AddComponent<UISprite>();
 			shop.tabs.Tabs[i].ButtonCollider = shop.tabs.Tabs[i].gameObject.AddComponent<BoxCollider>();
 		}
-		(shop.switcher.AllSwitchingGuis[(int)type] as ShopScreen).myInapps.AddRange(offers);
+		ShopScreen tab = shop.switcher.AllSwitchingGuis[(int)type] as ShopScreen;
+		foreach (InAppDescription offer in offers)
+		{
+			(offer.type == ShopControler.OtherInApp.CoinDoubler ? tab.specialInapps : tab.myInapps).Add(offer);
+		}
+		shop.specialButtonPrefab.button.SetActive(true);
 		foreach (ShopButton prefab in new ShopButton[] { shop.buttonPrefab, shop.packButtonPrefab, shop.chestButtonPrefab, ShopPackPopupper.instance.button })
 		{
 			prefab.button.SetActive(true);
@@ -71,9 +78,11 @@ public class ShopTests : EngineTest
 	{
 		InAppDescription soft = Offer("..coins1", "50 item-crystal", 1000);
 		InAppDescription store = Offer(".coins2", "0.99", 5000);
-		OpenShop(ShopControler.ShopType.Coin, 60, soft, store);
+		InAppDescription doubler = Offer(".coinsdoubler", "2.99", 0, ShopControler.OtherInApp.CoinDoubler);
+		OpenShop(ShopControler.ShopType.Coin, 60, soft, store, doubler);
 		int errors = EngineHost.ErrorCount, lives = EnergyManagerWithBatteries.Instance.livesLimit;
 		Assert.Equal(2, shop.showedButtons.Count);
+		SpecialShopButton doublerRow = Assert.Single(shop.showedSpecialButtons);
 
 		Tap(soft);
 		Assert.Equal(1000, wallet.CoinsCount);
@@ -85,7 +94,25 @@ public class ShopTests : EngineTest
 		Assert.False(shop.waitObject.activeSelf);
 		Assert.True(DialogGui.Instance.IsShowed);
 		Assert.Equal(lives, EnergyManagerWithBatteries.Instance.livesLimit);
+
+		UICamera.Click(doublerRow.button);
+		EngineHost.Run(30);
+		Assert.False(wallet.haveCoinDoubler);
+		Assert.True(doublerRow.costButton.activeSelf);
 		Assert.Equal(errors, EngineHost.ErrorCount);
+	}
+
+	// A coin doubler bought earlier (kept under its offer's id, as the shop grants it) shows as owned
+	// and doubles the coins the game pays.
+	[Fact]
+	public void OwnedCoinDoublerShowsAsOwnedAndDoublesCoins()
+	{
+		InAppDescription doubler = Offer(".coinsdoubler", "2.99", 0, ShopControler.OtherInApp.CoinDoubler);
+		OpenShop(ShopControler.ShopType.Coin, 0, () => SpecialInvetory.Instance.Add(doubler.id, 1), doubler);
+		SpecialShopButton row = Assert.Single(shop.showedSpecialButtons);
+		Assert.True(row.checker.activeSelf);
+		new SpinnerItem.SpinnerItemData { rewardType = SpinnerItem.SpinnerItemData.RewardType.coin, count = 100 }.addToInventory();
+		Assert.Equal(200, wallet.CoinsCount);
 	}
 
 	[Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using CAT = EquipmentInventory.CATEGORIES;
@@ -48,6 +47,7 @@ public class StoreTests : EngineTest
 	public void BuyingSlotsNeedsEnoughCrystalsAndRaisesThePrice()
 	{
 		Start();
+		int errors = EngineHost.ErrorCount;
 		Set(Special.DiamondItem, 24);
 		Assert.False(Slots.addSlotsAndPay(1));
 		Assert.Equal(15, Slots.slotsAll);
@@ -59,6 +59,7 @@ public class StoreTests : EngineTest
 		Assert.Equal(25, Slots.slotsAll);
 		Assert.Equal(75, Special.DiamondsCount);
 		Assert.Equal(75 + 150 + 300 + 600 + 800 + 800, Slots.addNextCost(6));
+		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
 	// Issue 5: past the inventory size a dig's new kinds stay out while kinds already owned still stack.
@@ -110,6 +111,7 @@ public class StoreTests : EngineTest
 		EquipmentItemData item = AddEquipment("Basic helmet");
 		int dust = item.magicDustToUpgrade, coins = item.coinsToUpgrade;
 		float quality = item.myQuality;
+		int errors = EngineHost.ErrorCount;
 		Set(Special.CoinItem, coins);
 		Assert.False(Equipment.enhanceItem(item));
 		Set(SpecialInvetory.magicDustName, dust);
@@ -123,20 +125,31 @@ public class StoreTests : EngineTest
 		Assert.Equal(0, Special.GetAmount(SpecialInvetory.magicDustName));
 		Assert.Equal(0, Special.CoinsCount);
 		Assert.True(item.myQuality > quality);
+		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
-	// Job 7: disenchanting an equipped item takes it off and out of the inventory and gives magic dust.
+	// Job 7: disenchanting an equipped item from the item dialog asks first; confirmed, the item is taken off
+	// and out of the inventory and turns into magic dust.
 	[Fact]
-	public void DisenchantTurnsAnEquippedItemIntoDust()
+	public void DisenchantingAnEquippedItemAsksThenTurnsItIntoDust()
 	{
 		Start();
 		EquipmentItemData item = AddEquipment("Basic pickaxe");
 		Equipment.SetEquippedItem(CAT.PICKAXE, item);
-		int dust = Equipment.disenchantItem(item);
-		Assert.True(dust >= 1);
-		Assert.Equal(dust, Special.GetAmount(SpecialInvetory.magicDustName));
+		int errors = EngineHost.ErrorCount;
+		BigDialog.instance.showDisenchant(item);
+		EngineHost.Run(30);
+		UICamera.Click(BigDialog.instance.button2);
+		EngineHost.Run(30);
+		Assert.True(Equipment.contain(item));
+		Assert.True(DialogGui.Instance.IsShowed);
+
+		UICamera.Click(DialogGui.Instance.rightButton);
+		EngineHost.Run(30);
+		Assert.Equal(Math.Max(1, item.magicDustToUpgrade * item.Rating), Special.GetAmount(SpecialInvetory.magicDustName));
 		Assert.Null(Equipment.GetEquippedItem(CAT.PICKAXE));
 		Assert.Equal(0, Equipment.getItemCount);
+		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
 	// Job 7: a worn-out equipped item leaves the inventory at the end of a dig; repairing all costs the sum of
@@ -154,6 +167,7 @@ public class StoreTests : EngineTest
 		Assert.Equal(0, Equipment.getItemCount);
 		Assert.Null(Equipment.GetEquippedItem(CAT.HELMET));
 
+		int errors = EngineHost.ErrorCount;
 		Set(Special.DiamondItem, helmet.repaiCost + lantern.repaiCost - 1);
 		Set(Special.CoinItem, helmet.repairCoisn + lantern.repairCoisn);
 		Assert.False(Equipment.tryRepairAll());
@@ -166,6 +180,7 @@ public class StoreTests : EngineTest
 		Assert.Empty(Equipment.getDestroyed());
 		Assert.Same(helmet, Equipment.GetEquippedItem(CAT.HELMET));
 		Assert.Equal(helmet.MaxDurability, helmet.Durability);
+		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
 	// Job 13: each dig started uses a life, none is left to start with, and a life refills every
