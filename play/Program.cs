@@ -216,9 +216,10 @@ public static class Scenes
 			g.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = g.pool.MagicFlask });
 			g.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = g.pool.ingredients });
 		}
-		foreach (EndDigAnimator e in all.OfType<EndDigAnimator>())
+		foreach (EndDigAnimator e in all.OfType<EndDigAnimator>().Where(e => e.texts.Length == 0))
 		{
-			// the mine's end titles wait hidden until the miner reaches the end
+			// the mine's end titles, two lines, wait hidden until the miner reaches the end
+			e.texts = Parts<tk2dTextMesh>(e, "text", 2);
 			e.gameObject.SetActive(false);
 		}
 		foreach (EndMineLine e in all.OfType<EndMineLine>())

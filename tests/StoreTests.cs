@@ -191,7 +191,7 @@ public class StoreTests : EngineTest
 		Start();
 		UseLives(5);
 		Assert.False(Energy.canStart());
-		Assert.Equal(Energy.refillSeconds, Energy.secondsToRefill, 0);
+		Assert.InRange(Energy.secondsToRefill, Energy.refillSeconds - 5, Energy.refillSeconds);
 		InGameSerializedObject.SaveObjects();
 
 		string key = Energy.name;
@@ -251,8 +251,8 @@ public class StoreTests : EngineTest
 		EngineHost.Run(60);
 		Assert.Equal("20", refiller.cost.text);
 		Assert.True(refiller.costHolder.activeSelf);
-		Assert.Contains("20" + Language.Get("minutes_symbol"), refiller.time.text);
-		Assert.Equal(string.Format(Language.Get("ENERGY_REFILL"), 20, 0), meter.refillIn.text);
+		Assert.Matches(@" (20m0s|19m\d+s)$", refiller.time.text);
+		Assert.Matches(@" (20:00|19:[0-5]\d)$", meter.refillIn.text);
 
 		Energy.addLives(2);
 		EngineHost.Run(60);

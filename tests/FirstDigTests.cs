@@ -1,0 +1,27 @@
+using UnityEngine;
+using Xunit;
+
+// Job 16 through the game scene, from an empty save: the first (tutorial) dig as the player digs it.
+public class FirstDigTests : EngineTest
+{
+	// Swiped right then left as the lesson asks, the miner reaches the finish line; the results show,
+	// going on opens the menu with the first mine done, and nothing on the way logs an error.
+	[Fact]
+	public void FreshStartDigsTutorialMineToFinishThenMenu()
+	{
+		Scenes.Start(DataPath, _ => { });
+		Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2);
+		EngineHost.Run(70);
+		EngineHost.Swipe(center, center + Vector2.right * 200f, 5);
+		EngineHost.Run(10);
+		EngineHost.Swipe(center, center + Vector2.left * 200f, 5);
+		EngineHost.Run(800);
+		ScreenGuiContainer screens = ScreenGuiContainer.Instance;
+		Assert.Same(screens.StatsScreenInstance, screens.CurrentDisplayedInstance);
+		UICamera.Click(screens.StatsScreenInstance.ContinueButton.gameObject);
+		EngineHost.Run(30);
+		Assert.Same(screens.MainScreenInstance, screens.CurrentDisplayedInstance);
+		Assert.Equal(1, TutorialProgressManager.Instance.getFinishedMine);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+}
