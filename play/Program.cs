@@ -233,6 +233,8 @@ public static class Scenes
 		{
 			m.drillCollider.name = "MinerDrill";
 			m.drillCollider.tag = "Miner";
+			// deep enough to reach the mine's objects from the miner's place in front of them (z -2)
+			m.drillCollider.size = new Vector3(1f, 1f, 10f);
 		}
 		foreach (CameraFollow f in all.OfType<CameraFollow>().Where(f => f.GetComponent<Camera>() == null))
 		{
@@ -371,15 +373,15 @@ public static class Scenes
 		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 	}
 
-	// What the screen shows: the active labels and sprites.
+	// What the screen shows: the active labels and sprites that show something.
 	public static List<string> Screen()
 	{
 		List<string> lines = new List<string>();
-		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)))
 		{
 			lines.Add("label " + label.name + ": " + label.text);
 		}
-		foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType<UISprite>())
+		foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType<UISprite>().Where(s => !string.IsNullOrEmpty(s.spriteName)))
 		{
 			lines.Add("sprite " + sprite.name + ": " + sprite.spriteName);
 		}

@@ -1,11 +1,12 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// A fresh engine with an empty save folder for each test.
+// A fresh engine, save manager and empty save folder for each test.
 public abstract class EngineTest : IDisposable
 {
 	protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
@@ -15,6 +16,8 @@ public abstract class EngineTest : IDisposable
 		Directory.CreateDirectory(DataPath);
 		EngineHost.PersistentDataPath = DataPath;
 		EngineHost.Reset();
+		// the save manager lives as long as the process; a new start begins with a new one
+		typeof(SaveManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	public void Dispose()
