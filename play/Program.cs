@@ -37,13 +37,15 @@ public static class Scenes
 
 	// The rest of the game scene's file, for what the filled references can't hold: which references are
 	// prefabs (assets that never wake), the parts an object keeps beside it or under it, and set values.
-	static readonly string[] PrefabFields = { "packContentLine", "Checker_WorldPosition", "ingameSoundObject", "itemParticles", "bigItemParticles", "explosionParticles", "blueExplosionParticles", "yellowExplosionParticles" };
+	static readonly string[] PrefabFields = { "packContentLine", "Checker_WorldPosition", "ingameSoundObject", "itemParticles", "bigItemParticles", "explosionParticles", "blueExplosionParticles", "yellowExplosionParticles", "member" };
 	static readonly Dictionary<string, Type[]> Beside = new Dictionary<string, Type[]>
 	{
 		{ "UISpriteOnOff", new[] { typeof(UISprite) } },
 		{ "CircleShadow", new[] { typeof(MeshFilter) } },
 		{ "ItemToFoundInChest", new[] { typeof(GuiArea) } },
 		{ "LeaderboardGui", new[] { typeof(GuiArea) } },
+		{ "ReviveDialog", new[] { typeof(UIPanel) } },
+		{ "GuiElement_Stats_ItemTaken", new[] { typeof(GuiArea) } },
 		{ "EndMineLine", new[] { typeof(tk2dSprite), typeof(BoxCollider) } },
 	};
 
@@ -199,6 +201,78 @@ public static class Scenes
 				s.tabs.Tabs[i].AssociatedScreen = s.switcher.AllSwitchingGuis[i];
 			}
 		}
+		foreach (ShopControler s in all.OfType<ShopControler>().Where(s => s.addEnergy.id == ""))
+		{
+			// the shop's offers under ids the game names: store ones listed at a dollar price, the rest paid in crystals
+			s.addEnergy = Offer(".energyadd", ShopControler.OtherInApp.OtherInApps, "1.99");
+			ShopScreen[] tabs = s.switcher.AllSwitchingGuis.Cast<ShopScreen>().ToArray();
+			tabs[0].myInapps.AddRange(new[] { Offer(".coins1", 0, "0.99", 5000), Offer(".coins2", 0, "4.99", 30000) });
+			tabs[0].specialInapps.Add(Offer(".coinsdoubler", ShopControler.OtherInApp.CoinDoubler, "2.99"));
+			tabs[1].myInapps.AddRange(new[] { Offer(".crystals1", 0, "0.99", 0, 50), Offer(".crystals2", 0, "4.99", 0, 300) });
+			InAppDescription pack = Offer("..regularCrystals", ShopControler.OtherInApp.recipePack, "100 item-crystal", 500);
+			pack.magicDust = 5;
+			pack.otherContent = new[] { "recipe_Basic helmet", "recipe_Basic clothes", "iron" };
+			pack.otherContentCounts = new[] { 1, 1, 3 };
+			InAppDescription limited = Offer("..limitedCrystals", ShopControler.OtherInApp.dustPack, "40 item-crystal");
+			limited.regular = false;
+			limited.magicDust = 20;
+			tabs[2].myInapps.AddRange(new[] { Offer(".regularpack1", ShopControler.OtherInApp.equipmentPack, "1.99", 2000), pack, limited });
+			tabs[3].myInapps.AddRange(new[] { Offer("..WoodenChest", ShopControler.OtherInApp.treasurechest, "30 item-crystal"), Offer("..SilverChest", ShopControler.OtherInApp.treasurechest, "90 item-crystal") });
+			foreach (ShopScreen t in tabs)
+			{
+				t.content = t.transform;
+			}
+			s.detailBuyButton.SetActive(true);
+		}
+		foreach (ShopButton b in all.OfType<ShopButton>().Where(b => b.firstLine == b.costLine))
+		{
+			// an offer button's own reward and cost lines, and its buttons switched on
+			b.firstLine = Part<LineWithSprites>(b, "firstLine");
+			b.costLine = Part<LineWithSprites>(b, "costLine");
+			b.button.SetActive(true);
+			(b as ShopPackButton)?.detailsButton.SetActive(true);
+		}
+		foreach (SpecialShopButton b in all.OfType<SpecialShopButton>())
+		{
+			b.button.SetActive(true);
+		}
+		foreach (StarSetter st in all.OfType<StarSetter>().Where(st => st.Stars.Length == 0))
+		{
+			st.Stars = Parts<UISprite>(st, "star", 5).Select(p => p.gameObject).ToArray();
+		}
+		foreach (spinnMachine m in all.OfType<spinnMachine>().Where(m => m.spinners.Length == 0))
+		{
+			// three reels of four items, each with a glow, and five days' boxes with a title, a check and a free mark
+			m.spinners = Parts<SpriteSpinner>(m, "spinner", 3);
+			for (int i = 0; i < 3; i++)
+			{
+				m.spinners[i].id = i;
+				m.spinners[i].items = Parts<SpinnerItem>(m.spinners[i], "item", 4);
+			}
+			m.starGlows = Parts<UISprite>(m, "glow", 3).Select(p => p.gameObject).ToArray();
+			m.boxSprites = Parts<UISprite>(m, "day", 5);
+			m.titles = m.boxSprites.Select(d => Part<UILabel>(d, "title")).ToArray();
+			m.checkers = m.boxSprites.Select(d => Part<UISprite>(d, "checker").gameObject).ToArray();
+			m.frees = m.boxSprites.Select(d => Part<UISprite>(d, "free").gameObject).ToArray();
+			m.startSpinButton.SetActive(true);
+			m.startMegaSpinButton.SetActive(true);
+			m.hideObject.SetActive(true);
+		}
+		foreach (ScreenGuiContainer g in all.OfType<ScreenGuiContainer>().Where(g => g.targets.Length == 0))
+		{
+			// the places that gained items fly to, one per target
+			g.targets = Enum.GetNames(typeof(ScreenGuiContainer.MoverSpriteTarget)).Select(n => new GameObject(n).transform).ToArray();
+			Array.ForEach(g.targets, t => t.parent = g.transform);
+		}
+		foreach (BoosterSelectScreen b in all.OfType<BoosterSelectScreen>().Where(b => b.boosterSelects.Length == 0))
+		{
+			// a booster button per booster, saved under the booster's name
+			b.boosterSelects = BoosterSelectScreen.boosteNames.Select((n, i) => Part<BoosterSelect>(b, n)).ToArray();
+			for (int i = 0; i < b.boosterSelects.Length; i++)
+			{
+				b.boosterSelects[i].index = i;
+			}
+		}
 		foreach (Generator g in all.OfType<Generator>().Where(g => g.Prefabs.Count == 0 && TemplateOf(g.transform) == null))
 		{
 			// a prefab per kind of generated object, named after it as the mine shapes name them
@@ -251,8 +325,13 @@ public static class Scenes
 		}
 		foreach (StatsScreen st in all.OfType<StatsScreen>().Where(st => st.statLines.Length == 0))
 		{
-			// the score lines: treasures, items and two more
+			// the score lines: treasures, items and two more, which the results' animation counts up in turn
 			st.statLines = Parts<StatsLinePreparer>(st, "statLine", 4);
+			st.statsScreen.distance = st.statLines[0];
+			st.statsScreen.items = st.statLines[1];
+			st.statsScreen.drilled = st.statLines[2];
+			st.statsScreen.nearMiss = st.statLines[3];
+			st.statsScreen.ScoreContainer.SetActive(true);
 		}
 		foreach (StatsScreen st in all.OfType<StatsScreen>().Where(st => !(st.ldbTable.contentHandler is LeaderboardContentHandler)))
 		{
@@ -260,6 +339,38 @@ public static class Scenes
 			st.ldbTable = Part<UITableWithPooledContent>(st, "ldbTable");
 			st.ldbTable.contentHandler = Part<LeaderboardContentHandler>(st.ldbTable, "content");
 			st.ldbTable.contentInstantier = Part<LeaderboardInstantier>(st.ldbTable, "instantier");
+		}
+		foreach (StatsScreen st in all.OfType<StatsScreen>())
+		{
+			// the level-up screen's done button
+			st.LevelUpDone = st.levelUpScreen.doneButton.gameObject;
+		}
+		foreach (Miner m in all.OfType<Miner>().Where(m => m.timeShower.lables.Length == 0))
+		{
+			// the hallucination's copy, the speed mines' countdown (on labels that take turns) and the revive dialog wait hidden
+			m.halucinogenMiner.gameObject.SetActive(false);
+			m.timeShower.gameObject.SetActive(false);
+			m.timeShower.lables = Parts<UILabel>(m.timeShower, "label", 2);
+			m.reviveDialog.gameObject.SetActive(false);
+			foreach (GameObject b in new[] { m.reviveDialog.dieButton, m.reviveDialog.smallReviveButton, m.reviveDialog.addCrystals })
+			{
+				b.SetActive(true);
+			}
+		}
+		foreach (AchievmentDialog a in all.OfType<AchievmentDialog>().Where(a => a.pages.Length == 0))
+		{
+			// three pages that take turns as the trophies scroll by, and the close button inside the dialog
+			a.pages = Parts<AchievmentPage>(a.dragPanel, "page", 3);
+			a.xButton.SetActive(true);
+		}
+		foreach (FullInventoryDialog d in all.OfType<FullInventoryDialog>().Where(d => d.downTable.contentHandler != d))
+		{
+			// its own table of the ingredients it lists, a taken-item line each
+			d.downTable = Part<UITableWithPooledContent>(d, "downTable");
+			d.downTable.contentHandler = d;
+			GuiCommonInstantier maker = Part<GuiCommonInstantier>(d.downTable, "instantier");
+			maker.member = Part<GuiElement_Stats_ItemTaken>(maker, "member");
+			d.downTable.contentInstantier = maker;
 		}
 		foreach (MagicBarDislpayer b in all.OfType<MagicBarDislpayer>().Where(b => b.bottle.Find("bg") == null))
 		{
@@ -310,6 +421,12 @@ public static class Scenes
 				inventory.Add(all.OfType<EquipmentSwitchingContainer>().FirstOrDefault() ?? Part<EquipmentSwitchingContainer>(e, "equipment"));
 			}
 		}
+	}
+
+	static InAppDescription Offer(string id, ShopControler.OtherInApp type, string cost, int coins = 0, int crystals = 0)
+	{
+		bool store = id[1] != '.';
+		return new InAppDescription { id = id, type = type, costInUSD = store ? cost : "", formatedCost = store ? "" : cost, coins = coins, crystals = crystals };
 	}
 
 	static T Part<T>(Component holder, string name) where T : Component

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,18 +24,9 @@ public class EndOfRunTests : EngineTest
 		Scenes.Start(DataPath, _ => { });
 	}
 
-	// A dig in mine 1 under way, with 2 wood and 30 coins in the dig's bags. (The scene's dig start
-	// doesn't run yet: the miner's copies and time display aren't filled in, and the revive dialog's panel is missing.)
+	// A dig in mine 1 under way, with 2 wood and 30 coins in the dig's bags.
 	void Dig()
 	{
-		foreach (MonoBehaviour b in Digger.GetComponentsInChildren<MinerCopy>(true).Concat<MonoBehaviour>(Digger.GetComponentsInChildren<RemainingTime>(true)))
-			b.enabled = false;
-		if (Digger.reviveDialog.GetComponent<UIPanel>() == null)
-			Digger.reviveDialog.gameObject.AddComponent<UIPanel>();
-		Digger.reviveDialog.gameObject.SetActive(false);
-		StatsScreen stats = Screens.StatsScreenInstance;
-		if (stats.statLines.Length == 0)
-			stats.statLines = Enumerable.Range(0, 4).Select(i => Part<StatsLinePreparer>(stats, "line" + i)).ToArray();
 		Digger.gameObject.SetActive(true);
 		MineManager.Instance.forceSetSelectedMine(MineManager.Instance.getMineDataByNum(1));
 		AttributeManager.Instance.digHealth = 50;
@@ -46,16 +36,6 @@ public class EndOfRunTests : EngineTest
 		GameController.Instance.isInGame = true;
 		InventoryOfItems.Instance.AddSession("wood", 2);
 		Wallet.AddSession(Wallet.CoinItem, 30);
-	}
-
-	// A part the scene lacks, with its references filled as the scene's are.
-	static T Part<T>(Component holder, string name) where T : Component
-	{
-		GameObject g = new GameObject(name);
-		g.transform.parent = holder.transform;
-		T part = g.AddComponent<T>();
-		EngineHost.Fill(part);
-		return part;
 	}
 
 	static void Tap(Component c)
@@ -100,6 +80,14 @@ public class EndOfRunTests : EngineTest
 		Energy.DecreaseGameEnergy(1000, "spider", false, true);
 		Digger.reviveDo(false);
 		Assert.Equal(0, Wallet.DiamondsCount);
+
+		// giving up asks first, then ends the dig on the results
+		EngineHost.Run(100);
+		Energy.DecreaseGameEnergy(1000, "spider", false, true);
+		Tap(Digger.reviveDialog.dieButton.transform);
+		Tap(FullInventoryDialog.instance.die.transform);
+		EngineHost.Run(100);
+		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
 	}
 
 	// Jobs 5-6: a death ends the dig on the results screen; going on keeps the dig's coins but not its
@@ -120,11 +108,11 @@ public class EndOfRunTests : EngineTest
 		Assert.Equal(EndGameProgressManager.DataToSend.SeeNextEndLevel.Complete, EndGame.data.endLevelState);
 
 		Dig();
-		// the finish line stops the miner and its end animation ends the dig (the scene lacks the animation's parts)
-		Digger.IsAlive = false;
+		// the finish line, reached with a scratch (a flawless dig goes on to a bonus dig), stops the miner and its end animation ends the dig
+		Energy.DecreaseGameEnergy(1, "spider", false, true);
+		Digger.finishMine(true);
 		DepthController.Instance.updateToEndMeters();
-		Digger.finishMineFinished();
-		EngineHost.Run(100);
+		EngineHost.Run(200);
 		Tap(Screens.StatsScreenInstance.ContinueButton);
 		Assert.Equal(60, Wallet.CoinsCount);
 		Assert.Equal(2, InventoryOfItems.Instance.GetAmount("wood"));
@@ -186,15 +174,8 @@ public class EndOfRunTests : EngineTest
 		LevelManager levels = LevelManager.Instance;
 		levels.addExperience(levels.NextLevelIn);
 		Energy.forceDie();
-		EngineHost.Run(100);
+		EngineHost.Run(200);
 		StatsScreen stats = Screens.StatsScreenInstance;
-		// what going on from the results does with a level reached (the scene's results screen can't
-		// finish showing yet: its leaderboard table has no line maker)
-		stats.showLevelUp();
-		// its done button (the scene holds it apart, as a template)
-		stats.LevelUpDone.transform.parent = stats.levelUpScreen.doneButton;
-		stats.LevelUpDone.SetActive(true);
-		EngineHost.Run(30);
 		Assert.True(stats.levelUpScreen.isShowed);
 		Assert.Equal(1, levels.CurrentLevel);
 		Tap(stats.ContinueButton);
@@ -219,15 +200,11 @@ public class EndOfRunTests : EngineTest
 		TrophyManager.Instance.checkTrophy(6);
 		AchievmentDialog dialog = AchievmentDialog.instance;
 		Assert.False(dialog.IsShowed);
-		// its pages, which the scene lacks
-		dialog.pages = Enumerable.Range(0, 3).Select(i => Part<AchievmentPage>(dialog, "page" + i)).ToArray();
 
 		dialog.showForAchievment(new System.Collections.Generic.List<int> { 6, 14 });
 		EngineHost.Run(30);
 		Assert.True(dialog.IsShowed);
-		// closing it, as its x button does (the scene holds that button apart, as a template)
-		dialog.DoClose();
-		EngineHost.Run(30);
+		Tap(dialog.xButton.transform);
 		Assert.False(dialog.IsShowed);
 		Assert.Equal((5 + 20) * 50, Wallet.CoinsCount);
 		Assert.Equal((1L << 6) | (1L << 14), EndGame.trophyDialogShowed);

@@ -2,104 +2,66 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 10: the shop. Its tabs lay their offers out as buttons; a tap buys a game-currency offer at once,
-// while a store offer (coins, the coin doubler) goes to the app store, which answers unpaid, so nothing
-// is granted.
+// Job 10: the shop and the slot machine of the game scene. The menu's shop button opens the shop; its tabs
+// lay their offers out as buttons; a tap buys a game-currency offer at once, while a store offer (coins,
+// packs, the coin doubler) goes to the app store, which answers unpaid, so nothing is granted.
 public class ShopTests : EngineTest
 {
 	ShopControler shop;
 	SpecialInvetory wallet;
 
-	// The game scene on the main menu, its shop tabs holding these offers as the scene's shop would
-	// (tab labels and button lines are the scene's art), opened on the tab of the given type.
-	void OpenShop(ShopControler.ShopType type, int crystals, params InAppDescription[] offers)
-	{
-		OpenShop(type, crystals, null, offers);
-	}
-
-	void OpenShop(ShopControler.ShopType type, int crystals, System.Action before, params InAppDescription[] offers)
+	// The game scene on the main menu with these crystals; the menu's shop button opens the shop, then a
+	// tap on the tab of the given type.
+	void OpenShop(ShopControler.ShopType type, int crystals, System.Action before = null)
 	{
 		MenuSave.Open(DataPath);
 		shop = FunSingleton<ShopControler>.Instance;
 		wallet = SpecialInvetory.Instance;
 		wallet.Add(wallet.DiamondItem, crystals);
-		shop.addEnergy = new InAppDescription { id = ".energyadd", type = ShopControler.OtherInApp.OtherInApps, costInUSD = "1.99" };
-		shop.tabs.Tabs = new Tab[4];
-		shop.switcher.AllSwitchingGuis.Clear();
-		for (int i = 0; i < 4; i++)
-		{
-			ShopScreen screen = Child<ShopScreen>(shop.switcher.transform);
-			screen.content = screen.transform;
-			shop.switcher.AllSwitchingGuis.Add(screen);
-			shop.tabs.Tabs[i] = Child<Tab>(shop.tabs.transform);
-			shop.tabs.Tabs[i].Background = shop.tabs.Tabs[i].gameObject.AddComponent<UISprite>();
-			shop.tabs.Tabs[i].ButtonCollider = shop.tabs.Tabs[i].gameObject.AddComponent<BoxCollider>();
-		}
-		ShopScreen tab = shop.switcher.AllSwitchingGuis[(int)type] as ShopScreen;
-		foreach (InAppDescription offer in offers)
-		{
-			(offer.type == ShopControler.OtherInApp.CoinDoubler ? tab.specialInapps : tab.myInapps).Add(offer);
-		}
-		shop.specialButtonPrefab.button.SetActive(true);
-		foreach (ShopButton prefab in new ShopButton[] { shop.buttonPrefab, shop.packButtonPrefab, shop.chestButtonPrefab, ShopPackPopupper.instance.button })
-		{
-			prefab.button.SetActive(true);
-			prefab.firstLine.label = prefab.costLine.label = new[] { Child<UILabel>(prefab.transform), Child<UILabel>(prefab.transform) };
-			prefab.firstLine.sprites = prefab.costLine.sprites = new[] { Child<UISprite>(prefab.transform), Child<UISprite>(prefab.transform) };
-		}
-		shop.packButtonPrefab.detailsButton.SetActive(true);
-		shop.detailBuyButton.SetActive(true);
 		before?.Invoke();
-		shop.showShop(type);
+		Tap(ScreenGuiContainer.Instance.MainScreenInstance.ShopButtonCollider.gameObject);
+		Tap(shop.tabs.Tabs[(int)type].gameObject);
+	}
+
+	static void Tap(GameObject go)
+	{
+		UICamera.Click(go);
 		EngineHost.Run(30);
 	}
 
-	static T Child<T>(Transform parent) where T : Component
+	ShopButton Offer(string id)
 	{
-		T part = new GameObject(typeof(T).Name).AddComponent<T>();
-		part.transform.parent = parent;
-		return part;
-	}
-
-	static InAppDescription Offer(string id, string cost, int coins, ShopControler.OtherInApp type = ShopControler.OtherInApp.Basic)
-	{
-		bool store = id[1] != '.';
-		return new InAppDescription { id = id, type = type, formatedCost = store ? "" : cost, costInUSD = store ? cost : "", coins = coins };
-	}
-
-	void Tap(InAppDescription offer)
-	{
-		UICamera.Click(shop.showedButtons.Concat(shop.showedPackButtons).Concat(shop.showedChestButtons).First(b => b.myDesc == offer).button);
-		EngineHost.Run(30);
+		return shop.showedButtons.Concat(shop.showedPackButtons).Concat(shop.showedChestButtons).First(b => b.myDesc.id == id);
 	}
 
 	[Fact]
-	public void CrystalOfferIsBoughtAndStoreOfferEndsUnpaid()
+	public void StoreOffersEndUnpaidAndCrystalOfferIsBought()
 	{
-		InAppDescription soft = Offer("..coins1", "50 item-crystal", 1000);
-		InAppDescription store = Offer(".coins2", "0.99", 5000);
-		InAppDescription doubler = Offer(".coinsdoubler", "2.99", 0, ShopControler.OtherInApp.CoinDoubler);
-		OpenShop(ShopControler.ShopType.Coin, 60, soft, store, doubler);
+		OpenShop(ShopControler.ShopType.Pack, 140);
 		int errors = EngineHost.ErrorCount, lives = EnergyManagerWithBatteries.Instance.livesLimit;
-		Assert.Equal(2, shop.showedButtons.Count);
-		SpecialShopButton doublerRow = Assert.Single(shop.showedSpecialButtons);
+		Assert.Equal(2, shop.showedPackButtons.Count);
+		ShopButton store = Offer(".regularpack1");
+		Assert.Equal("100", Offer("..regularCrystals").costLine.label[0].text);
 
-		Tap(soft);
-		Assert.Equal(1000, wallet.CoinsCount);
-		Assert.Equal(10, wallet.DiamondsCount);
-
-		Tap(store);
-		Assert.Equal("$0.99", store.formatedCost);
-		Assert.Equal(1000, wallet.CoinsCount);
+		Tap(store.button);
+		Assert.Equal("$1.99", store.myDesc.formatedCost);
+		Assert.Equal(0, wallet.CoinsCount);
 		Assert.False(shop.waitObject.activeSelf);
 		Assert.True(DialogGui.Instance.IsShowed);
 		Assert.Equal(lives, EnergyManagerWithBatteries.Instance.livesLimit);
+		DialogGui.Instance.Hide();
 
-		UICamera.Click(doublerRow.button);
-		EngineHost.Run(30);
+		Tap(shop.tabs.Tabs[(int)ShopControler.ShopType.Coin].gameObject);
+		SpecialShopButton doubler = Assert.Single(shop.showedSpecialButtons);
+		Tap(doubler.button);
 		Assert.False(wallet.haveCoinDoubler);
-		Assert.True(doublerRow.costButton.activeSelf);
+		Assert.True(doubler.costButton.activeSelf);
 		Assert.Equal(errors, EngineHost.ErrorCount);
+
+		Tap(shop.tabs.Tabs[(int)ShopControler.ShopType.Pack].gameObject);
+		Tap(Offer("..regularCrystals").button);
+		Assert.Equal(500, wallet.CoinsCount);
+		Assert.Equal(40, wallet.DiamondsCount);
 	}
 
 	// A coin doubler bought earlier (kept under its offer's id, as the shop grants it) shows as owned
@@ -107,10 +69,8 @@ public class ShopTests : EngineTest
 	[Fact]
 	public void OwnedCoinDoublerShowsAsOwnedAndDoublesCoins()
 	{
-		InAppDescription doubler = Offer(".coinsdoubler", "2.99", 0, ShopControler.OtherInApp.CoinDoubler);
-		OpenShop(ShopControler.ShopType.Coin, 0, () => SpecialInvetory.Instance.Add(doubler.id, 1), doubler);
-		SpecialShopButton row = Assert.Single(shop.showedSpecialButtons);
-		Assert.True(row.checker.activeSelf);
+		OpenShop(ShopControler.ShopType.Coin, 0, () => SpecialInvetory.Instance.Add(".coinsdoubler", 1));
+		Assert.True(Assert.Single(shop.showedSpecialButtons).checker.activeSelf);
 		new SpinnerItem.SpinnerItemData { rewardType = SpinnerItem.SpinnerItemData.RewardType.coin, count = 100 }.addToInventory();
 		Assert.Equal(200, wallet.CoinsCount);
 	}
@@ -118,11 +78,10 @@ public class ShopTests : EngineTest
 	[Fact]
 	public void WithoutEnoughCrystalsNothingIsBoughtAndTheShopCloses()
 	{
-		InAppDescription soft = Offer("..coins1", "50 item-crystal", 1000);
-		OpenShop(ShopControler.ShopType.Coin, 49, soft);
-		Tap(soft);
+		OpenShop(ShopControler.ShopType.Pack, 99);
+		Tap(Offer("..regularCrystals").button);
 		Assert.Equal(0, wallet.CoinsCount);
-		Assert.Equal(49, wallet.DiamondsCount);
+		Assert.Equal(99, wallet.DiamondsCount);
 		Assert.True(DialogGui.Instance.IsShowed);
 		Assert.False(shop.gameObject.activeSelf);
 	}
@@ -132,25 +91,22 @@ public class ShopTests : EngineTest
 	[Fact]
 	public void PackBoughtFromItsDetailsGivesItsContentButNoOwnedRecipe()
 	{
-		InAppDescription pack = Offer("..pack1", "100 item-crystal", 500, ShopControler.OtherInApp.recipePack);
-		pack.magicDust = 5;
-		pack.otherContent = new[] { "recipe_Basic helmet", "recipe_Basic clothes", "iron" };
-		pack.otherContentCounts = new[] { 1, 1, 3 };
-		OpenShop(ShopControler.ShopType.Pack, 100, () => InventoryOfRecipes.Instance.Add("Basic helmet", 1, true), pack);
-		Assert.Equal(2, pack.content.Count);
-		UICamera.Click(shop.showedPackButtons[0].detailsButton);
+		OpenShop(ShopControler.ShopType.Pack, 100, () => InventoryOfRecipes.Instance.Add("Basic helmet", 1, true));
+		ShopPackButton pack = (ShopPackButton)Offer("..regularCrystals");
+		Assert.Equal(2, pack.myDesc.content.Count);
+		Tap(pack.detailsButton);
 		Assert.True(shop.contentDetail.IsShowed);
-		Assert.Equal(pack.content, shop.contentHandler.GetContentToBeDisplayed());
+		Assert.Equal(pack.myDesc.content, shop.contentHandler.GetContentToBeDisplayed());
+		InAppDescription bought = pack.myDesc;
 
-		UICamera.Click(shop.detailBuyButton);
-		EngineHost.Run(30);
+		Tap(shop.detailBuyButton);
 		Assert.False(shop.contentDetail.IsShowed);
 		Assert.Equal(0, wallet.DiamondsCount);
 		Assert.Equal(500, wallet.CoinsCount);
 		Assert.Equal(5, wallet.GetAmount(SpecialInvetory.magicDustName));
 		Assert.Equal(1, InventoryOfRecipes.Instance.GetAmount("Basic clothes"));
 		Assert.Equal(3, InventoryOfItems.Instance.GetAmount("iron"));
-		Assert.Single(pack.content);
+		Assert.Single(bought.content);
 	}
 
 	// A limited pack is listed only while its offer runs; the offer's start announces it in a pop-up,
@@ -158,21 +114,17 @@ public class ShopTests : EngineTest
 	[Fact]
 	public void LimitedPackShowsWhenItsOfferStartsAndBuyingItEndsTheOffer()
 	{
-		InAppDescription limited = Offer("..limitedCrystals", "40 item-crystal", 0, ShopControler.OtherInApp.dustPack);
-		limited.regular = false;
-		limited.magicDust = 20;
-		OpenShop(ShopControler.ShopType.Pack, 40, limited);
-		Assert.Empty(shop.showedPackButtons);
+		OpenShop(ShopControler.ShopType.Pack, 40);
+		Assert.DoesNotContain(shop.showedPackButtons, b => b.myDesc.id == "..limitedCrystals");
 		MarketManager market = InGameSerializedSingleton<MarketManager>.Instance;
-		market.offerStart(limited.id, System.TimeSpan.FromHours(1));
+		market.offerStart("..limitedCrystals", System.TimeSpan.FromHours(1));
 		ShopPackPopupper popup = ShopPackPopupper.instance;
 		Assert.True(popup.IsShowed);
-		Assert.Same(limited, popup.button.myDesc);
-		UICamera.Click(popup.button.button);
-		EngineHost.Run(30);
+		Assert.Equal("..limitedCrystals", popup.button.myDesc.id);
+		Tap(popup.button.button);
 		Assert.Equal(20, wallet.GetAmount(SpecialInvetory.magicDustName));
 		Assert.Equal(0, wallet.DiamondsCount);
-		Assert.False(market.havOffrerReady(limited.id));
+		Assert.False(market.havOffrerReady("..limitedCrystals"));
 		Assert.False(popup.IsShowed);
 	}
 
@@ -180,19 +132,49 @@ public class ShopTests : EngineTest
 	[Fact]
 	public void ChestBoughtForCrystalsIsOpenedAndItsContentTaken()
 	{
-		InAppDescription wooden = Offer("..WoodenChest", "30 item-crystal", 0, ShopControler.OtherInApp.treasurechest);
-		OpenShop(ShopControler.ShopType.Chests, 30, wooden);
-		Tap(wooden);
+		OpenShop(ShopControler.ShopType.Chests, 30);
+		Tap(Offer("..WoodenChest").button);
 		Assert.Equal(0, wallet.DiamondsCount);
 		Assert.False(shop.gameObject.activeSelf);
 		GuiScreen_TreasureChestItemFound found = ScreenGuiContainer.Instance.GuiScreen_TreasureChestItemFoundInstance;
 		Assert.True(found.IsShowed);
 		MarketManager market = InGameSerializedSingleton<MarketManager>.Instance;
 		Assert.True(market.haveBoughtChestToShow);
-		string content = market.getBoughtChest.rewardName;
-		Assert.True(market.addBoughtChestReward(false));
+		TreasureChestManager.TreasureChestData chest = market.getBoughtChest;
+		System.Func<int> held = () => wallet.GetAmount(chest.rewardName) + InventoryOfItems.Instance.GetAmount(chest.rewardName)
+			+ ScreenGuiContainer.Instance.BoosterScreen.boosterSelects.Where(b => BoosterSelectScreen.boosteNames[b.index] == chest.rewardName).Sum(b => b.data.freeUse);
+		int had = held();
+		EngineHost.Run(100);
+		Tap(found.buttonGetChest.gameObject);
 		Assert.False(market.haveBoughtChestToShow);
-		Assert.Equal(market.getBoughtChest.contentCount, wallet.GetAmount(content) + InventoryOfItems.Instance.GetAmount(content));
+		Assert.Equal(had + chest.contentCount, held());
+	}
+
+	// The slot machine: a spin costs five crystals; three reels that stop on the same reward pay it out
+	// when the player taps the win.
+	[Fact]
+	public void SlotMachineSpinCostsCrystalsAndPaysWhatItLandsOn()
+	{
+		MenuSave.Open(DataPath);
+		wallet = SpecialInvetory.Instance;
+		wallet.Add(wallet.DiamondItem, 5);
+		spinnMachine machine = InGameSerializedSingleton<spinnMachine>.Instance;
+		machine.Show();
+		EngineHost.Run(30);
+		EngineHost.SetSeed(6);
+		Tap(machine.startSpinButton);
+		Assert.Equal(0, wallet.DiamondsCount);
+		Assert.Equal(5, wallet.GetAmount("slotmachine-spent"));
+		EngineHost.Run(500);
+		Assert.True(machine.winClick.activeSelf);
+		int count = int.Parse(machine.winCount.text);
+		Assert.Equal(wallet.CoinItem, machine.winItem.spriteName);
+		EngineHost.Run(100);
+		int errors = EngineHost.ErrorCount;
+		Tap(machine.winClick);
+		Assert.Equal(count, wallet.CoinsCount);
+		Assert.Equal(errors, EngineHost.ErrorCount);
+		Assert.False(machine.winClick.activeSelf);
 	}
 }
 
