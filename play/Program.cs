@@ -47,6 +47,8 @@ public static class Scenes
 		{ "ReviveDialog", new[] { typeof(UIPanel) } },
 		{ "GuiElement_Stats_ItemTaken", new[] { typeof(GuiArea) } },
 		{ "EndMineLine", new[] { typeof(tk2dSprite), typeof(BoxCollider) } },
+		{ "LabelScript", new[] { typeof(tk2dTextMesh) } },
+		{ "LabelSpriteScript", new[] { typeof(tk2dSprite) } },
 	};
 
 	static void Build(string scene, GameObject[] roots)
@@ -278,7 +280,27 @@ public static class Scenes
 			// a prefab per kind of generated object, named after it as the mine shapes name them
 			foreach (Type t in typeof(Generator).Assembly.GetTypes().Where(t => typeof(GeneratedObject).IsAssignableFrom(t) && !t.IsAbstract))
 			{
-				Component prefab = Part(t, g, t.Name);
+				// its own trigger box (the miner passes through), a cell less the gap between cells
+				BoxCollider box = new GameObject(t.Name).AddComponent<BoxCollider>();
+				box.transform.parent = g.transform;
+				box.isTrigger = true;
+				box.size = new Vector3(3f, 3f, 1f);
+				Component prefab = box.gameObject.AddComponent(t);
+				EngineHost.Fill(prefab);
+				// an enemy's tag names its kind; a net stays while the miner passes through it; a coin scores as coins
+				if (prefab is SpiderNetEnemy)
+				{
+					prefab.tag = "spiderNet";
+					((Enemy)prefab).multipleObject = true;
+				}
+				else if (t == typeof(Enemy))
+				{
+					prefab.tag = "stone";
+				}
+				else if (prefab is Coin)
+				{
+					((Coin)prefab).itemTypeForScore = ScoreManager.scoreType.coins;
+				}
 				prefab.gameObject.SetActive(false);
 				templates.Add(prefab.gameObject);
 				g.Prefabs.Add((GeneratedObject)prefab);
@@ -332,6 +354,8 @@ public static class Scenes
 			st.statsScreen.drilled = st.statLines[2];
 			st.statsScreen.nearMiss = st.statLines[3];
 			st.statsScreen.ScoreContainer.SetActive(true);
+			// the dig's score counts up on the screen's score label
+			st.statsScreen.score = st.ScoreThisDig;
 		}
 		foreach (StatsScreen st in all.OfType<StatsScreen>().Where(st => !(st.ldbTable.contentHandler is LeaderboardContentHandler)))
 		{
@@ -396,6 +420,11 @@ public static class Scenes
 			m.stars[0] = Part<UISprite>(m, "star").transform;
 			Add<TweenScale>(m.stars[0].gameObject);
 		}
+		foreach (MineItem i in all.OfType<MineItem>().Where(i => i.stars.Length == 0))
+		{
+			// a mine's stars on the map, as many as the map's star animation flies in
+			i.stars = Parts<UISprite>(i, "star", 3);
+		}
 		foreach (MegaquestProgressBar b in all.OfType<MegaquestProgressBar>().Where(b => b.transform.childCount == 0))
 		{
 			Part<UISprite>(b, "progress");
@@ -407,6 +436,19 @@ public static class Scenes
 		foreach (RecipeFilter f in all.OfType<RecipeFilter>().Where(f => !(f.pooledTable.contentHandler is filteredGuicontentHandler)))
 		{
 			f.pooledTable.contentHandler = Part<GuiContentHandlerMarketItems>(f.pooledTable, "content");
+		}
+		foreach (GuiContainerCraftingRecipesExp c in all.OfType<GuiContainerCraftingRecipesExp>().Where(c => c.filter.pooledTable.contentHandler != c.recipeHandler))
+		{
+			// the crafting filter's own table of the owned recipes, a craft button each
+			c.filter.pooledTable = Part<UITableWithPooledContent>(c.filter, "pooledTable");
+			c.filter.pooledTable.contentHandler = c.recipeHandler;
+			c.filter.pooledTable.contentInstantier = (GuiInstantier)Part(typeof(Starter).Assembly.GetType("GuiInstantierCraftingContainer"), c.filter.pooledTable, "instantier");
+			// a filter button per category, tagged as RecipeFilter reads it
+			c.filter.filterButtons = new[] { "Helm", "PickAxe", "Clothes", "Magic", "Ring", "Lantern", "Ingredient" }.Select(t => Part<FilterButton>(c.filter, t)).ToArray();
+			foreach (FilterButton b in c.filter.filterButtons)
+			{
+				b.gameObject.tag = b.name;
+			}
 		}
 		foreach (EndScreen e in all.OfType<EndScreen>())
 		{

@@ -4,8 +4,8 @@ using Xunit;
 // Job 16 through the game scene, from an empty save: the first (tutorial) dig as the player digs it.
 public class FirstDigTests : EngineTest
 {
-	// Swiped right then left as the lesson asks, the miner reaches the finish line; the results show,
-	// going on opens the menu with the first mine done, and nothing on the way logs an error.
+	// Swiped right then left as the lesson asks, the miner picks up coins on the way to the finish line; the
+	// results count the dig's score up, going on opens the menu with the first mine done, and nothing logs an error.
 	[Fact]
 	public void FreshStartDigsTutorialMineToFinishThenMenu()
 	{
@@ -18,6 +18,8 @@ public class FirstDigTests : EngineTest
 		EngineHost.Run(800);
 		ScreenGuiContainer screens = ScreenGuiContainer.Instance;
 		Assert.Same(screens.StatsScreenInstance, screens.CurrentDisplayedInstance);
+		Assert.True(ScoreManager.Instance.digScore > 0);
+		Assert.Equal(ScoreManager.Instance.digScore.ToString(), screens.StatsScreenInstance.ScoreThisDig.text);
 		UICamera.Click(screens.StatsScreenInstance.ContinueButton.gameObject);
 		EngineHost.Run(30);
 		Assert.Same(screens.MainScreenInstance, screens.CurrentDisplayedInstance);
