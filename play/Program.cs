@@ -44,6 +44,7 @@ public static class Scenes
 		{ "CircleShadow", new[] { typeof(MeshFilter) } },
 		{ "ItemToFoundInChest", new[] { typeof(GuiArea) } },
 		{ "LeaderboardGui", new[] { typeof(GuiArea) } },
+		{ "GuiRecipeCraftButton", new[] { typeof(GuiArea) } },
 		{ "ReviveDialog", new[] { typeof(UIPanel) } },
 		{ "GuiElement_Stats_ItemTaken", new[] { typeof(GuiArea) } },
 		{ "EndMineLine", new[] { typeof(tk2dSprite), typeof(BoxCollider) } },
@@ -274,6 +275,8 @@ public static class Scenes
 			{
 				b.boosterSelects[i].index = i;
 			}
+			// the dig's start button shows with the screen
+			b.StartDigButton.SetActive(true);
 		}
 		foreach (Generator g in all.OfType<Generator>().Where(g => g.Prefabs.Count == 0 && TemplateOf(g.transform) == null))
 		{
