@@ -453,6 +453,11 @@ public static class Scenes
 				b.gameObject.tag = b.name;
 			}
 		}
+		foreach (EndScreen e in all.OfType<EndScreen>().Where(e => e.tutorialLayer.transform.parent == e.transform))
+		{
+			// the tutorial layer, the menu's and the dig's alike, sits beside the screens: it stays on while the menu hides
+			e.tutorialLayer.transform.parent = e.transform.parent;
+		}
 		foreach (EndScreen e in all.OfType<EndScreen>())
 		{
 			List<Gui> map = e.MainScreenSwitchableContainer.GuiSubscreen_MineMap.StaticSubGuis;

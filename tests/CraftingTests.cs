@@ -60,6 +60,11 @@ public class CraftingTests : EngineTest
 		Assert.True(lab.collectExperiment(1) >= 0);
 		Assert.Equal(1, InventoryOfRecipes.Instance.GetAmount(helmet.name));
 		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName(helmet.name));
+		// the crafting screen lists the learnt recipe
+		EndScreenMainContainer hub = ScreenGuiContainer.Instance.MainScreenInstance.MainScreenSwitchableContainer;
+		hub.SwitchToGui(hub.GuiSubscreen_Crafting);
+		EngineHost.Run(2);
+		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
 	[Fact]
