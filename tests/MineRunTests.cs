@@ -43,6 +43,31 @@ public class MineRunTests : DigTest
 		Assert.Equal(15, wallet.DiamondsCount);
 	}
 
+	// Job 4 in the game scene: a tap on the first mine opens the booster screen; its start button is
+	// refused with no lives left, and with one it starts the dig, using the life.
+	[Fact]
+	public void TapOnMineThenStartDigNeedsALifeAndStartsTheDig()
+	{
+		PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
+			new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
+		Scenes.Start(DataPath, _ => { });
+		UICamera.Click(Object.FindObjectOfType<MinemapSetter>().mines[0].gameObject);
+		EngineHost.Run(30);
+		BoosterSelectScreen boosters = ScreenGuiContainer.Instance.BoosterScreen;
+		Assert.True(boosters.IsShowed);
+		EnergyManagerWithBatteries energy = EnergyManagerWithBatteries.Instance;
+		energy.addLives(-energy.getLives());
+		UICamera.Click(boosters.StartDigButton);
+		EngineHost.Run(30);
+		Assert.False(FunSingleton<GameController>.Instance.isInGame);
+		energy.addLives(1);
+		UICamera.Click(boosters.StartDigButton);
+		EngineHost.Run(30);
+		Assert.True(FunSingleton<GameController>.Instance.isInGame);
+		Assert.Equal(0, energy.getLives());
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
 	// Job 5: while active, a swipe queues its main direction and is reported; a tap too short to be a
 	// swipe, a swipe high on the screen while canTooTop is off, and any swipe while deactivated are not.
 	[Fact]
