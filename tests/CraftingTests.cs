@@ -12,7 +12,7 @@ public class CraftingTests : EngineTest
 
 	void Open(bool known, int plastic = 3)
 	{
-		MenuSave.Open(DataPath);
+		StartPastTutorial();
 		lab = ExperimentProgressManager.Instance;
 		helmet = ResourcesManager.Instance.getRecipeByName("Basic helmet");
 		if (known)
@@ -90,7 +90,7 @@ public class MissionTests : EngineTest
 	[Fact]
 	public void FinishedMissionsPayAndFillTheMegaquestWhoseChestOpens()
 	{
-		MenuSave.Open(DataPath);
+		StartPastTutorial();
 		MissionManager missions = MissionManager.Instance;
 		SpecialInvetory wallet = SpecialInvetory.Instance;
 		int errors = EngineHost.ErrorCount;
@@ -120,7 +120,7 @@ public class MissionTests : EngineTest
 	[Fact]
 	public void CoinsOfADigCompleteACoinMission()
 	{
-		MenuSave.Open(DataPath);
+		StartPastTutorial();
 		MissionManager missions = MissionManager.Instance;
 		SpecialInvetory wallet = SpecialInvetory.Instance;
 		MissionManager.Mission coins = missions.getMissions()[0] = new MissionManager.Mission(0, 0);
@@ -144,7 +144,7 @@ public class MissionTests : EngineTest
 	[Fact]
 	public void LaterMegaquestChestSellsForCoins()
 	{
-		MenuSave.Open(DataPath);
+		StartPastTutorial();
 		MissionManager missions = MissionManager.Instance;
 		MissionManager.Megaquest second = missions.getMegaquest();
 		second.count = 2;
@@ -166,7 +166,7 @@ public class MissionTests : EngineTest
 	[Fact]
 	public void SkipCostsCrystalsAndRefusesWithoutThem()
 	{
-		MenuSave.Open(DataPath);
+		StartPastTutorial();
 		MissionManager missions = MissionManager.Instance;
 		MissionManager.Mission first = missions.getMissions()[0];
 		Assert.False(missions.skipMission(0, null));

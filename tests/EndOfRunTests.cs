@@ -12,18 +12,6 @@ public class EndOfRunTests : EngineTest
 	static ScreenGuiContainer Screens { get { return ScreenGuiContainer.Instance; } }
 	static EndGameProgressManager EndGame { get { return EndGameProgressManager.Instance; } }
 
-	// A player past the first (tutorial) dig: the game opens in the main menu.
-	void Start()
-	{
-		if (!PlayerPrefs.HasKey("TutorialProgressManager"))
-		{
-			PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
-				new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
-			PlayerPrefs.Save();
-		}
-		Scenes.Start(DataPath, _ => { });
-	}
-
 	// A dig in mine 1 under way, with 2 wood and 30 coins in the dig's bags.
 	void Dig()
 	{
@@ -51,7 +39,7 @@ public class EndOfRunTests : EngineTest
 	[Fact]
 	public void OutOfEnergyOffersReviveUnpaidInAppGivesNothingCrystalRevivesGetDearer()
 	{
-		Start();
+		StartPastTutorial();
 		Dig();
 		Energy.DecreaseGameEnergy(1000, "spider", false, true);
 		Assert.False(Digger.IsAlive);
@@ -95,7 +83,7 @@ public class EndOfRunTests : EngineTest
 	[Fact]
 	public void DeathKeepsCoinsButNotIngredientsAFinishedDigKeepsBoth()
 	{
-		Start();
+		StartPastTutorial();
 		Dig();
 		Energy.forceDie();
 		EngineHost.Run(100);
@@ -123,12 +111,12 @@ public class EndOfRunTests : EngineTest
 	[Fact]
 	public void ResultsComeBackAfterRestartWithTheDigsBag()
 	{
-		Start();
+		StartPastTutorial();
 		Dig();
 		Energy.forceDie();
 		EngineHost.Run(100);
 
-		Start();
+		StartPastTutorial();
 		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
 		Assert.Equal(30, Wallet.SessionCoins);
 		Assert.Equal(0, Wallet.CoinsCount);
@@ -142,7 +130,7 @@ public class EndOfRunTests : EngineTest
 	[Fact]
 	public void ChestTakenOpensChestScreenAndWornOutItemLeadsToRepair()
 	{
-		Start();
+		StartPastTutorial();
 		Dig();
 		TreasureChestManager chests = TreasureChestManager.Instance;
 		chests.TreasureChestTaken(chests.found);
@@ -169,7 +157,7 @@ public class EndOfRunTests : EngineTest
 	[Fact]
 	public void LevelUpHoldsTheResultsUntilDone()
 	{
-		Start();
+		StartPastTutorial();
 		Dig();
 		LevelManager levels = LevelManager.Instance;
 		levels.addExperience(levels.NextLevelIn);
@@ -195,7 +183,7 @@ public class EndOfRunTests : EngineTest
 	[Fact]
 	public void TrophyDialogPaysItsTrophiesOnceAndMarksThemShown()
 	{
-		Start();
+		StartPastTutorial();
 		LevelManager.Instance.CurrentLevel = 4;
 		TrophyManager.Instance.checkTrophy(6);
 		AchievmentDialog dialog = AchievmentDialog.instance;

@@ -48,9 +48,7 @@ public class MineRunTests : DigTest
 	[Fact]
 	public void TapOnMineThenStartDigNeedsALifeAndStartsTheDig()
 	{
-		PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
-			new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
-		Scenes.Start(DataPath, _ => { });
+		StartPastTutorial();
 		UICamera.Click(Object.FindObjectOfType<MinemapSetter>().mines[0].gameObject);
 		EngineHost.Run(30);
 		BoosterSelectScreen boosters = ScreenGuiContainer.Instance.BoosterScreen;

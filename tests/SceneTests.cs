@@ -10,16 +10,13 @@ public class SceneTests : EngineTest
 	[Fact]
 	public void StartReachesMainMenuAndMissionsButtonOpensMissions()
 	{
-		// a save past the first (tutorial) dig, missions allowed: the game opens the main menu instead of that dig
-		PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
-			new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
-		PlayerPrefs.Save();
 		TextWriter console = Console.Error;
 		StringWriter log = new StringWriter();
 		Console.SetError(log);
 		try
 		{
-			Scenes.Start(DataPath, s => { });
+			// a save past the first (tutorial) dig: the game opens the main menu instead of that dig
+			StartPastTutorial();
 		}
 		finally
 		{

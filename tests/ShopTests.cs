@@ -14,7 +14,7 @@ public class ShopTests : EngineTest
 	// tap on the tab of the given type.
 	void OpenShop(ShopControler.ShopType type, int crystals, System.Action before = null)
 	{
-		MenuSave.Open(DataPath);
+		StartPastTutorial();
 		shop = FunSingleton<ShopControler>.Instance;
 		wallet = SpecialInvetory.Instance;
 		wallet.Add(wallet.DiamondItem, crystals);
@@ -155,7 +155,7 @@ public class ShopTests : EngineTest
 	[Fact]
 	public void SlotMachineSpinCostsCrystalsAndPaysWhatItLandsOn()
 	{
-		MenuSave.Open(DataPath);
+		StartPastTutorial();
 		wallet = SpecialInvetory.Instance;
 		wallet.Add(wallet.DiamondItem, 5);
 		spinnMachine machine = InGameSerializedSingleton<spinnMachine>.Instance;
@@ -175,17 +175,5 @@ public class ShopTests : EngineTest
 		Assert.Equal(count, wallet.CoinsCount);
 		Assert.Equal(errors, EngineHost.ErrorCount);
 		Assert.False(machine.winClick.activeSelf);
-	}
-}
-
-// The game scene opened on the main menu: a save past the first (tutorial) dig, missions allowed.
-static class MenuSave
-{
-	public static void Open(string dataPath)
-	{
-		PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
-			new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
-		PlayerPrefs.Save();
-		Scenes.Start(dataPath, _ => { });
 	}
 }

@@ -15,13 +15,7 @@ public class StoreTests : EngineTest
 	// A player past the first (tutorial) dig: the game opens in the main menu.
 	void Start()
 	{
-		if (!PlayerPrefs.HasKey("TutorialProgressManager"))
-		{
-			PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
-				new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
-			PlayerPrefs.Save();
-		}
-		Scenes.Start(DataPath, _ => { });
+		StartPastTutorial();
 		EngineHost.Run(30);
 	}
 

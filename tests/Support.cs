@@ -20,6 +20,19 @@ public abstract class EngineTest : IDisposable
 		typeof(SaveManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
+	// Starts the game on a save past the first (tutorial) dig, missions allowed, so it opens in the main
+	// menu; a save that already has tutorial progress (a restart) keeps it.
+	protected void StartPastTutorial()
+	{
+		if (!PlayerPrefs.HasKey("TutorialProgressManager"))
+		{
+			PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
+				new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
+			PlayerPrefs.Save();
+		}
+		Scenes.Start(DataPath, _ => { });
+	}
+
 	public void Dispose()
 	{
 		EngineHost.Reset();
