@@ -7,7 +7,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public static readonly string[] Names = { "Start", "LoadingScene", "GameScene" };
 
@@ -159,9 +159,35 @@ public static class Scenes
 		}
 	}
 
+	// The parts of each area of the game, each in a file of its own (play/Scene.*.cs).
+	static partial void SetMineRun(Component[] all);
+	static partial void SetMineMap(Component[] all);
+	static partial void SetEnergy(Component[] all);
+	static partial void SetInventory(Component[] all);
+	static partial void SetCrafting(Component[] all);
+	static partial void SetChests(Component[] all);
+	static partial void SetMarket(Component[] all);
+	static partial void SetShop(Component[] all);
+	static partial void SetMissions(Component[] all);
+	static partial void SetMenu(Component[] all);
+	static partial void SetSettings(Component[] all);
+	static partial void SetOnline(Component[] all);
+
 	// The set values and parts of particular objects.
 	static void Set(Component[] all)
 	{
+		SetMineRun(all);
+		SetMineMap(all);
+		SetEnergy(all);
+		SetInventory(all);
+		SetCrafting(all);
+		SetChests(all);
+		SetMarket(all);
+		SetShop(all);
+		SetMissions(all);
+		SetMenu(all);
+		SetSettings(all);
+		SetOnline(all);
 		foreach (ResourcesManager r in all.OfType<ResourcesManager>())
 		{
 			// the sprite shown for an item whose own sprite the atlas lacks, per equipment category
