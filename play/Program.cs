@@ -94,38 +94,80 @@ public static partial class Scenes
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			Component value = f.GetValue(c) as Component;
-			if (value == c)
-			{
-				// the filling gave a base-typed reference its own holder: the shown screen, the prefab an instance
-				// came from and a default start empty, a sub-screen is a part of its own
-				value = f.Name == "CurrentDisplayedInstance" || f.Name == "Prefab" || f.Name == "DefaultGui" || f.FieldType.IsAbstract ? null : Part(f.FieldType, c, f.Name);
-				f.SetValue(c, value);
-			}
 			if (value == null)
 			{
 				continue;
 			}
-			if (f.Name == "_HideActionPrefab" || f.Name == "_ShowUpActionPrefab" || f.Name == "showScaleActionPrefab")
+			if (IsPrefab(f))
 			{
-				// no show or hide animation: a screen appears at once
-				f.SetValue(c, null);
-				value.gameObject.SetActive(false);
-			}
-			else if (IsPrefab(f))
-			{
-				if (value.name != f.Name || value.transform.parent != c.transform)
-				{
-					// the filling shared a scene object: the prefab is an object of its own
-					value = f.FieldType.IsAbstract ? UnityEngine.Object.Instantiate(value) : Part(f.FieldType, c, f.Name);
-					value.name = f.Name;
-					value.transform.parent = c.transform;
-					f.SetValue(c, value);
-				}
 				value.gameObject.SetActive(false);
 				templates.Add(value.gameObject);
 			}
 		}
 	}
+
+	// What the scene file says of a null reference: the shown screen, the prefab an instance came from, a default,
+	// a chosen item or pack and the show and hide animations start empty (a screen appears at once); a prefab is an object of its own; the screens that ScreenGuiContainer holds and the parts
+	// that the game reaches from several places are the scene's one object of their type.
+	static readonly string[] EmptyFields = { "CurrentDisplayedInstance", "DefaultGui", "Prefab", "SelectedItem", "_HideActionPrefab", "_ShowUpActionPrefab", "showScaleActionPrefab", "forButton" };
+	static readonly Type[] SharedTypes = typeof(ScreenGuiContainer).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).Select(f => f.FieldType).Concat(new[]
+	{
+		typeof(ExperimentScreen), typeof(GuiSubScreenExperimentInProgress), typeof(TutorialGameController), typeof(GeneratorController),
+		typeof(CameraFollow), typeof(Generator), typeof(MineGateDialog), typeof(MinemapSetter), typeof(DownloadProgressDisplayerd), typeof(ClanLeaderboardLastResult),
+	}).ToArray();
+
+	static FillAs Rule(FieldInfo f)
+	{
+		if (f.FieldType == typeof(GameObject))
+		{
+			// an object starts hidden where the game switches it on itself, else shown
+			return IsPrefab(f) || Switched.Value.Contains(f) ? FillAs.Default : FillAs.Shown;
+		}
+		return EmptyFields.Contains(f.Name) ? FillAs.Empty : IsPrefab(f) ? FillAs.Own : SharedTypes.Contains(f.FieldType) ? FillAs.Shared : FillAs.Default;
+	}
+
+	// The GameObject fields that the game's code switches on or off: read off its compiled methods, a field load
+	// followed within a few instructions by a SetActive call.
+	static readonly Lazy<HashSet<FieldInfo>> Switched = new Lazy<HashSet<FieldInfo>>(() =>
+	{
+		Dictionary<short, System.Reflection.Emit.OpCode> codes = typeof(System.Reflection.Emit.OpCodes).GetFields().Select(o => (System.Reflection.Emit.OpCode)o.GetValue(null)).ToDictionary(o => o.Value);
+		HashSet<FieldInfo> found = new HashSet<FieldInfo>();
+		const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		foreach (MethodBase m in typeof(Starter).Assembly.GetTypes().SelectMany(t => t.GetMethods(all).Cast<MethodBase>().Concat(t.GetConstructors(all))))
+		{
+			byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+			List<object> ops = new List<object>();
+			for (int i = 0; il != null && i < il.Length;)
+			{
+				System.Reflection.Emit.OpCode op = codes[il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i]];
+				i += op.Size;
+				int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+				object operand = null;
+				try
+				{
+					operand = op.OperandType == System.Reflection.Emit.OperandType.InlineField ? m.Module.ResolveField(token, m.DeclaringType?.GetGenericArguments(), null)
+						: op.OperandType == System.Reflection.Emit.OperandType.InlineMethod ? m.Module.ResolveMethod(token, m.DeclaringType?.GetGenericArguments(), null) : null;
+				}
+				catch (ArgumentException)
+				{
+				}
+				ops.Add(operand);
+				i += op.OperandType == System.Reflection.Emit.OperandType.InlineSwitch ? 4 + 4 * token
+					: op.OperandType == System.Reflection.Emit.OperandType.InlineNone ? 0
+					: op.OperandType == System.Reflection.Emit.OperandType.ShortInlineBrTarget || op.OperandType == System.Reflection.Emit.OperandType.ShortInlineI || op.OperandType == System.Reflection.Emit.OperandType.ShortInlineVar ? 1
+					: op.OperandType == System.Reflection.Emit.OperandType.InlineVar ? 2
+					: op.OperandType == System.Reflection.Emit.OperandType.InlineI8 || op.OperandType == System.Reflection.Emit.OperandType.InlineR ? 8 : 4;
+			}
+			for (int k = 0; k < ops.Count; k++)
+			{
+				if (ops[k] is FieldInfo f && f.FieldType == typeof(GameObject) && ops.Skip(k + 1).Take(8).TakeWhile(o => !(o is FieldInfo g && g.FieldType == typeof(GameObject))).Any(o => o is MethodBase c && c.Name.StartsWith("SetActive")))
+				{
+					found.Add(f);
+				}
+			}
+		}
+		return found;
+	});
 
 	static readonly HashSet<GameObject> templates = new HashSet<GameObject>();
 
@@ -173,9 +215,43 @@ public static partial class Scenes
 	static partial void SetSettings(Component[] all);
 	static partial void SetOnline(Component[] all);
 
+	// Once the game scene has woken (its saved objects loaded), the screens and dialogs that the game shows itself
+	// wait hidden, as after the game has shown and hidden them.
+	static void Woken(string scene, GameObject[] roots)
+	{
+		Component[] all = roots.SelectMany(r => r.GetComponentsInChildren(typeof(Component), true)).ToArray();
+		foreach (SwitchingGuiContainer g in all.OfType<SwitchingGuiContainer>().Where(g => TemplateOf(g.transform) == null))
+		{
+			// the screens a switching container switches between
+			foreach (Gui screen in g.GetType().GetFields().Where(f => f.DeclaringType != typeof(SwitchingGuiContainer) && typeof(Gui).IsAssignableFrom(f.FieldType)).Select(f => f.GetValue(g)).OfType<Gui>().Concat(g.AllSwitchingGuis))
+			{
+				screen.gameObject.SetActive(false);
+			}
+		}
+		foreach (Component c in all.Where(c => c is ClanNameInserter || c is MineGateDialog))
+		{
+			c.gameObject.SetActive(false);
+		}
+	}
+
+	// The dialogs from back to front: the main screen, the screens that open over it, dialogs, messages.
+	static readonly Type[][] Layers =
+	{
+		new[] { typeof(EndScreen) },
+		new[] { typeof(BoosterSelectScreen), typeof(ShopControler), typeof(spinnMachine), typeof(SkillDescriptionHolder), typeof(ClanLeaderboardLastResult), typeof(GuiScreen_TreasureChestItemFound), typeof(MineGateDialog), typeof(ReviveDialog) },
+		new[] { typeof(AchievmentDialog), typeof(ClanMissionResultDialog), typeof(FullInventoryDialog), typeof(InputDialog) },
+		new[] { typeof(BigDialog), typeof(DialogGui) },
+	};
+
 	// The set values and parts of particular objects.
 	static void Set(Component[] all)
 	{
+		foreach (Component d in all.Where(d => d is IDialog && TemplateOf(d.transform) == null))
+		{
+			// a dialog sits in front of what it opens over, so that the back key closes the front one
+			int layer = Array.FindIndex(Layers, l => l.Contains(d.GetType()));
+			d.transform.position = new Vector3(d.transform.position.x, d.transform.position.y, -10f * layer);
+		}
 		SetMineRun(all);
 		SetMineMap(all);
 		SetEnergy(all);
@@ -251,19 +327,6 @@ public static partial class Scenes
 			{
 				t.content = t.transform;
 			}
-			s.detailBuyButton.SetActive(true);
-		}
-		foreach (ShopButton b in all.OfType<ShopButton>().Where(b => b.firstLine == b.costLine))
-		{
-			// an offer button's own reward and cost lines, and its buttons switched on
-			b.firstLine = Part<LineWithSprites>(b, "firstLine");
-			b.costLine = Part<LineWithSprites>(b, "costLine");
-			b.button.SetActive(true);
-			(b as ShopPackButton)?.detailsButton.SetActive(true);
-		}
-		foreach (SpecialShopButton b in all.OfType<SpecialShopButton>())
-		{
-			b.button.SetActive(true);
 		}
 		foreach (StarSetter st in all.OfType<StarSetter>().Where(st => st.Stars.Length == 0))
 		{
@@ -283,9 +346,31 @@ public static partial class Scenes
 			m.titles = m.boxSprites.Select(d => Part<UILabel>(d, "title")).ToArray();
 			m.checkers = m.boxSprites.Select(d => Part<UISprite>(d, "checker").gameObject).ToArray();
 			m.frees = m.boxSprites.Select(d => Part<UISprite>(d, "free").gameObject).ToArray();
-			m.startSpinButton.SetActive(true);
-			m.startMegaSpinButton.SetActive(true);
-			m.hideObject.SetActive(true);
+		}
+		foreach (ExperimentSwitchingContainer c in all.OfType<ExperimentSwitchingContainer>().Where(c => c.AllSwitchingGuis.Count == 0))
+		{
+			// the crafting screen's two screens, the experiment table and the recipes, each with its tab
+			if (!(c.GeneralScreen is ExperimentGeneralScreen))
+			{
+				UnityEngine.Object.DestroyImmediate(c.GeneralScreen.gameObject);
+				c.GeneralScreen = Part<ExperimentGeneralScreen>(c, "GeneralScreen");
+			}
+			c.AllSwitchingGuis = new List<Gui> { c.GeneralScreen, c.Recipes };
+			c.tabs.Switcher = c;
+			c.tabs.Tabs = c.AllSwitchingGuis.Select(g => Part<Tab>(c.tabs, g.name + "Tab")).ToArray();
+			for (int i = 0; i < c.tabs.Tabs.Length; i++)
+			{
+				c.tabs.Tabs[i].AssociatedScreen = c.AllSwitchingGuis[i];
+			}
+		}
+		foreach (EquipmentSwitchingContainer.MainScreen c in all.OfType<EquipmentSwitchingContainer.MainScreen>())
+		{
+			// each equipment slot shows its own category
+			EquipmentItem[] slots = { c.Helmet, c.Pickaxe, c.Clothes, c.Magic, c.Ring, c.Lantern };
+			for (int i = 0; i < slots.Length; i++)
+			{
+				slots[i].Category = (EquipmentInventory.CATEGORIES)i;
+			}
 		}
 		foreach (ScreenGuiContainer g in all.OfType<ScreenGuiContainer>().Where(g => g.targets.Length == 0))
 		{
@@ -301,8 +386,6 @@ public static partial class Scenes
 			{
 				b.boosterSelects[i].index = i;
 			}
-			// the dig's start button shows with the screen
-			b.StartDigButton.SetActive(true);
 		}
 		foreach (Generator g in all.OfType<Generator>().Where(g => g.Prefabs.Count == 0 && TemplateOf(g.transform) == null))
 		{
@@ -356,6 +439,8 @@ public static partial class Scenes
 		}
 		foreach (Miner m in all.OfType<Miner>())
 		{
+			// the miner's animator sits on the miner's body, where MinerAnimator looks for it
+			m.MinerTransform = m.minerAnimator.transform;
 			m.drillCollider.name = "MinerDrill";
 			m.drillCollider.tag = "Miner";
 			// deep enough to reach the mine's objects from the miner's place in front of them (z -2)
@@ -382,7 +467,6 @@ public static partial class Scenes
 			st.statsScreen.items = st.statLines[1];
 			st.statsScreen.drilled = st.statLines[2];
 			st.statsScreen.nearMiss = st.statLines[3];
-			st.statsScreen.ScoreContainer.SetActive(true);
 			// the dig's score counts up on the screen's score label
 			st.statsScreen.score = st.ScoreThisDig;
 		}
@@ -405,16 +489,11 @@ public static partial class Scenes
 			m.timeShower.gameObject.SetActive(false);
 			m.timeShower.lables = Parts<UILabel>(m.timeShower, "label", 2);
 			m.reviveDialog.gameObject.SetActive(false);
-			foreach (GameObject b in new[] { m.reviveDialog.dieButton, m.reviveDialog.smallReviveButton, m.reviveDialog.addCrystals })
-			{
-				b.SetActive(true);
-			}
 		}
 		foreach (AchievmentDialog a in all.OfType<AchievmentDialog>().Where(a => a.pages.Length == 0))
 		{
-			// three pages that take turns as the trophies scroll by, and the close button inside the dialog
+			// three pages that take turns as the trophies scroll by
 			a.pages = Parts<AchievmentPage>(a.dragPanel, "page", 3);
-			a.xButton.SetActive(true);
 		}
 		foreach (FullInventoryDialog d in all.OfType<FullInventoryDialog>().Where(d => d.downTable.contentHandler != d))
 		{
@@ -489,12 +568,16 @@ public static partial class Scenes
 			List<Gui> map = e.MainScreenSwitchableContainer.GuiSubscreen_MineMap.StaticSubGuis;
 			if (map.Count == 0)
 			{
-				map.Add(all.OfType<MinemapSetter>().FirstOrDefault() ?? Part<MinemapSetter>(e.MainScreenSwitchableContainer.GuiSubscreen_MineMap, "map"));
+				// the map sits on the map screen
+				MinemapSetter setter = all.OfType<MinemapSetter>().First();
+				setter.transform.parent = e.MainScreenSwitchableContainer.GuiSubscreen_MineMap.transform;
+				map.Add(setter);
 			}
 			List<Gui> inventory = e.MainScreenSwitchableContainer.GuiSubscreen_Inventory.StaticSubGuis;
 			if (inventory.Count == 0)
 			{
-				inventory.Add(all.OfType<EquipmentSwitchingContainer>().FirstOrDefault() ?? Part<EquipmentSwitchingContainer>(e, "equipment"));
+				// the equipment sits on the inventory screen
+				inventory.Add(Part<EquipmentSwitchingContainer>(e.MainScreenSwitchableContainer.GuiSubscreen_Inventory, "equipment"));
 			}
 		}
 	}
@@ -534,6 +617,8 @@ public static partial class Scenes
 	public static void Register()
 	{
 		EngineHost.SceneBuilt = Build;
+		EngineHost.FillRule = Rule;
+		EngineHost.SceneWoken = Woken;
 		for (int i = 0; i < Names.Length; i++)
 		{
 			EngineHost.AddScene(Names[i], Roots[i].Select(n => typeof(Starter).Assembly.GetType(n)).Where(t => t != null).ToArray());
@@ -561,9 +646,23 @@ public static partial class Scenes
 		EngineHost.Run(50);
 	}
 
-	public static GameObject FindActive(string name)
+	// The shown object named NAME, or whose path ends with a/b/c.
+	public static GameObject FindActive(string path)
 	{
-		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		string[] names = path.Split('/');
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy && EndsWith(g.transform, names));
+	}
+
+	static bool EndsWith(Transform t, string[] names)
+	{
+		for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
+		{
+			if (t == null || t.name != names[i])
+			{
+				return false;
+			}
+		}
+		return true;
 	}
 
 	// What the screen shows: the active labels and sprites that show something.
@@ -626,13 +725,16 @@ public static class Program
 					Scenes.Screen().ForEach(Console.WriteLine);
 					break;
 				case "quit":
+					Application.Quit();
 					return 0;
 				default:
-					Console.WriteLine("commands: frames N | tap NAME | swipe up|down|left|right | key NAME | screen | quit");
+					Console.WriteLine("commands: frames N | tap NAME or a/b/c | swipe up|down|left|right | key NAME | screen | quit");
 					break;
 			}
 		}
 		Scenes.Screen().ForEach(Console.WriteLine);
+		// the end of input: the player quits
+		Application.Quit();
 		return 0;
 	}
 }

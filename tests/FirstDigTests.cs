@@ -20,6 +20,9 @@ public class FirstDigTests : EngineTest
 		Assert.Same(screens.StatsScreenInstance, screens.CurrentDisplayedInstance);
 		Assert.True(ScoreManager.Instance.digScore > 0);
 		Assert.Equal(ScoreManager.Instance.digScore.ToString(), screens.StatsScreenInstance.ScoreThisDig.text);
+		// the dig's score fills the first level: the level-up shows, then the results go on to the menu
+		Assert.True(screens.StatsScreenInstance.levelUpScreen.isShowed);
+		UICamera.Click(screens.StatsScreenInstance.LevelUpDone);
 		UICamera.Click(screens.StatsScreenInstance.ContinueButton.gameObject);
 		EngineHost.Run(30);
 		Assert.Same(screens.MainScreenInstance, screens.CurrentDisplayedInstance);

@@ -40,9 +40,16 @@ namespace UnityEngine
         public static void SetSeed(int seed) { Random.Reset(seed); }
         // the rest of a scene file, set by the start: called with a scene's filled roots before any of them wakes
         public static Action<string, GameObject[]> SceneBuilt;
+        // called with a scene's roots once they have woken (Awake, OnEnable), before the first frame
+        public static Action<string, GameObject[]> SceneWoken;
+        // the scene file's word on a null reference that loading fills (Default: a part beside the holder or its container
+        // of that type, the scene's one object of a shared type, else a new part; an object hidden unless Shown)
+        public static Func<System.Reflection.FieldInfo, FillAs> FillRule;
         // fills a component's null references as scene loading does (for a part the start adds to a scene)
         public static void Fill(Component c) { Runtime.FillFields(c, Scenes.s_instances, c.transform, 0); }
     }
+
+    public enum FillAs { Default, Empty, Own, Shared, Shown }
 
     internal static partial class Scenes
     {
@@ -85,6 +92,7 @@ namespace UnityEngine
             }
             finally { Runtime.s_suspend--; }
             Runtime.ActivateScene(roots);
+            if (EngineHost.SceneWoken != null) EngineHost.SceneWoken(s_scenes[index].Key, roots.ToArray());
             if (op != null) op.m_done = true;
         }
     }

@@ -67,6 +67,8 @@ namespace UnityEngine
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
         public static void Quit()
         {
+            // as the phone's player quits: the app pauses, then quits
+            foreach (var mb in Runtime.s_behaviours.ToArray()) if (!mb.m_destroyed && mb.m_go.m_activeH) Runtime.Message(mb, "OnApplicationPause", true);
             foreach (var mb in Runtime.s_behaviours.ToArray()) if (!mb.m_destroyed) Runtime.Message(mb, "OnApplicationQuit");
             PlayerPrefs.Save();
         }

@@ -393,6 +393,15 @@ namespace UnityEngine
         }
 
         // ---- scene loading: fill null serialized fields as a saved scene would have them
+        // a type that keeps its one instance in a static field or property of its own type
+        static readonly Dictionary<Type, bool> s_singletons = new Dictionary<Type, bool>();
+        static bool IsSingleton(Type t)
+        {
+            if (!s_singletons.TryGetValue(t, out var s))
+                s_singletons[t] = s = t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(x => x.FieldType == t)
+                    || t.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(x => x.PropertyType == t);
+            return s;
+        }
         internal static void FillFields(object target, Dictionary<Type, Component> instances, Transform owner, int depth)
         {
             if (depth > 8) return;
@@ -411,21 +420,31 @@ namespace UnityEngine
                 if (ft == typeof(string)) v = "";
                 else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (IsListType(ft)) v = Activator.CreateInstance(ft);
-                else if (ft == typeof(GameObject)) { var g = new GameObject(f.Name, owner, Type.EmptyTypes); g.m_activeSelf = false; v = g; }
+                else if (ft == typeof(GameObject)) { var g = new GameObject(f.Name, owner, Type.EmptyTypes); g.m_activeSelf = EngineHost.FillRule != null && EngineHost.FillRule(f) == FillAs.Shown; v = g; }
                 else if (ft == typeof(Transform)) v = new GameObject(f.Name, owner, Type.EmptyTypes).transform;
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(MonoBehaviour) && ft != typeof(Behaviour) && ft != typeof(Component))
                 {
-                    // the game's own types (and Camera) share the scene's instance; an engine or library part (collider, widget...)
-                    // is the holder's own one or a new one, never some other object's
-                    var own = (target as Component)?.gameObject;
-                    bool shared = ft.Assembly != typeof(Object).Assembly || ft == typeof(Camera);
-                    var found = own?.GetComponent(ft) ?? (ft == typeof(Rigidbody) && own != null ? own.AddComponent(ft) : null)
-                        ?? (shared ? instances.Values.FirstOrDefault(ft.IsInstanceOfType) ?? GameObjects.SelectMany(g => g.m_components).FirstOrDefault(c => !c.m_destroyed && ft.IsInstanceOfType(c)) : null);
+                    // the scene file's word first: left empty, a part of its own, or the scene's one object of that type
+                    var rule = EngineHost.FillRule == null ? FillAs.Default : EngineHost.FillRule(f);
+                    if (rule == FillAs.Empty) continue;
+                    var own = owner == null ? null : owner.gameObject;
+                    bool game = ft.Assembly != typeof(Object).Assembly;
+                    Component found = null;
+                    if (rule != FillAs.Own)
+                    {
+                        // a part beside the holder (never the holder itself), else for the game's types the holder's container of that type
+                        found = own?.m_components.FirstOrDefault(c => c != target && !c.m_destroyed && ft.IsInstanceOfType(c)) ?? (ft == typeof(Rigidbody) && own != null ? own.AddComponent(ft) : null);
+                        for (var p = owner?.m_parent; found == null && game && p != null; p = p.m_parent) found = p.gameObject.m_components.FirstOrDefault(c => c.GetType() == ft);
+                    }
+                    // one object the scene shares: a root, a singleton, a camera, or what the scene file names as one
+                    bool shared = rule == FillAs.Shared || ft == typeof(Camera) || IsSingleton(ft) || instances.Values.Any(c => c.GetType() == ft);
+                    if (found == null && shared)
+                        found = instances.Values.Concat(GameObjects.SelectMany(g => g.m_components)).FirstOrDefault(c => !c.m_destroyed && (c.GetType() == ft || (rule == FillAs.Shared || IsSingleton(ft)) && ft.IsInstanceOfType(c)));
                     if (found == null)
                     {
                         var g = new GameObject(f.Name, owner, Type.EmptyTypes);
                         found = g.AddComponent(ft);
-                        foreach (var c in g.m_components) instances[c.GetType()] = c;
+                        if (shared) instances[ft] = found;
                         foreach (var c in g.m_components.ToArray()) FillFields(c, instances, g.transform, depth + 1);
                     }
                     v = found;
