@@ -19,8 +19,8 @@ public class DataForMine : ScriptableObject, IComparable
 	public enum MineLimitType
 	{
 		Unlimited,
-		NoLimit,
-		Always,
+		NoLimit = Unlimited,
+		Always = Unlimited,
 		PerTime,
 		Level
 	}

@@ -218,7 +218,7 @@ public class MineItem : PoolableObject
 			mineTypeIco.cachedTransform.localPosition = rightIco;
 		}
 		
-		if(mineData.mineLimitedType == DataForMine.MineLimitType.Unlimited)
+		if(mineData.mineLimitedType == DataForMine.MineLimitType.NoLimit)
 		{
 			mineNum.text = (number + 1).ToString();
 			mineNum.gameObject.SetActive(true);

@@ -537,7 +537,7 @@ public class MinemapSetter : Gui {
 					mines[i].preset(data,minePositions[i],cachedTransform,alwaysIndex,lastUnlockedMine==i || InGameSerializedSingleton<MineManager>.Instance.getMineIndexForMinegate(mineGateUnlocked)==i);
 				}
 			}
-			if(data.mineLimitedType==DataForMine.MineLimitType.Unlimited) {
+			if(data.mineLimitedType==DataForMine.MineLimitType.Always) {
 				alwaysIndex++;
 			}
 		}
