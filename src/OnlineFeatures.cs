@@ -47,7 +47,6 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
         failed = 2,
     }
 
-    /// <summary>Request codes named where the callers use a name.</summary>
     public static class ActionType
     {
         public const int REQ_4_UNLOCK = 28;
@@ -73,7 +72,6 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
     public bool allowSocialPlatform = false;
     public const int rewardFBlogin = 15;
     public static TimeSpan myItemsCheckRate = new TimeSpan(0, 5, 0);
-    /// <summary>Base address of the game server, a setting (GAME_SERVER_URL); content downloads live under it too.</summary>
     public static readonly string serverAdress = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8642/";
     public static readonly string adress = serverAdress + "interface?";
     public static readonly string validateAdress = serverAdress + "validation";
@@ -1292,10 +1290,6 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
         }
     }
 
-    /// <summary>
-    /// Posts the form with the player id (none when asking for one) and the hash. The server answers with JSON, or with "code - text";
-    /// JSON and code 1 go to okCallback with the whole reply, any other code (-1 when unreachable) to errorCallback.
-    /// </summary>
     public IEnumerator sendToDBco(string adres, WWWForm form, StringBuilder forHash, Action<string, object> okCallback = null, Action<string, int, object> errorCallback = null, object checkObject = null, bool idAsk = false)
     {
         if (onlineData.isSet && !idAsk)
