@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// The shape pool of one config of a mine. The mine's probability points choose the kind (good,
-/// easy, hard or bad shapes, a mana flask, an ingredient, an empty vial); within a shape kind each
-/// shape weighs the same, except that shapes holding a crystal weigh crystalProbabilityMultiplayer.
-/// </summary>
+// The shape pool of one config of a mine.
 public class AttributeAffectedProbabilityPool : GeneratedObjectGetter
 {
 	public static int crystalProbabilityMultiplayer = 1;
@@ -18,10 +14,6 @@ public class AttributeAffectedProbabilityPool : GeneratedObjectGetter
 	int sumProbability;
 	SingleObjectGetter emptyVial;
 
-	/// <summary>
-	/// Builds the pool for config configIndex of the mine; the first config also readies the
-	/// shared getters. False when the mine has no such config.
-	/// </summary>
 	public bool prepareGame(DataForMine mine, int configIndex, GeneratorPools pool)
 	{
 		if (mine == null || configIndex < 0 || configIndex >= mine.configs.Count)

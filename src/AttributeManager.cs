@@ -1,10 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The miner's own health and magic (health grows with the level), the values for a dig with
-/// the equipped items added, and the level-up reward still to be handed out.
-/// </summary>
 public class AttributeManager : InGameSerializedSingleton<AttributeManager>
 {
 	public const int baseHealth = 20;

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// A glow sprite whose alpha its owner drives along curve (near-miss glow); enabled while shown.
-/// </summary>
+// The near-miss glow: its owner drives the alpha along curve.
 public class BlickScript : MonoBehaviour
 {
 	public tk2dSprite sprite;

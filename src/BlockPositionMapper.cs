@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Maps grid cells to local scene positions in the dig: column c lies at x = c * ColDistance, row
-/// r at y = FirstRowY - r * RowDistance going down (and upwards in an up-up-up mine).
-/// </summary>
+// Grid cells to local positions in the dig (rows go up in an up-up-up mine).
 [System.Serializable]
 public class BlockPositionMapper
 {
@@ -38,9 +35,6 @@ public class BlockPositionMapper
 		return Mathf.RoundToInt((y - FirstRowY) * rowDirection / RowDistance);
 	}
 
-	/// <summary>
-	/// The cell the miner is in now, from its local position.
-	/// </summary>
 	public MapPosition EstimatedMinerLocalPosition
 	{
 		get

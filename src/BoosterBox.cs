@@ -1,6 +1,4 @@
-/// <summary>
-/// The boosters offered before a dig, in the order of BoosterSelectScreen.boosteNames.
-/// </summary>
+// In the order of BoosterSelectScreen.boosteNames.
 public class BoosterBox
 {
 	public enum BOOSTER_TYPE

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A pooled ring over a button that draws attention to it: again and again it grows from baseSize
-/// to maxSize while it fades out. Its owner sets the sizes and frees it to the pool.
-/// </summary>
 public class ButtonAttentioner : PoolableObject
 {
 	public Vector3 baseSize = Vector3.one;

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Sizes a background to the printed size of a label plus addedSize, e.g. a button behind its text.
-/// Callers run Start again after they change the text.
-/// </summary>
+// Callers run Start again after they change the text.
 public class ByTextSizeChanger : MonoBehaviour
 {
 	public UILabel label;

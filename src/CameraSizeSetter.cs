@@ -1,10 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Stretches its object across the interface's visible width (from the NGUI root), keeping its
-/// height, so a full-width element fits any screen shape. Awake is public so that an owner can
-/// run it before its own Awake.
-/// </summary>
+// Awake is public so that an owner can run it before its own Awake.
 public class CameraSizeSetter : MonoBehaviour
 {
 	public float margin;

@@ -1,8 +1,3 @@
-/*
- * The clan screen while the player is in a clan: the clan's name, level, experience and message
- * from ClanManager's saved clan data. The member table and the other parts are its static sub
- * guis, refreshed with it.
- */
 using UnityEngine;
 
 public class ClanInScreen : GuiRoot

@@ -1,12 +1,7 @@
-/*
- * One clan row in the clan search, sample and invitation tables. LoadFromContent takes a
- * ClanManager.ClanInfo, sizes the row by its message and member count and lays the member rows
- * out below the header. Clans marked 100 and above (no friends in them) show no member rows; an
- * invitation (marked 10) also shows a deny button. Join opens the name inserter for that clan.
- */
 using System.Collections.Generic;
 using UnityEngine;
 
+// dumpData of 100 and above marks a clan without friends in it; 10 marks an invitation.
 public class ClanInfoGui : Gui, IGuiContainable
 {
 	public UILabel clanName;

@@ -1,10 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Makes a widget blink between its own colour and blickColor a few times, then tells
-/// blickingComplete. reset stops it and puts the own colour back.
-/// </summary>
 public class ColorBlick : MonoBehaviour
 {
 	public event Action blickingComplete;

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// A label that shows the time left until a moment (UTC), e.g. until an item leaves the market.
-/// </summary>
+// endTime is in UTC.
 public class CountDownTimer : MonoBehaviour
 {
 	public UILabel label;

@@ -1,16 +1,9 @@
-/*
- * The daily reward screen: the seven rewards of the week from MarketManager, each with its day,
- * picture and amount, the claimed ones marked and today's one lit. The claim button takes today's
- * reward and closes the screen.
- */
 using System;
 using UnityEngine;
 
 public class DailyRewardsScreen : Gui
 {
-	/// <summary>
-	/// One day's reward: what it gives, whether it was taken and its day in the week (1-7).
-	/// </summary>
+	// day: 1-7 in the week.
 	[Serializable]
 	public class DailyRewardData
 	{
@@ -32,9 +25,6 @@ public class DailyRewardsScreen : Gui
 			this.day = day;
 		}
 
-		/// <summary>
-		/// Gives the reward to the player and marks it taken.
-		/// </summary>
 		public void claim()
 		{
 			if (claimed)

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The definition of one mine: its world, lock, limits, speed, what is generated in it and how
-/// often, its chests, stars and offline leaderboard. Loaded as an asset from Resources.
-/// Mines sort by mineIndex.
-/// </summary>
 public class DataForMine : ScriptableObject, IComparable
 {
 	public enum MineType

@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>
-/// Measures how deep the miner got in this dig (from the start position, in meters) and keeps
-/// the totals over all digs. Widens the mine when the depth passes the mine's line limits.
-/// </summary>
+// Depths in meters from the start position.
 public class DepthController : InGameSerializedSingleton<DepthController>
 {
 	public bool isUpUpUp = false;

@@ -1,11 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Menu lives (batteries): a limit, one used per started dig, one refilled every refillSeconds of real time,
-/// refills and a bought higher limit; saved. During a dig it holds the miner's energy, which hits, poison,
-/// burning and bites take and regeneration and potions give back.
-/// </summary>
+// Menu lives (batteries) and, during a dig, the miner's energy.
 public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManagerWithBatteries>
 {
 	public enum GameState
@@ -18,7 +14,6 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 	public const int baseLivesLimit = 5;
 	public const int boughtLivesLimit = 7;
 
-	/// <summary>Seconds of real time per refilled life.</summary>
 	public float refillSeconds = 20 * 60;
 	public float biteDamagePerSecond = 1f;
 
@@ -83,7 +78,6 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 			energyChanged(data.lives, data.lives > old);
 	}
 
-	/// <summary>The bought energy slot: a higher limit, filled up.</summary>
 	public void increaseLivelimit()
 	{
 		data.livesLimit = boughtLivesLimit;
@@ -97,7 +91,6 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 		Save();
 	}
 
-	/// <summary>Seconds until the next life refills; 0 when full.</summary>
 	public float secondsToRefill
 	{
 		get
@@ -163,7 +156,7 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 
 	public float poisonStreangeMultiplayer = 1f;
 	public float fireStreangeMultiplayer = 1f;
-	/// <summary>Energy regained per second during a dig.</summary>
+	// Energy regained per second during a dig.
 	public float regeneration;
 
 	float gameEnergy;
@@ -177,7 +170,7 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 
 	public bool isImuneToPoison { get { return Time.time < poisonImunityUntil; } }
 
-	/// <summary>The big revive refills all energy, which beats the small one only above its +10.</summary>
+	// The small revive gives +10.
 	public bool canBigRevive { get { return maxGameEnergy > 10f; } }
 
 	public void startGame(bool useEnergy)
@@ -212,7 +205,6 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 		fireEvents();
 	}
 
-	/// <summary>Takes a hit; false when nothing was taken (immortal in the tutorial, or no damage).</summary>
 	public bool DecreaseGameEnergy(int damage, string statisticsName, bool sound, bool hit)
 	{
 		if (hit)
@@ -272,7 +264,6 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 		burnUntil = -1f;
 	}
 
-	/// <summary>Shakes off the biting robot; true when one was biting.</summary>
 	public bool stopBite()
 	{
 		bool was = biting;
@@ -280,7 +271,7 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 		return was;
 	}
 
-	/// <summary>Giving up: energy to zero and the miner dies without the revive offer.</summary>
+	// Giving up: the miner dies without the revive offer.
 	public void forceDie()
 	{
 		gameEnergy = 0f;

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The owned equipment by category, the equipped item of each category, enhancing, disenchanting,
-/// durability loss and repair, market and gift state, the stats the equipped items give; saved.
-/// </summary>
 public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 {
 	public enum CATEGORIES
@@ -28,10 +24,9 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		public int health;
 	}
 
-	/// <summary>Sprite scale of each category's item pictures.</summary>
 	public static float[] spriteScale = new float[] { 0.9f, 1f, 0.9f, 0.8f, 0.7f, 0.8f };
 
-	/// <summary>The miner's own sprite of a category when nothing is equipped there (empty: part hidden).</summary>
+	// Empty: the part is hidden.
 	public string[] baseSpriteNames = new string[] { "", "", "miner-body", "", "", "" };
 
 	public event Action<EquipmentItemData> upgradeDone;
@@ -89,7 +84,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		return all;
 	}
 
-	/// <summary>Inventory slots the equipment takes: one per item.</summary>
 	public int getItemCount
 	{
 		get
@@ -142,7 +136,7 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 			Save();
 	}
 
-	/// <summary>Removes amount items of a base kind, unequipped and lowest quality first.</summary>
+	// Unequipped and lowest quality first.
 	public void Remove(InventoryItemEquipment baseItem, int amount, bool save = true)
 	{
 		for (int n = 0; n < amount; n++)
@@ -164,7 +158,7 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 			Save();
 	}
 
-	/// <summary>Takes the item out of its list, keeping the equipped indices pointing at the same items.</summary>
+	// Keeps the equipped indices pointing at the same items.
 	bool removeFromList(EquipmentItemData item)
 	{
 		CATEGORIES category = item.Category;
@@ -183,7 +177,7 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 			ItemAmountChanged(item, getCountItemWithBaseName(item.name), change);
 	}
 
-	/// <summary>An item put on or taken off the market: on the market it cannot stay equipped.</summary>
+	// On the market an item cannot stay equipped.
 	public void changeAmountOrMarketState(EquipmentItemData item)
 	{
 		if (item.onMarket == EquipmentItemData.MarketState.OnMarket && IsEquipped(item))
@@ -212,7 +206,7 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		return item != null && GetEquippedItem(item.Category) == item;
 	}
 
-	/// <summary>Equips item in the category (null takes the category's item off).</summary>
+	// null takes the category's item off.
 	public void SetEquippedItem(CATEGORIES category, EquipmentItemData item)
 	{
 		data.EquippedItems[(int)category] = item == null ? -1 : inCategory(category).IndexOf(item);
@@ -232,7 +226,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		statsChanged();
 	}
 
-	/// <summary>The equipped item's sprite, else the miner's base sprite (clothes by the chosen character).</summary>
 	public string getSpriteNameForCategory(CATEGORIES category)
 	{
 		EquipmentItemData item = GetEquippedItem(category);
@@ -264,7 +257,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		return s;
 	}
 
-	/// <summary>The stats the equipment would give with item equipped in the category.</summary>
 	public StatsHolder getDiffForItem(CATEGORIES category, EquipmentItemData item)
 	{
 		StatsHolder s = getActualStatsModifiers();
@@ -293,7 +285,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 
 	#region effects
 
-	/// <summary>Sums the effects of the equipped items anew (at the start of a dig).</summary>
 	public ItemsEffects getUpdatedItemsEffect()
 	{
 		if (cachedEffects == null)
@@ -315,7 +306,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		return cachedEffects ?? getUpdatedItemsEffect();
 	}
 
-	/// <summary>The damage multiplier of the equipped effects for a hit by an enemy with this tag.</summary>
 	public float getDamageMult(bool explosive, string tag)
 	{
 		ItemsEffects ef = getCachedItemsEffects();
@@ -331,7 +321,7 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		return Mathf.Max(0f, mult);
 	}
 
-	/// <summary>The bomb shield takes one blast per dig.</summary>
+	// One blast per dig.
 	public void removeBombShield()
 	{
 		getCachedItemsEffects().bombShiels = false;
@@ -359,7 +349,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		return legendary / (float)steps;
 	}
 
-	/// <summary>Pays magic dust and coins and enhances the item, then shows what changed.</summary>
 	public bool enhanceItem(EquipmentItemData item)
 	{
 		if (item == null || !item.canEnhance())
@@ -389,7 +378,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		return true;
 	}
 
-	/// <summary>Breaks the item into magic dust: its enhance dust times its rating.</summary>
 	public int disenchantItem(EquipmentItemData item)
 	{
 		if (!contain(item))
@@ -406,8 +394,7 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 
 	#region durability and repair
 
-	/// <summary>End of a dig: each equipped item loses one durability; a worn-out one leaves the inventory
-	/// and waits in the destroyed list for repair.</summary>
+	// A worn-out item leaves the inventory and waits in the destroyed list for repair.
 	public void removeDurability()
 	{
 		bool onlyPickaxe = GetEquippedItem(CATEGORIES.PICKAXE) != null;
@@ -434,7 +421,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		Save();
 	}
 
-	/// <summary>Destroyed items not repaired yet.</summary>
 	public List<EquipmentItemData> getDestroyed()
 	{
 		return data.alreadyDestroyed.FindAll(i => i.Durability <= 0);
@@ -453,7 +439,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		return null;
 	}
 
-	/// <summary>Repair costs its crystals and coins; the item comes back whole and equipped.</summary>
 	public bool tryRepair(EquipmentItemData item)
 	{
 		if (item == null || item.Durability > 0)
@@ -502,7 +487,7 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 			SetEquippedItem(item.Category, item);
 	}
 
-	/// <summary>Leaving the repair screen: what was not repaired is lost.</summary>
+	// What was not repaired is lost.
 	public void clearDestroyed()
 	{
 		data.notRepaired += getDestroyed().Count;
@@ -514,7 +499,7 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 
 	#region gifts and market
 
-	/// <summary>One gift may be sent per day.</summary>
+	// One gift per day.
 	public bool canGift()
 	{
 		return data.lastGiftDay != DateTime.Now.Date || data.sendedGifts < 1;
@@ -532,7 +517,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		return data.sendedGifts;
 	}
 
-	/// <summary>A friend's gift waits in the list until its dialog is clicked.</summary>
 	public void addGift(EquipmentItemData item, string fromName)
 	{
 		data.giftedFromFriends.Add(new GiftedItem(item, fromName));
@@ -541,7 +525,7 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		showNextGift();
 	}
 
-	/// <summary>A gift this version cannot use (unknown item or effects) is kept aside.</summary>
+	// A gift this version cannot use (unknown item or effects) is kept aside.
 	public void addNoGift(EquipmentItemData item, string fromName)
 	{
 		data.unknownGiftedItems.Add(new GiftedItem(item, fromName));
@@ -554,7 +538,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 			BigDialog.instance.showGiftedItem(data.giftedFromFriends[0].item, data.giftedFromFriends[0].fromName);
 	}
 
-	/// <summary>The shown gift goes into the inventory; the next one shows.</summary>
 	public void giftdialogClicked()
 	{
 		if (data.giftedFromFriends.Count == 0)
@@ -566,8 +549,7 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		showNextGift();
 	}
 
-	/// <summary>The server's list of my market items: each {"id": guId, "sold": bool}; sold ones and
-	/// expired unsold ones come back to be shown.</summary>
+	// items: {"id": guId, "sold": bool} each.
 	public void getItemsFromShop(List<object> items)
 	{
 		bool changed = false;
@@ -597,8 +579,6 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		}
 	}
 
-	/// <summary>Shows the next item back from the market: a sold one pays its price and leaves, an unsold one
-	/// returns to the player.</summary>
 	public void mayShowOnolineMarketReturnedItems()
 	{
 		if (!data.haveSomeReturnedMarketItems || BigDialog.instance.IsShowed)

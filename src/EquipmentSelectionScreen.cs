@@ -1,9 +1,3 @@
-/*
- * The selection screen of one equipment category. It is opened through the switching container
- * with the category and, optionally, the item to preselect. The selection panel lists the items;
- * the equip button equips the selected one when the player's level allows it, and the back
- * button returns to the main equipment screen.
- */
 using UnityEngine;
 
 public class EquipmentSelectionScreen : GuiRoot
@@ -20,9 +14,6 @@ public class EquipmentSelectionScreen : GuiRoot
 
 	public EquipmentInventory.CATEGORIES Category;
 
-	/// <summary>
-	/// The item last selected in the panel, or null.
-	/// </summary>
 	public EquipmentItemData SelectedItem;
 
 	public static string GetName(EquipmentInventory.CATEGORIES category)
@@ -35,9 +26,6 @@ public class EquipmentSelectionScreen : GuiRoot
 		return smallNames[(int)category];
 	}
 
-	/// <summary>
-	/// The object tag of a category, as the recipe filter reads it.
-	/// </summary>
 	public static string ConvertToTag(EquipmentInventory.CATEGORIES category)
 	{
 		return tags[(int)category];
@@ -101,9 +89,6 @@ public class EquipmentSelectionScreen : GuiRoot
 		}
 	}
 
-	/// <summary>
-	/// Called by the panel once it has listed the category's items.
-	/// </summary>
 	public void showWithItemCount(int count)
 	{
 		if (titleLabel != null)

@@ -1,15 +1,7 @@
-/*
- * The equipment part of the inventory: switches between the main equipment screen (the miner
- * with a slot per category) and the selection screen of one category. The main screen shows the
- * equipped item and the badge count of each slot and passes moods to the miner's mouth.
- */
 using UnityEngine;
 
 public class EquipmentSwitchingContainer : SwitchingGuiContainer
 {
-	/// <summary>
-	/// The main equipment screen: one slot per category and the miner wearing the equipment.
-	/// </summary>
 	public class MainScreen : EquipmentScreen
 	{
 		public EquipmentItem Helmet;
@@ -28,9 +20,6 @@ public class EquipmentSwitchingContainer : SwitchingGuiContainer
 			}
 		}
 
-		/// <summary>
-		/// Loads every slot with the item equipped in its category (or the empty slot picture).
-		/// </summary>
 		public void pregenerate()
 		{
 			foreach (EquipmentItem slot in Slots)
@@ -42,9 +31,7 @@ public class EquipmentSwitchingContainer : SwitchingGuiContainer
 			}
 		}
 
-		/// <summary>
-		/// Shows on each slot the badge count of its category (counts are indexed by category).
-		/// </summary>
+		// counts are indexed by category.
 		public void updatebadges(int[] counts)
 		{
 			foreach (EquipmentItem slot in Slots)

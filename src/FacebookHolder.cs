@@ -1,11 +1,3 @@
-/*
- * The player's Facebook side for OnlineFeatures: session, own profile (meData), friends who play
- * (friendsData) and other players met through clans and leaderboards (noFriends), answered from
- * those lists. A login goes through FacebookCommon; when the session opens, the profile and the
- * friends are asked from the Graph API and OnlineFeatures is told (ids, first-login reward,
- * friend list, someFBchanged). Open Graph stories, mission posts and achievements are posted to
- * the Graph API, and their answers go to the caller's callback.
- */
 using System;
 using System.Collections.Generic;
 using Prime31;
@@ -15,14 +7,9 @@ public class FacebookHolder
 {
 	private const string appLinkUrl = "https://content.example/applink";
 
-	/// <summary>
-	/// Graph path of an Open Graph action by its id.
-	/// </summary>
 	private const string openGraphActionPath = "me/app:action_{0}";
 
-	/// <summary>
-	/// Address of achievement N; TrophyManager reads N back after the last '='.
-	/// </summary>
+	// TrophyManager reads the id back after the last '='.
 	private const string achievementUrl = "https://content.example/achievement?id={0}";
 
 	private static readonly string[] readPermissions = new string[] { "public_profile", "user_friends" };
@@ -214,10 +201,6 @@ public class FacebookHolder
 		return data;
 	}
 
-	/// <summary>
-	/// Friends' names first. An unknown player is remembered in noFriends under ClanManager.noName
-	/// and its name is asked from the Graph API; clanMate stays true once given.
-	/// </summary>
 	public string getNameForId(string id, bool clanMate)
 	{
 		FacebookFriendResuldWithImgAndInstall p = getFBfriendData(id);

@@ -1,7 +1,3 @@
-/*
- * Paging links of a Facebook Graph list result (the friends list): the addresses of the next and
- * previous pages, empty when there are none.
- */
 public class FacebookResultsPaging : FacebookBaseDTO
 {
 	public string next;

@@ -1,11 +1,7 @@
-/*
- * Shows a player's photo on the UITexture beside it. loadTextureFromPath loads the picture from a
- * web address or a local file and puts it on the texture when it arrives; setFree stops a load
- * and puts the default picture back, so a pooled row never shows an earlier player's photo.
- */
 using System.Collections;
 using UnityEngine;
 
+// setFree puts the default picture back, so a pooled row never shows an earlier player's photo.
 public class FotoLoader : MonoBehaviour
 {
 	public UITexture foto;

@@ -1,17 +1,9 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Base of everything the mine generator places: pickups, enemies and composed shapes. It knows
-/// the generator that placed it, the grid cells it covers (mappedPositions[0] is its first cell,
-/// mappedPositions[1] the cell just past its last column and row) and, for a part of a composed
-/// object, that parent.
-/// </summary>
+// mappedPositions[0] is the first cell covered, mappedPositions[1] the cell just past the last column and row.
 public class GeneratedObject : PoolableHideable
 {
-	/// <summary>
-	/// Marks an enemy whose sprite has a big variant and which may be turned.
-	/// </summary>
 	[Serializable]
 	public class VariableSprite
 	{
@@ -19,9 +11,6 @@ public class GeneratedObject : PoolableHideable
 		public bool allowRotation = true;
 	}
 
-	/// <summary>
-	/// Local offset of the particles that shiny pickups carry.
-	/// </summary>
 	public static Vector3 particlePos = new Vector3(0f, 0f, -0.5f);
 
 	public int TakenCols = 1;
@@ -40,9 +29,6 @@ public class GeneratedObject : PoolableHideable
 		set { _GeneratorParent = value; }
 	}
 
-	/// <summary>
-	/// The composed object this one is a part of; null for objects the generator placed itself.
-	/// </summary>
 	public GeneratedObject ParentGeneratedObject { get; set; }
 
 	public override void InitialiseObject()
@@ -62,10 +48,7 @@ public class GeneratedObject : PoolableHideable
 		base.FreeResources();
 	}
 
-	/// <summary>
-	/// Asked on the prefab before an instance is placed; inShape is 0 for a lone object and 1 or
-	/// more inside a shape. Allowed while fewer instances are in use than MaxActiveObjects.
-	/// </summary>
+	// inShape: 0 for a lone object, 1 or more inside a shape.
 	public virtual bool canGenerate(int inShape)
 	{
 		ObjectPool pool = GetPoolOfObject();
@@ -74,9 +57,6 @@ public class GeneratedObject : PoolableHideable
 		return used < MaxActiveObjects;
 	}
 
-	/// <summary>
-	/// Taken without touching the miner (a blast or magnet collects it).
-	/// </summary>
 	public virtual void collectItem()
 	{
 		if (mappedPositions[0].isUndefined || GeneratorParent == null)
@@ -85,9 +65,6 @@ public class GeneratedObject : PoolableHideable
 			GeneratorParent.DestroyObjectAtMapped(mappedPositions[0], this);
 	}
 
-	/// <summary>
-	/// Records the cells from (col,row) over TakenCols x TakenRows and moves the object onto them.
-	/// </summary>
 	public virtual void UpdatePosition(int col, int row)
 	{
 		mappedPositions[0].UpdatePosition(col, row);
@@ -96,9 +73,6 @@ public class GeneratedObject : PoolableHideable
 			transform.localPosition = GeneratorParent.GeneratorController.positionMapper.GetScenePositionFromMapped(mappedPositions[0], transform.localPosition.z);
 	}
 
-	/// <summary>
-	/// The variant number this object turns into when it is the special one of a shape.
-	/// </summary>
 	public virtual int getSpecialNumber
 	{
 		get { return 0; }

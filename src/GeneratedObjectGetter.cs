@@ -2,13 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Base of the components that choose what the generator places next. Choices are weighted by
-/// probability points: each node's GenerateMappedLimit is the running total of points up to and
-/// including it, and a draw below the total picks the first node whose limit exceeds it. A pool
-/// chooses one of its getters; a leaf getter gives the prefabs: one, or the items of a shape in
-/// order.
-/// </summary>
+// A node's GenerateMappedLimit is the running total of probability points up to and including it.
 public abstract class GeneratedObjectGetter : MonoBehaviour
 {
 	[Serializable]
@@ -33,36 +27,22 @@ public abstract class GeneratedObjectGetter : MonoBehaviour
 	{
 	}
 
-	/// <summary>
-	/// The getter that gives the next placement: this one for a leaf, a drawn one for a pool; null
-	/// when nothing can be drawn.
-	/// </summary>
 	public virtual GeneratedObjectGetter chooseGetter()
 	{
 		return this;
 	}
 
-	/// <summary>
-	/// How many items one placement from this getter has.
-	/// </summary>
 	public virtual int ShapeLength
 	{
 		get { return 1; }
 	}
 
-	/// <summary>
-	/// Puts item inShape (0 for the first) of a placement into help when that prefab may be
-	/// generated now; false otherwise. A pool hands the call on to a getter it draws.
-	/// </summary>
 	public virtual bool setObjectToGenerate(GeneratorHelper help, int inShape)
 	{
 		GeneratedObjectGetter getter = chooseGetter();
 		return getter != null && getter != this && getter.setObjectToGenerate(help, inShape);
 	}
 
-	/// <summary>
-	/// Rebuilds the running limits of nodes; returns their total.
-	/// </summary>
 	protected static int mapLimits<T>(List<T> nodes) where T : BaseProbabilityNode
 	{
 		int sum = 0;
@@ -74,9 +54,6 @@ public abstract class GeneratedObjectGetter : MonoBehaviour
 		return sum;
 	}
 
-	/// <summary>
-	/// Index of the node a draw below total falls on; -1 when total is 0.
-	/// </summary>
 	protected static int drawIndex<T>(List<T> nodes, int total) where T : BaseProbabilityNode
 	{
 		if (total <= 0)

@@ -1,30 +1,14 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Places the objects of a dig on the grid of its GeneratorController, row by row ahead of the
-/// miner. Each row first gets one placement from the current config's PrefabContainer (a shape's
-/// items go down one column) in a column where it fits, then every cell still free gets a single
-/// item from SingleItems with ProbabilityToGenerate.
-/// The config in use moves on as the generated rows pass each config's depth. The generator keeps
-/// which object covers which cell, so objects can be destroyed, collected or cleared by cell.
-/// </summary>
+// Each row gets one placement from the config's PrefabContainer, then single items in its free cells.
 public class Generator : MonoBehaviour, GeneratedObjectContainer
 {
 	public DataForMine mineData;
 	public List<GeneratorConfig> GeneratorConfigs = new List<GeneratorConfig>();
 	public int UsedConfigIndex = 0;
-	/// <summary>
-	/// Fills the rows past the end of the mine.
-	/// </summary>
 	public GeneratedObject insteadNonGeneratedPrefab;
-	/// <summary>
-	/// Every prefab the getters may name.
-	/// </summary>
 	public List<GeneratedObject> Prefabs = new List<GeneratedObject>();
-	/// <summary>
-	/// Generated objects live beside the miner, in its parent's space.
-	/// </summary>
 	public Transform generatedParent
 	{
 		get { return FunSingleton<Miner>.Instance.transform.parent; }
@@ -62,9 +46,7 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 		registerInPool(insteadNonGeneratedPrefab);
 	}
 
-	/// <summary>
-	/// Gives the prefab its pool manager up front, as prefabs count their instances there.
-	/// </summary>
+	// Prefabs count their instances in their pool manager.
 	void registerInPool(PoolableObject prefab)
 	{
 		ObjectPool pool = prefab != null ? prefab.GetPoolOfObject() : null;
@@ -93,9 +75,6 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 			GeneratorConfigs[UsedConfigIndex].PrefabContainer.setProbabilities();
 	}
 
-	/// <summary>
-	/// Moves on to the next config while the depth in meters has reached the current one's end.
-	/// </summary>
 	public virtual void trySwitchConfig(float ActualDepth)
 	{
 		while (UsedConfigIndex + 1 < GeneratorConfigs.Count && ActualDepth >= GeneratorConfigs[UsedConfigIndex].SwitchNextOnDepthReached)
@@ -105,10 +84,7 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 		}
 	}
 
-	/// <summary>
-	/// Whether rows row..row+rowTaken-1 may be generated; minC..maxC-1 are the grid's columns in
-	/// use, which a subclass fills across (the finish rows).
-	/// </summary>
+	// minC..maxC-1 are the grid's columns in use.
 	protected virtual bool canGenerateForRow(int row, int rowTaken, int minC, int maxC)
 	{
 		return minC >= GeneratorController.MinColGenerated && maxC <= GeneratorController.MaxColGenerated;
@@ -140,9 +116,6 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 		clearGenerated();
 	}
 
-	/// <summary>
-	/// Generates every row not generated yet up to lastRow.
-	/// </summary>
 	public void GenerateUpTo(int lastRow)
 	{
 		if (mineData == null)
@@ -190,10 +163,6 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 		}
 	}
 
-	/// <summary>
-	/// Places the items of a shape one after another down the column, each below the last; an item
-	/// its prefab refuses leaves its cell free.
-	/// </summary>
 	void generateShape(GeneratedObjectGetter shape, int col, int row)
 	{
 		for (int i = 0; i < shape.ShapeLength; i++)
@@ -211,10 +180,6 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 		}
 	}
 
-	/// <summary>
-	/// Places the helper's prefab with its first cell at pos. Whatever covers its rows in columns
-	/// minC..maxC-1, or its own cells, is removed first.
-	/// </summary>
 	public GeneratedObject GeneratePrefabAt(GeneratorHelper help, MapPosition pos, int minC, int maxC)
 	{
 		GeneratedObject prefab = help.GO;
@@ -238,9 +203,6 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 		return obj;
 	}
 
-	/// <summary>
-	/// Puts a new object on its cells and records that it covers them.
-	/// </summary>
 	public void OnObjectGeneratedAt(GeneratedObject obj, int col, int row)
 	{
 		obj.UpdatePosition(col, row);
@@ -269,10 +231,6 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 		DestroyObjectAtMapped(pos, obj, true);
 	}
 
-	/// <summary>
-	/// Frees the cells of the object at pos and removes it: with its hide (and the particles that
-	/// come with it) when withHide, at once otherwise.
-	/// </summary>
 	public void DestroyObjectAtMapped(MapPosition pos, GeneratedObject obj, bool withHide)
 	{
 		if (obj == null && !cells.TryGetValue(key(pos.col, pos.row), out obj))
@@ -284,9 +242,6 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 			obj.MarkAsPoolFree();
 	}
 
-	/// <summary>
-	/// Collects what lies on the cell, as a blast would.
-	/// </summary>
 	public void collectItemsOnPosition(int col, int row)
 	{
 		GeneratedObject obj;
@@ -294,10 +249,6 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 			obj.collectItem();
 	}
 
-	/// <summary>
-	/// Removes the enemies covering any row from fromRow to toRow; only those with the given tag
-	/// unless it is empty.
-	/// </summary>
 	void removeEnemiesInRows(int fromRow, int toRow, string enemyTag)
 	{
 		foreach (GeneratedObject obj in generated.ToArray())
@@ -305,9 +256,6 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 				DestroyObjectAtMapped(obj.mappedPositions[0], obj, true);
 	}
 
-	/// <summary>
-	/// Frees the objects whose rows all lie before row.
-	/// </summary>
 	public void FreeRowsBefore(int row)
 	{
 		foreach (GeneratedObject obj in generated.ToArray())

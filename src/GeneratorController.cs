@@ -2,12 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The grid of a dig: which columns are in use (MinColGenerated up to, not including,
-/// MaxColGenerated, as SizeManagerForGeneratig sets them), where cells lie in the scene, and when
-/// the generators fill rows. From OnPregenerate until the dig ends it keeps RowsAhead rows
-/// generated ahead of the miner and frees what lies RowsBehind rows behind it.
-/// </summary>
+// Columns in use: MinColGenerated up to, not including, MaxColGenerated.
 public class GeneratorController : MonoBehaviour
 {
 	public BlockPositionMapper positionMapper = new BlockPositionMapper();
@@ -17,9 +12,7 @@ public class GeneratorController : MonoBehaviour
 	public int RowsAhead = 10;
 	public int RowsBehind = 4;
 
-	/// <summary>
-	/// Removes enemies covering rows (from, to); only those with the tag unless it is empty.
-	/// </summary>
+	// (fromRow, toRow, tag): any enemy when the tag is empty.
 	public Action<int, int, string> removeEnemyInRange;
 
 	List<Generator> generators = new List<Generator>();

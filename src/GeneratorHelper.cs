@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// Carries the prefab chosen for the next placement from the getters to the generator, and finds
-/// the generator's prefabs by name or by kind for the getters.
-/// </summary>
 public class GeneratorHelper
 {
 	public Generator generator;

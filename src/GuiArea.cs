@@ -1,17 +1,10 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The rectangle a Gui takes in its table: its size, half-size and the size it was laid out for.
-/// Tells SizeChanged when the size changes.
-/// </summary>
 public class GuiArea : FunBehaviour
 {
 	public Action<Vector2> SizeChanged;
 
-	/// <summary>
-	/// The size the area has when nothing is expanded or shrunk.
-	/// </summary>
 	public Vector2 DefaultSize;
 
 	[SerializeField]
@@ -33,9 +26,6 @@ public class GuiArea : FunBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Half of the size: the distance from the area's centre to its edges.
-	/// </summary>
 	public Vector2 Extends
 	{
 		get

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The area of a Gui made of sub guis: its size is the box around the areas of the GuiRoot's
-/// shown sub guis, recalculated when the structure changes.
-/// </summary>
 public class GuiAreaComposed : GuiArea
 {
 	public override void InitialiseObject()

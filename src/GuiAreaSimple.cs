@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The area of a single table element. Its size is the scale of the area collider (the part that
-/// takes clicks); it tells when it is clicked and when its height passes the default height.
-/// </summary>
+// Its size is the scale of the area collider.
 public class GuiAreaSimple : GuiArea
 {
 	public event Action AreaClicked;
@@ -15,9 +12,6 @@ public class GuiAreaSimple : GuiArea
 
 	public Collider AreaCollider;
 
-	/// <summary>
-	/// Played on a click while the sound is on.
-	/// </summary>
 	public AudioClip clickSound;
 
 	private bool soundOn = true;
@@ -71,9 +65,6 @@ public class GuiAreaSimple : GuiArea
 		}
 	}
 
-	/// <summary>
-	/// Lowest corner of the area, relative to its centre.
-	/// </summary>
 	public Vector2 MinPoint
 	{
 		get
@@ -82,9 +73,6 @@ public class GuiAreaSimple : GuiArea
 		}
 	}
 
-	/// <summary>
-	/// Highest corner of the area, relative to its centre.
-	/// </summary>
 	public Vector2 MaxPoint
 	{
 		get
@@ -141,10 +129,6 @@ public class GuiAreaSimple : GuiArea
 		}
 	}
 
-	/// <summary>
-	/// Tweens the height to ySize in duration seconds; the handler is told when the tween starts
-	/// and finishes.
-	/// </summary>
 	public ActionBasic TweenToYSize(float ySize, float duration, FunBehaviour handler)
 	{
 		TweenSimpleAreaSize tween = FunSingleton<GuiManager>.Instance.TweenSimpleAreaSizeActionPrefab.GetInstance(gameObject, handler) as TweenSimpleAreaSize;

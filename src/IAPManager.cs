@@ -1,11 +1,3 @@
-/*
- * The game's in-app purchase service over the platform app store (AppStoreBilling). Offers become
- * known to it as the shop asks about them (IsIAPLoaded, UpdateIAPDescription, Buy). LoadIAPData
- * asks the store for every known offer that is a store product, under the product id
- * InAppPrefix + offer id, and copies each store price into the offer's formatedCost. Buy and
- * RestorePurchases hand the store's answers on through onBuy and onRestorePurchases; a restored
- * product is reported as a successful buy of its offer.
- */
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,9 +22,7 @@ public class IAPManager
 		return instance;
 	}
 
-	/// <summary>
-	/// Store product ids are this prefix followed by the offer id (".coins1" gives "local.game.coins1").
-	/// </summary>
+	// ".coins1" gives the product id "local.game.coins1".
 	public string InAppPrefix = "local.game";
 
 	public event Action<bool> onIAPDataLoaded;
@@ -51,9 +41,6 @@ public class IAPManager
 	{
 	}
 
-	/// <summary>
-	/// Drops the listeners of the shop that is going away; known offers and prices stay.
-	/// </summary>
 	public void Release()
 	{
 		onIAPDataLoaded = null;
@@ -118,10 +105,6 @@ public class IAPManager
 		}
 	}
 
-	/// <summary>
-	/// Shows the store price in the offer and raises its onChange when the price changed or force is
-	/// set. An offer without a loaded price starts a load when allowReload is set.
-	/// </summary>
 	public void UpdateIAPDescription(InAppDescription desc, bool allowReload, bool force)
 	{
 		register(desc);

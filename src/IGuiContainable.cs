@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A gui that a pooled table can fill from one content object, measure and give back to its pool.
-/// </summary>
 public interface IGuiContainable
 {
 	object GetContent();

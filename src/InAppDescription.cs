@@ -1,17 +1,9 @@
-/*
- * One shop offer as the shop screens list it. An id whose second character is '.' (for example
- * "..CrystalChest") is paid in game currency, and formatedCost then holds "amount currency" pairs
- * joined by '|', such as "50 crystals". Any other id is a store product: IAPManager fills
- * formatedCost with the store's price for it, and costInUSD is its listed price. The offer gives
- * coins, crystals and magic dust, and a pack also gives its other content: items by name, with
- * "recipe_" in front of a recipe's name. checkContent works out which of that content is still
- * on offer (recipes already owned drop out), and addOthercontent grants it.
- */
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
+// An id whose second character is '.' is paid in game currency; formatedCost then holds "amount currency" pairs joined by '|'.
 public class InAppDescription
 {
 	public string id;
@@ -20,9 +12,7 @@ public class InAppDescription
 
 	public string formatedCost = string.Empty;
 
-	/// <summary>
-	/// Empty for an offer paid in game currency, as Unity leaves an unset string field.
-	/// </summary>
+	// Empty for an offer paid in game currency.
 	public string costInUSD = string.Empty;
 
 	public int coins;
@@ -33,21 +23,15 @@ public class InAppDescription
 
 	public string[] otherContent = new string[0];
 
-	/// <summary>
-	/// Amount of each otherContent entry by index; a missing or non-positive amount counts as 1.
-	/// </summary>
+	// A missing or non-positive amount counts as 1.
 	public int[] otherContentCounts = new int[0];
 
-	/// <summary>
-	/// Percentage shown on the save badge; 0 hides the badge.
-	/// </summary>
+	// 0 hides the badge.
 	public int save;
 
 	public bool bestDeal;
 
-	/// <summary>
-	/// False for a limited-time offer, which is shown only while MarketManager has it running.
-	/// </summary>
+	// False for a limited-time offer.
 	public bool regular = true;
 
 	public string spriteName = string.Empty;
@@ -61,9 +45,6 @@ public class InAppDescription
 
 	private List<object> contentItems = new List<object>();
 
-	/// <summary>
-	/// The other content on offer since the last checkContent, as the items the shop shows.
-	/// </summary>
 	public List<object> content
 	{
 		get { return contentItems; }

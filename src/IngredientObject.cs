@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// An ingredient lying in the mine. Its getter picks which ingredient it is when it shows up;
-/// the miner puts it into the session bag. Rare ones glitter.
-/// </summary>
 public class IngredientObject : TakeableObject
 {
 	public IngredientObjectGetter objectGetter;

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// One touch from press to release, in screen pixels, with whether it started, passed through or
-/// ended in the top part of the screen.
-/// </summary>
+// One touch from press to release, in screen pixels.
 public class InputSession
 {
 	public Vector2 startPosition;

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The recipes the player owns, the ones found in the current dig (session bag) and the special recipes
-/// already handed out (in a dig or a chest), which may not be generated again. Saved.
-/// </summary>
 public class InventoryOfRecipes : Inventory<string>
 {
 	[Serializable]
@@ -85,7 +81,6 @@ public class InventoryOfRecipes : Inventory<string>
 		Save();
 	}
 
-	/// <summary>A recipe may be generated when it is not owned, not found in this dig and not handed out yet.</summary>
 	public bool canGenerate(string recipeName)
 	{
 		return GetAmount(recipeName) < 1 && GetAmountInSessionBag(recipeName) < 1 && !alreadyGenerated.Contains(recipeName);
@@ -105,7 +100,6 @@ public class InventoryOfRecipes : Inventory<string>
 		return false;
 	}
 
-	/// <summary>True when some owned recipe that is not a special one makes a ring.</summary>
 	public bool containAnyBasicRing()
 	{
 		foreach (string name in GetAllOwnedItems())

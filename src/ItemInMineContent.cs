@@ -1,6 +1,3 @@
-/// <summary>
-/// Rules for the items found in a mine.
-/// </summary>
 public static class ItemInMineContent
 {
 	public const float rareShare = 0.1f;

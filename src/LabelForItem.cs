@@ -1,17 +1,11 @@
 using UnityEngine;
 
-/// <summary>
-/// A pooled tag over an item (e.g. "best"): a text on a coloured plate sized to the text.
-/// </summary>
 public class LabelForItem : PoolableObject
 {
 	public UILabel label;
 	public UISprite plate;
 	public float padding = 30f;
 
-	/// <summary>
-	/// Sets the text and colours and returns the width of the whole tag.
-	/// </summary>
 	public float preset(string text, Color plateColor, Color textColor)
 	{
 		label.text = text;

@@ -2,11 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
-/// <summary>
-/// The game's texts by key, from the language table in Resources: a CSV whose header row is
-/// KEY followed by one column per language code, then one row per key. A key without a text
-/// in the used language shows as itself.
-/// </summary>
+// A CSV: a header row KEY and one column per language code, then a row per key.
 public static class Language
 {
 	public static string tableName = "language";

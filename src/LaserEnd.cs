@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// The receiving end of a laser. When shown it pairs with a laser start that waits for an end
-/// and lights the laser between them, or else waits in LaserStart.unusedLaserEnds for the next
-/// start. Freeing it switches the laser off.
-/// </summary>
+// Waits in LaserStart.unusedLaserEnds while no start waits for an end.
 public class LaserEnd : Enemy
 {
 	static public Queue<LaserStart> unusedStarts = new Queue<LaserStart>();

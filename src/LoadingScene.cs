@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/*
- * Loading scene: preloads the saved documents, restores the online id they hold, then opens the
- * game scene once everything is downloaded.
- */
 public class LoadingScene : MonoBehaviour
 {
 	public enum PreloadFile

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// The main menu screen's behaviour; its tutorial layer names the phases the gear lesson can start
-/// from (TutorialGameController.startFirstEquipment takes them as an int).
-/// </summary>
+// TutorialGameController.startFirstEquipment takes the phases as an int.
 public class MainScreenBehaviour : MonoBehaviour
 {
 	public class TutorialLayer

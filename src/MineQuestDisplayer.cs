@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Shows the quest of the selected mine: its text (with the depth reached in this dig when
-/// showProgress is set) and the stars already gained in it.
-/// </summary>
 public class MineQuestDisplayer : MonoBehaviour
 {
 	public static string completedStar = "star_completed";

@@ -1,7 +1,3 @@
-/*
- * Lets the player choose the miner's look (Settings.CharakterType): one button per character,
- * the chosen one marked. OK hides the screen; when it has hidden, hideEvent runs once.
- */
 using System;
 using UnityEngine;
 

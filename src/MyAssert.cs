@@ -1,9 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Checks that report a broken expectation in the log and let the game go on.
-/// </summary>
 public static class MyAssert
 {
 	public static void IsEmptyList(ICollection list, string listName)

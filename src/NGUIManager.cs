@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Sets sprites by name on NGUI widgets, sized by the sprite's own proportions.
-/// A sprite missing from the widget's atlas is taken from the main gui atlas.
-/// </summary>
+// A sprite missing from the widget's atlas is taken from the main gui atlas.
 public class NGUIManager : FunSingleton<NGUIManager>
 {
 	public UIAtlas nguiAtlas;

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Holds the object pools (actions, in-game objects, gui, helpers) and the pooled prefabs
-/// that several objects share.
-/// </summary>
 public class ObjectPoolsManager : FunSingleton<ObjectPoolsManager>
 {
 	public ObjectPool Actions;

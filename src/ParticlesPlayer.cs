@@ -1,11 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Plays the shared sounds and the pooled particle effects (by the tag of the object that
-/// caused them, for taken items, by type). Also loads the sound bundle that the worlds after
-/// the first one need.
-/// </summary>
 public class ParticlesPlayer : MonoBehaviour
 {
 	public static ParticlesPlayer particlePlayer;

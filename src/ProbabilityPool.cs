@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// Chooses among other getters by their probability points and asks the chosen one for a prefab.
-/// </summary>
 public class ProbabilityPool : GeneratedObjectGetter
 {
 	[Serializable]

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Where downloaded textures are kept, and whether the HD textures may be used.
-/// </summary>
 public static class ResourcesPreparer
 {
 	// Set by whoever knows the device: the HD textures are downloaded only when it is true.

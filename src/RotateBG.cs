@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The glow turning behind a found item. col is its base colour; color tints the glow sprites.
-/// </summary>
 public class RotateBG : MonoBehaviour
 {
 	public Color col = Color.white;

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Keeps the Gui's scaled objects (Gui.AreaScaledObjects) and the panel of its content at the
-/// size of the Gui's area while the area grows or shrinks.
-/// </summary>
 public class ScaleObjectsByGuiArea : MonoBehaviour
 {
 	public UIPanel myPanel;

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Switches its game object off after delay seconds of being enabled.
-/// </summary>
 public class SelfDeactiver : MonoBehaviour
 {
 	public float delay = 1f;

@@ -4,9 +4,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
-/// <summary>
-/// A dictionary that XmlSerializer writes and reads: each pair as an item element holding a key and a value.
-/// </summary>
 [Serializable]
 [XmlRoot("dictionary")]
 public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IXmlSerializable

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// The item -> amount store behind every Inventory: amounts never go below zero, a registered item keeps
-/// its key at amount zero, and each change is reported through OnItemAmountChanged(item, newAmount, change, save).
-/// </summary>
+// Amounts never go below zero; a registered item keeps its key at zero.
 public class SerializableInvetoryController<T>
 {
 	public Action<T, int, int, bool> OnItemAmountChanged;

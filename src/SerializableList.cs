@@ -4,9 +4,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
-/// <summary>
-/// A list that XmlSerializer writes and reads as part of the saved data.
-/// </summary>
 [Serializable]
 public class SerializableList<T> : List<T>, IXmlSerializable
 {

@@ -1,8 +1,3 @@
-/*
- * The settings screen opened from the top bar: sound, music and social notifications switch on
- * and off through Settings, each showing its state; the miner button opens the miner choice and
- * the close button hides the screen.
- */
 using UnityEngine;
 
 public class SettingsScreen : Gui

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// One shape of a mine: the objects named by itemNames (the mine data's list for that shape),
-/// placed in that order one after another down a column. Item i is placed only if its prefab
-/// allows it inside a shape at index i.
-/// </summary>
+// Placed in order down a column.
 public class ShapeObjectGetter : GeneratedObjectGetter
 {
 	public IList<string> itemNames;

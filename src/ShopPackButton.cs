@@ -1,8 +1,3 @@
-/*
- * Shop button of a pack offer. Besides what ShopButton draws, it lists the pack's magic dust and
- * other content as ShopPackContentLine lines under contentLines, one lineStep apart, and its
- * details button opens the shop's pack details for this offer.
- */
 using System.Collections.Generic;
 using UnityEngine;
 

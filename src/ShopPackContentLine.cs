@@ -1,7 +1,3 @@
-/*
- * One line of a pack offer's content on its shop button: an icon and a text such as "3x Basic
- * fibre". ShopPackButton takes these from ShopControler.packContentLine's pool.
- */
 using UnityEngine;
 
 public class ShopPackContentLine : PoolableObject

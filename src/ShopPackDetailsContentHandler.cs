@@ -1,7 +1,3 @@
-/*
- * Content of the shop's pack details table: the items that the pack of forButton (the pack button
- * whose details are open) still gives.
- */
 using System.Collections.Generic;
 
 public class ShopPackDetailsContentHandler : GuiContentHandler

@@ -1,9 +1,3 @@
-/*
- * Pop-up that announces a limited-time pack when MarketManager starts the offer. presetToShow
- * finds the offer among the shop screens' offers, loads it into the pop-up's pack button and shows
- * the pop-up; buying from it (ShopButton) or the close button hides it. myZ is the pop-up's depth,
- * which the shop's pack details use to open above it.
- */
 using UnityEngine;
 
 public class ShopPackPopupper : PoolableHideable

@@ -1,11 +1,3 @@
-/*
- * One tab of the shop (coins, crystals, packs, chests). Its offers are myInapps, plus the special
- * offers (coin doubler, free crystals) in specialInapps. reDraw lays them out down the content
- * transform: special rows first, then one button per offer, each taken from the prefab that fits
- * the offer (chest, pack or plain) and kept in the shop's showed* lists. A limited-time offer is
- * listed only while MarketManager has it running. Store offers get their store price first.
- * Redrawing without force only redraws the buttons this screen already laid out.
- */
 using System.Collections.Generic;
 using UnityEngine;
 

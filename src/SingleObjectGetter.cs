@@ -1,15 +1,9 @@
 using UnityEngine;
 
-/// <summary>
-/// Gives one prefab, whenever that prefab allows another instance.
-/// </summary>
 public class SingleObjectGetter : GeneratedObjectGetter
 {
 	public GeneratedObject prefabToGenerate;
 
-	/// <summary>
-	/// Readies the getter for a mine before a dig.
-	/// </summary>
 	public virtual void preparByData(DataForMine mine, bool heroic)
 	{
 		setProbabilities();

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Coins, crystals, magic dust, batteries, bought specials and the run counters (kills, potions, totals...),
-/// with the session bag of the current dig. Saved like the other inventories.
-/// </summary>
 public class SpecialInvetory : Inventory<string>
 {
 	public static string magicDustName = "magic_dust";
@@ -43,7 +39,6 @@ public class SpecialInvetory : Inventory<string>
 	public int sessionBombs { get { return GetAmountInSessionBag("bomb"); } }
 	public int sessionBatteries { get { return GetAmountInSessionBag(batteryName); } }
 
-	/// <summary>Coins the greed effect adds on top of the collected ones at the end of a dig.</summary>
 	public int greededCoins { get; set; }
 
 	public bool haveCoinDoubler { get { return GetAmount(coinDoublerItem) > 0; } }
@@ -63,7 +58,7 @@ public class SpecialInvetory : Inventory<string>
 		Remove(item, amount, true);
 	}
 
-	/// <summary>Collected during a dig; coins and crystals also count to the lifetime totals.</summary>
+	// Coins and crystals also count to the lifetime totals.
 	public override void AddSession(string item, int addAmount)
 	{
 		base.AddSession(item, addAmount);
@@ -73,14 +68,12 @@ public class SpecialInvetory : Inventory<string>
 			base.AddSession("total-crystals", addAmount);
 	}
 
-	/// <summary>Bonus added to the session without counting to the totals (map bonus, coin doubler).</summary>
+	// Without counting to the totals (map bonus, coin doubler).
 	public void AddSessionNoCheck(string item, int addAmount)
 	{
 		base.AddSession(item, addAmount);
 	}
 
-	/// <summary>True when the crystals cover the cost; otherwise shows the not-enough dialog (if asked) whose
-	/// button opens the crystal shop, handing on callback; hideCallback runs when it is closed.</summary>
 	public bool canPayCrystals(int cost, bool showDialog = true, Action<object> callback = null, Action<object> hideCallback = null)
 	{
 		if (DiamondsCount >= cost)
@@ -103,7 +96,6 @@ public class SpecialInvetory : Inventory<string>
 		return false;
 	}
 
-	/// <summary>Counts the spent crystals and reports the spending to analytics.</summary>
 	public void logSpendCrystals(string reason, int amount)
 	{
 		base.Add("spent-crystals", amount, false);

@@ -2,13 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Turns the player's swipes into directions for the miner. While activated, a touch that moves at
-/// least MinSwipePart of the screen width between press and release is a swipe along its longer
-/// axis; it is queued in swipeDirs and OnNthSwipe is raised with its session. A swipe made mostly
-/// in the top part of the screen (TopPart of its height) is dropped while canTooTop is off. The
-/// on-screen buttons queue their direction themselves and report through OnMotionButtonPress.
-/// </summary>
+// A swipe moves at least MinSwipePart of the screen width; one made mostly in the TopPart is dropped while canTooTop is off.
 public class TapChecker : MonoBehaviour
 {
 	public enum SwipeMainDirection
@@ -87,10 +81,6 @@ public class TapChecker : MonoBehaviour
 			OnNthSwipe(swipe);
 	}
 
-	/// <summary>
-	/// A drill, left or right button was pressed and its direction queued; reported like a swipe
-	/// made low on the screen.
-	/// </summary>
 	public void OnMotionButtonPress(SwipeMainDirection dir)
 	{
 		if (OnNthSwipe != null)

@@ -1,6 +1,4 @@
-/// <summary>
-/// Trophy ids, the indexes into TrophyManager's trophy table, for the trophies checked outside it.
-/// </summary>
+// Indexes into TrophyManager's trophy table.
 public static class Trophy
 {
 	public const int FacebookLogin = 39;

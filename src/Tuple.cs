@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// The game's own pair: settable values, equal when both values are equal.
-/// </summary>
 public class Tuple<T1, T2>
 {
 	public T1 Value1;
@@ -32,9 +29,6 @@ public class Tuple<T1, T2>
 	}
 }
 
-/// <summary>
-/// The game's own triple: settable values, equal when all values are equal.
-/// </summary>
 public class Tuple<T1, T2, T3>
 {
 	public T1 Value1;

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// A trigger area for the tutorial: reports each collider that enters it.
-/// </summary>
 public class TutorialHelperTrigger : MonoBehaviour
 {
 	public Action<Collider> triggerEnterCallback;

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Tweens the fill amount of the sprite on the same object (a filled bar or bottle).
-/// </summary>
 public class TweenFillAmount : UITweener
 {
 	public float from;

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Tweens an object's world position (TweenPosition works on the local one), so it can fly to a
-/// target under another parent.
-/// </summary>
+// World position (TweenPosition works on the local one).
 public class TweenPositionGlobal : UITweener
 {
 	public Vector3 from;

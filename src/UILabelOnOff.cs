@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Marks a tab background that keeps its own colours: TabContainer does not recolour a tab that has it.
-/// </summary>
+// TabContainer doesn't recolour a tab that has it.
 public class UILabelOnOff : MonoBehaviour
 {
 }

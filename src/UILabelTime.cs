@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A label that counts a time down to zero and shows what is left, e.g. "1d 04h" or "03:12:45".
-/// </summary>
 public class UILabelTime : MonoBehaviour
 {
 	public UILabel label;

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A reflection glow over a button that fades in or out softly instead of switching at once.
-/// </summary>
 public class UIReflectionEffect : MonoBehaviour
 {
 	public float fadeDuration = 0.3f;

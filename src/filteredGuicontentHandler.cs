@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// A content handler whose content is split into categories that a filter switches between.
-/// </summary>
 public interface filteredGuicontentHandler
 {
 	List<int> getContentCounts();
