@@ -1,6 +1,3 @@
 public class FacebookResultsPaging : FacebookBaseDTO
 {
-	public string next;
-
-	public string previous;
 }
