@@ -50,7 +50,7 @@ public class BoosterSelect : InGameSerializedObject
 			}
 			else
 			{
-				SpecialInvetory.Instance.Add( coinCost ? SpecialInvetory.Instance.CoinItem : SpecialInvetory.Instance.DiamondItem, recomputedCost, withMessage: true );
+				SpecialInvetory.Instance.Add( coinCost ? SpecialInvetory.Instance.CoinItem : SpecialInvetory.Instance.DiamondItem, recomputedCost, showAdd: true );
 			}
 			data.decreased = false;
 
@@ -88,7 +88,7 @@ public class BoosterSelect : InGameSerializedObject
 			}
 			else
 			{
-				SpecialInvetory.Instance.Add( coinCost ? SpecialInvetory.Instance.CoinItem : SpecialInvetory.Instance.DiamondItem, addValue, withMessage: true );
+				SpecialInvetory.Instance.Add( coinCost ? SpecialInvetory.Instance.CoinItem : SpecialInvetory.Instance.DiamondItem, addValue, showAdd: true );
 			}
 		}	
 

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// The item -> amount store behind every Inventory: amounts never go below zero, a registered item keeps
-/// its key at amount zero, and each change is reported through OnItemAmountChanged(item, newAmount, change, save).
-/// </summary>
+// The item -> amount store behind every Inventory: a removal stops at zero, while an added negative amount
+// (a booster paid before the dig start checks the wallet) may go below it; a registered item keeps its key at
+// amount zero, and each change is reported through OnItemAmountChanged(item, newAmount, change, save).
 public class SerializableInvetoryController<T>
 {
 	public Action<T, int, int, bool> OnItemAmountChanged;
@@ -85,7 +84,7 @@ public class SerializableInvetoryController<T>
 
 	public void Remove(T item, int amount, bool save = true)
 	{
-		SetAmountOfItem(item, GetAmount(item) - amount, save);
+		SetAmountOfItem(item, Math.Max(0, GetAmount(item) - amount), save);
 	}
 
 	public void RemoveAll(T item)
@@ -98,8 +97,6 @@ public class SerializableInvetoryController<T>
 
 	public void SetAmountOfItem(T item, int newAmount, bool save = true)
 	{
-		if (newAmount < 0)
-			newAmount = 0;
 		int old = GetAmount(item);
 		_content[item] = newAmount;
 		if (OnItemAmountChanged != null)

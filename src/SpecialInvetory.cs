@@ -48,9 +48,14 @@ public class SpecialInvetory : Inventory<string>
 
 	public bool haveCoinDoubler { get { return GetAmount(coinDoublerItem) > 0; } }
 
-	public void Add(string item, int addAmount, bool save = true, bool withMessage = false)
+	public void Add(string item, int addAmount, bool save = true, bool withMessage = false, bool showAdd = false)
 	{
 		base.Add(item, addAmount, save);
+		if (showAdd && addAmount > 0 && (item == CoinItem || item == DiamondItem) && ScreenGuiContainer.Instance != null)
+		{
+			// the gained coins or crystals fly to their counter
+			ScreenGuiContainer.Instance.setSpriteAndMove(item, item == CoinItem ? ScreenGuiContainer.MoverSpriteTarget.Coin : ScreenGuiContainer.MoverSpriteTarget.Crystals, ScreenGuiContainer.Instance.frontPanel.position, 1f);
+		}
 		if (withMessage && addAmount > 0 && DialogGui.Instance != null)
 		{
 			DialogGui.Instance.showGainDialog(Language.Get("hurray"), addAmount.ToString("N0", Language.usedCultureInfo),
