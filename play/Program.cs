@@ -574,7 +574,7 @@ public static partial class Scenes
 		{
 			lines.Add("label " + label.name + ": " + label.text);
 		}
-		foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType<UISprite>().Where(s => !string.IsNullOrEmpty(s.spriteName)))
+		foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType<UISprite>().Where(s => !string.IsNullOrEmpty(s.spriteName) && s.fillAmount > 0f))
 		{
 			lines.Add("sprite " + sprite.name + ": " + sprite.spriteName);
 		}
