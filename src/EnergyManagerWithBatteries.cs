@@ -173,8 +173,6 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 	float poisonImunityUntil = -1f;
 	float lastTimeEvent = -1f;
 
-	public float GameEnergy { get { return gameEnergy; } }
-
 	public bool isImuneToPoison { get { return Time.time < poisonImunityUntil; } }
 
 	/// <summary>The big revive refills all energy, which beats the small one only above its +10.</summary>

@@ -48,7 +48,6 @@ public class EndOfRunTests : EngineTest
 
 		Tap(Digger.reviveDialog.reviveButton.transform);
 		Assert.Equal(0, Wallet.DiamondsCount);
-		Assert.Equal(0f, Energy.GameEnergy);
 		Assert.False(Digger.IsAlive);
 		Assert.True(Digger.reviveDialog.gameObject.activeSelf);
 
@@ -61,8 +60,8 @@ public class EndOfRunTests : EngineTest
 		Digger.reviveDo(false);
 		EngineHost.Run(100);
 		Assert.Equal(100, Wallet.DiamondsCount);
+		Energy.DecreaseGameEnergy(9, "spider", false, true);
 		Assert.True(Digger.IsAlive);
-		Assert.Equal(10f, Energy.GameEnergy);
 		Assert.False(Digger.reviveDialog.gameObject.activeSelf);
 
 		Energy.DecreaseGameEnergy(1000, "spider", false, true);

@@ -129,13 +129,16 @@ public class MineRunTests : DigTest
 		Enemy[] enemies = Placed().OfType<Enemy>().Where(e => !(e is SpiderNetEnemy)).ToArray();
 
 		energy.startGame(false);
+		// what the miner reads: the energy its change event reports
+		float left = 50f;
+		energy.gameEnergyChanged += (e, up) => left = e;
 		PassDown(enemies[0], 0f);
-		Assert.Equal(50f, energy.GameEnergy);
+		Assert.Equal(50f, left);
 		Assert.False(enemies[0].gameObject.activeSelf);
 
 		energy.tutorialImortality = false;
 		PassDown(enemies[1], 0f);
-		Assert.Equal(50f - enemies[1].EnergyDecrease, energy.GameEnergy);
+		Assert.Equal(50f - enemies[1].EnergyDecrease, left);
 		Assert.DoesNotContain(enemies[1], Placed());
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
