@@ -166,8 +166,6 @@ public class EnergyManagerWithBatteries : InGameSerializedSingleton<EnergyManage
 	float poisonImunityUntil = -1f;
 	float lastTimeEvent = -1f;
 
-	public float GameEnergy { get { return gameEnergy; } }
-
 	public bool isImuneToPoison { get { return Time.time < poisonImunityUntil; } }
 
 	// The small revive gives +10.

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-// Amounts never go below zero; a registered item keeps its key at zero.
+// A removal stops at zero, while an added negative amount (a booster paid before the dig start checks the
+// wallet) may go below it; a registered item keeps its key at zero.
 public class SerializableInvetoryController<T>
 {
 	public Action<T, int, int, bool> OnItemAmountChanged;
@@ -82,7 +83,7 @@ public class SerializableInvetoryController<T>
 
 	public void Remove(T item, int amount, bool save = true)
 	{
-		SetAmountOfItem(item, GetAmount(item) - amount, save);
+		SetAmountOfItem(item, Math.Max(0, GetAmount(item) - amount), save);
 	}
 
 	public void RemoveAll(T item)
@@ -95,8 +96,6 @@ public class SerializableInvetoryController<T>
 
 	public void SetAmountOfItem(T item, int newAmount, bool save = true)
 	{
-		if (newAmount < 0)
-			newAmount = 0;
 		int old = GetAmount(item);
 		_content[item] = newAmount;
 		if (OnItemAmountChanged != null)
