@@ -29,12 +29,26 @@ public class NotificationsManagerAndroid : NotificationsManager
 	public override void Init()
 	{
 		base.Init ();
-
+		EtceteraAndroidManager.notificationReceivedEvent += etceteraNotificationReceivedEvent;
+		GoogleCloudMessagingManager.notificationReceivedEvent += gcmNotificationReceivedEvent;
+		GoogleCloudMessagingManager.registrationSucceededEvent += gcmRegistrationSucceededEvent;
+		GoogleCloudMessagingManager.registrationFailedEvent += gcmRegistrationFailedEvent;
+		GoogleCloudMessagingManager.unregistrationSucceededEvent += gcmUnregistrationSucceededEvent;
+		GoogleCloudMessagingManager.unregistrationFailedEvent += gcmUnregistrationFailedEvent;
+		// the notification the player opened the game by, if any
+		EtceteraAndroid.checkForNotifications();
+		GoogleCloudMessaging.checkForNotifications();
 	}
 	
 	public override void Release()
 	{
 		base.Release ();
+		EtceteraAndroidManager.notificationReceivedEvent -= etceteraNotificationReceivedEvent;
+		GoogleCloudMessagingManager.notificationReceivedEvent -= gcmNotificationReceivedEvent;
+		GoogleCloudMessagingManager.registrationSucceededEvent -= gcmRegistrationSucceededEvent;
+		GoogleCloudMessagingManager.registrationFailedEvent -= gcmRegistrationFailedEvent;
+		GoogleCloudMessagingManager.unregistrationSucceededEvent -= gcmUnregistrationSucceededEvent;
+		GoogleCloudMessagingManager.unregistrationFailedEvent -= gcmUnregistrationFailedEvent;
 	}
 	
 	public override void HandleQuit()
@@ -63,11 +77,13 @@ public class NotificationsManagerAndroid : NotificationsManager
 		base.registerPushNotification ();
 		// Marks a registration as in progress; the success callback clears it.
 		sendingToken = true;
+		GoogleCloudMessaging.register(gcmSenderId);
 	}
 	
 	public override void denyPushNotification ()
 	{
 		base.denyPushNotification ();
+		GoogleCloudMessaging.unRegister();
 	}
 	
 	public override void trySendToken ()
@@ -79,11 +95,27 @@ public class NotificationsManagerAndroid : NotificationsManager
 	public override void cancelLocalNotifications ()
 	{
 		base.cancelLocalNotifications ();
+		// the ones sent before the last quit and the ones sent since
+		foreach (string id in PlayerPrefs.GetString(sentLocalNotificationIdsKey, "").Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries))
+		{
+			EtceteraAndroid.cancelNotification(int.Parse(id));
+		}
+		sentLocalNotificationIds.ForEach(EtceteraAndroid.cancelNotification);
+		sentLocalNotificationIds.Clear();
+		PlayerPrefs.DeleteKey(sentLocalNotificationIdsKey);
 	}
 	
 	public override void setLocalNotification (float inTime, string txt, string title, string subtitle, Dictionary<string, string> specialParams)
 	{
 		base.setLocalNotification (inTime, txt, title, subtitle, specialParams);
+		// the extra data as the flat comma list that etceteraNotificationReceivedEvent reads back
+		List<string> extraData = new List<string>();
+		foreach (var param in specialParams)
+		{
+			extraData.Add(param.Key);
+			extraData.Add(param.Value);
+		}
+		sentLocalNotificationIds.Add(EtceteraAndroid.scheduleNotification((long)inTime, title, subtitle, txt, string.Join(",", extraData.ToArray())));
 	}
 	
 	private void etceteraNotificationReceivedEvent( string extraData )

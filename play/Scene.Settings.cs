@@ -1,0 +1,37 @@
+// The settings screen's and the miner choice's parts.
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static partial void SetSettings(Component[] all)
+	{
+		foreach (MinerChooseScreen m in all.OfType<MinerChooseScreen>().Where(m => m.characterButtons.Length == 0))
+		{
+			// a button per character, in the order of Settings.CharakterType, each with its mark of the chosen one
+			string[] types = Enum.GetNames(typeof(Settings.CharakterType));
+			UISprite[] buttons = types.Select(n => Part<UISprite>(m, n + "Button")).ToArray();
+			m.characterButtons = buttons.Select(b => b.gameObject).ToArray();
+			UISprite[] marks = buttons.Select(b => Part<UISprite>(b, b.name + "Selected")).ToArray();
+			m.selectedMarks = marks.Select(s => s.gameObject).ToArray();
+			for (int i = 0; i < types.Length; i++)
+			{
+				buttons[i].spriteName = buttons[i].name;
+				marks[i].spriteName = "selected";
+			}
+			// shown here until the lead's fix for GameObject references nothing switches on (issue 14) lands
+			m.okButton.SetActive(true);
+			// the choice waits hidden until the settings or a new look opens it
+			m.gameObject.SetActive(false);
+		}
+		foreach (SettingsScreen s in all.OfType<SettingsScreen>().Where(s => !s.soundButton.activeSelf))
+		{
+			// shown here until the lead's fix for GameObject references nothing switches on (issue 14) lands
+			foreach (GameObject b in new[] { s.soundButton, s.musicButton, s.notificationButton, s.minerButton, s.closeButton })
+			{
+				b.SetActive(true);
+			}
+		}
+	}
+}
