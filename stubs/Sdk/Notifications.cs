@@ -2,8 +2,8 @@
 // scheduling, EtceteraAndroidManager.notificationReceivedEvent) and the GCM push plugin (GoogleCloudMessaging
 // registration, GoogleCloudMessagingManager events). Scheduled notifications are kept with their extra data in
 // a file in the save folder; the check after a start hands the game the last one whose time has passed, as the
-// one the player opened the game by, and drops the others that passed (they were shown); while nobody listens,
-// they stay kept. Registration answers on the next frame with a token; no push ever arrives.
+// one the player opened the game by (logged), and drops the others that passed (they were shown); while nobody
+// listens, they stay kept. Registration answers on the next frame with a token; no push ever arrives.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,6 +58,7 @@ public static class EtceteraAndroid
 		if (passed.Count == 0 || EtceteraAndroidManager.notificationReceivedEvent == null)
 			return;
 		Keep(all.Except(passed).ToList());
+		Console.WriteLine("Notification opened: " + passed.Last().tickerText + " (" + passed.Last().extraData + ")");
 		EtceteraAndroidManager.notificationReceivedEvent(passed.Last().extraData);
 	}
 }
