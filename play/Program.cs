@@ -193,11 +193,6 @@ public static partial class Scenes
 			// the sprite shown for an item whose own sprite the atlas lacks, per equipment category
 			r.defaultEquipmentSprite = Enum.GetNames(typeof(EquipmentInventory.CATEGORIES)).Select(n => n.ToLower()).ToArray();
 		}
-		foreach (OnlineFeatures o in all.OfType<OnlineFeatures>())
-		{
-			// the platform's game service (its sign-in answers not signed in)
-			o.allowSocialPlatform = true;
-		}
 		foreach (LeaderboardControler l in all.OfType<LeaderboardControler>().Where(l => l.offlineUsers.Count == 0))
 		{
 			// the offline leaderboard's players, whom the mines' offline rows name by index

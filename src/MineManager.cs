@@ -656,7 +656,7 @@ public class MineManager : InGameSerializedSingleton<MineManager>
                 }
             }
         }
-        TrophyManager.Instance.checkTrophy(1, 2, 3, 5, 21, 22, 23, 24);
+        TrophyManager.Instance.checkTrophy(TrophyType.Classic, TrophyType.Quest, TrophyType.Special);
         if (wasNotComplete)
         {
             mineData.lastCompleteMine = mineData.selectedMine;

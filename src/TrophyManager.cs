@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+
+// The trophies a finished mine can earn, by kind: stars in the map's mines, the world gates opened, flawless and special mines.
+public enum TrophyType { Classic, Quest, Special }
 
 public class TrophyManager : FunSingleton<TrophyManager>
 {
@@ -165,6 +169,13 @@ public class TrophyManager : FunSingleton<TrophyManager>
         }
         else
             checkFBtrophies();
+    }
+
+    static int[][] trophiesOfType = { new int[] { 1, 5, 21 }, new int[] { 2, 3 }, new int[] { 22, 23, 24 } };
+
+    public void checkTrophy(params TrophyType[] types)
+    {
+        checkTrophy(types.SelectMany(t => trophiesOfType[(int)t]).ToArray());
     }
 
     public void setTrophyShowed(List<int> trophies)

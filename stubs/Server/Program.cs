@@ -76,6 +76,7 @@ class Player
     public List<Dictionary<string, object>> items = new(), gifts = new(), ldbRewards = new(), questRewards = new();
     public Dictionary<string, (long score, bool heroic)> scores = new();
     public HashSet<long> askedBy = new();
+    public List<string> invitedJoined = new(); // Facebook friends who first came in after this player listed them
     public Dictionary<long, DateTime> poked = new(), gifted = new();
 }
 
@@ -104,6 +105,7 @@ class Store
     readonly Dictionary<long, Player> players = new();
     readonly Dictionary<long, Clan> clans = new();
     readonly Dictionary<string, Dictionary<string, object>> market = new();
+    readonly Dictionary<string, HashSet<long>> invitedBy = new(); // Facebook id -> players who listed it before it came in
     readonly string contentDir;
     readonly double period;
     DateTime periodStart = DateTime.UtcNow, lastReset = DateTime.MinValue;
@@ -275,9 +277,7 @@ class Store
             case 25:
                 return Json(new { data = Friends(me, f, false).Select(x => new Dictionary<string, object>(MemberRow(x, me)) { ["selectedMine"] = x.selectedMine, ["mineId"] = x.mineId, ["depth"] = x.depth }) });
             case 27:
-                // Players who came in through a friend invitation: invitations go through the
-                // social network, which is signed out here, so none is ever recorded.
-                return Json(new { data = new object[0] });
+                return Json(new { data = me.invitedJoined.Select(id => new { ivitedFB = id }) });
             case OnlineActionType.REQ_4_UNLOCK:
                 me.unlockIds = S(f, "ids");
                 return Ok;
@@ -386,6 +386,8 @@ class Store
         var me = players.Values.FirstOrDefault(x => S(f, "fbId") != "" && x.fbId == S(f, "fbId") || S(f, "gcId") != "" && x.gcId == S(f, "gcId") || S(f, "gpgsId") != "" && x.gpgsId == S(f, "gpgsId"));
         if (me == null) players[nextId] = me = new Player { Id = nextId++ };
         SetIds(me, f);
+        if (invitedBy.Remove(me.fbId, out var inviters))
+            foreach (var id in inviters.Where(players.ContainsKey)) players[id].invitedJoined.Add(me.fbId);
         return Json(new { id = me.Id });
     }
 
@@ -408,10 +410,13 @@ class Store
 
     static IEnumerable<string> Ids(string list) => list.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim(' ', '\'')).Where(s => s.Length > 0);
 
-    // The players whose social ids the request lists (fbId/fbIds, gcId/gcIds, gpgsId).
+    // The players whose social ids the request lists (fbId/fbIds, gcId/gcIds, gpgsId). A listed Facebook
+    // friend who has no id yet is remembered: when he first comes in, he came through this player's invitation.
     IEnumerable<Player> Friends(Player me, Dictionary<string, string> f, bool withMe)
     {
         var fb = new HashSet<string>(Ids(S(f, "fbId")).Concat(Ids(S(f, "fbIds"))));
+        foreach (var id in fb.Where(id => id != me.fbId && !players.Values.Any(x => x.fbId == id)))
+            (invitedBy.TryGetValue(id, out var by) ? by : invitedBy[id] = new()).Add(me.Id);
         var sp = new HashSet<string>(Ids(S(f, "gcId")).Concat(Ids(S(f, "gcIds"))).Concat(Ids(S(f, "gpgsId"))));
         return players.Values.Where(x => x == me ? withMe : fb.Contains(x.fbId) || sp.Contains(x.gcId) || sp.Contains(x.gpgsId));
     }

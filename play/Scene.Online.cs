@@ -1,0 +1,36 @@
+// The online parts of the game scene: Facebook allowed, the market's login button, the sizes of the
+// results' leaderboard table.
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static partial void SetOnline(Component[] all)
+	{
+		foreach (OnlineFeatures o in all.OfType<OnlineFeatures>())
+		{
+			// Facebook, whose stand-in signs the local player in, and the platform's game service (its sign-in answers not signed in)
+			o.allowFacebook = true;
+			o.allowSocialPlatform = true;
+		}
+		foreach (MarketScreen m in all.OfType<MarketScreen>().Where(m => m.fbLogin.transform.parent != m.noOnline.transform))
+		{
+			// the login button shows with the market's note that the player is offline
+			m.fbLogin.transform.parent = m.noOnline.transform;
+			m.fbLogin.SetActive(true);
+		}
+		foreach (StatsScreen st in all.OfType<StatsScreen>().Where(st => st.ldbTable.contentInstantier is LeaderboardInstantier && st.ldbTable.dragPanel.transform.parent != st.ldbTable.transform))
+		{
+			// the table's own panel, which shows eight rows at a time, each as wide as the panel
+			st.ldbTable.dragPanel = Part<UIDraggablePanel>(st.ldbTable, "dragPanel");
+			st.ldbTable.myPanel = st.ldbTable.dragPanel.panel;
+			st.ldbTable.myPanel.clipRange = new Vector4(0f, -400f, 700f, 800f);
+			LeaderboardInstantier maker = (LeaderboardInstantier)st.ldbTable.contentInstantier;
+			maker.ldbGuiPrefab.Area.Size = new Vector2(700f, 100f);
+			// the login button above the rows, which the table's first (empty) place leaves room for
+			maker.loginButton.table = st.ldbTable;
+			maker.loginButton.transform.parent = st.ldbTable.transform;
+			maker.loginButton.gameObject.SetActive(true);
+		}
+	}
+}
