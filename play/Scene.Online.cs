@@ -19,13 +19,30 @@ public static partial class Scenes
 			m.fbLogin.transform.parent = m.noOnline.transform;
 			m.fbLogin.SetActive(true);
 		}
-		foreach (StatsScreen st in all.OfType<StatsScreen>().Where(st => st.ldbTable.contentInstantier is LeaderboardInstantier && st.ldbTable.dragPanel.transform.parent != st.ldbTable.transform))
+		foreach (MineManager m in all.OfType<MineManager>().Where(m => m.mineGateDialog.gameObject.activeSelf))
 		{
+			// the world gate's dialog waits hidden until a gate is tapped (it redraws on a sign-in while shown);
+			// the mine map, which the filling put under it, stays out
+			foreach (MinemapSetter map in m.mineGateDialog.GetComponentsInChildren<MinemapSetter>(true))
+			{
+				map.transform.parent = m.mineGateDialog.transform.parent;
+			}
+			m.mineGateDialog.gameObject.SetActive(false);
+		}
+		foreach (StatsScreen st in all.OfType<StatsScreen>())
+		{
+			LeaderboardInstantier maker = st.ldbTable.contentInstantier as LeaderboardInstantier;
+			if (maker == null || maker.ldbGuiPrefab.Area == null || maker.ldbGuiPrefab.Area.Size != Vector2.zero)
+			{
+				continue;
+			}
 			// the table's own panel, which shows eight rows at a time, each as wide as the panel
-			st.ldbTable.dragPanel = Part<UIDraggablePanel>(st.ldbTable, "dragPanel");
+			if (st.ldbTable.dragPanel.transform.parent != st.ldbTable.transform)
+			{
+				st.ldbTable.dragPanel = Part<UIDraggablePanel>(st.ldbTable, "dragPanel");
+			}
 			st.ldbTable.myPanel = st.ldbTable.dragPanel.panel;
 			st.ldbTable.myPanel.clipRange = new Vector4(0f, -400f, 700f, 800f);
-			LeaderboardInstantier maker = (LeaderboardInstantier)st.ldbTable.contentInstantier;
 			maker.ldbGuiPrefab.Area.Size = new Vector2(700f, 100f);
 			// the login button above the rows, which the table's first (empty) place leaves room for
 			maker.loginButton.table = st.ldbTable;

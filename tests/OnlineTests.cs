@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
@@ -40,28 +41,66 @@ static class GameServer
 
 // Jobs 9, 14 and 15: the market, clans and scores through the game's own classes against the server stand-in.
 // Each player is a game with its own save folder; the server keeps what they sent.
-public class OnlineTests : EngineTest
+public class OnlineTests : EngineTest, IDisposable
 {
-	// The sign-in stand-ins say not signed in: a player signed in to Game Center, with friends, exists in the tests alone.
-	class SignedIn : SocialPlatformGamecenter
-	{
-		public SignedIn(IEnumerable<SocialPlatformPlayer> players) : base(OnlineFeatures.Instance) { friends.AddRange(players); }
-		public override bool IsOnline() { return true; }
-	}
+	// Each player's Facebook account (the stand-in's setting): a numeric id of this test, the name, the friends.
+	readonly long stamp = DateTime.UtcNow.Ticks / 100;
+	string FacebookId(string who) { return (stamp * 10 + who[0] - 'a').ToString(); }
 
-	// The last player leaves (the game saves as on pause) and WHO opens the game and signs in; the game asks the server for an id.
-	void Play(string who, params string[] friends)
+	// The last player leaves (the game saves as on pause) and WHO opens the game in a process of his own (nothing
+	// kept in memory), with his Facebook account and friends.
+	void Open(string who, params string[] friends)
 	{
 		if (EngineHost.LoadedLevelName == Scenes.Names[2]) InGameSerializedObject.SaveObjects(true);
-		string path = Path.Combine(DataPath, who);
-		Directory.CreateDirectory(path);
-		Scenes.Start(path, _ => { });
+		NewProcess();
+		EngineHost.PersistentDataPath = Path.Combine(DataPath, who);
+		if (!PlayerPrefs.HasKey("TutorialProgressManager")) // past the tutorial's dig
+			PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
+				new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
+		Environment.SetEnvironmentVariable("FACEBOOK_ID", FacebookId(who));
+		Environment.SetEnvironmentVariable("FACEBOOK_NAME", who);
+		Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", string.Join(",", friends.Select(f => FacebookId(f) + ":" + f)));
+		Scenes.Start(EngineHost.PersistentDataPath, _ => { });
+	}
+
+	// What a game keeps in memory only (its check object, the cached Facebook session) ends with its process.
+	static void NewProcess()
+	{
+		typeof(GameSaver).GetField("checkDataLocal", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(FacebookCommon).GetField("isSessionValidCacheInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+	}
+
+	void IDisposable.Dispose()
+	{
+		NewProcess();
+		Dispose();
+	}
+
+	// WHO opens the game and signs in to Facebook as the login button does; the game asks the server for an id.
+	void Play(string who, params string[] friends)
+	{
+		Open(who, friends);
 		OnlineFeatures online = OnlineFeatures.Instance;
-		online.socialPlatform = new SignedIn(friends.Select(f => new SocialPlatformPlayer(f, f + DataPath)));
-		// A new player's game took on the id that the last game kept in memory (GameSaver's check object).
-		if (online.dataObject.myIds.Count == 0) online.dataObject.isSet = false;
-		online.setSocialId(OnlineFeatures.SocialNetworks.gamecenter, who + DataPath);
-		Until(() => online.dataObject.isSet);
+		online.tryLoginFB(null);
+		Until(() => online.dataObject.isSet && online.canLoadLDB && friends.All(f => online.isFriend(FacebookId(f), null)));
+	}
+
+	// Job 15 (issue 28): the results' login button signs the player in; the server's id is saved, and the next
+	// start is signed in again under the same id.
+	[Fact]
+	public void LoginButtonSignsInAndTheOnlineIdIsSaved()
+	{
+		Open("dora");
+		OnlineFeatures online = OnlineFeatures.Instance;
+		Assert.False(online.isOnline);
+		UICamera.Click(((LeaderboardInstantier)ScreenGuiContainer.Instance.StatsScreenInstance.ldbTable.contentInstantier).loginButton.gameObject);
+		Until(() => online.dataObject.isSet && online.myName == "dora");
+		long id = online.dataObject.myId;
+
+		Open("dora");
+		Until(() => OnlineFeatures.Instance.canLoadLDB);
+		Assert.Equal(id, OnlineFeatures.Instance.dataObject.myId);
+		Assert.True(OnlineFeatures.Instance.dataObject.isSet);
 	}
 
 	// Runs frames until the server's reply has been handled (at most 10 s).
@@ -133,16 +172,16 @@ public class OnlineTests : EngineTest
 		Assert.True(clans.tryCreateClan(name.ToUpperInvariant(), "Bob"));
 		Until(() => DialogGui.Instance.IsShowed);
 		Assert.False(clans.inClan);
-		Assert.Equal(0, SpecialInvetory.Instance.DiamondsCount);
+		int crystals = SpecialInvetory.Instance.DiamondsCount; // the Facebook login's reward
 
 		Assert.True(clans.tryCreateClan(name + "b", "Bob"));
 		Until(() => clans.inClan);
-		Assert.Equal(ClanManager.firstClanReward, SpecialInvetory.Instance.DiamondsCount);
+		Assert.Equal(crystals + ClanManager.firstClanReward, SpecialInvetory.Instance.DiamondsCount);
 		clans.leaveClan();
 		Until(() => !clans.inClan);
 		Assert.True(clans.tryCreateClan(name + "c", "Bob"));
 		Until(() => clans.inClan);
-		Assert.Equal(ClanManager.firstClanReward, SpecialInvetory.Instance.DiamondsCount);
+		Assert.Equal(crystals + ClanManager.firstClanReward, SpecialInvetory.Instance.DiamondsCount);
 	}
 
 	// The founder invites a player, who finds the invitation and joins through it; the founder kicks him out and his game learns it.
@@ -168,13 +207,13 @@ public class OnlineTests : EngineTest
 
 		Play("anna");
 		clans = ClanManager.Instance;
-		Assert.True(clans.tryGetClanDetails());
+		clans.tryGetClanDetails(); // asked already when signed in
 		Until(() => clans.savedData.members.Count == 1);
 		clans.kickClan(bob);
 		Until(() => clans.savedData.members.Count == 0);
 
 		Play("bob");
-		Assert.True(ClanManager.Instance.tryGetClanDetails());
+		ClanManager.Instance.tryGetClanDetails();
 		Until(() => !ClanManager.Instance.inClan);
 	}
 
@@ -289,6 +328,7 @@ public class OnlineTests : EngineTest
 	{
 		Play("anna");
 		int score = Run(120);
+		for (int i = 0; i < 50; i++, Thread.Sleep(5)) EngineHost.Step(); // the score's reply comes back
 
 		Play("bob", "anna");
 		LeaderboardControler.Instance.getDataForSelectedMine();
