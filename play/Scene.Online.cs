@@ -19,16 +19,6 @@ public static partial class Scenes
 			m.fbLogin.transform.parent = m.noOnline.transform;
 			m.fbLogin.SetActive(true);
 		}
-		foreach (MineManager m in all.OfType<MineManager>().Where(m => m.mineGateDialog.gameObject.activeSelf))
-		{
-			// the world gate's dialog waits hidden until a gate is tapped (it redraws on a sign-in while shown);
-			// the mine map, which the filling put under it, stays out
-			foreach (MinemapSetter map in m.mineGateDialog.GetComponentsInChildren<MinemapSetter>(true))
-			{
-				map.transform.parent = m.mineGateDialog.transform.parent;
-			}
-			m.mineGateDialog.gameObject.SetActive(false);
-		}
 		foreach (StatsScreen st in all.OfType<StatsScreen>())
 		{
 			LeaderboardInstantier maker = st.ldbTable.contentInstantier as LeaderboardInstantier;

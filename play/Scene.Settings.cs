@@ -20,18 +20,8 @@ public static partial class Scenes
 				buttons[i].spriteName = buttons[i].name;
 				marks[i].spriteName = "selected";
 			}
-			// shown here until the lead's fix for GameObject references nothing switches on (issue 14) lands
-			m.okButton.SetActive(true);
 			// the choice waits hidden until the settings or a new look opens it
 			m.gameObject.SetActive(false);
-		}
-		foreach (SettingsScreen s in all.OfType<SettingsScreen>().Where(s => !s.soundButton.activeSelf))
-		{
-			// shown here until the lead's fix for GameObject references nothing switches on (issue 14) lands
-			foreach (GameObject b in new[] { s.soundButton, s.musicButton, s.notificationButton, s.minerButton, s.closeButton })
-			{
-				b.SetActive(true);
-			}
 		}
 	}
 }
