@@ -93,6 +93,15 @@ public class OnlineTests : EngineTest, IDisposable
 		Open("dora");
 		OnlineFeatures online = OnlineFeatures.Instance;
 		Assert.False(online.isOnline);
+		// a dig from the map, given up: the results show the leaderboard with its login button
+		UICamera.Click(UnityEngine.Object.FindObjectOfType<MinemapSetter>().mines[0].gameObject);
+		EngineHost.Run(30);
+		UICamera.Click(ScreenGuiContainer.Instance.BoosterScreen.StartDigButton);
+		EngineHost.Run(30);
+		EnergyManagerWithBatteries.Instance.forceDie();
+		EngineHost.Run(100);
+		UICamera.Click(Miner.Instance.reviveDialog.dieButton);
+		EngineHost.Run(100);
 		UICamera.Click(((LeaderboardInstantier)ScreenGuiContainer.Instance.StatsScreenInstance.ldbTable.contentInstantier).loginButton.gameObject);
 		Until(() => online.dataObject.isSet && online.myName == "dora");
 		long id = online.dataObject.myId;

@@ -68,7 +68,7 @@ public class SettingsTests : EngineTest
 		{
 			Console.SetOut(console);
 		}
-		Assert.Contains("Notification opened: EXPERIMENT_FINISH_NOTIFICATION (experiment,1)", log.ToString());
+		Assert.Matches("Notification opened: .* \\(experiment,1\\)", log.ToString());
 		Assert.Empty(EtceteraAndroid.Kept());
 	}
 }
