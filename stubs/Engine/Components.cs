@@ -48,18 +48,11 @@ namespace UnityEngine
     public partial class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
         public void Sleep() { velocity = Vector3.zero; }
         // Moves by velocity each physics step (no gravity or solver), keeping frozen axes.
         internal void Integrate()
@@ -68,8 +61,6 @@ namespace UnityEngine
             if ((c & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0; if ((c & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0; if ((c & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
             if (v != Vector3.zero) transform.position += v * Time.fixedDeltaTime;
         }
-        public void WakeUp() { }
-        public bool IsSleeping() { return velocity == Vector3.zero; }
     }
 
     public partial class Collision
@@ -78,7 +69,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return collider?.gameObject; } }
         public Transform transform { get { return collider?.transform; } }
         public Rigidbody rigidbody { get { return collider?.attachedRigidbody; } }
-        public Vector3 relativeVelocity { get; internal set; }
     }
     public partial struct Ray
     {
@@ -86,7 +76,6 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { m_o = origin; m_d = direction.normalized; }
         public Vector3 origin { get { return m_o; } set { m_o = value; } }
         public Vector3 direction { get { return m_d; } set { m_d = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return m_o + m_d * distance; }
     }
     public partial struct RaycastHit
     {
@@ -108,7 +97,6 @@ namespace UnityEngine
     public static partial class Physics
     {
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-        public const int DefaultRaycastLayers = -5, AllLayers = -1, IgnoreRaycastLayer = 4;
         public static bool Raycast(Ray ray) { return false; }
         public static bool Raycast(Ray ray, float maxDistance) { return false; }
         public static bool Raycast(Ray ray, float maxDistance, int layerMask) { return false; }
@@ -121,7 +109,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { hit = default; return false; }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) { hit = default; return false; }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask) { hit = default; return false; }
-        public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
 
         // Per frame, after FixedUpdate: trigger/collision messages for overlapping collider boxes (one side needs a Rigidbody, as in Unity).
         internal static readonly Dictionary<(int, int), KeyValuePair<Collider, Collider>> s_contacts = new Dictionary<(int, int), KeyValuePair<Collider, Collider>>();
@@ -173,22 +160,13 @@ namespace UnityEngine
         Material[] m_materials = { new Material((Shader)null) };
         public bool enabled { get; set; } = true;
         public Material material { get { return m_materials.Length > 0 ? m_materials[0] : null; } set { m_materials = new[] { value }; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] materials { get { return m_materials; } set { m_materials = value ?? new Material[0]; } }
-        public Material[] sharedMaterials { get { return m_materials; } set { materials = value; } }
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public bool castShadows { get; set; }
-        public bool receiveShadows { get; set; }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
     public partial class MeshRenderer : Renderer { }
     public partial class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; public bool flipX { get; set; } public bool flipY { get; set; } }
     public partial class LineRenderer : Renderer
     {
-        public bool useWorldSpace { get; set; } = true;
     }
     public partial class TrailRenderer : Renderer { public float time { get; set; } = 5f; public float startWidth { get; set; } = 1f; public float endWidth { get; set; } = 1f; }
     public partial class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
@@ -197,11 +175,9 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public Color32[] colors32 { get; set; } = new Color32[0];
         public int[] triangles { get; set; } = new int[0];
-        public int vertexCount { get { return vertices.Length; } }
         public Bounds bounds { get; set; }
         public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; colors32 = new Color32[0]; triangles = new int[0]; }
     }
@@ -223,7 +199,6 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         T Get<T>(string k, T d) { return m_props.TryGetValue(k, out var v) && v is T t ? t : d; }
-        public bool HasProperty(string n) { return true; }
         public void SetColor(string n, Color c) { m_props[n] = c; }
         public Color GetColor(string n) { return Get(n, Color.white); }
         public void SetTexture(string n, Texture t) { m_props[n] = t; }
@@ -238,7 +213,6 @@ namespace UnityEngine
         public virtual int width { get; set; } = 2;
         public virtual int height { get; set; } = 2;
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; }
     }
     public partial class Texture2D : Texture
     {
@@ -247,8 +221,6 @@ namespace UnityEngine
         public Texture2D() : this(2, 2) { }
         public TextureFormat format { get; private set; }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-        public void Apply() { }
-        public bool Resize(int w, int h) { width = w; height = h; return true; }
     }
     public partial class Sprite : Object
     {
@@ -264,35 +236,19 @@ namespace UnityEngine
     {
         public static Camera main { get { var all = Runtime.GameObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components).OfType<Camera>().Where(c => c.enabled).ToList(); return all.FirstOrDefault(c => c.gameObject.tag == "MainCamera") ?? all.FirstOrDefault(); } }
         public static Camera current { get { return main; } }
-        public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
-        public static int allCamerasCount { get { return allCameras.Length; } }
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); } }
         public float pixelWidth { get { return pixelRect.width; } }
         public float pixelHeight { get { return pixelRect.height; } }
         public float aspect { get { return pixelWidth / Mathf.Max(1f, pixelHeight); } set { } }
-        public bool useOcclusionCulling { get; set; }
-        public void Render() { }
         // Orthographic mapping: a screen pixel is (2 * orthographicSize / screen height) world units; the camera looks along +z.
         float UnitsPerPixel { get { return orthographicSize * 2f / Mathf.Max(1f, pixelHeight); } }
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
             var pr = pixelRect; float u = UnitsPerPixel;
             return transform.TransformPoint(new Vector3((p.x - pr.center.x) * u, (p.y - pr.center.y) * u, p.z));
-        }
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            var l = transform.InverseTransformPoint(w); var pr = pixelRect; float u = UnitsPerPixel;
-            return new Vector3(l.x / u + pr.center.x, l.y / u + pr.center.y, l.z);
         }
         public Vector3 ViewportToWorldPoint(Vector3 v) { var pr = pixelRect; return ScreenToWorldPoint(new Vector3(pr.x + v.x * pr.width, pr.y + v.y * pr.height, v.z)); }
     }
@@ -305,14 +261,10 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
-        public float panStereo { get; set; }
         public int priority { get; set; } = 128;
-        public bool ignoreListenerVolume { get; set; }
         public bool isPlaying { get { return false; } }
         public void Play() { }
         public void Play(ulong delay) { }
@@ -326,7 +278,6 @@ namespace UnityEngine
     {
         bool m_playing; float m_start;
         public bool isPlaying { get { return m_playing && (loop || Time.time < m_start + startDelay + duration + startLifetime); } }
-        public bool isStopped { get { return !isPlaying && !isPaused; } }
         public bool isPaused { get; private set; }
         public bool loop { get; set; } = true;
         public bool playOnAwake { get; set; } = true;
@@ -337,12 +288,7 @@ namespace UnityEngine
         public float startSpeed { get; set; } = 5f;
         public float startSize { get; set; } = 1f;
         public float startRotation { get; set; }
-        public Color startColor { get; set; } = Color.white;
-        public float emissionRate { get; set; } = 10f;
-        public float playbackSpeed { get; set; } = 1f;
         public float gravityModifier { get; set; }
-        public int maxParticles { get; set; } = 1000;
-        public int particleCount { get { return 0; } }
         public bool enableEmission { get; set; } = true;
         public void Play() { Play(true); }
         public void Play(bool withChildren) { if (!isPaused || !m_playing) m_start = Time.time; m_playing = true; isPaused = false; if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) p.Play(false); }
@@ -352,7 +298,6 @@ namespace UnityEngine
         public void Pause(bool withChildren) { isPaused = true; m_playing = false; }
         public void Clear() { }
         public void Clear(bool withChildren) { }
-        public void Simulate(float t) { }
         public void Emit(int count) { }
         public bool IsAlive() { return isPlaying; }
         public bool IsAlive(bool withChildren) { return isPlaying; }
@@ -365,9 +310,7 @@ namespace UnityEngine
         public AnimationClip clip { get; internal set; }
         public string name { get; set; }
         public float time { get; set; }
-        public float normalizedTime { get; set; }
         public float speed { get; set; } = 1f;
-        public float normalizedSpeed { get; set; } = 1f;
         public float length { get { return clip?.length ?? 0f; } }
         public float weight { get; set; }
         public bool enabled { get; set; }
@@ -384,7 +327,6 @@ namespace UnityEngine
         public AnimationState this[string name] { get { return m_states.FirstOrDefault(s => s.name == name); } }
         public void AddClip(AnimationClip c, string newName) { RemoveClip(newName); m_states.Add(new AnimationState { name = newName, clip = c }); }
         public void RemoveClip(string name) { m_states.RemoveAll(s => s.name == name); }
-        public int GetClipCount() { return m_states.Count; }
         public AnimationClip GetClip(string name) { return this[name]?.clip; }
         public bool Play() { return clip != null; }
         public bool Play(string animation) { return this[animation] != null; }
@@ -398,7 +340,6 @@ namespace UnityEngine
         public float time, value, inTangent, outTangent;
         public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
         public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
-        public int tangentMode { get; set; }
     }
     [Serializable]
     public partial class AnimationCurve
@@ -409,13 +350,8 @@ namespace UnityEngine
         public Keyframe[] keys { get { return (Keyframe[])m_keys.Clone(); } set { m_keys = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); } }
         public Keyframe this[int index] { get { return m_keys[index]; } }
         public int length { get { return m_keys.Length; } }
-        public WrapMode preWrapMode { get; set; }
-        public WrapMode postWrapMode { get; set; }
         public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
         public int AddKey(Keyframe key) { var l = m_keys.ToList(); l.Add(key); m_keys = l.OrderBy(k => k.time).ToArray(); return Array.IndexOf(m_keys, key); }
-        public int MoveKey(int index, Keyframe key) { m_keys[index] = key; m_keys = m_keys.OrderBy(k => k.time).ToArray(); return Array.IndexOf(m_keys, key); }
-        public void RemoveKey(int index) { var l = m_keys.ToList(); l.RemoveAt(index); m_keys = l.ToArray(); }
-        public void SmoothTangents(int index, float weight) { }
         public float Evaluate(float time)
         {
             if (m_keys.Length == 0) return 0f;

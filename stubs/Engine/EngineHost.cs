@@ -29,7 +29,6 @@ namespace UnityEngine
         public static void Step() { Runtime.Step(); }
         public static void Run(int frames) { for (int i = 0; i < frames; i++) Runtime.Step(); }
         public static int ErrorCount { get { return Debug.s_errors; } }
-        public static void SetMouse(Vector2 screenPos, bool down) { Input.s_queue.Clear(); Input.s_want = new KeyValuePair<Vector2, bool>(screenPos, down); }
         public static void PressKey(KeyCode key) { Input.s_keysNext.Add(key); }
         public static void Swipe(Vector2 from, Vector2 to, int frames)
         {

@@ -11,15 +11,12 @@ namespace UnityEngine
     public static partial class Debug
     {
         internal static int s_errors;
-        public static bool isDebugBuild { get { return true; } }
-        public static bool developerConsoleVisible { get; set; }
         static string S(object m) { return m == null ? "Null" : m.ToString(); }
         public static void Log(object message) { Console.Out.WriteLine(S(message)); }
         public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + S(message)); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { s_errors++; Console.Error.WriteLine("Error: " + S(message)); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
@@ -42,24 +39,14 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get { Directory.CreateDirectory(EngineHost.PersistentDataPath); return EngineHost.PersistentDataPath; } }
         public static string dataPath { get { return EngineHost.PersistentDataPath; } }
-        public static string temporaryCachePath { get { return Path.Combine(EngineHost.PersistentDataPath, "cache"); } }
         public static string streamingAssetsPath { get { return Path.Combine(EngineHost.ResourcesPath, "StreamingAssets"); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "4.6.0"; } }
         public static string bundleIdentifier { get { return "com.game.mining"; } }
         public static string identifier { get { return bundleIdentifier; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static int loadedLevel { get { return Scenes.s_loaded; } }
-        public static string loadedLevelName { get { return EngineHost.LoadedLevelName; } }
-        public static int levelCount { get { return Scenes.s_scenes.Count; } }
-        public static bool isLoadingLevel { get { return Scenes.s_pending >= 0; } }
         public static void LoadLevel(int index) { Scenes.Request(index); }
         public static void LoadLevel(string name) { Scenes.Request(name); }
         public static AsyncOperation LoadLevelAsync(int index) { return Scenes.Request(index); }
@@ -72,8 +59,6 @@ namespace UnityEngine
             foreach (var mb in Runtime.s_behaviours.ToArray()) if (!mb.m_destroyed) Runtime.Message(mb, "OnApplicationQuit");
             PlayerPrefs.Save();
         }
-        public static void CaptureScreenshot(string filename) { }
-        public static void ExternalCall(string functionName, params object[] args) { }
     }
 
     public static partial class PlayerPrefs
@@ -90,7 +75,6 @@ namespace UnityEngine
         }
         static Dictionary<string, object> P { get { if (!s_loaded) Load(); return s_prefs; } }
         static void Set(string key, object v) { P[key] = v; Save(); }
-        public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key) { return GetInt(key, 0); }
@@ -190,16 +174,12 @@ namespace UnityEngine
             return result.Where(o => o != null).ToArray();
         }
         public static void UnloadAsset(Object assetToUnload) { foreach (var k in s_cache.Where(kv => ReferenceEquals(kv.Value, assetToUnload)).Select(kv => kv.Key).ToList()) s_cache.Remove(k); }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_done = true }; }
     }
 
     public static partial class Screen
     {
         public static int width { get; set; } = 640;
         public static int height { get; set; } = 960;
-        public static float dpi { get { return 326f; } }
-        public static bool fullScreen { get; set; } = true;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
 
@@ -221,7 +201,6 @@ namespace UnityEngine
     {
         internal static readonly List<Tuple<string, int, WWW>> s_downloads = new List<Tuple<string, int, WWW>>();
         public static bool IsVersionCached(string url, int version) { return s_downloads.Any(d => d.Item1 == url && d.Item2 == version && d.Item3.isDone && d.Item3.error == null); }
-        public static bool CleanCache() { s_downloads.Clear(); return true; }
         public static bool enabled { get { return true; } }
     }
 

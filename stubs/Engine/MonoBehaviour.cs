@@ -9,7 +9,6 @@ namespace UnityEngine
     public partial class MonoBehaviour : Behaviour
     {
         internal bool m_started;
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -18,7 +17,6 @@ namespace UnityEngine
             var r = Runtime.CallResult(this, methodName, value) as IEnumerator;
             return r == null ? null : Runtime.StartCoroutine(this, r, methodName);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { Runtime.StopCoroutines(c => c.m_owner == this && c.m_root == routine); }
         public void StopCoroutine(Coroutine routine) { Runtime.StopCoroutines(c => c.m_owner == this && c == routine); }
         public void StopCoroutine(string methodName) { Runtime.StopCoroutines(c => c.m_owner == this && c.m_method == methodName); }
@@ -54,6 +52,5 @@ namespace UnityEngine
         public bool isDone { get { return m_done; } }
         public float progress { get { return m_done ? 1f : 0.9f; } }
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -110,7 +110,6 @@ namespace UnityEngine
     // Bundled art is missing: assets load as blank placeholders named after the asset.
     public partial class AssetBundle : Object
     {
-        public Object mainAsset { get { return null; } }
         public bool Contains(string name) { return true; }
         public Object Load(string name) { return LoadAsset(name, typeof(Object)); }
         public Object Load(string name, Type type) { return LoadAsset(name, type); }
@@ -118,8 +117,6 @@ namespace UnityEngine
         public Object LoadAsset(string name, Type type) { return Resources.Placeholder(type == typeof(Object) ? typeof(TextAsset) : type, name); }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object[] LoadAll() { return new Object[0]; }
-        public Object[] LoadAllAssets() { return new Object[0]; }
-        public string[] GetAllAssetNames() { return new string[0]; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
@@ -127,12 +124,10 @@ namespace UnityEngine
     public partial class TouchScreenKeyboard
     {
         public static bool hideInput { get; set; }
-        public static bool isSupported { get { return false; } }
         public static bool visible { get { return false; } }
         public string text { get; set; }
         public bool active { get; set; }
         public bool done { get; private set; }
-        public bool wasCanceled { get; private set; }
         public static TouchScreenKeyboard Open(string text) { return Open(text, TouchScreenKeyboardType.Default, true, false, false, false, ""); }
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return Open(text, keyboardType, true, false, false, false, ""); }
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) { return Open(text, keyboardType, autocorrection, false, false, false, ""); }
@@ -167,21 +162,8 @@ namespace UnityEngine
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static void Label(Rect position, GUIContent content) { }
-        public static void Box(Rect position, string text) { }
         public static bool Button(Rect position, string text) { return false; }
         public static bool Button(Rect position, string text, GUIStyle style) { return false; }
         public static bool Button(Rect position, GUIContent content) { return false; }
-    }
-    public static partial class GUILayout
-    {
-        public static void Label(string text) { }
-        public static bool Button(string text) { return false; }
-    }
-    public static partial class Gizmos
-    {
-        public static Color color { get; set; }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool m_dontDestroy;
         string m_name;
         public virtual string name { get { return m_name; } set { m_name = value; } }
-        public int GetInstanceID() { return m_id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override int GetHashCode() { return m_id; }
         public override bool Equals(object other) { var o = other as Object; if (other != null && o == null) return false; return this == o; }
@@ -52,7 +51,6 @@ namespace UnityEngine
                 .Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray();
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] FindObjectsOfTypeAll(Type type) { return Runtime.GameObjects.SelectMany(g => g.m_components).Where(type.IsInstanceOfType).ToArray(); }
     }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
@@ -64,7 +62,6 @@ namespace UnityEngine
         Transform m_transform;
         public string tag = "Untagged";
         public int layer;
-        public bool isStatic;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
@@ -85,7 +82,6 @@ namespace UnityEngine
         public bool activeInHierarchy { get { return m_activeH; } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public void SetActive(bool value) { if (m_activeSelf == value || m_destroyed) return; m_activeSelf = value; Runtime.RefreshActive(this); }
-        public void SetActiveRecursively(bool state) { foreach (var t in transform.Walk()) t.gameObject.m_activeSelf = state; Runtime.RefreshActive(this); }
         public bool CompareTag(string t) { return tag == t; }
 
         public Component AddComponent(Type type)
@@ -135,9 +131,7 @@ namespace UnityEngine
             }
             return Runtime.GameObjects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return Runtime.GameObjects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Runtime.GameObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }

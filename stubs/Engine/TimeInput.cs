@@ -16,23 +16,10 @@ namespace UnityEngine
         public static float time { get { return (float)s_time; } }
         public static float deltaTime { get { return Step * s_scale; } }
         public static float unscaledDeltaTime { get { return Step; } }
-        public static float unscaledTime { get { return (float)s_unscaled; } }
         public static float fixedDeltaTime { get; set; } = Step;
         public static float realtimeSinceStartup { get { return (float)s_unscaled; } }
         public static float timeScale { get { return s_scale; } set { s_scale = Math.Max(0f, value); } }
         public static int frameCount { get { return s_frame; } }
-    }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public partial struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 rawPosition { get { return position; } }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public static partial class Input
@@ -51,7 +38,6 @@ namespace UnityEngine
             s_keysPrev = s_keys; s_keys = s_keysNext; s_keysNext = new HashSet<KeyCode>();
         }
         public static Vector3 mousePosition { get { return s_pos; } }
-        public static bool GetMouseButton(int button) { return button == 0 && s_down; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_down && !s_prevDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !s_down && s_prevDown; }
         public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
@@ -62,12 +48,5 @@ namespace UnityEngine
         public static bool GetKeyUp(string name) { return GetKeyUp(ParseKey(name)); }
         static KeyCode ParseKey(string n) { KeyCode k; return Enum.TryParse(n.Replace(" ", ""), true, out k) ? k : KeyCode.None; }
         public static int touchCount { get { return s_down || s_prevDown ? 1 : 0; } }
-        public static Touch GetTouch(int index)
-        {
-            if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
-            var ph = s_down && !s_prevDown ? TouchPhase.Began : !s_down ? TouchPhase.Ended : s_pos != s_prevPos ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { fingerId = 0, position = s_pos, deltaPosition = ph == TouchPhase.Began ? Vector2.zero : s_pos - s_prevPos, deltaTime = Time.deltaTime, tapCount = 1, phase = ph };
-        }
-        public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) }; } }
     }
 }

@@ -53,7 +53,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_pos; } set { m_pos = value; } }
         public Quaternion localRotation { get { return m_rot; } set { m_rot = value; } }
         public Vector3 localScale { get { return m_scale; } set { m_scale = value; } }
-        public Vector3 localEulerAngles { get { return m_rot.eulerAngles; } set { m_rot = Quaternion.Euler(value); } }
         public Vector3 position { get { return m_parent == null ? m_pos : m_parent.TransformPoint(m_pos); } set { m_pos = m_parent == null ? value : m_parent.InverseTransformPoint(value); } }
         public Quaternion rotation { get { return m_parent == null ? m_rot : m_parent.rotation * m_rot; } set { m_rot = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }

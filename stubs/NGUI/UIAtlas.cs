@@ -14,7 +14,6 @@ public class UIAtlas : MonoBehaviour
 	}
 
 	public List<Sprite> spriteList = new List<Sprite>();
-	public Material spriteMaterial;
 	public Coordinates coordinates = Coordinates.Pixels;
 	public float pixelSize = 1f;
 

@@ -31,7 +31,6 @@ public class UILabel : UIWidget
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 	public int lineWidth { get { return mMaxLineWidth; } set { mMaxLineWidth = value; } }
 	public int maxLineCount { get { return mMaxLineCount; } set { mMaxLineCount = value; } }
-	public bool multiLine { get { return mMultiline; } set { mMultiline = value; } }
 
 	float Scale { get { float s = cachedTransform.localScale.x; return s > 0f ? s : 1f; } }
 	float FontSize { get { return mFont != null && mFont.size > 0 ? mFont.size : Scale; } }

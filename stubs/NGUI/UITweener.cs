@@ -15,7 +15,6 @@ public abstract class UITweener : MonoBehaviour
 	public bool ignoreTimeScale = true;
 	public float delay;
 	public float duration = 1f;
-	public int tweenGroup;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
 	// Cleared to let a looping tween end at the end of its current cycle, back at its start.
@@ -116,13 +115,6 @@ public abstract class UITweener : MonoBehaviour
 		mStarted = false;
 		mFactor = mAmountPerDelta < 0f ? 1f : 0f;
 		Sample(mFactor, false);
-	}
-
-	public void Toggle()
-	{
-		if (mFactor > 0f) mAmountPerDelta = -amountPerDelta;
-		else mAmountPerDelta = Mathf.Abs(amountPerDelta);
-		enabled = true;
 	}
 
 	// Back to the start, running again from its delay.

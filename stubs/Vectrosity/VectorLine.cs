@@ -60,7 +60,6 @@ namespace Vectrosity
 			return p[Mathf.Clamp(i, 0, p.Length - 1)];
 		}
 
-		public void Draw() { }
 		public void Draw3D() { }
 
 		public static void Destroy(ref VectorLine line)
