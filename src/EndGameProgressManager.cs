@@ -315,6 +315,7 @@ public class EndGameProgressManager : InGameSerializedSingleton<EndGameProgressM
 		{
 		case DataToSend.SeeNextEndLevel.TreasureChest:
 			ScreenGuiContainer.Instance.SwitchToGui(ScreenGuiContainer.Instance.GuiScreen_TreasureChestDecisionInstance, 0);
+			if (!InGameSerializedSingleton<MarketManager>.Instance.haveBoughtChestToShow) break;
 			ScreenGuiContainer.Instance.GuiScreen_TreasureChestItemFoundInstance.LoadParameters(4);
 			ScreenGuiContainer.Instance.GuiScreen_TreasureChestItemFoundInstance.Show();
 			break;

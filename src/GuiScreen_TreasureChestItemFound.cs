@@ -278,8 +278,8 @@ public class GuiScreen_TreasureChestItemFound : Gui, IDialog
 	{
         x2.SetActive(false);
 		ScreenGuiContainer.Instance.setTopholder(ScreenGuiContainer.Instance.MainScreenInstance.IsShowed ? 
-             ScreenGuiContainer.TopHolderState.visible : 
-             ScreenGuiContainer.TopHolderState.visible);
+             ScreenGuiContainer.TopHolderState.visibleWithoutMain : 
+             ScreenGuiContainer.TopHolderState.onlyTop);
 		
 		if (!started)
 			init();

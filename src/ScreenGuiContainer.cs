@@ -120,6 +120,8 @@ public class ScreenGuiContainer : SwitchingGuiContainer
         visible,
         visibleWithMain,
         notVisible,
+        visibleWithoutMain,
+        onlyTop,
     }
 
     public enum MoverSpriteTarget

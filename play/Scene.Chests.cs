@@ -1,0 +1,16 @@
+// The chest parts of the game scene: the chest manager's prefab is the generator's chest, so that its
+// one-chest-per-dig rule reaches the chests the generator places.
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static partial void SetChests(Component[] all)
+	{
+		GeneratedObject chest = all.OfType<Generator>().Where(g => TemplateOf(g.transform) == null).SelectMany(g => g.Prefabs).FirstOrDefault(p => p != null && p.GetType().Name == "TreasureChest");
+		foreach (TreasureChestManager m in all.OfType<TreasureChestManager>().Where(m => chest != null && m.treasurechestPrefab != chest))
+		{
+			m.treasurechestPrefab = chest;
+		}
+	}
+}

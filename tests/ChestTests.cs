@@ -1,0 +1,101 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 12 through the game scene: a chest won in a dig, the decision screen (sell or open for crystals),
+// what it holds, and the won chest kept over a restart.
+public class ChestTests : EngineTest
+{
+	static ScreenGuiContainer Screens { get { return ScreenGuiContainer.Instance; } }
+	static SpecialInvetory Wallet { get { return SpecialInvetory.Instance; } }
+	static TreasureChestManager Chests { get { return TreasureChestManager.Instance; } }
+	static GuiScreen_TreasureChestDecision Decision { get { return Screens.GuiScreen_TreasureChestDecisionInstance; } }
+	static GuiScreen_TreasureChestItemFound Found { get { return Screens.GuiScreen_TreasureChestItemFoundInstance; } }
+
+	// A dig in mine 1 in which the miner takes the generator's chest, then runs out of energy.
+	static void DigAndTakeChest()
+	{
+		Miner.Instance.gameObject.SetActive(true);
+		MineManager.Instance.forceSetSelectedMine(MineManager.Instance.getMineDataByNum(1));
+		ToolsGameObject.BroadcastAll("OnPrepareStart", false);
+		EnergyManagerWithBatteries.Instance.startGame(false);
+		Miner.Instance.IsAlive = true;
+		GameController.Instance.isInGame = true;
+		GeneratedObject chest = Object.FindObjectOfType<Generator>().Prefabs.First(p => p.GetType().Name == "TreasureChest");
+		Assert.Equal(1, chest.MaxActiveObjects);
+		Chests.TreasureChestTaken(Chests.found);
+		// one chest per dig: the generator places no second one
+		Assert.Equal(0, chest.MaxActiveObjects);
+		EnergyManagerWithBatteries.Instance.forceDie();
+		EngineHost.Run(100);
+	}
+
+	static void Tap(GameObject g)
+	{
+		UICamera.Click(g);
+		EngineHost.Run(30);
+	}
+
+	// A chest taken in a dig leads to the decision screen, whose sell and open buttons show; selling pays its price.
+	[Fact]
+	public void ChestTakenInDigLeadsToDecisionAndSellsForItsPrice()
+	{
+		StartPastTutorial();
+		DigAndTakeChest();
+		Assert.Same(Decision, Screens.CurrentDisplayedInstance);
+		Assert.True(Decision.UIButton_Sell.activeInHierarchy && Decision.UIButtom_Open.activeInHierarchy);
+		int price = Chests.GetTreasureValue(false);
+		Tap(Decision.UIButton_Sell);
+		Assert.Equal(price, Wallet.CoinsCount);
+		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
+	}
+
+	// A second chest opens for its crystal price: refused while too few, then it shows what it holds and
+	// OK grants it.
+	[Fact]
+	public void SecondChestOpensForCrystalsShowsAndGrantsItsContent()
+	{
+		StartPastTutorial();
+		DigAndTakeChest();
+		Tap(Decision.UIButton_Sell);
+		Tap(Screens.StatsScreenInstance.ContinueButton.gameObject);
+		DigAndTakeChest();
+		TreasureChestManager.TreasureChestData chest = Chests.chestData;
+		Wallet.SetAmountOfItem(Wallet.DiamondItem, chest.openCost - 1);
+		Tap(Decision.UIButtom_Open);
+		Assert.Same(Decision, Screens.CurrentDisplayedInstance);
+		Assert.Equal(chest.openCost - 1, Wallet.DiamondsCount);
+
+		Wallet.SetAmountOfItem(Wallet.DiamondItem, chest.openCost + 2);
+		Tap(Decision.UIButtom_Open);
+		Assert.Equal(2, Wallet.DiamondsCount);
+		AssertShownAndGranted(chest);
+	}
+
+	// A won chest left in the save comes back on the decision screen after a restart and opens with no exception.
+	[Fact]
+	public void WonChestLeftInTheSaveOpensAfterRestart()
+	{
+		StartPastTutorial();
+		DigAndTakeChest();
+		StartPastTutorial();
+		Assert.Same(Decision, Screens.CurrentDisplayedInstance);
+		TreasureChestManager.TreasureChestData chest = Chests.chestData;
+		Wallet.SetAmountOfItem(Wallet.DiamondItem, chest.openCost);
+		Tap(Decision.UIButtom_Open);
+		AssertShownAndGranted(chest);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	// The item-found screen shows the chest's content; its OK adds it and goes on to the results.
+	static void AssertShownAndGranted(TreasureChestManager.TreasureChestData chest)
+	{
+		Assert.True(Found.IsShowed);
+		Assert.Same(Chests.GetFoundItemByName(chest.rewardName), Found.foundItem);
+		Assert.True(Found.UILabel_ItemName.text.Length > 0);
+		EngineHost.Run(300);
+		Tap(Found.UIButtom_OK.gameObject);
+		Assert.True(chest.added);
+		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
+	}
+}
