@@ -87,15 +87,24 @@ public class ChestTests : EngineTest
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
+	// How much of a chest's reward the player holds: coins, crystals or dust, ingredients, free boosters, equipment.
+	static int Held(string name)
+	{
+		return Wallet.GetAmount(name) + InventoryOfItems.Instance.GetAmount(name) + EquipmentInventory.Instance.getCountItemWithBaseName(name)
+			+ Screens.BoosterScreen.boosterSelects.Where(b => BoosterSelectScreen.boosteNames[b.index] == name).Sum(b => b.data.freeUse);
+	}
+
 	// The item-found screen shows the chest's content; its OK adds it and goes on to the results.
 	static void AssertShownAndGranted(TreasureChestManager.TreasureChestData chest)
 	{
 		Assert.True(Found.IsShowed);
 		Assert.Same(Chests.GetFoundItemByName(chest.rewardName), Found.foundItem);
 		Assert.True(Found.UILabel_ItemName.text.Length > 0);
+		int had = Held(chest.rewardName);
 		EngineHost.Run(300);
 		Tap(Found.UIButtom_OK.gameObject);
 		Assert.True(chest.added);
+		Assert.Equal(had + (Found.foundItem.IsEquipment ? 1 : chest.contentCount), Held(chest.rewardName));
 		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
 	}
 }
