@@ -382,43 +382,6 @@ public static partial class Scenes
 				b.boosterSelects[i].index = i;
 			}
 		}
-		foreach (Generator g in all.OfType<Generator>().Where(g => g.Prefabs.Count == 0 && TemplateOf(g.transform) == null))
-		{
-			// a prefab per kind of generated object, named after it as the mine shapes name them
-			foreach (Type t in typeof(Generator).Assembly.GetTypes().Where(t => typeof(GeneratedObject).IsAssignableFrom(t) && !t.IsAbstract))
-			{
-				// its own trigger box (the miner passes through), a cell less the gap between cells
-				BoxCollider box = new GameObject(t.Name).AddComponent<BoxCollider>();
-				box.transform.parent = g.transform;
-				box.isTrigger = true;
-				box.size = new Vector3(3f, 3f, 1f);
-				Component prefab = box.gameObject.AddComponent(t);
-				EngineHost.Fill(prefab);
-				// an enemy's tag names its kind; a net stays while the miner passes through it; a coin scores as coins
-				if (prefab is SpiderNetEnemy)
-				{
-					prefab.tag = "spiderNet";
-					((Enemy)prefab).multipleObject = true;
-				}
-				else if (t == typeof(Enemy))
-				{
-					prefab.tag = "stone";
-				}
-				else if (prefab is Coin)
-				{
-					((Coin)prefab).itemTypeForScore = ScoreManager.scoreType.coins;
-				}
-				prefab.gameObject.SetActive(false);
-				templates.Add(prefab.gameObject);
-				g.Prefabs.Add((GeneratedObject)prefab);
-			}
-		}
-		foreach (GeneratorWithCustomConfigs g in all.OfType<GeneratorWithCustomConfigs>().Where(g => g.itemIngredientPool.ProbablityNodes.Count == 0))
-		{
-			// the free single items, whose points each mine config sets: a mana potion, then an ingredient
-			g.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = g.pool.MagicFlask });
-			g.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = g.pool.ingredients });
-		}
 		foreach (EndDigAnimator e in all.OfType<EndDigAnimator>().Where(e => e.texts.Length == 0))
 		{
 			// the mine's end titles, two lines, wait hidden until the miner reaches the end

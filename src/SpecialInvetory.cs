@@ -22,9 +22,22 @@ public class SpecialInvetory : Inventory<string>
 		}
 	}
 
+	// The coins and crystals taken in the dig go to the dig's bag (the score counts them on its own).
+	protected override void Awake()
+	{
+		base.Awake();
+		Coin.CoinTaked += CoinTaken;
+		Diamond.DiamondTaken += DiamondTaken;
+	}
+
+	void CoinTaken(Coin coin) { AddSession(CoinItem, coin.value); }
+	void DiamondTaken(Diamond diamond) { AddSession(DiamondItem, 1); }
+
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
+		Coin.CoinTaked -= CoinTaken;
+		Diamond.DiamondTaken -= DiamondTaken;
 		_instance = null;
 	}
 
