@@ -28,16 +28,20 @@ public class SpecialInvetory : Inventory<string>
 		base.Awake();
 		Coin.CoinTaked += CoinTaken;
 		Diamond.DiamondTaken += DiamondTaken;
+		Enemy.EnemyKilled += EnemyKilled;
 	}
 
 	void CoinTaken(Coin coin) { AddSession(CoinItem, coin.value); }
 	void DiamondTaken(Diamond diamond) { AddSession(DiamondItem, 1); }
+	// the dig's killed enemies, counted under their statistics name for the missions
+	void EnemyKilled(string name) { AddSession(name, 1); }
 
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
 		Coin.CoinTaked -= CoinTaken;
 		Diamond.DiamondTaken -= DiamondTaken;
+		Enemy.EnemyKilled -= EnemyKilled;
 		_instance = null;
 	}
 
