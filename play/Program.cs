@@ -37,7 +37,7 @@ public static partial class Scenes
 
 	// The rest of the game scene's file, for what the filled references can't hold: which references are
 	// prefabs (assets that never wake), the parts an object keeps beside it or under it, and set values.
-	static readonly string[] PrefabFields = { "packContentLine", "Checker_WorldPosition", "ingameSoundObject", "itemParticles", "bigItemParticles", "explosionParticles", "blueExplosionParticles", "yellowExplosionParticles", "member" };
+	static readonly string[] PrefabFields = { "packContentLine", "itemTakenParticles", "Checker_WorldPosition", "ingameSoundObject", "itemParticles", "bigItemParticles", "explosionParticles", "blueExplosionParticles", "yellowExplosionParticles", "member" };
 	static readonly Dictionary<string, Type[]> Beside = new Dictionary<string, Type[]>
 	{
 		{ "UISpriteOnOff", new[] { typeof(UISprite) } },
@@ -399,6 +399,11 @@ public static partial class Scenes
 		{
 			// the miner's animator sits on the miner's body, where MinerAnimator looks for it
 			m.MinerTransform = m.minerAnimator.transform;
+			// the miner digs inside the scaled game container, where the generator puts the mine's objects beside it
+			Transform container = all.OfType<SizeManagerForGeneratig>().First().gameContainer;
+			container.name = "GameContainer-scaled";
+			m.transform.parent = container;
+			m.gameContaintainerScaled = container;
 			m.drillCollider.name = "MinerDrill";
 			m.drillCollider.tag = "Miner";
 			// deep enough to reach the mine's objects from the miner's place in front of them (z -2)

@@ -20,9 +20,13 @@ public class FirstDigTests : EngineTest
 		Assert.Same(screens.StatsScreenInstance, screens.CurrentDisplayedInstance);
 		Assert.True(ScoreManager.Instance.digScore > 0);
 		Assert.Equal(ScoreManager.Instance.digScore.ToString(), screens.StatsScreenInstance.ScoreThisDig.text);
-		// the dig's score fills the first level: the level-up shows, then the results go on to the menu
-		Assert.True(screens.StatsScreenInstance.levelUpScreen.isShowed);
-		UICamera.Click(screens.StatsScreenInstance.LevelUpDone);
+		// the dig's score and coins fill two levels: each level-up shows in turn, then the results go on to the menu
+		for (int i = 0; i < 2; i++)
+		{
+			Assert.True(screens.StatsScreenInstance.levelUpScreen.isShowed);
+			UICamera.Click(screens.StatsScreenInstance.LevelUpDone);
+			EngineHost.Run(30);
+		}
 		UICamera.Click(screens.StatsScreenInstance.ContinueButton.gameObject);
 		EngineHost.Run(30);
 		Assert.Same(screens.MainScreenInstance, screens.CurrentDisplayedInstance);
