@@ -228,7 +228,7 @@ public static partial class Scenes
 				screen.gameObject.SetActive(false);
 			}
 		}
-		foreach (Component c in all.Where(c => c is ClanNameInserter || c is MineGateDialog))
+		foreach (Component c in all.Where(c => c is ClanNameInserter || c is MineGateDialog || c is ShopPackPopupper))
 		{
 			c.gameObject.SetActive(false);
 		}
@@ -285,62 +285,9 @@ public static partial class Scenes
 			// the hand's place when it taps at a global point: the panel that holds it
 			h.baseparent = h.transform.parent;
 		}
-		foreach (ShopControler s in all.OfType<ShopControler>().Where(s => s.tabs.Tabs.Length == 0))
-		{
-			// the shop's own switcher with a screen and a tab per shop type
-			if (s.switcher.transform.parent != s.transform)
-			{
-				s.switcher = Part<SwitchingGuiContainer>(s, "switcher");
-			}
-			string[] types = Enum.GetNames(typeof(ShopControler.ShopType));
-			s.switcher.AllSwitchingGuis = types.Select(n => (Gui)Part<ShopScreen>(s.switcher, n)).ToList();
-			s.tabs.Switcher = s.switcher;
-			s.tabs.Tabs = types.Select((n, i) => Part<Tab>(s.tabs, n + "Tab")).ToArray();
-			for (int i = 0; i < types.Length; i++)
-			{
-				s.tabs.Tabs[i].AssociatedScreen = s.switcher.AllSwitchingGuis[i];
-			}
-		}
-		foreach (ShopControler s in all.OfType<ShopControler>().Where(s => s.addEnergy.id == ""))
-		{
-			// the shop's offers under ids the game names: store ones listed at a dollar price, the rest paid in crystals
-			s.addEnergy = Offer(".energyadd", ShopControler.OtherInApp.OtherInApps, "1.99");
-			ShopScreen[] tabs = s.switcher.AllSwitchingGuis.Cast<ShopScreen>().ToArray();
-			tabs[0].myInapps.AddRange(new[] { Offer(".coins1", 0, "0.99", 5000), Offer(".coins2", 0, "4.99", 30000) });
-			tabs[0].specialInapps.Add(Offer(".coinsdoubler", ShopControler.OtherInApp.CoinDoubler, "2.99"));
-			tabs[1].myInapps.AddRange(new[] { Offer(".crystals1", 0, "0.99", 0, 50), Offer(".crystals2", 0, "4.99", 0, 300) });
-			InAppDescription pack = Offer("..regularCrystals", ShopControler.OtherInApp.recipePack, "100 item-crystal", 500);
-			pack.magicDust = 5;
-			pack.otherContent = new[] { "recipe_Basic helmet", "recipe_Basic clothes", "iron" };
-			pack.otherContentCounts = new[] { 1, 1, 3 };
-			InAppDescription limited = Offer("..limitedCrystals", ShopControler.OtherInApp.dustPack, "40 item-crystal");
-			limited.regular = false;
-			limited.magicDust = 20;
-			tabs[2].myInapps.AddRange(new[] { Offer(".regularpack1", ShopControler.OtherInApp.equipmentPack, "1.99", 2000), pack, limited });
-			tabs[3].myInapps.AddRange(new[] { Offer("..WoodenChest", ShopControler.OtherInApp.treasurechest, "30 item-crystal"), Offer("..SilverChest", ShopControler.OtherInApp.treasurechest, "90 item-crystal") });
-			foreach (ShopScreen t in tabs)
-			{
-				t.content = t.transform;
-			}
-		}
 		foreach (StarSetter st in all.OfType<StarSetter>().Where(st => st.Stars.Length == 0))
 		{
 			st.Stars = Parts<UISprite>(st, "star", 5).Select(p => p.gameObject).ToArray();
-		}
-		foreach (spinnMachine m in all.OfType<spinnMachine>().Where(m => m.spinners.Length == 0))
-		{
-			// three reels of four items, each with a glow, and five days' boxes with a title, a check and a free mark
-			m.spinners = Parts<SpriteSpinner>(m, "spinner", 3);
-			for (int i = 0; i < 3; i++)
-			{
-				m.spinners[i].id = i;
-				m.spinners[i].items = Parts<SpinnerItem>(m.spinners[i], "item", 4);
-			}
-			m.starGlows = Parts<UISprite>(m, "glow", 3).Select(p => p.gameObject).ToArray();
-			m.boxSprites = Parts<UISprite>(m, "day", 5);
-			m.titles = m.boxSprites.Select(d => Part<UILabel>(d, "title")).ToArray();
-			m.checkers = m.boxSprites.Select(d => Part<UISprite>(d, "checker").gameObject).ToArray();
-			m.frees = m.boxSprites.Select(d => Part<UISprite>(d, "free").gameObject).ToArray();
 		}
 		foreach (ExperimentSwitchingContainer c in all.OfType<ExperimentSwitchingContainer>().Where(c => c.AllSwitchingGuis.Count == 0))
 		{
@@ -575,12 +522,6 @@ public static partial class Scenes
 				inventory.Add(Part<EquipmentSwitchingContainer>(e.MainScreenSwitchableContainer.GuiSubscreen_Inventory, "equipment"));
 			}
 		}
-	}
-
-	static InAppDescription Offer(string id, ShopControler.OtherInApp type, string cost, int coins = 0, int crystals = 0)
-	{
-		bool store = id[1] != '.';
-		return new InAppDescription { id = id, type = type, costInUSD = store ? cost : "", formatedCost = store ? "" : cost, coins = coins, crystals = crystals };
 	}
 
 	static T Part<T>(Component holder, string name) where T : Component
