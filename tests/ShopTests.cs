@@ -62,6 +62,36 @@ public class ShopTests : EngineTest
 		Tap(Offer("..regularCrystals").button);
 		Assert.Equal(500, wallet.CoinsCount);
 		Assert.Equal(40, wallet.DiamondsCount);
+
+		// the energy slot: the refill dialog's store offer, opened from the menu's energy meter
+		Tap(ScreenGuiContainer.Instance.MainScreenInstance.GetComponentInChildren<MenuEnergyMeter>().ActionButtonCollider.gameObject);
+		Tap(BigDialog.instance.button2);
+		Assert.Equal("$1.99", shop.addEnergy.formatedCost);
+		Assert.Equal(lives, EnergyManagerWithBatteries.Instance.livesLimit);
+		Assert.Equal(errors, EngineHost.ErrorCount);
+	}
+
+	// Past mine 6 the game starts its first limited pack as the menu opens: a pop-up shows it with its time
+	// left, and the pack tab lists it; bought there it goes to the store, which answers unpaid.
+	[Fact]
+	public void LimitedPackTheGameStartsShowsItsTimeAndGoesToTheStore()
+	{
+		PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
+			new TutorialProgressManager.TutorialData { finishedMine = 7, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
+		StartPastTutorial();
+		EngineHost.Run(30);
+		ShopPackPopupper popup = ShopPackPopupper.instance;
+		Assert.True(popup.IsShowed);
+		Assert.Equal(".limitedoffer1", popup.button.myDesc.id);
+		Assert.EndsWith(" 23" + Language.Get("hour_symbol") + " 59" + Language.Get("minutes_symbol"), popup.button.ramainingTime.text);
+		int errors = EngineHost.ErrorCount;
+
+		Tap(popup.button.button);
+		Assert.False(popup.IsShowed);
+		Assert.True(DialogGui.Instance.IsShowed);
+		Assert.Equal(0, SpecialInvetory.Instance.CoinsCount);
+		Assert.True(InGameSerializedSingleton<MarketManager>.Instance.havOffrerReady(".limitedoffer1"));
+		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
 	// A coin doubler bought earlier (kept under its offer's id, as the shop grants it) shows as owned
@@ -150,30 +180,46 @@ public class ShopTests : EngineTest
 		Assert.Equal(had + chest.contentCount, held());
 	}
 
-	// The slot machine: a spin costs five crystals; three reels that stop on the same reward pay it out
-	// when the player taps the win.
+	// The slot machine, on the map once mine 11 is open: the day boxes mark the days played in a row; a spin
+	// costs five crystals, and three reels that stop on the same reward pay it out when the player taps the
+	// win; a mega spin, five crystals too, always lands three alike.
 	[Fact]
-	public void SlotMachineSpinCostsCrystalsAndPaysWhatItLandsOn()
+	public void SlotMachineMarksDaysInARowAndPaysWhatItsSpinsLandOn()
 	{
+		PlayerPrefs.SetString("MineManager", "<MineDataToSave><selectedMine>mine00</selectedMine><forceUnlocked><item><key><string>mine11</string></key>"
+			+ "<value><boolean>true</boolean></value></item></forceUnlocked></MineDataToSave>");
+		PlayerPrefs.SetString("spinnMachine", GameSaver.SerializeObjectToString(
+			new spinnMachine.SpinMachineData { lastDate = System.DateTime.Now.Date.AddDays(-1), inRow = 2 }, typeof(spinnMachine.SpinMachineData)));
 		StartPastTutorial();
 		wallet = SpecialInvetory.Instance;
-		wallet.Add(wallet.DiamondItem, 5);
+		wallet.Add(wallet.DiamondItem, 10);
 		spinnMachine machine = InGameSerializedSingleton<spinnMachine>.Instance;
-		machine.Show();
-		EngineHost.Run(30);
-		EngineHost.SetSeed(6);
-		Tap(machine.startSpinButton);
-		Assert.Equal(0, wallet.DiamondsCount);
-		Assert.Equal(5, wallet.GetAmount("slotmachine-spent"));
-		EngineHost.Run(500);
-		Assert.True(machine.winClick.activeSelf);
-		int count = int.Parse(machine.winCount.text);
-		Assert.Equal(wallet.CoinItem, machine.winItem.spriteName);
-		EngineHost.Run(100);
 		int errors = EngineHost.ErrorCount;
-		Tap(machine.winClick);
-		Assert.Equal(count, wallet.CoinsCount);
+		Tap(Object.FindObjectOfType<SlotMachineIco>().gameObject);
+		Assert.True(machine.gameObject.activeSelf);
+		Assert.Equal(new[] { true, true, true, false, false }, machine.checkers.Select(c => c.activeSelf));
+
+		// a spin that lands three alike, then a mega spin, each paid out on a tap of the win
+		int coins = 0;
+		foreach (var (seed, lever) in new[] { (6, machine.startSpinButton), (0, machine.startMegaSpinButton) })
+		{
+			EngineHost.SetSeed(seed);
+			Tap(lever);
+			EngineHost.Run(700);
+			Assert.True(machine.winClick.activeSelf);
+			Assert.Equal(wallet.CoinItem, machine.winItem.spriteName);
+			coins += int.Parse(machine.winCount.text);
+			EngineHost.Run(100);
+			Tap(machine.winClick);
+			Assert.Equal(coins, wallet.CoinsCount);
+			Assert.False(machine.winClick.activeSelf);
+		}
+		Assert.Equal(0, wallet.DiamondsCount);
+		Assert.Equal(10, wallet.GetAmount("slotmachine-spent"));
+		InGameSerializedObject.SaveObjects();
+		var saved = (spinnMachine.SpinMachineData)GameSaver.DeserializeObjectFromString(PlayerPrefs.GetString("spinnMachine"), typeof(spinnMachine.SpinMachineData));
+		Assert.Equal((3, 2, 5), (saved.inRow, saved.inDayInRow, saved.lastCost));
+		Assert.Null(saved.winData);
 		Assert.Equal(errors, EngineHost.ErrorCount);
-		Assert.False(machine.winClick.activeSelf);
 	}
 }
