@@ -66,9 +66,16 @@ public static partial class Scenes
 			d.dayLabels = days.Select(b => Part<UILabel>(b, "title")).ToArray();
 			d.rewardSprites = days.Select(b => Part<UISprite>(b, "reward")).ToArray();
 			d.amountLabels = days.Select(b => Part<UILabel>(b, "amount")).ToArray();
-			d.claimedMarks = days.Select(b => Part<UISprite>(b, "claimed").gameObject).ToArray();
-			d.todayMarks = days.Select(b => Part<UISprite>(b, "today").gameObject).ToArray();
+			d.claimedMarks = days.Select(b => Mark(b, "claimed", "menu-equipment-selected")).ToArray();
+			d.todayMarks = days.Select(b => Mark(b, "today", "menu-crafting-smallbox-selected")).ToArray();
 		}
+	}
+
+	static GameObject Mark(Component holder, string name, string sprite)
+	{
+		UISprite mark = Part<UISprite>(holder, name);
+		mark.spriteName = sprite;
+		return mark.gameObject;
 	}
 
 	// A market line's prefab: its area (a line of the table), its panel and the parts the line fills.

@@ -67,29 +67,16 @@ public class DailyRewardsScreen : Gui
 		SerializableList<DailyRewardData> rewards = market.dailyRewardData;
 		int today = market.dayToClaim;
 		bool canClaim = market.haveDailyrewardToClaim;
-		for (int i = 0; i < rewards.Count; i++)
+		// the box of day d shows what claiming on day d pays: the reward at d modulo the week (day 7 at 0)
+		for (int i = 0; i < rewards.Count && i < dayLabels.Length; i++)
 		{
-			DailyRewardData reward = rewards[i];
-			if (dayLabels != null && i < dayLabels.Length)
-			{
-				dayLabels[i].text = string.Format(Language.Get("DAY_X"), reward.day);
-			}
-			if (rewardSprites != null && i < rewardSprites.Length)
-			{
-				FunSingleton<NGUIManager>.Instance.LoadUISpriteProportionally(rewardSprites[i], reward.itemData.SpriteName, reward.itemData.getScale());
-			}
-			if (amountLabels != null && i < amountLabels.Length)
-			{
-				amountLabels[i].text = reward.itemData.count.ToString();
-			}
-			if (claimedMarks != null && i < claimedMarks.Length)
-			{
-				claimedMarks[i].SetActive(reward.claimed || i < today);
-			}
-			if (todayMarks != null && i < todayMarks.Length)
-			{
-				todayMarks[i].SetActive(canClaim && i == today);
-			}
+			int day = i + 1;
+			DailyRewardData reward = rewards[day % rewards.Count];
+			dayLabels[i].text = string.Format(Language.Get("DAY_X"), day);
+			FunSingleton<NGUIManager>.Instance.LoadUISpriteProportionally(rewardSprites[i], reward.itemData.SpriteName, reward.itemData.getScale());
+			amountLabels[i].text = reward.itemData.count.ToString();
+			claimedMarks[i].SetActive(day <= market.lastClaimedDay);
+			todayMarks[i].SetActive(canClaim && day == today);
 		}
 		if (claimButton != null)
 		{
