@@ -68,6 +68,8 @@ public static partial class Scenes
 			d.amountLabels = days.Select(b => Part<UILabel>(b, "amount")).ToArray();
 			d.claimedMarks = days.Select(b => Mark(b, "claimed", "menu-equipment-selected")).ToArray();
 			d.todayMarks = days.Select(b => Mark(b, "today", "menu-crafting-smallbox-selected")).ToArray();
+			// the screen waits hidden until the game shows it
+			d.gameObject.SetActive(false);
 		}
 	}
 
