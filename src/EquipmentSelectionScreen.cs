@@ -10,6 +10,7 @@ public class EquipmentSelectionScreen : GuiRoot
 	public EquipmentItemSelectionPanel SelectionPanel;
 	public GameObject EquipButton;
 	public GameObject backButton;
+	public GameObject upgradeButton;
 	public UILabel titleLabel;
 
 	public EquipmentInventory.CATEGORIES Category;
@@ -38,10 +39,27 @@ public class EquipmentSelectionScreen : GuiRoot
 		{
 			SelectedItem = item;
 			EquipButton.SetActive(canEquipSelected);
+			upgradeButton.SetActive(item != null);
 		};
 		UIEventListener.Get(EquipButton).onClick += delegate(GameObject go)
 		{
 			equipSelected();
+		};
+		// the chosen item's upgrade dialog: enhance or disenchant it
+		UIEventListener.Get(upgradeButton).onClick += delegate(GameObject go)
+		{
+			BigDialog.instance.showDisenchant(SelectedItem);
+		};
+		EquipmentInventory.Instance.upgradeDone += delegate(EquipmentItemData item)
+		{
+			SelectionPanel.updateContentAllShowed();
+		};
+		EquipmentInventory.Instance.ItemAmountChanged += delegate(EquipmentItemData item, int count, int change)
+		{
+			if (IsShowed && change < 0)
+			{
+				SelectionPanel.updateAfterChange(null);
+			}
 		};
 		if (backButton != null)
 		{
