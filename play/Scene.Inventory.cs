@@ -26,17 +26,29 @@ public static partial class Scenes
 					Object.DestroyImmediate(filled.gameObject);
 				}
 				Component prefab = Part(f.FieldType == typeof(GuiElement) ? f.Name == "EquipmentPrefab" ? typeof(GuiInventoryItemEquipment) : typeof(GuiInventoryItemIngredient) : f.FieldType, maker, f.Name);
+				if (prefab.GetComponent<GuiArea>() == null)
+				{
+					// a row's size, which the list lays the rows out by
+					Add<GuiAreaSimple>(prefab.gameObject);
+				}
+				// each waits hidden; the slot offer is no prefab by name, so it stays a scene part of its own
 				prefab.gameObject.SetActive(false);
-				templates.Add(prefab.gameObject);
+				if (f.Name.Contains("Prefab"))
+				{
+					templates.Add(prefab.gameObject);
+				}
 				f.SetValue(maker, prefab);
 			}
 			table.contentInstantier = maker;
+			// the part of the list on the screen
+			table.dragPanel.GetComponent<UIPanel>().clipRange = new Vector4(0f, -800f, 1000f, 1600f);
 		}
 		foreach (DestroyedItemScreen d in all.OfType<DestroyedItemScreen>().Where(d => !(d.itemTable.GuiContentHandlerPrefab is GuiContentHandlerDestroyedItems)))
 		{
 			// a row per destroyed item, shown with the screen
 			d.itemTable.GuiContentHandlerPrefab = Part<GuiContentHandlerDestroyedItems>(d.itemTable, "content");
 			GuiCommonInstantier maker = Part<GuiCommonInstantier>(d.itemTable, "instantier");
+			Object.DestroyImmediate(maker.member.gameObject);
 			maker.member = Part<DestroyedItemTableItem>(maker, "member");
 			maker.member.gameObject.SetActive(false);
 			templates.Add(maker.member.gameObject);
