@@ -1,0 +1,91 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 11: missions, through the menu's missions screen. Finished missions pay their reward when the screen
+// closes and their stars fill the megaquest, whose chest opens on its decision screen; a mission is skipped
+// for crystals.
+public class MissionTests : EngineTest
+{
+	static MissionManager Missions { get { return MissionManager.Instance; } }
+
+	static void Tap(string path)
+	{
+		GameObject target = Scenes.FindActive(path);
+		Assert.True(target != null, path);
+		UICamera.Click(target);
+		EngineHost.Run(30);
+	}
+
+	// A dig of mine 1 (60 m) finishes a half done "Dig 100 m" mission; closing the missions screen pays it
+	// and its star finishes the first megaquest, whose chest opens for free and holds a piece of gear.
+	[Fact]
+	public void DigFinishesMissionWhichPaysAndFinishesTheMegaquestWhoseChestOpens()
+	{
+		// a player some digs on: the game opens the map after the dig, with no lessons left
+		PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(new TutorialProgressManager.TutorialData
+		{
+			finishedMine = 5, allowMissions = true, equipmentAllowed = true, craftingState = TutorialProgressManager.CraftingTutorialState.finished,
+		}, typeof(TutorialProgressManager.TutorialData)));
+		StartPastTutorial();
+		// 50 of its 100 m dug before
+		MissionManager.Mission dig = Missions.getMissions().First(m => m.missionID == 3);
+		dig.formaterData[1] = 50;
+		dig.completeFract = 0.5f;
+		Missions.getMegaquest().completedStar = Missions.getMegaquest().toFinish - 1;
+		Tap("DigMoreButton");
+		Tap("StartDigButton");
+		EngineHost.Run(3000);
+		Tap("ContinueButton");
+		Assert.True(dig.completeFract >= 1f);
+		Tap("MissionsButtonCollider");
+		Tap("MineMapButtonCollider");
+		Assert.Equal(dig.reward.count, SpecialInvetory.Instance.CoinsCount);
+		Assert.DoesNotContain(dig, Missions.getMissions());
+		Assert.Equal(2, Missions.getMegaquest().count);
+		Assert.True(ScreenGuiContainer.Instance.GuiScreen_TreasureChestDecisionInstance.IsShowed);
+		Tap("UIButtom_Open");
+		Tap("UIButtom_OK");
+		Assert.Single(EquipmentInventory.Instance.GetAllItems());
+		Assert.Null(Missions.megaquestrewardData);
+	}
+
+	// The screen lists three missions by their texts; a skip is refused without crystals, then replaces the mission.
+	[Fact]
+	public void ScreenShowsThreeMissionsAndSkipCostsCrystals()
+	{
+		StartPastTutorial();
+		Tap("MissionsButtonCollider");
+		Assert.Equal(3, Scenes.Screen().Count(l => l.StartsWith("label missionDescription: ") && !l.Contains("MISSION_") && l.Any(char.IsDigit)));
+		MissionManager.Mission first = Missions.getMissions()[0];
+		Tap("missionPrefab0/ButtonCollider");
+		Tap("rightButton");
+		Assert.Same(first, Missions.getMissions()[0]);
+		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.DiamondItem, Missions.getSkipCost(0));
+		EngineHost.Run(100);
+		Tap("missionPrefab0/ButtonCollider");
+		Tap("rightButton");
+		Assert.Equal(0, SpecialInvetory.Instance.DiamondsCount);
+		Assert.NotSame(first, Missions.getMissions()[0]);
+	}
+
+	// Job 12: from the second megaquest on, its chest may be sold for coins instead.
+	[Fact]
+	public void LaterMegaquestChestSellsForCoins()
+	{
+		StartPastTutorial();
+		MissionManager.Megaquest second = Missions.getMegaquest();
+		second.count = 2;
+		second.toFinish = 10;
+		second.completedStar = 9;
+		Missions.getMissions()[0].completeFract = 1f;
+		Missions.missionsHide();
+		int coins = SpecialInvetory.Instance.CoinsCount, sell = Missions.megaquestrewardData.sellCost;
+		Assert.True(sell > 0);
+		Assert.True(Missions.showMegaquestGained(null));
+		UICamera.Click(ScreenGuiContainer.Instance.GuiScreen_TreasureChestDecisionInstance.UIButton_Sell);
+		Assert.Equal(coins + sell, SpecialInvetory.Instance.CoinsCount);
+		Assert.Null(Missions.megaquestrewardData);
+		Assert.False(ScreenGuiContainer.Instance.GuiScreen_TreasureChestDecisionInstance.IsShowed);
+	}
+}
