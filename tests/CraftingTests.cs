@@ -12,6 +12,11 @@ public class CraftingTests : EngineTest
 
 	void Open(bool known, int plastic = 3)
 	{
+		// a player past the crafting lessons, so the menu's crafting button opens the crafting screen
+		PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(new TutorialProgressManager.TutorialData
+		{
+			finishedMine = 5, allowMissions = true, equipmentAllowed = true, craftingState = TutorialProgressManager.CraftingTutorialState.finished,
+		}, typeof(TutorialProgressManager.TutorialData)));
 		StartPastTutorial();
 		lab = ExperimentProgressManager.Instance;
 		helmet = ResourcesManager.Instance.getRecipeByName("Basic helmet");
@@ -60,10 +65,10 @@ public class CraftingTests : EngineTest
 		Assert.True(lab.collectExperiment(1) >= 0);
 		Assert.Equal(1, InventoryOfRecipes.Instance.GetAmount(helmet.name));
 		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName(helmet.name));
-		// the crafting screen lists the learnt recipe
-		EndScreenMainContainer hub = ScreenGuiContainer.Instance.MainScreenInstance.MainScreenSwitchableContainer;
-		hub.SwitchToGui(hub.GuiSubscreen_Crafting);
-		EngineHost.Run(2);
+		// the menu's crafting button opens the crafting screen
+		UICamera.Click(Scenes.FindActive("CraftingButtonCollider"));
+		EngineHost.Run(30);
+		Assert.True(ScreenGuiContainer.Instance.MainScreenInstance.MainScreenSwitchableContainer.GuiSubscreen_Crafting.IsShowed);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
