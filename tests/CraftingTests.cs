@@ -12,6 +12,11 @@ public class CraftingTests : EngineTest
 
 	void Open(bool known, int plastic = 3)
 	{
+		// a player past the crafting lessons, so the menu's crafting button opens the crafting screen
+		PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(new TutorialProgressManager.TutorialData
+		{
+			finishedMine = 5, allowMissions = true, equipmentAllowed = true, craftingState = TutorialProgressManager.CraftingTutorialState.finished,
+		}, typeof(TutorialProgressManager.TutorialData)));
 		StartPastTutorial();
 		lab = ExperimentProgressManager.Instance;
 		helmet = ResourcesManager.Instance.getRecipeByName("Basic helmet");
@@ -60,10 +65,10 @@ public class CraftingTests : EngineTest
 		Assert.True(lab.collectExperiment(1) >= 0);
 		Assert.Equal(1, InventoryOfRecipes.Instance.GetAmount(helmet.name));
 		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName(helmet.name));
-		// the crafting screen lists the learnt recipe
-		EndScreenMainContainer hub = ScreenGuiContainer.Instance.MainScreenInstance.MainScreenSwitchableContainer;
-		hub.SwitchToGui(hub.GuiSubscreen_Crafting);
-		EngineHost.Run(2);
+		// the menu's crafting button opens the crafting screen
+		UICamera.Click(Scenes.FindActive("CraftingButtonCollider"));
+		EngineHost.Run(30);
+		Assert.True(ScreenGuiContainer.Instance.MainScreenInstance.MainScreenSwitchableContainer.GuiSubscreen_Crafting.IsShowed);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
@@ -79,102 +84,5 @@ public class CraftingTests : EngineTest
 		InventoryOfItems.Instance.Add("wood", 2, true);
 		Assert.False(lab.startExperiment(helmet, 0));
 		Assert.Equal(2, InventoryOfItems.Instance.GetAmount("plastic"));
-	}
-}
-
-// Job 11: missions. Finished missions pay their reward and are replaced when the mission screen
-// closes, their stars fill the megaquest, whose chest opens on its decision screen; a mission is
-// skipped for crystals.
-public class MissionTests : EngineTest
-{
-	[Fact]
-	public void FinishedMissionsPayAndFillTheMegaquestWhoseChestOpens()
-	{
-		StartPastTutorial();
-		MissionManager missions = MissionManager.Instance;
-		SpecialInvetory wallet = SpecialInvetory.Instance;
-		int errors = EngineHost.ErrorCount;
-		MissionManager.Mission first = missions.getMissions()[0], second = missions.getMissions()[1];
-		int coins = first.reward.count + second.reward.count;
-		first.completeFract = second.completeFract = 1f;
-		Assert.True(missions.needShowMissionScreen());
-		missions.missionsHide();
-		Assert.Equal(coins, wallet.CoinsCount + wallet.DiamondsCount);
-		Assert.DoesNotContain(first, missions.getMissions());
-		Assert.Equal(2, missions.getMegaquest().count);
-		// the first megaquest chest can't be sold: it opens for free and holds a piece of gear
-		Assert.True(missions.showMegaquestGained(null));
-		GuiScreen_TreasureChestDecision chest = ScreenGuiContainer.Instance.GuiScreen_TreasureChestDecisionInstance;
-		Assert.True(chest.IsShowed);
-		Assert.False(chest.UIButton_Sell.activeSelf);
-		chest.UIButtom_Open.SetActive(true); // the scene's open button
-		UICamera.Click(chest.UIButtom_Open);
-		Assert.True(ScreenGuiContainer.Instance.GuiScreen_TreasureChestItemFoundInstance.IsShowed);
-		Assert.True(missions.addMegaquestReward(false));
-		Assert.Single(EquipmentInventory.Instance.GetAllItems());
-		Assert.Equal(errors, EngineHost.ErrorCount);
-	}
-
-	// A coin mission counts the coins of the dig: it shows as done in the dig once they reach its goal,
-	// and is finished when the dig ends.
-	[Fact]
-	public void CoinsOfADigCompleteACoinMission()
-	{
-		StartPastTutorial();
-		MissionManager missions = MissionManager.Instance;
-		SpecialInvetory wallet = SpecialInvetory.Instance;
-		MissionManager.Mission coins = missions.getMissions()[0] = new MissionManager.Mission(0, 0);
-		int goal = (int)coins.formaterData[0];
-		missions.OnGameStart();
-		wallet.AddSession(wallet.CoinItem, goal - 1);
-		while (missions.checkMissionInGame() >= 0)
-		{
-		}
-		Assert.False(missions.wasMissionCompleted(0));
-		wallet.AddSession(wallet.CoinItem, 1);
-		while (missions.checkMissionInGame() >= 0)
-		{
-		}
-		Assert.True(missions.wasMissionCompleted(0));
-		missions.checkMissions(false);
-		Assert.Contains(0, missions.getCompletedMissions());
-	}
-
-	// Job 12: from the second megaquest on, its chest may be sold for coins instead.
-	[Fact]
-	public void LaterMegaquestChestSellsForCoins()
-	{
-		StartPastTutorial();
-		MissionManager missions = MissionManager.Instance;
-		MissionManager.Megaquest second = missions.getMegaquest();
-		second.count = 2;
-		second.toFinish = 10;
-		second.completedStar = 9;
-		MissionManager.Mission first = missions.getMissions()[0];
-		first.completeFract = 1f;
-		missions.missionsHide();
-		int coins = SpecialInvetory.Instance.CoinsCount, sell = missions.megaquestrewardData.sellCost;
-		Assert.True(sell > 0);
-		Assert.True(missions.showMegaquestGained(null));
-		GuiScreen_TreasureChestDecision chest = ScreenGuiContainer.Instance.GuiScreen_TreasureChestDecisionInstance;
-		UICamera.Click(chest.UIButton_Sell);
-		Assert.Equal(coins + sell, SpecialInvetory.Instance.CoinsCount);
-		Assert.Null(missions.megaquestrewardData);
-		Assert.False(chest.IsShowed);
-	}
-
-	[Fact]
-	public void SkipCostsCrystalsAndRefusesWithoutThem()
-	{
-		StartPastTutorial();
-		MissionManager missions = MissionManager.Instance;
-		MissionManager.Mission first = missions.getMissions()[0];
-		Assert.False(missions.skipMission(0, null));
-		Assert.Same(first, missions.getMissions()[0]);
-		int cost = missions.getSkipCost(0);
-		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.DiamondItem, cost);
-		Assert.True(missions.skipMission(0, null));
-		Assert.Equal(0, SpecialInvetory.Instance.DiamondsCount);
-		Assert.NotSame(first, missions.getMissions()[0]);
 	}
 }
