@@ -49,10 +49,11 @@ public static partial class Scenes
 		}
 		foreach (MinemapSetter m in all.OfType<MinemapSetter>().Where(m => m != null && m.dragPanel.panelClip.w == 0f))
 		{
-			// the map panel clips to a phone screen: the mines, gates and coins near its view are built
+			// the map panel clips to a phone screen in the interface's units (laid out 2048 high): the mines, gates
+			// and coins near its view are built
 			UIPanel panel = m.dragPanel.GetComponent<UIPanel>() ?? Add<UIPanel>(m.dragPanel.gameObject);
 			panel.clipping = UIPanel.Clipping.SoftClip;
-			panel.clipRange = new Vector4(0f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
+			panel.clipRange = new Vector4(0f, 0f, 2048f * UnityEngine.Screen.width / UnityEngine.Screen.height, 2048f);
 		}
 		foreach (MineGateDialog d in all.OfType<MineGateDialog>().Where(d => d != null && d.playerHolders.Length == 0))
 		{

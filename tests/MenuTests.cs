@@ -105,7 +105,8 @@ public class MenuTests : EngineTest
 	}
 
 	// Job 3: a world gate needs a star on the mine before it and 20 stars in all (a star past the first
-	// on each mine counts); short of the stars, playing it opens the gate dialog.
+	// on each mine counts); short of the stars, playing it opens the gate dialog, which tells how many are
+	// missing, closes by its x and opens the world for crystals.
 	[Fact]
 	public void WorldGateOpensWithEnoughStars()
 	{
@@ -114,8 +115,17 @@ public class MenuTests : EngineTest
 		Mines.savedData.starsGained[All[19].name] = 1;
 		Assert.False(Mines.isMineUnlocked(gate));
 		Mines.tryPlayMine(gate);
-		Assert.True(Mines.mineGateDialog.gameObject.activeSelf);
+		Assert.Equal(string.Format(Language.Get("need_more"), 20), Mines.mineGateDialog.needMore.text);
+		Tap("mineGateDialog/xButton");
+		Assert.False(Mines.mineGateDialog.gameObject.activeSelf);
 		Assert.NotEqual(gate.name, Mines.savedData.selectedMine);
+
+		Mines.tryPlayMine(gate);
+		Wallet.Add(Wallet.DiamondItem, gate.crystalCost);
+		Tap("mineGateDialog/unlockButton");
+		Assert.True(Mines.isMineBuyUnlocked(gate));
+		Assert.Equal(0, Wallet.DiamondsCount);
+		Mines.savedData.forceUnlocked[gate.name] = false;
 
 		for (int i = 0; i < 7; i++)
 		{
