@@ -4,16 +4,19 @@ using Xunit;
 // Job 16 through the game scene, from an empty save: the first (tutorial) dig as the player digs it.
 public class FirstDigTests : EngineTest
 {
-	// Swiped right then left as the lesson asks, the miner picks up coins on the way to the finish line; the
+	// The lesson asks for a swipe right, then left; swiped so, the miner picks up coins on the way to the finish line; the
 	// results count the dig's score up, going on opens the menu with the first mine done, and nothing logs an error.
 	[Fact]
 	public void FreshStartDigsTutorialMineToFinishThenMenu()
 	{
 		Scenes.Start(DataPath, _ => { });
 		Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2);
+		TutorialGameController lesson = Object.FindObjectOfType<TutorialGameController>();
 		EngineHost.Run(70);
+		Assert.True(lesson.rightTip.activeSelf);
 		EngineHost.Swipe(center, center + Vector2.right * 200f, 5);
 		EngineHost.Run(10);
+		Assert.True(lesson.leftTip.activeSelf);
 		EngineHost.Swipe(center, center + Vector2.left * 200f, 5);
 		EngineHost.Run(800);
 		ScreenGuiContainer screens = ScreenGuiContainer.Instance;

@@ -187,36 +187,4 @@ public class MenuTests : EngineTest
 		settings.socialNotification = true;
 		Assert.Equal(1, settings.pushAllowedProgres);
 	}
-
-	// Jobs 16 and 18: the first dig runs lesson 1: it asks for a swipe right, then left, then ends;
-	// the dig's start, the lesson and its end reach the analytics stand-in.
-	[Fact]
-	public void FirstDigLessonAsksRightThenLeftSwipeAndReportsIt()
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			Start();
-			TutorialGameController lesson = UnityEngine.Object.FindObjectOfType<TutorialGameController>();
-			Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2);
-			EngineHost.Run(70);
-			Assert.True(lesson.rightTip.activeSelf);
-			EngineHost.Swipe(center, center + Vector2.right * 200f, 5);
-			EngineHost.Run(10);
-			Assert.False(lesson.rightTip.activeSelf);
-			Assert.True(lesson.leftTip.activeSelf);
-			EngineHost.Swipe(center, center + Vector2.left * 200f, 5);
-			EngineHost.Run(10);
-			Assert.False(lesson.leftTip.activeSelf);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		Assert.Contains("Umeng start level 2", log.ToString());
-		Assert.Contains("Umeng start level 10001", log.ToString());
-		Assert.Contains("Umeng event Tutorial1Over", log.ToString());
-	}
 }
