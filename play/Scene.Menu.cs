@@ -20,6 +20,11 @@ public static partial class Scenes
 			t.craftingIco.transform.parent = menu.CraftingButtonCollider.transform;
 			t.equipmentIco.transform.parent = menu.InventoryButtonCollider.transform;
 		}
+		foreach (ExperimentScreen e in all.OfType<ExperimentScreen>().Where(e => !e.StaticSubGuis.Contains(e.SwitchingContainer)))
+		{
+			// the crafting screen shows its switching screens (the experiment table or the recipes, with their tabs) with it
+			e.StaticSubGuis.Add(e.SwitchingContainer);
+		}
 		foreach (CollectedItemsPanel p in all.OfType<CollectedItemsPanel>().Where(p => p.GetComponent<UIDraggablePanel>() == null))
 		{
 			// the results' collected items scroll on a draggable panel of their own
