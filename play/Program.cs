@@ -451,6 +451,12 @@ public static partial class Scenes
 		{
 			Add<ColorBlick>(a.progressTarget.gameObject);
 		}
+		foreach (StatsAnimController a in all.OfType<StatsAnimController>().Where(a => a.ldbStatTabs.Tabs.Length == 0))
+		{
+			// the results' leaderboard tab sits in its tab container
+			a.ldbTab.transform.parent = a.ldbStatTabs.transform;
+			a.ldbStatTabs.Tabs = new[] { a.ldbTab };
+		}
 		foreach (RecipeFilter f in all.OfType<RecipeFilter>().Where(f => !(f.pooledTable.contentHandler is filteredGuicontentHandler)))
 		{
 			f.pooledTable.contentHandler = Part<GuiContentHandlerMarketItems>(f.pooledTable, "content");
@@ -593,7 +599,7 @@ public static class Program
 		Scenes.Start(dataPath, Console.WriteLine);
 		Vector2 center = new Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while (!EngineHost.HasQuit && (line = Console.ReadLine()) != null)
 		{
 			string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)

@@ -22,14 +22,14 @@ public class FirstDigTests : EngineTest
 		ScreenGuiContainer screens = ScreenGuiContainer.Instance;
 		Assert.Same(screens.StatsScreenInstance, screens.CurrentDisplayedInstance);
 		Assert.True(ScoreManager.Instance.digScore > 0);
-		Assert.Equal(ScoreManager.Instance.digScore.ToString(), screens.StatsScreenInstance.ScoreThisDig.text);
-		// the dig's score and coins fill two levels: each level-up shows in turn, then the results go on to the menu
+		// the dig's score and coins fill two levels: each level-up shows in turn, then the results count on to the score
 		for (int i = 0; i < 2; i++)
 		{
 			Assert.True(screens.StatsScreenInstance.levelUpScreen.isShowed);
 			UICamera.Click(screens.StatsScreenInstance.LevelUpDone);
-			EngineHost.Run(30);
+			EngineHost.Run(200);
 		}
+		Assert.Equal(ScoreManager.Instance.digScore.ToString(), screens.StatsScreenInstance.ScoreThisDig.text);
 		UICamera.Click(screens.StatsScreenInstance.ContinueButton.gameObject);
 		EngineHost.Run(30);
 		Assert.Same(screens.MainScreenInstance, screens.CurrentDisplayedInstance);

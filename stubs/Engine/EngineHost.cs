@@ -19,7 +19,7 @@ namespace UnityEngine
         {
             Runtime.Reset();
             Scenes.s_scenes.Clear(); Scenes.s_pending = -1; Scenes.s_loaded = -1; Scenes.s_pendingOp = null;
-            Time.Reset(); Random.Reset(0); Input.Reset(); Debug.s_errors = 0; Physics.s_contacts.Clear(); Resources.ClearCache(); Caching.s_downloads.Clear();
+            Application.s_quit = false; Time.Reset(); Random.Reset(0); Input.Reset(); Debug.s_errors = 0; Physics.s_contacts.Clear(); Resources.ClearCache(); Caching.s_downloads.Clear();
             PlayerPrefs.Load();
         }
         public static void AddScene(string name, params Type[] rootComponents) { Scenes.s_scenes.Add(new KeyValuePair<string, Type[]>(name, rootComponents)); }
@@ -29,6 +29,7 @@ namespace UnityEngine
         public static void Step() { Runtime.Step(); }
         public static void Run(int frames) { for (int i = 0; i < frames; i++) Runtime.Step(); }
         public static int ErrorCount { get { return Debug.s_errors; } }
+        public static bool HasQuit { get { return Application.s_quit; } }
         public static void PressKey(KeyCode key) { Input.s_keysNext.Add(key); }
         public static void Swipe(Vector2 from, Vector2 to, int frames)
         {

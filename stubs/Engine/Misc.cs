@@ -52,9 +52,12 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAsync(int index) { return Scenes.Request(index); }
         public static AsyncOperation LoadLevelAsync(string name) { return Scenes.Request(name); }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        internal static bool s_quit;
         public static void Quit()
         {
-            // as the phone's player quits: the app pauses, then quits
+            // as the phone's player quits: the app pauses, then quits (once)
+            if (s_quit) return;
+            s_quit = true;
             foreach (var mb in Runtime.s_behaviours.ToArray()) if (!mb.m_destroyed && mb.m_go.m_activeH) Runtime.Message(mb, "OnApplicationPause", true);
             foreach (var mb in Runtime.s_behaviours.ToArray()) if (!mb.m_destroyed) Runtime.Message(mb, "OnApplicationQuit");
             PlayerPrefs.Save();

@@ -273,6 +273,7 @@ namespace UnityEngine
         }
         internal static void Step()
         {
+            if (Application.s_quit) return; // the app has quit: no more frames
             if (Scenes.s_pending >= 0) Scenes.LoadPending();
             Time.Advance();
             Input.Advance();

@@ -47,6 +47,5 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return GetKeyDown(ParseKey(name)); }
         public static bool GetKeyUp(string name) { return GetKeyUp(ParseKey(name)); }
         static KeyCode ParseKey(string n) { KeyCode k; return Enum.TryParse(n.Replace(" ", ""), true, out k) ? k : KeyCode.None; }
-        public static int touchCount { get { return s_down || s_prevDown ? 1 : 0; } }
     }
 }

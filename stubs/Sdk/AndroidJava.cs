@@ -2,7 +2,7 @@
 // EgameStart reaches through it. UnityPlayer.currentActivity stands in as the carrier billing
 // service: a "charge" is never paid, the service answers chargeFail to its Unity receiver as the
 // Java side does through UnitySendMessage. Every other Java call is inert and answers the default
-// value (0, null).
+// value (0, null); its exitGame ends the app.
 namespace UnityEngine
 {
 	public class AndroidJavaObject
@@ -23,6 +23,8 @@ namespace UnityEngine
 		{
 			if (className == CarrierBillingService.activityClass && methodName == "charge")
 				CarrierBillingService.charge(args);
+			else if (className == CarrierBillingService.activityClass && methodName == "exitGame")
+				Application.Quit();
 		}
 
 		public T GetStatic<T>(string fieldName)

@@ -29,5 +29,6 @@ public class CmBillingAndroid
 
 	public void ExitWithUI()
 	{
+		UnityEngine.Application.Quit();
 	}
 }
