@@ -27,8 +27,9 @@ public class FirstDigTests : EngineTest
 		{
 			Assert.True(screens.StatsScreenInstance.levelUpScreen.isShowed);
 			UICamera.Click(screens.StatsScreenInstance.LevelUpDone);
-			EngineHost.Run(200);
+			EngineHost.Run(30);
 		}
+		EngineHost.Run(1000);
 		Assert.Equal(ScoreManager.Instance.digScore.ToString(), screens.StatsScreenInstance.ScoreThisDig.text);
 		UICamera.Click(screens.StatsScreenInstance.ContinueButton.gameObject);
 		EngineHost.Run(30);

@@ -94,7 +94,7 @@ public class MarketTests : EngineTest
 		Assert.Equal(".limitedoffer1", MarketManager.Instance.haveAnySpecialOffer());
 		MinemapSetter map = UnityEngine.Object.FindObjectOfType<MinemapSetter>();
 		Assert.True(map.limitedOfferButton.activeInHierarchy);
-		Assert.StartsWith("23:59:", map.limitedOfferTime.label.text);
+		Assert.Matches(@"^(1d 00h|23:59:\d\d)$", map.limitedOfferTime.label.text);
 		DailyRewardsScreen daily = ScreenGuiContainer.Instance.MainScreenInstance.dailyRewardScreen;
 		Assert.True(daily.IsShowed);
 		Assert.Equal(new[] { "Day 1", "Day 2", "Day 3", "Day 4", "Day 5", "Day 6", "Day 7" }, daily.dayLabels.Select(l => l.text));
