@@ -1,5 +1,7 @@
 // The crafting parts of the game scene: the crafting screen shows its switching container (the experiment
 // table or the recipes) and their tabs with it, and the container marks the screen's own experiment slots.
+// The general screen shows the ingredient table, clipped by the draggable panel, whose items are
+// experiment items; the screen has three experiment slots, each with a tab of no screen of its own.
 using System.Linq;
 using UnityEngine;
 
@@ -12,6 +14,34 @@ public static partial class Scenes
 			s.StaticSubGuis.Add(s.SwitchingContainer);
 			s.StaticSubGuis.Add(s.SwitchingContainer.tabs);
 			s.SwitchingContainer.slots = s.CraftingSlotsGui;
+			s.CraftingSlotsGui.Slots = Parts<GuiCraftingSlot>(s.CraftingSlotsGui, "slot", 3);
+			foreach (GuiCraftingSlot slot in s.CraftingSlotsGui.Slots)
+			{
+				slot.slots = s.CraftingSlotsGui;
+				slot.tabs = s.SwitchingContainer.tabs;
+			}
+			GuiContainerExperiment_Tables t = s.GuiContainer_ExperimentTablesInstance;
+			t.experimentScreen = s;
+			UIPanel clip = s.DraggablePanel.GetComponent<UIPanel>() ?? Add<UIPanel>(s.DraggablePanel.gameObject);
+			clip.clipRange = new Vector4(0f, 0f, 1280f, 700f);
+			t.transform.parent = clip.transform;
+			ExperimentInvetoryItem item = Part<ExperimentInvetoryItem>(t, "InventoryItemPrefab");
+			GuiAreaSimple area = Add<GuiAreaSimple>(item.gameObject);
+			area.AreaCollider = Part<BoxCollider>(item, "area");
+			area.AreaCollider.transform.localScale = new Vector3(250f, 340f, 1f);
+			item.gameObject.SetActive(false);
+			templates.Add(item.gameObject);
+			t.InventoryItemPrefab = item;
+			t.ItemsTablePrefM = Part<UITableDynamicXY>(t, "ItemsTablePrefM");
+			t.ItemsTablePrefM.gameObject.SetActive(false);
+			Add<GuiAreaSimple>(t.ItemsTablePrefM.gameObject);
+			Part<GuiArea>(t.ItemsTablePrefM, "GuiArea");
+		}
+		foreach (ExperimentSwitchingContainer c in all.OfType<ExperimentSwitchingContainer>().Where(c => c.tabs.Tabs != null && c.tabs.Tabs.Length == 2))
+		{
+			// the table sits on the general screen; the three slots' tabs follow the two screens' tabs
+			((GuiRoot)c.GeneralScreen).StaticSubGuis.Add(((ExperimentGeneralScreen)c.GeneralScreen).experimentScreen.GuiContainer_ExperimentTablesInstance);
+			c.tabs.Tabs = c.tabs.Tabs.Concat(Parts<Tab>(c.tabs, "slotTab", 3)).ToArray();
 		}
 	}
 }
