@@ -11,6 +11,8 @@ public static partial class Scenes
 	{
 		foreach (ExperimentScreen s in all.OfType<ExperimentScreen>().Where(s => TemplateOf(s.transform) == null && !s.StaticSubGuis.Contains(s.SwitchingContainer)))
 		{
+			// a scene object: it initialises itself on waking
+			s.StateInPool = PoolableObject.STATE_IN_POOL.STATIC;
 			s.StaticSubGuis.Add(s.SwitchingContainer);
 			s.StaticSubGuis.Add(s.SwitchingContainer.tabs);
 			s.SwitchingContainer.slots = s.CraftingSlotsGui;
