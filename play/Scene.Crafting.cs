@@ -39,6 +39,11 @@ public static partial class Scenes
 			Add<GuiAreaSimple>(t.ItemsTablePrefM.gameObject);
 			Part<GuiArea>(t.ItemsTablePrefM, "GuiArea");
 		}
+		foreach (GuiSubScreenExperimentInProgress p in all.OfType<GuiSubScreenExperimentInProgress>().Where(p => p.collectButton.GetComponent<BoxCollider>() == null))
+		{
+			// the collect button is tapped by its collider
+			p.collectButton.AddComponent<BoxCollider>();
+		}
 		foreach (ExperimentSwitchingContainer c in all.OfType<ExperimentSwitchingContainer>().Where(c => c.tabs.Tabs != null && c.tabs.Tabs.Length == 2))
 		{
 			// the table sits on the general screen; the three slots' tabs follow the two screens' tabs
