@@ -95,6 +95,10 @@ public class MarketTests : EngineTest
 		MinemapSetter map = UnityEngine.Object.FindObjectOfType<MinemapSetter>();
 		Assert.True(map.limitedOfferButton.activeInHierarchy);
 		Assert.Matches(@"^(1d 00h|23:59:\d\d)$", map.limitedOfferTime.label.text);
+		// the started offer's pop-up comes first; closed, the daily rewards follow
+		Assert.True(ShopPackPopupper.instance.IsShowed);
+		UICamera.Click(ShopPackPopupper.instance.closeButton);
+		EngineHost.Run(60);
 		DailyRewardsScreen daily = ScreenGuiContainer.Instance.MainScreenInstance.dailyRewardScreen;
 		Assert.True(daily.IsShowed);
 		Assert.Equal(new[] { "Day 1", "Day 2", "Day 3", "Day 4", "Day 5", "Day 6", "Day 7" }, daily.dayLabels.Select(l => l.text));

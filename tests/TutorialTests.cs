@@ -28,7 +28,11 @@ public class TutorialTests : EngineTest
 		Swipe(Vector2.right);
 		Swipe(Vector2.left);
 		EngineHost.Run(800);
-		Tap("doneButton");
+		// the first dig's level-ups, each confirmed
+		for (int i = 0; i < 3 && ScreenGuiContainer.Instance.StatsScreenInstance.levelUpScreen.isShowed; i++)
+		{
+			Tap("doneButton");
+		}
 		Tap("ContinueButton");
 		Tap("DigMoreButton");
 		Tap("StartDigButton");
