@@ -3,16 +3,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// A dig built as the game scene would hold it (the scene doesn't hold the miner and the generator yet):
-// the managers the generated objects reach, the miner with its drill, the generator and its prefabs.
+// A dig in the game scene as play builds it: past the tutorial, a mine tapped on the map and the dig started.
 public abstract class DigTest : EngineTest
 {
-	// Points a singleton at an object the test built (as a scene loader would find it).
-	internal class Slot<T> : FunSingleton<T> where T : FunSingleton<T>
-	{
-		public static void Set(T t) { m_Instance = t; }
-	}
-
 	internal static T Make<T>(string name, bool active = true, Transform parent = null) where T : Component
 	{
 		GameObject go = new GameObject(name);
@@ -23,104 +16,38 @@ public abstract class DigTest : EngineTest
 		return go.AddComponent<T>();
 	}
 
-	static T Prefab<T>(string name) where T : GeneratedObject
-	{
-		return Make<T>(name, false);
-	}
-
 	protected GeneratorController controller;
 	protected GeneratorWithCustomConfigs gen;
-	protected Transform dig;
 	protected Collider drill;
-
-	void BuildDig()
-	{
-		GuiManager gui = Make<GuiManager>("gui", false);
-		gui.GuiLayerGameobject = new GameObject("layer");
-		Slot<GuiManager>.Set(gui);
-		ObjectPoolsManager pools = Make<ObjectPoolsManager>("pools", false);
-		pools.Ingame = Make<ObjectPool>("ingame");
-		Slot<ObjectPoolsManager>.Set(pools);
-		dig = new GameObject("dig").transform;
-		Miner miner = Make<Miner>("miner", false, dig);
-		Slot<Miner>.Set(miner);
-		LabelScript label = miner.labelScriptPrefab = Make<LabelScript>("label", false);
-		label.gameObject.AddComponent<tk2dTextMesh>();
-		label.curve = label.alphaShowUp = label.moveXCurve = label.moveYCurve = label.shakeCurve = new AnimationCurve();
-		label.blickColor = new[] { Color.white };
-		miner.followMinerY = dig;
-		miner.hitFlash = miner.nearMissFlash = new GameObject("flash");
-		miner.mouth = Make<MinerMouthInGame>("mouth");
-		miner.mouth.mouthSprite = miner.mouth.clonemouthSprite = Make<tk2dSprite>("mouthSprite");
-		Slot<SizeManagerForGeneratig>.Set(Make<SizeManagerForGeneratig>("size", false));
-		drill = Make<BoxCollider>("MinerDrill");
-		drill.tag = "Miner";
-		drill.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-		miner.gridGenerator = controller = Make<GeneratorController>("grid");
-		Make<InventoryOfItems>("items");
-		ResourcesManager res = Make<ResourcesManager>("resources", false);
-		res.itemSprites = Make<tk2dSpriteCollectionData>("sprites");
-		res.defaultEquipmentSprite = new string[(int)EquipmentInventory.CATEGORIES.TOTAL_NUM];
-		res.gameObject.SetActive(true);
-		Make<MinesInstanceManager>("mines");
-		Make<SpecialOfferManager>("offers").specialOfferMines = new List<DataForMine>();
-		Make<MineManager>("mineManager");
-		Make<EquipmentInventory>("equipment");
-		Make<ScoreManager>("score");
-		Make<TutorialProgressManager>("tutorial").enabled = false;
-		Make<AttributeManager>("attributes");
-		Make<EnergyManagerWithBatteries>("energy");
-		GemSetManager gems = Make<GemSetManager>("gems", false);
-		Slot<GemSetManager>.Set(gems);
-		Make<Camera>("camera").tag = "MainCamera";
-		ParticlesPlayer particles = Make<ParticlesPlayer>("particles");
-		particles.itemParticles = particles.bigItemParticles = Make<PoolableParticleLoop>("shine", false);
-		particles.itemParticles.particles = particles.itemParticles.gameObject.AddComponent<ParticleSystem>();
-
-		gen = Make<GeneratorWithCustomConfigs>("generator");
-		SpiderNetEnemy net = Prefab<SpiderNetEnemy>("SpiderNetEnemy");
-		net.TakenCols = controller.MaxColGenerated - controller.MinColGenerated;
-		net.partPrefab = Make<PoolableObject>("netPart", false);
-		net.boxCollider = net.gameObject.AddComponent<BoxCollider>();
-		net.tag = "spiderNet";
-		Enemy enemy = Prefab<Enemy>("Enemy");
-		enemy.tag = "spider";
-		enemy.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-		Coin coin = Prefab<Coin>("Coin");
-		coin.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-		gen.Prefabs.AddRange(new GeneratedObject[] { coin, Prefab<Diamond>("Diamond"), enemy, net });
-		gen.Prefabs.Add(Prefab<EmptyManaVial>("EmptyManaVial"));
-		gen.insteadNonGeneratedPrefab = Prefab<Coin>("EndCoin");
-		gen.ShapeObjectGetterPrefab = Make<ShapeObjectGetter>("shapeGetter", false);
-		gen.aappPrefab = Make<AttributeAffectedProbabilityPool>("aapp", false);
-		gen.endMineObject = Make<EndMineLine>("end", false, dig);
-		gen.endMineObject.lineCol = Make<LineCollider>("line", true, gen.endMineObject.transform);
-		gen.pool.ingredients = Make<IngredientObjectGetter>("ingredients");
-		gen.pool.ingredients.prefabToGenerate = Prefab<IngredientObject>("Ingredient");
-		gen.pool.ingredients.stonePrefab = Prefab<SubstituedEnemy>("Stone");
-		gen.pool.MagicFlask = Make<SingleObjectGetter>("flask");
-		gen.pool.MagicFlask.prefabToGenerate = gems.gemPrefab = Prefab<Gem>("Gem");
-		gems.gemPrefab.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-		gen.itemIngredientPool = Make<ProbabilityPool>("itemPool");
-		gen.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = gen.pool.MagicFlask });
-		gen.itemIngredientPool.ProbablityNodes.Add(new ProbabilityPool.ProbabilityNode { getter = gen.pool.ingredients });
-	}
 
 	protected List<GeneratedObject> Placed()
 	{
-		return dig.GetComponentsInChildren<GeneratedObject>().Where(o => o.gameObject.activeSelf).ToList();
+		return Object.FindObjectsOfType<GeneratedObject>().Where(o => o.gameObject.activeSelf && o.StateInPool == PoolableObject.STATE_IN_POOL.USED && o.GeneratorParent == gen).ToList();
 	}
 
-	protected void StartDig()
+	// The mine the map shows at index, its dig started from the booster screen (with a life).
+	protected void StartDig(int mine = 0)
 	{
-		BuildDig();
+		StartPastTutorial();
 		EngineHost.SetSeed(7);
+		UICamera.Click(Object.FindObjectOfType<MinemapSetter>().mines[mine].gameObject);
+		EngineHost.Run(30);
+		UICamera.Click(ScreenGuiContainer.Instance.BoosterScreen.StartDigButton);
 		EngineHost.Step();
-		MineManager.Instance.forceSetSelectedMine(MineManager.Instance.getMineDataByNum(1));
-		gen.mineData = MineManager.Instance.selectedMineData;
-		ToolsGameObject.BroadcastAll("OnMineSelected");
-		ToolsGameObject.BroadcastAll("OnPrepareStart", false);
-		ToolsGameObject.BroadcastAll("OnPregenerate");
+		controller = Miner.Instance.gridGenerator;
+		gen = Object.FindObjectOfType<GeneratorWithCustomConfigs>();
+		drill = Miner.Instance.drillCollider;
+	}
+
+	// Moves the miner's drill down past the object, dx to its side.
+	protected void PassDown(GeneratedObject e, float dx)
+	{
+		Vector3 at = e.transform.position;
+		for (float y = 4f; y > -4.5f; y -= 1f)
+		{
+			drill.transform.position = at + new Vector3(dx, y, 0f);
+			EngineHost.Step();
+		}
 	}
 }
 
@@ -131,7 +58,7 @@ public class GeneratorTests : DigTest
 	void CheckPlaced(int fromRow, int toRow, params string[] extra)
 	{
 		DataForMine mine = gen.mineData;
-		HashSet<string> names = new HashSet<string>(mine.goodShapes.Concat(mine.easyShapes).Concat(mine.hardShapes).Concat(mine.badShapes).SelectMany(s => s.data).Concat(extra)) { "Gem", "Ingredient", "Stone", "EmptyManaVial" };
+		HashSet<string> names = new HashSet<string>(mine.goodShapes.Concat(mine.easyShapes).Concat(mine.hardShapes).Concat(mine.badShapes).SelectMany(s => s.data).Concat(extra)) { "Gem", "IngredientObject", "SubstituedEnemy", "EmptyManaVial" };
 		HashSet<string> cells = new HashSet<string>();
 		foreach (GeneratedObject o in Placed())
 		{
@@ -178,9 +105,10 @@ public class GeneratorTests : DigTest
 		int endRow = Mathf.CeilToInt(gen.mineData.mineDepth * Miner.coordToMeter / controller.positionMapper.RowDistance);
 		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(endRow + 2), 0f);
 		EngineHost.Step();
-		CheckPlaced(endRow - 2 - controller.RowsBehind, endRow + 2 + controller.RowsAhead, "EndCoin");
+		string end = gen.insteadNonGeneratedPrefab.name;
+		CheckPlaced(endRow - 2 - controller.RowsBehind, endRow + 2 + controller.RowsAhead, end);
 		for (int c = controller.MinColGenerated; c < controller.MaxColGenerated; c++)
-			Assert.Contains(Placed(), o => o.Prefab.name == "EndCoin" && o.mappedPositions[0].col == c && o.mappedPositions[0].row == endRow + 1);
+			Assert.Contains(Placed(), o => o.Prefab.name == end && o.mappedPositions[0].col == c && o.mappedPositions[0].row == endRow + 1);
 		Assert.Equal(-gen.mineData.mineDepth * Miner.coordToMeter - 3f, gen.endMineObject.transform.localPosition.y, 3);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}

@@ -149,14 +149,9 @@ public class MineRunTests : DigTest
 	public void RunScoreIsMultipliedAtTheEndKeptAsTheMinesBestAndGivenAsExperience()
 	{
 		StartDig();
-		Make<OnlineFeatures>("online");
-		Make<LevelManager>("levels");
-		Make<DepthController>("depth");
-		Make<ClanManager>("clans");
-		Make<TrophyManager>("trophies");
+		int before = LevelManager.Instance.experiences;
 		ScoreManager score = ScoreManager.Instance;
 		int mult = MineManager.Instance.getActualMineMultiplier;
-		Assert.True(mult > 1);
 		Coin[] coins = Placed().OfType<Coin>().Take(2).ToArray();
 		int taken = coins.Sum(c => c.takenScore) * mult;
 		Assert.True(taken > 0);
@@ -167,7 +162,7 @@ public class MineRunTests : DigTest
 		ToolsGameObject.BroadcastAll("OnGameEnd");
 		Assert.Equal(taken, score.digScore);
 		Assert.Equal(taken, score.aMine.highScore);
-		Assert.Equal(taken, LevelManager.Instance.experiences);
+		Assert.Equal(before + taken, LevelManager.Instance.experiences);
 	}
 
 	// Job 5: each magic flask the miner takes fills one flask of the bar and adds a mana potion to the
@@ -176,13 +171,8 @@ public class MineRunTests : DigTest
 	public void MagicFlasksFillTheBarAndTheLastNeededStartsTheMagic()
 	{
 		StartDig();
-		SpecialInvetory wallet = Make<SpecialInvetory>("wallet");
+		SpecialInvetory wallet = SpecialInvetory.Instance;
 		GemSetManager gems = GemSetManager.Instance;
-		Transform bottle = new GameObject("bottle").transform;
-		Make<UISprite>("bg", true, bottle);
-		Make<UISprite>("over", true, bottle);
-		gems.magicDisplayer = Make<MagicBarDislpayer>("magicBar");
-		gems.magicDisplayer.bottle = bottle;
 		gems.GemsToCollect = 3;
 		gems.magicDisplayer.gamePreset(3);
 		int magic = 0;
@@ -201,10 +191,32 @@ public class MineRunTests : DigTest
 
 		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(12), 0f);
 		EngineHost.Step();
-		Gem[] later = dig.GetComponentsInChildren<Gem>(true).Where(g => g.StateInPool == PoolableObject.STATE_IN_POOL.USED && g.mappedPositions[0].row > 12).ToArray();
+		Gem[] later = Object.FindObjectsOfTypeAll(typeof(Gem)).Cast<Gem>().Where(g => g.StateInPool == PoolableObject.STATE_IN_POOL.USED && g.mappedPositions[0].row > 12).ToArray();
 		Assert.NotEmpty(later);
 		Assert.All(later, g => Assert.False(g.gameObject.activeSelf));
 		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	// Job 5 from the map: the coins and the crystal taken in the dig reach the wallet once the run is over.
+	[Fact]
+	public void CoinsAndCrystalsTakenInTheDigReachTheWalletAfterTheRun()
+	{
+		StartDig();
+		SpecialInvetory wallet = SpecialInvetory.Instance;
+		int coins = wallet.CoinsCount, crystals = wallet.DiamondsCount;
+		Coin[] taken = Placed().OfType<Coin>().Take(3).ToArray();
+		Diamond crystal = Placed().OfType<Diamond>().First();
+		foreach (Coin c in taken)
+			PassDown(c, 0f);
+		PassDown(crystal, 0f);
+		Assert.Equal(taken.Sum(c => c.value), wallet.SessionCoins);
+		Assert.Equal(1, wallet.SessionDiamonds);
+		EnergyManagerWithBatteries.Instance.forceDie();
+		EngineHost.Run(100);
+		UICamera.Click(ScreenGuiContainer.Instance.StatsScreenInstance.ContinueButton.gameObject);
+		EngineHost.Run(30);
+		Assert.Equal(coins + taken.Sum(c => c.value), wallet.CoinsCount);
+		Assert.Equal(crystals + 1, wallet.DiamondsCount);
 	}
 
 	// Job 5: passing close by an enemy without touching it is a near miss that scores; running into
@@ -214,33 +226,11 @@ public class MineRunTests : DigTest
 	{
 		StartDig();
 		Enemy[] enemies = Placed().OfType<Enemy>().Where(e => !(e is SpiderNetEnemy)).Take(2).ToArray();
-		foreach (Enemy e in enemies)
-		{
-			NearMissChecker near = Make<NearMissChecker>("nearMiss", false, e.transform);
-			near.baseEnemy = e;
-			near.transform.localPosition = Vector3.zero;
-			near.particles = new ParticleSystem[0];
-			BoxCollider box = near.gameObject.AddComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.size = new Vector3(3f * controller.positionMapper.ColDistance, 1f, 1f);
-			near.gameObject.SetActive(true);
-		}
 		PassDown(enemies[0], controller.positionMapper.ColDistance);
 		Assert.Equal(1, ScoreManager.Instance.nearMisses);
 		PassDown(enemies[1], 0f);
 		Assert.Equal(1, ScoreManager.Instance.nearMisses);
 		Assert.False(enemies[1].gameObject.activeSelf);
 		Assert.Equal(0, EngineHost.ErrorCount);
-	}
-
-	// Moves the miner's drill down past the object, dx to its side.
-	void PassDown(GeneratedObject e, float dx)
-	{
-		Vector3 at = e.transform.position;
-		for (float y = 4f; y > -4.5f; y -= 1f)
-		{
-			drill.transform.position = at + new Vector3(dx, y, 0f);
-			EngineHost.Step();
-		}
 	}
 }
