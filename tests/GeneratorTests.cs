@@ -39,11 +39,11 @@ public abstract class DigTest : EngineTest
 		drill = Miner.Instance.drillCollider;
 	}
 
-	// Moves the miner's drill down past the object, dx to its side.
+	// Moves the miner's drill (its box, which sits below the miner's centre) down past the object, dx to its side.
 	protected void PassDown(GeneratedObject e, float dx)
 	{
-		Vector3 at = e.transform.position;
-		for (float y = 4f; y > -4.5f; y -= 1f)
+		Vector3 at = e.transform.position - (drill.bounds.center - drill.transform.position);
+		for (float y = 3f; y > -3.5f; y -= 1f)
 		{
 			drill.transform.position = at + new Vector3(dx, y, 0f);
 			EngineHost.Step();
@@ -69,7 +69,7 @@ public class GeneratorTests : DigTest
 			for (int r = at.row; r < at.row + o.TakenRows; r++)
 				for (int c = at.col; c < at.col + o.TakenCols; c++)
 					Assert.True(cells.Add(c + "," + r), "two objects on " + c + "," + r);
-			Assert.Contains(o.Prefab.name, names);
+			Assert.True(names.Contains(o.Prefab.name), o.Prefab.name + " is not one the mine names");
 		}
 	}
 
@@ -100,12 +100,13 @@ public class GeneratorTests : DigTest
 		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(depthRow), 0f);
 		EngineHost.Step();
 		Assert.Equal(1, gen.UsedConfigIndex);
-		CheckPlaced(depthRow - controller.RowsBehind, depthRow + controller.RowsAhead + 2);
-
+		// the mine's finish (eight rows placed at once) may already be in sight at that depth
+		string end = gen.insteadNonGeneratedPrefab.name;
 		int endRow = Mathf.CeilToInt(gen.mineData.mineDepth * Miner.coordToMeter / controller.positionMapper.RowDistance);
+		CheckPlaced(depthRow - controller.RowsBehind, Mathf.Max(depthRow + controller.RowsAhead + 2, endRow + 8), end);
+
 		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(endRow + 2), 0f);
 		EngineHost.Step();
-		string end = gen.insteadNonGeneratedPrefab.name;
 		CheckPlaced(endRow - 2 - controller.RowsBehind, endRow + 2 + controller.RowsAhead, end);
 		for (int c = controller.MinColGenerated; c < controller.MaxColGenerated; c++)
 			Assert.Contains(Placed(), o => o.Prefab.name == end && o.mappedPositions[0].col == c && o.mappedPositions[0].row == endRow + 1);

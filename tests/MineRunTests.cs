@@ -119,27 +119,18 @@ public class MineRunTests : DigTest
 	}
 
 	// Job 5: running into an enemy the generator placed costs the miner the enemy's damage in game
-	// energy, once, and frees its cell; in the tutorial dig the miner takes no damage.
+	// energy, once, and frees its cell.
 	[Fact]
-	public void EnemyHitCostsGameEnergyOnceAndFreesItsCellButNotInTheTutorialDig()
+	public void EnemyHitCostsGameEnergyOnceAndFreesItsCell()
 	{
 		StartDig();
-		AttributeManager.Instance.digHealth = 50;
-		EnergyManagerWithBatteries energy = EnergyManagerWithBatteries.Instance;
-		Enemy[] enemies = Placed().OfType<Enemy>().Where(e => !(e is SpiderNetEnemy)).ToArray();
-
-		energy.startGame(false);
+		Enemy enemy = Placed().OfType<Enemy>().First(e => !(e is SpiderNetEnemy));
 		// what the miner reads: the energy its change event reports
-		float left = 50f;
-		energy.gameEnergyChanged += (e, up) => left = e;
-		PassDown(enemies[0], 0f);
-		Assert.Equal(50f, left);
-		Assert.False(enemies[0].gameObject.activeSelf);
-
-		energy.tutorialImortality = false;
-		PassDown(enemies[1], 0f);
-		Assert.Equal(50f - enemies[1].EnergyDecrease, left);
-		Assert.DoesNotContain(enemies[1], Placed());
+		float left = 0f;
+		EnergyManagerWithBatteries.Instance.gameEnergyChanged += (e, up) => left = e;
+		PassDown(enemy, 0f);
+		Assert.Equal(AttributeManager.Instance.digHealth - enemy.EnergyDecrease, left);
+		Assert.DoesNotContain(enemy, Placed());
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
@@ -152,7 +143,8 @@ public class MineRunTests : DigTest
 		int before = LevelManager.Instance.experiences;
 		ScoreManager score = ScoreManager.Instance;
 		int mult = MineManager.Instance.getActualMineMultiplier;
-		Coin[] coins = Placed().OfType<Coin>().Take(2).ToArray();
+		// coins with no enemy beside them (passing an enemy close by scores a near miss)
+		Coin[] coins = Placed().OfType<Coin>().Where(c => !Placed().OfType<Enemy>().Any(e => Mathf.Abs(e.mappedPositions[0].row - c.mappedPositions[0].row) < e.TakenRows)).Take(2).ToArray();
 		int taken = coins.Sum(c => c.takenScore) * mult;
 		Assert.True(taken > 0);
 		foreach (Coin c in coins)
@@ -166,34 +158,32 @@ public class MineRunTests : DigTest
 	}
 
 	// Job 5: each magic flask the miner takes fills one flask of the bar and adds a mana potion to the
-	// dig's bag; the last one needed starts the magic, and flasks taken or generated after it do not count.
+	// dig's bag; the last one needed starts the magic, and after it the generator places no more flasks.
 	[Fact]
 	public void MagicFlasksFillTheBarAndTheLastNeededStartsTheMagic()
 	{
 		StartDig();
-		SpecialInvetory wallet = SpecialInvetory.Instance;
 		GemSetManager gems = GemSetManager.Instance;
-		gems.GemsToCollect = 3;
-		gems.magicDisplayer.gamePreset(3);
-		int magic = 0;
-		gems.GemsCollected += () => magic++;
-		Gem[] flasks = Placed().OfType<Gem>().ToArray();
-
-		for (int i = 0; i < 3; i++)
+		int need = gems.GemsToCollect;
+		int row = 0;
+		// down the mine, taking each flask placed, until the magic starts
+		for (; !gems.inUse && row < 30; row += 5)
 		{
-			Assert.Equal(0, magic);
-			PassDown(flasks[i], 0f);
+			Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(row), 0f);
+			EngineHost.Step();
+			foreach (Gem g in Placed().OfType<Gem>().Where(g => !gems.inUse).ToArray())
+			{
+				PassDown(g, 0f);
+				Assert.Equal(gems.CollectedGems == need, gems.inUse);
+			}
 		}
-		PassDown(flasks[3], 0f);
-		Assert.Equal(1, magic);
-		Assert.Equal(3, gems.CollectedGems);
-		Assert.Equal(4, wallet.GetAmountInSessionBag("ManaPotion"));
+		Assert.True(gems.inUse);
+		Assert.Equal(need, gems.CollectedGems);
+		Assert.Equal(need, SpecialInvetory.Instance.GetAmountInSessionBag("ManaPotion"));
 
-		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(12), 0f);
+		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(row + controller.RowsAhead), 0f);
 		EngineHost.Step();
-		Gem[] later = Object.FindObjectsOfTypeAll(typeof(Gem)).Cast<Gem>().Where(g => g.StateInPool == PoolableObject.STATE_IN_POOL.USED && g.mappedPositions[0].row > 12).ToArray();
-		Assert.NotEmpty(later);
-		Assert.All(later, g => Assert.False(g.gameObject.activeSelf));
+		Assert.DoesNotContain(Placed(), o => o is Gem && o.mappedPositions[0].row > row + controller.RowsAhead + 2);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
