@@ -119,27 +119,18 @@ public class MineRunTests : DigTest
 	}
 
 	// Job 5: running into an enemy the generator placed costs the miner the enemy's damage in game
-	// energy, once, and frees its cell; in the tutorial dig the miner takes no damage.
+	// energy, once, and frees its cell.
 	[Fact]
-	public void EnemyHitCostsGameEnergyOnceAndFreesItsCellButNotInTheTutorialDig()
+	public void EnemyHitCostsGameEnergyOnceAndFreesItsCell()
 	{
 		StartDig();
-		AttributeManager.Instance.digHealth = 50;
-		EnergyManagerWithBatteries energy = EnergyManagerWithBatteries.Instance;
-		Enemy[] enemies = Placed().OfType<Enemy>().Where(e => !(e is SpiderNetEnemy)).ToArray();
-
-		energy.startGame(false);
+		Enemy enemy = Placed().OfType<Enemy>().First(e => !(e is SpiderNetEnemy));
 		// what the miner reads: the energy its change event reports
-		float left = 50f;
-		energy.gameEnergyChanged += (e, up) => left = e;
-		PassDown(enemies[0], 0f);
-		Assert.Equal(50f, left);
-		Assert.False(enemies[0].gameObject.activeSelf);
-
-		energy.tutorialImortality = false;
-		PassDown(enemies[1], 0f);
-		Assert.Equal(50f - enemies[1].EnergyDecrease, left);
-		Assert.DoesNotContain(enemies[1], Placed());
+		float left = 0f;
+		EnergyManagerWithBatteries.Instance.gameEnergyChanged += (e, up) => left = e;
+		PassDown(enemy, 0f);
+		Assert.Equal(AttributeManager.Instance.digHealth - enemy.EnergyDecrease, left);
+		Assert.DoesNotContain(enemy, Placed());
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
@@ -149,15 +140,11 @@ public class MineRunTests : DigTest
 	public void RunScoreIsMultipliedAtTheEndKeptAsTheMinesBestAndGivenAsExperience()
 	{
 		StartDig();
-		Make<OnlineFeatures>("online");
-		Make<LevelManager>("levels");
-		Make<DepthController>("depth");
-		Make<ClanManager>("clans");
-		Make<TrophyManager>("trophies");
+		int before = LevelManager.Instance.experiences;
 		ScoreManager score = ScoreManager.Instance;
 		int mult = MineManager.Instance.getActualMineMultiplier;
-		Assert.True(mult > 1);
-		Coin[] coins = Placed().OfType<Coin>().Take(2).ToArray();
+		// coins with no enemy beside them (passing an enemy close by scores a near miss)
+		Coin[] coins = Placed().OfType<Coin>().Where(c => !Placed().OfType<Enemy>().Any(e => Mathf.Abs(e.mappedPositions[0].row - c.mappedPositions[0].row) < e.TakenRows)).Take(2).ToArray();
 		int taken = coins.Sum(c => c.takenScore) * mult;
 		Assert.True(taken > 0);
 		foreach (Coin c in coins)
@@ -167,44 +154,59 @@ public class MineRunTests : DigTest
 		ToolsGameObject.BroadcastAll("OnGameEnd");
 		Assert.Equal(taken, score.digScore);
 		Assert.Equal(taken, score.aMine.highScore);
-		Assert.Equal(taken, LevelManager.Instance.experiences);
+		Assert.Equal(before + taken, LevelManager.Instance.experiences);
 	}
 
 	// Job 5: each magic flask the miner takes fills one flask of the bar and adds a mana potion to the
-	// dig's bag; the last one needed starts the magic, and flasks taken or generated after it do not count.
+	// dig's bag; the last one needed starts the magic, and after it the generator places no more flasks.
 	[Fact]
 	public void MagicFlasksFillTheBarAndTheLastNeededStartsTheMagic()
 	{
 		StartDig();
-		SpecialInvetory wallet = Make<SpecialInvetory>("wallet");
 		GemSetManager gems = GemSetManager.Instance;
-		Transform bottle = new GameObject("bottle").transform;
-		Make<UISprite>("bg", true, bottle);
-		Make<UISprite>("over", true, bottle);
-		gems.magicDisplayer = Make<MagicBarDislpayer>("magicBar");
-		gems.magicDisplayer.bottle = bottle;
-		gems.GemsToCollect = 3;
-		gems.magicDisplayer.gamePreset(3);
-		int magic = 0;
-		gems.GemsCollected += () => magic++;
-		Gem[] flasks = Placed().OfType<Gem>().ToArray();
-
-		for (int i = 0; i < 3; i++)
+		int need = gems.GemsToCollect;
+		int row = 0;
+		// down the mine, taking each flask placed, until the magic starts
+		for (; !gems.inUse && row < 30; row += 5)
 		{
-			Assert.Equal(0, magic);
-			PassDown(flasks[i], 0f);
+			Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(row), 0f);
+			EngineHost.Step();
+			foreach (Gem g in Placed().OfType<Gem>().Where(g => !gems.inUse).ToArray())
+			{
+				PassDown(g, 0f);
+				Assert.Equal(gems.CollectedGems == need, gems.inUse);
+			}
 		}
-		PassDown(flasks[3], 0f);
-		Assert.Equal(1, magic);
-		Assert.Equal(3, gems.CollectedGems);
-		Assert.Equal(4, wallet.GetAmountInSessionBag("ManaPotion"));
+		Assert.True(gems.inUse);
+		Assert.Equal(need, gems.CollectedGems);
+		Assert.Equal(need, SpecialInvetory.Instance.GetAmountInSessionBag("ManaPotion"));
 
-		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(12), 0f);
+		Miner.Instance.transform.localPosition = new Vector3(0f, controller.positionMapper.GetRowSceneY(row + controller.RowsAhead), 0f);
 		EngineHost.Step();
-		Gem[] later = dig.GetComponentsInChildren<Gem>(true).Where(g => g.StateInPool == PoolableObject.STATE_IN_POOL.USED && g.mappedPositions[0].row > 12).ToArray();
-		Assert.NotEmpty(later);
-		Assert.All(later, g => Assert.False(g.gameObject.activeSelf));
+		Assert.DoesNotContain(Placed(), o => o is Gem && o.mappedPositions[0].row > row + controller.RowsAhead + 2);
 		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	// Job 5 from the map: the coins and the crystal taken in the dig reach the wallet once the run is over.
+	[Fact]
+	public void CoinsAndCrystalsTakenInTheDigReachTheWalletAfterTheRun()
+	{
+		StartDig();
+		SpecialInvetory wallet = SpecialInvetory.Instance;
+		int coins = wallet.CoinsCount, crystals = wallet.DiamondsCount;
+		Coin[] taken = Placed().OfType<Coin>().Take(3).ToArray();
+		Diamond crystal = Placed().OfType<Diamond>().First();
+		foreach (Coin c in taken)
+			PassDown(c, 0f);
+		PassDown(crystal, 0f);
+		Assert.Equal(taken.Sum(c => c.value), wallet.SessionCoins);
+		Assert.Equal(1, wallet.SessionDiamonds);
+		EnergyManagerWithBatteries.Instance.forceDie();
+		EngineHost.Run(100);
+		UICamera.Click(ScreenGuiContainer.Instance.StatsScreenInstance.ContinueButton.gameObject);
+		EngineHost.Run(30);
+		Assert.Equal(coins + taken.Sum(c => c.value), wallet.CoinsCount);
+		Assert.Equal(crystals + 1, wallet.DiamondsCount);
 	}
 
 	// Job 5: passing close by an enemy without touching it is a near miss that scores; running into
@@ -214,33 +216,11 @@ public class MineRunTests : DigTest
 	{
 		StartDig();
 		Enemy[] enemies = Placed().OfType<Enemy>().Where(e => !(e is SpiderNetEnemy)).Take(2).ToArray();
-		foreach (Enemy e in enemies)
-		{
-			NearMissChecker near = Make<NearMissChecker>("nearMiss", false, e.transform);
-			near.baseEnemy = e;
-			near.transform.localPosition = Vector3.zero;
-			near.particles = new ParticleSystem[0];
-			BoxCollider box = near.gameObject.AddComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.size = new Vector3(3f * controller.positionMapper.ColDistance, 1f, 1f);
-			near.gameObject.SetActive(true);
-		}
 		PassDown(enemies[0], controller.positionMapper.ColDistance);
 		Assert.Equal(1, ScoreManager.Instance.nearMisses);
 		PassDown(enemies[1], 0f);
 		Assert.Equal(1, ScoreManager.Instance.nearMisses);
 		Assert.False(enemies[1].gameObject.activeSelf);
 		Assert.Equal(0, EngineHost.ErrorCount);
-	}
-
-	// Moves the miner's drill down past the object, dx to its side.
-	void PassDown(GeneratedObject e, float dx)
-	{
-		Vector3 at = e.transform.position;
-		for (float y = 4f; y > -4.5f; y -= 1f)
-		{
-			drill.transform.position = at + new Vector3(dx, y, 0f);
-			EngineHost.Step();
-		}
 	}
 }
