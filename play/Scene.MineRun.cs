@@ -57,20 +57,6 @@ public static partial class Scenes
 				g.Prefabs.Add((GeneratedObject)prefab);
 			}
 		}
-		foreach (Miner m in all.OfType<Miner>().Where(m => m.transform.parent == null))
-		{
-			// the miner digs inside the game's container that the size manager scales, which holds the mine's
-			// objects and dug areas (a taken coin flies from there to the counter)
-			m.gameContaintainerScaled = all.OfType<SizeManagerForGeneratig>().First().gameContainer;
-			m.gameContaintainerScaled.name = "GameContainer-scaled";
-			m.transform.parent = m.gameContaintainerScaled;
-		}
-		foreach (ParticlesPlayer p in all.OfType<ParticlesPlayer>().Where(p => p.itemTakenParticles != null && !templates.Contains(p.itemTakenParticles.gameObject)))
-		{
-			// the sparkle of a taken ingredient is a prefab the player spawns
-			p.itemTakenParticles.gameObject.SetActive(false);
-			templates.Add(p.itemTakenParticles.gameObject);
-		}
 		foreach (Miner m in all.OfType<Miner>().Where(m => m.minerClones == null || m.minerClones.Length == 0))
 		{
 			// the miner's two copies in the magic are the ones its magic animation shows beside it
