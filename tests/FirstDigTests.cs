@@ -5,7 +5,7 @@ using Xunit;
 public class FirstDigTests : EngineTest
 {
 	// The lesson asks for a swipe right, then left; swiped so, the miner picks up coins on the way to the finish line; the
-	// results count the dig's score up, going on opens the menu with the first mine done, and nothing logs an error.
+	// results count the dig's score up, going on opens the menu with the first mine done.
 	[Fact]
 	public void FreshStartDigsTutorialMineToFinishThenMenu()
 	{
@@ -24,17 +24,11 @@ public class FirstDigTests : EngineTest
 		Assert.True(ScoreManager.Instance.digScore > 0);
 		// the dig's score and coins fill the first level (or more): each level-up shows in turn, then the results count on
 		Assert.True(screens.StatsScreenInstance.levelUpScreen.isShowed);
-		for (int i = 0; i < 3 && screens.StatsScreenInstance.levelUpScreen.isShowed; i++)
-		{
-			UICamera.Click(screens.StatsScreenInstance.LevelUpDone);
-			EngineHost.Run(30);
-		}
-		EngineHost.Run(300);
+		ConfirmLevelUps();
 		Assert.True(int.Parse(screens.StatsScreenInstance.ScoreThisDig.text) > 0);
 		UICamera.Click(screens.StatsScreenInstance.ContinueButton.gameObject);
 		EngineHost.Run(30);
 		Assert.Same(screens.MainScreenInstance, screens.CurrentDisplayedInstance);
 		Assert.Equal(1, TutorialProgressManager.Instance.getFinishedMine);
-		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }

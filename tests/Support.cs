@@ -33,6 +33,20 @@ public abstract class EngineTest : IDisposable
 		Scenes.Start(DataPath, _ => { });
 	}
 
+	// The results count the dig's score up; each level it fills shows a level-up, which the player confirms.
+	protected static void ConfirmLevelUps()
+	{
+		StatsScreen stats = ScreenGuiContainer.Instance.StatsScreenInstance;
+		for (int i = 0; i < 4; i++)
+		{
+			EngineHost.Run(300);
+			if (stats.levelUpScreen.isShowed)
+			{
+				UICamera.Click(stats.LevelUpDone);
+			}
+		}
+	}
+
 	public void Dispose()
 	{
 		EngineHost.Reset();

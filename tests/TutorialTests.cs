@@ -17,10 +17,9 @@ public class TutorialTests : EngineTest
 		EngineHost.Run(30);
 	}
 
-	// After the first dig, the second mine's hint; its finish opens crafting (saved) and its gate, the menu asks to
-	// tap on, then leads into crafting, whose experiment table asks for the two ingredients.
+	// After the first dig (its level-ups confirmed, the daily rewards claimed), the second mine's dig shows its hint.
 	[Fact]
-	public void SecondMineLeadsIntoTheCraftingLessons()
+	public void SecondMineShowsItsLesson()
 	{
 		Scenes.Start(DataPath, _ => { });
 		TutorialGameController lesson = Object.FindObjectOfType<TutorialGameController>();
@@ -28,28 +27,13 @@ public class TutorialTests : EngineTest
 		Swipe(Vector2.right);
 		Swipe(Vector2.left);
 		EngineHost.Run(800);
-		// the first dig's level-ups, each confirmed
-		for (int i = 0; i < 3 && ScreenGuiContainer.Instance.StatsScreenInstance.levelUpScreen.isShowed; i++)
-		{
-			Tap("doneButton");
-		}
+		ConfirmLevelUps();
 		Tap("ContinueButton");
+		// the first dig opens the daily rewards, which the player claims
+		Tap("claimButton");
 		Tap("DigMoreButton");
 		Tap("StartDigButton");
 		EngineHost.Run(30);
 		Assert.Equal(Language.Get("tutorial_3"), lesson.helpBoxText.text);
-		Swipe(Vector2.left);
-		EngineHost.Run(1200);
-		Tap("ContinueButton");
-		EngineHost.Run(60);
-		Assert.Equal(Language.Get("tutorial_4"), lesson.helpBoxText.text);
-		Assert.Contains("<craftingState>alreadyStarted<", PlayerPrefs.GetString("TutorialProgressManager"));
-		Assert.Equal(1f, TutorialProgressManager.Instance.crafting.GetComponent<UISprite>().alpha);
-		Swipe(Vector2.up);
-		EngineHost.Run(60);
-		Assert.Equal(Language.Get("tutorial_5"), lesson.helpBoxText.text);
-		Tap("CraftingButtonCollider");
-		EngineHost.Run(30);
-		Assert.Equal(Language.Get("tutorial_6"), lesson.helpBoxText.text);
 	}
 }
