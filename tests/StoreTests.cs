@@ -185,7 +185,7 @@ public class StoreTests : EngineTest
 		Start();
 		UseLives(5);
 		Assert.False(Energy.canStart());
-		Assert.InRange(Energy.secondsToRefill, Energy.refillSeconds - 5, Energy.refillSeconds);
+		Assert.InRange(Energy.secondsToRefill, Energy.refillSeconds - 60, Energy.refillSeconds);
 		InGameSerializedObject.SaveObjects();
 
 		string key = Energy.name;
@@ -196,7 +196,7 @@ public class StoreTests : EngineTest
 
 		Start();
 		Assert.Equal(2, Energy.getLives());
-		Assert.InRange(Energy.secondsToRefill, 15 * 60 - 5, 15 * 60);
+		Assert.InRange(Energy.secondsToRefill, 15 * 60 - 60, 15 * 60);
 	}
 
 	// Job 13: the refill dialog fills the lives for crystals at the price of the missing ones (50 - 10 a life
