@@ -210,7 +210,6 @@ public static partial class Scenes
 	static partial void SetChests(Component[] all);
 	static partial void SetMarket(Component[] all);
 	static partial void SetShop(Component[] all);
-	static partial void SetMissions(Component[] all);
 	static partial void SetMenu(Component[] all);
 	static partial void SetSettings(Component[] all);
 	static partial void SetOnline(Component[] all);
@@ -260,7 +259,6 @@ public static partial class Scenes
 		SetChests(all);
 		SetMarket(all);
 		SetShop(all);
-		SetMissions(all);
 		SetMenu(all);
 		SetSettings(all);
 		SetOnline(all);
