@@ -538,6 +538,8 @@ public static partial class Scenes
 	public static void Start(string dataPath, Action<string> log)
 	{
 		EngineHost.Reset();
+		// a start is a new process: EgameStart's static billing table, which its Start fills, begins empty
+		EgameStart.AliasCodeMiGu.Clear();
 		EngineHost.PersistentDataPath = dataPath;
 		Register();
 		EngineHost.LoadScene(0);

@@ -272,7 +272,6 @@ public class EgameStart : MonoBehaviour {
 
 
 
-		AliasCodeMiGu.Clear(); // the table is static: a reloaded scene fills it again
 		AliasCodeMiGu.Add(CHARGEID.BUYGOLD_S , "001"); //金币
 		AliasCodeMiGu.Add(CHARGEID.BUYGOLD_M , "002");
 		AliasCodeMiGu.Add(CHARGEID.BUYGOLD_L , "003");
