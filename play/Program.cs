@@ -109,7 +109,7 @@ public static partial class Scenes
 	// What the scene file says of a null reference: the shown screen, the prefab an instance came from, a default,
 	// a chosen item or pack and the show and hide animations start empty (a screen appears at once); a prefab is an object of its own; the screens that ScreenGuiContainer holds and the parts
 	// that the game reaches from several places are the scene's one object of their type.
-	static readonly string[] EmptyFields = { "CurrentDisplayedInstance", "DefaultGui", "Prefab", "SelectedItem", "_HideActionPrefab", "_ShowUpActionPrefab", "showScaleActionPrefab", "forButton" };
+	static readonly string[] EmptyFields = { "CurrentDisplayedInstance", "DefaultGui", "Prefab", "SelectedItem", "_HideActionPrefab", "_ShowUpActionPrefab", "showScaleActionPrefab", "hideDownActionPrefab", "forButton" };
 	static readonly Type[] SharedTypes = typeof(ScreenGuiContainer).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).Select(f => f.FieldType).Concat(new[]
 	{
 		typeof(ExperimentScreen), typeof(GuiSubScreenExperimentInProgress), typeof(TutorialGameController), typeof(GeneratorController),
