@@ -1,5 +1,5 @@
 // The market's parts of the game scene: the market screen's two screens (the offers and the held items) with a tab
-// each, the offers' table of market items with a filter button per category, and the daily rewards screen's days.
+// each, the offers' table of market items, a filter button per category on both screens, and the daily rewards screen's days.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -28,10 +28,13 @@ public static partial class Scenes
 			tabs.DefaultTab = tabs.Tabs[0];
 			m.inventoryExplanationMark.transform.parent = tabs.Tabs[1].transform;
 			// a filter button per category, tagged as RecipeFilter reads it
-			m.marketFilter.filterButtons = new[] { "Helm", "PickAxe", "Clothes", "Magic", "Ring", "Lantern", "Ingredient" }.Select(t => Part<FilterButton>(m.marketFilter, t)).ToArray();
-			foreach (FilterButton b in m.marketFilter.filterButtons)
+			foreach (RecipeFilter f in new[] { m.marketFilter, m.inventoryFilter })
 			{
-				b.gameObject.tag = b.name;
+				f.filterButtons = new[] { "Helm", "PickAxe", "Clothes", "Magic", "Ring", "Lantern", "Ingredient" }.Select(t => Part<FilterButton>(f, t)).ToArray();
+				foreach (FilterButton b in f.filterButtons)
+				{
+					b.gameObject.tag = b.name;
+				}
 			}
 			// the offers' table makes a market line per ingredient or equipment offered
 			UITableWithPooledContent table = m.marketFilter.pooledTable;
