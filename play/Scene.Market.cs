@@ -61,6 +61,13 @@ public static partial class Scenes
 					shown.Add(filters[i].pooledTable);
 				}
 			}
+			// a held piece of gear's row fades with a panel of its own, as a market line does
+			GuiInstantier held = m.inventoryFilter.pooledTable.contentInstantier;
+			GuiInventoryItemEquipment gear = held == null ? null : held.GetType().GetField("EquipmentPrefab")?.GetValue(held) as GuiInventoryItemEquipment;
+			if (gear != null && gear.GetComponent<ScaleObjectsByGuiArea>() == null)
+			{
+				Add<ScaleObjectsByGuiArea>(gear.gameObject).myPanel = gear.GetComponent<UIPanel>() ?? Add<UIPanel>(gear.gameObject);
+			}
 		}
 		foreach (DailyRewardsScreen d in all.OfType<DailyRewardsScreen>().Where(d => d.dayLabels.Length == 0))
 		{

@@ -1,4 +1,4 @@
-// The online parts of the game scene: Facebook allowed, the market's login button, the sizes of the
+// The online parts of the game scene: Facebook allowed, the market's login button, the gift dialog's friends, the sizes of the
 // results' leaderboard table.
 using System.Linq;
 using UnityEngine;
@@ -18,6 +18,20 @@ public static partial class Scenes
 			// the login button shows with the market's note that the player is offline
 			m.fbLogin.transform.parent = m.noOnline.transform;
 			m.fbLogin.SetActive(true);
+		}
+		foreach (BigDialog b in all.OfType<BigDialog>().Where(b => b.giftDialog != null && b.giftDialog.inviteFB != null && TemplateOf(b.transform) == null))
+		{
+			// the sell dialog's friend list picks whom to send the item to (no invite button: the gift mode), a row per friend
+			Object.DestroyImmediate(b.giftDialog.inviteFB);
+			b.giftDialog.inviteFB = null;
+			UITableWithPooledContent table = b.giftDialog.table;
+			table.contentHandler = Part<GiftFriendsContentHandler>(table, "friends");
+			GiftFriendsInstantier maker = Part<GiftFriendsInstantier>(table, "instantier");
+			maker.member = Part<ClanMemberWithButton>(maker, "member");
+			Add<GuiAreaSimple>(maker.member.gameObject).Size = new Vector2(1100f, 150f);
+			maker.member.gameObject.SetActive(false);
+			templates.Add(maker.member.gameObject);
+			table.contentInstantier = maker;
 		}
 		foreach (StatsScreen st in all.OfType<StatsScreen>())
 		{
