@@ -295,10 +295,14 @@ public class OnlineTests : EngineTest, IDisposable
 		Assert.True(online.getFriendsToGift(true));
 		Until(() => online.friendsToGift.Count == 1);
 		EquipmentItemData item = EquipmentInventory.Instance.Add(ResourcesManager.Instance.equipments["Basic helmet"], EquipmentItemData.EquipmentGenerateType.basicItem);
-		int sent = 0;
-		online.giftItem(item, online.friendsToGift[0].id, (n, s, o) => sent = n);
-		Until(() => sent != 0);
-		Assert.Equal(1, sent);
+		// the sell dialog's friends button lists the friend with a gift button
+		BigDialog.instance.showBigSellDialog(item);
+		UICamera.Click(BigDialog.instance.button2);
+		EngineHost.Run(30);
+		ClanMemberWithButton row = BigDialog.instance.giftDialog.table.GetComponentsInChildren<ClanMemberWithButton>().Single(r => r.GetContent() != null);
+		Assert.Equal("bob", row.playerName.text);
+		UICamera.Click(row.button);
+		Until(() => EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet") == 0);
 
 		Play("bob");
 		TutorialProgressManager.Instance.equipmentAllowed = true; // past the crafting lessons
