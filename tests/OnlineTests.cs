@@ -298,8 +298,8 @@ public class OnlineTests : EngineTest, IDisposable
 		// the sell dialog's friends button lists the friend with a gift button
 		BigDialog.instance.showBigSellDialog(item);
 		UICamera.Click(BigDialog.instance.button2);
-		EngineHost.Run(30);
-		ClanMemberWithButton row = BigDialog.instance.giftDialog.table.GetComponentsInChildren<ClanMemberWithButton>().Single(r => r.GetContent() != null);
+		ClanMemberWithButton row = null;
+		Until(() => (row = BigDialog.instance.giftDialog.table.GetComponentsInChildren<ClanMemberWithButton>().SingleOrDefault(r => r.GetContent() != null)) != null);
 		Assert.Equal("bob", row.playerName.text);
 		UICamera.Click(row.button);
 		Until(() => EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet") == 0);
