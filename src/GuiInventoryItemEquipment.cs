@@ -284,7 +284,7 @@ public class GuiInventoryItemEquipment : GuiElement, IGuiContainable
   
 
         coinLine.gameObject.SetActive(false);
-        sellButton.SetActive(myContent.onMarket != EquipmentItemData.MarketState.OnMarket);
+        sellButton.SetActive(false);
 
         onMarket.SetActive(myContent.onMarket == EquipmentItemData.MarketState.OnMarket);
         if (myContent.onMarket == EquipmentItemData.MarketState.OnMarket)
