@@ -46,7 +46,7 @@ public static partial class Scenes
 		{ "LeaderboardGui", new[] { typeof(GuiArea) } },
 		{ "GuiRecipeCraftButton", new[] { typeof(GuiArea) } },
 		{ "ReviveDialog", new[] { typeof(UIPanel) } },
-		{ "GuiElement_Stats_ItemTaken", new[] { typeof(GuiArea) } },
+		{ "GuiElement_Stats_ItemTaken", new[] { typeof(GuiAreaSimple) } },
 		{ "EndMineLine", new[] { typeof(tk2dSprite), typeof(BoxCollider) } },
 		{ "LabelScript", new[] { typeof(tk2dTextMesh) } },
 		{ "LabelSpriteScript", new[] { typeof(tk2dSprite) } },
