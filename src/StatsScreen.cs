@@ -313,7 +313,7 @@ public class StatsScreen : GuiRoot
 
         statLines[0].setValues(ScoreManager.Instance.treasureScored, ScoreManager.Instance.prewTreasureScore, ScoreManager.Instance.actualTreasureScore, ScoreManager.Instance.nonMultiplayerTreasureScore, ScoreManager.Instance.scoreMultiplay, !noAnim, isNewBest);
 
-        statLines[1].setValues(ScoreManager.Instance.itemsScored, ScoreManager.Instance.typedScorePrewForMine[(int)ScoreManager.scoreType.treasures], ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.treasures], ScoreManager.Instance.nonmultiplayScoreParts[(int)ScoreManager.scoreType.treasures], ScoreManager.Instance.scoreMultiplay, !noAnim, isNewBest);
+        statLines[1].setValues(ScoreManager.Instance.itemsScored, ScoreManager.Instance.typedScorePrewForMine[(int)ScoreManager.scoreType.items], ScoreManager.Instance.typedScores[(int)ScoreManager.scoreType.items], ScoreManager.Instance.nonmultiplayScoreParts[(int)ScoreManager.scoreType.items], ScoreManager.Instance.scoreMultiplay, !noAnim, isNewBest);
 
         statLines[2].setValues(ScoreManager.Instance.enemyScored, ScoreManager.Instance.prewEnemyScore, ScoreManager.Instance.actualEnemyScore, ScoreManager.Instance.nonMultiplayerEnemyScore, ScoreManager.Instance.scoreMultiplay, !noAnim, isNewBest);
 
