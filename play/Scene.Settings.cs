@@ -1,4 +1,4 @@
-// The settings screen's and the miner choice's parts.
+// The settings screen's and the miner choice's parts; the trophy dialog's share button.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -22,6 +22,13 @@ public static partial class Scenes
 			}
 			// the choice waits hidden until the settings or a new look opens it
 			m.gameObject.SetActive(false);
+		}
+		foreach (AchievmentDialog a in all.OfType<AchievmentDialog>().Where(a => a.downButtonSprite.transform.parent.name != "downButton"))
+		{
+			// the trophy dialog's share button holds its sprite, icon and label; its button message calls the dialog's buttonClicked
+			BoxCollider button = Part<BoxCollider>(a, "downButton");
+			a.downButtonSprite.transform.parent = a.downButtonIco.transform.parent = a.downButtonLabel.transform.parent = button.transform;
+			UIEventListener.Get(button.gameObject).onClick += go => a.SendMessage("buttonClicked", go);
 		}
 	}
 }
