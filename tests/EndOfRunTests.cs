@@ -176,26 +176,36 @@ public class EndOfRunTests : EngineTest
 		Assert.Equal(1, levels.CurrentLevel);
 	}
 
-	// Job 6: a trophy earned waits for the Facebook list (not signed in) instead of showing. Shown, the
-	// trophy dialog pays 50 coins a trophy point on closing and marks them shown; a shown trophy is no
-	// longer reported as new.
+	// Job 6 (issue 25), signed in: a dig scoring items fills the XP to level 4, whose reward is paid; the trophy dialog
+	// shows the sign-in trophy, and once shared, the level trophy on the next page; closing pays both and marks them.
 	[Fact]
-	public void TrophyDialogPaysItsTrophiesOnceAndMarksThemShown()
+	public void SignedInDigToALevelShowsItsTrophiesPageByPageAndPaysThem()
 	{
 		StartPastTutorial();
-		LevelManager.Instance.CurrentLevel = 4;
-		TrophyManager.Instance.checkTrophy(6);
-		AchievmentDialog dialog = AchievmentDialog.instance;
-		Assert.False(dialog.IsShowed);
+		OnlineFeatures.Instance.tryLoginFB(null);
+		EngineHost.Run(100);
+		int crystals = Wallet.DiamondsCount;
+		LevelManager levels = LevelManager.Instance;
+		levels.CurrentLevel = 3;
+		levels.addExperience(levels.NextLevelIn - 5);
+		Dig();
+		ScoreManager.Instance.addScore(10, ScoreManager.scoreType.items);
+		Energy.forceDie();
+		EngineHost.Run(1000);
+		StatsScreen stats = Screens.StatsScreenInstance;
+		Assert.True(stats.levelUpScreen.isShowed);
+		Tap(stats.LevelUpDone.transform);
+		Assert.Equal(4, levels.CurrentLevel);
+		Assert.Equal(crystals + levels.actualReward, Wallet.DiamondsCount);
 
-		dialog.showForAchievment(new System.Collections.Generic.List<int> { 6, 14 });
-		EngineHost.Run(30);
+		AchievmentDialog dialog = AchievmentDialog.instance;
 		Assert.True(dialog.IsShowed);
+		Assert.Equal("1000", dialog.pages[0].reward.text);
+		Tap(dialog.downButtonLabel.transform.parent);
+		Tap(dialog.downButtonLabel.transform.parent);
+		Assert.Contains(dialog.pages, p => p.gameObject.activeSelf && p.reward.text == "250");
 		Tap(dialog.xButton.transform);
-		Assert.False(dialog.IsShowed);
-		Assert.Equal((5 + 20) * 50, Wallet.CoinsCount);
-		Assert.Equal((1L << 6) | (1L << 14), EndGame.trophyDialogShowed);
-		Assert.False(OnlineFeatures.Instance.ReportAchievement(6, 1f));
-		Assert.True(OnlineFeatures.Instance.ReportAchievement(7, 1f));
+		Assert.Equal(1000 + 250, Wallet.CoinsCount);
+		Assert.Equal((1L << 39) | (1L << 6), EndGame.trophyDialogShowed);
 	}
 }
