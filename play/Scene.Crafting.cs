@@ -41,12 +41,20 @@ public static partial class Scenes
 		}
 		foreach (GuiSubScreenExperimentInProgress p in all.OfType<GuiSubScreenExperimentInProgress>().Where(p => p.collectButton.GetComponent<BoxCollider>() == null))
 		{
-			// the collect button is tapped by its collider
+			// a scene object, it initialises itself on waking; the collect button is tapped by its collider
+			p.StateInPool = PoolableObject.STATE_IN_POOL.STATIC;
 			p.collectButton.AddComponent<BoxCollider>();
+		}
+		foreach (LevelRequiredLabel l in all.OfType<LevelRequiredLabel>().Where(l => l.GetComponent<UILabel>() == null))
+		{
+			// the level a result needs is a label of its own object
+			Add<UILabel>(l.gameObject);
 		}
 		foreach (ExperimentSwitchingContainer c in all.OfType<ExperimentSwitchingContainer>().Where(c => c.tabs.Tabs != null && c.tabs.Tabs.Length == 2))
 		{
-			// the table sits on the general screen; the three slots' tabs follow the two screens' tabs
+			// the table sits on the general screen; the three slots' tabs follow the two screens' tabs; the
+			// experiment detail is a scene object that initialises itself on waking
+			c.ExperimentDetail.StateInPool = PoolableObject.STATE_IN_POOL.STATIC;
 			((GuiRoot)c.GeneralScreen).StaticSubGuis.Add(((ExperimentGeneralScreen)c.GeneralScreen).experimentScreen.GuiContainer_ExperimentTablesInstance);
 			c.tabs.Tabs = c.tabs.Tabs.Concat(Parts<Tab>(c.tabs, "slotTab", 3)).ToArray();
 		}
