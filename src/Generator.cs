@@ -186,17 +186,19 @@ public class Generator : MonoBehaviour, GeneratedObjectContainer
 		if (prefab == null)
 			return null;
 		int col = pos.col;
-		for (int r = pos.row; r < pos.row + prefab.TakenRows; r++)
-			for (int c = Mathf.Min(minC, col); c < Mathf.Max(maxC, col + prefab.TakenCols); c++)
+		tmpPos.UpdatePosition(col, pos.row);
+		Vector3 scenePos = GeneratorController.positionMapper.GetScenePositionFromMapped(tmpPos, ZDepth);
+		GeneratedObject obj = prefab.InstantiateAsChildAtLocal(scenePos, Quaternion.identity, generatedParent) as GeneratedObject;
+		obj.GeneratorParent = this;
+		// an object as wide as the mine (a net) learns its width from its parent: it stays inside the columns
+		col = Mathf.Min(col, GeneratorController.MaxColGenerated - obj.TakenCols);
+		for (int r = pos.row; r < pos.row + obj.TakenRows; r++)
+			for (int c = Mathf.Min(minC, col); c < Mathf.Max(maxC, col + obj.TakenCols); c++)
 			{
 				GeneratedObject old;
 				if (cells.TryGetValue(key(c, r), out old))
 					DestroyObjectAtMapped(old.mappedPositions[0], old, false);
 			}
-		tmpPos.UpdatePosition(col, pos.row);
-		Vector3 scenePos = GeneratorController.positionMapper.GetScenePositionFromMapped(tmpPos, ZDepth);
-		GeneratedObject obj = prefab.InstantiateAsChildAtLocal(scenePos, Quaternion.identity, generatedParent) as GeneratedObject;
-		obj.GeneratorParent = this;
 		OnObjectGeneratedAt(obj, col, pos.row);
 		if (obj.StateInPool == PoolableObject.STATE_IN_POOL.USED)
 			obj.Show();
