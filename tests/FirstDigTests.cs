@@ -25,10 +25,11 @@ public class FirstDigTests : EngineTest
 		// the dig's score and coins fill the first level (or more): each level-up shows in turn, then the results count on
 		Assert.True(screens.StatsScreenInstance.levelUpScreen.isShowed);
 		ConfirmLevelUps();
-		Assert.True(int.Parse(screens.StatsScreenInstance.ScoreThisDig.text) > 0);
+		Assert.Equal(ScoreManager.Instance.digScore.ToString("N0", Language.usedCultureInfo), screens.StatsScreenInstance.ScoreThisDig.text);
 		UICamera.Click(screens.StatsScreenInstance.ContinueButton.gameObject);
 		EngineHost.Run(30);
 		Assert.Same(screens.MainScreenInstance, screens.CurrentDisplayedInstance);
 		Assert.Equal(1, TutorialProgressManager.Instance.getFinishedMine);
+		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }
