@@ -20,15 +20,18 @@ public static partial class Scenes
 				box.size = new Vector3(3f, 3f, 1f);
 				Component prefab = box.gameObject.AddComponent(t);
 				EngineHost.Fill(prefab);
-				// an enemy's tag names its kind; a net stays while the miner passes through it; a coin scores as coins
+				// an enemy's tag names its kind, its statistics name what the bag counts it as; a net stays while the miner passes through it; a coin scores as coins
 				if (prefab is SpiderNetEnemy)
 				{
 					prefab.tag = "spiderNet";
+					((Enemy)prefab).StatisticsName = "spiderNet";
 					((Enemy)prefab).multipleObject = true;
 				}
 				else if (t == typeof(Enemy))
 				{
 					prefab.tag = "stone";
+					// the clan quests count the stones by this name
+					((Enemy)prefab).StatisticsName = "stone-rock";
 				}
 				else if (prefab is Coin)
 				{
