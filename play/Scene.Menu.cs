@@ -30,6 +30,11 @@ public static partial class Scenes
 			// the results' collected items scroll on a draggable panel of their own
 			Add<UIDraggablePanel>(p.gameObject);
 		}
+		foreach (CollectedItemsPanel p in all.OfType<CollectedItemsPanel>().Where(p => p.gold.newLabel != null))
+		{
+			// the fixed gold, crystals and battery tiles hold no item of their own, so they have no "new" label
+			p.gold.newLabel = p.crystals.newLabel = p.battery.newLabel = null;
+		}
 	}
 
 	static void Gate(UISpriteOnOff gate, Collider button, Gui screen)
