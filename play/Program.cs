@@ -620,6 +620,8 @@ public static class Program
 						break;
 					}
 					UICamera.Click(target);
+					// a tap is a touch too: the mouse is pressed for that frame (lessons wait on the press)
+					EngineHost.Swipe(center, center, 1);
 					EngineHost.Run(30);
 					break;
 				case "swipe":
