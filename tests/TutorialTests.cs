@@ -1,31 +1,45 @@
 using UnityEngine;
 using Xunit;
 
-// Job 16 through the game scene, from an empty save: the lessons from the second mine into the menu's crafting lesson.
+// Job 16 through the game scene, from an empty save: the lessons from the second mine into the menu's crafting lessons.
 public class TutorialTests : EngineTest
 {
+	TutorialGameController lesson;
+
 	void Tap(string name)
 	{
-		UICamera.Click(Scenes.FindActive(name));
-		EngineHost.Run(30);
+		Tap(Scenes.FindActive(name));
 	}
 
-	void Swipe(Vector2 direction)
+	// a tap is a touch too: the mouse is pressed for that frame
+	void Tap(GameObject target)
+	{
+		UICamera.Click(target);
+		Press(Vector2.zero);
+	}
+
+	void Press(Vector2 direction)
 	{
 		Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2);
 		EngineHost.Swipe(center, center + direction * 200f, 5);
 		EngineHost.Run(30);
 	}
 
-	// After the first dig (its level-ups confirmed, the daily rewards claimed), the second mine's dig shows its hint.
+	void Shows(string key)
+	{
+		Assert.Equal(Language.Get(key), lesson.helpBoxText.text);
+	}
+
+	// After the first dig, the second mine's dig shows its hint and runs to its results; then the menu leads the
+	// crafting lessons one by one (the ingredients, the first experiment, its speed-up and its recipe), each saved.
 	[Fact]
-	public void SecondMineShowsItsLesson()
+	public void SecondMineAndTheMenuLessonsFollowInTurn()
 	{
 		Scenes.Start(DataPath, _ => { });
-		TutorialGameController lesson = Object.FindObjectOfType<TutorialGameController>();
+		lesson = Object.FindObjectOfType<TutorialGameController>();
 		EngineHost.Run(70);
-		Swipe(Vector2.right);
-		Swipe(Vector2.left);
+		Press(Vector2.right);
+		Press(Vector2.left);
 		EngineHost.Run(800);
 		ConfirmLevelUps();
 		Tap("ContinueButton");
@@ -33,7 +47,39 @@ public class TutorialTests : EngineTest
 		Tap("claimButton");
 		Tap("DigMoreButton");
 		Tap("StartDigButton");
+		Shows("tutorial_3");
+		Press(Vector2.down);
+		EngineHost.Run(160);
+		Press(Vector2.left);
+		EngineHost.Run(220);
+		Press(Vector2.right);
+		EngineHost.Run(1600);
+		Assert.Equal("80", ScreenGuiContainer.Instance.StatsScreenInstance.ScoreThisDig.text);
+		ConfirmLevelUps();
+		Tap("ContinueButton");
+		EngineHost.Run(120);
+		Shows("tutorial_4");
+		// the map opens the next mine's boosters, which the player closes
+		Tap("BoosterScreen/hideButton");
+		Shows("tutorial_5");
+		Tap("CraftingButtonCollider");
 		EngineHost.Run(30);
-		Assert.Equal(Language.Get("tutorial_3"), lesson.helpBoxText.text);
+		Shows("tutorial_6");
+		ExperimentScreen crafting = ScreenGuiContainer.Instance.MainScreenInstance.MainScreenSwitchableContainer.GuiSubscreen_Crafting;
+		Tap(crafting.GuiContainer_ExperimentTablesInstance.getItemForName("plastic").ButtonCollider.gameObject);
+		Tap(crafting.GuiContainer_ExperimentTablesInstance.getItemForName("wood").ButtonCollider.gameObject);
+		Tap(crafting.TryItButtonCollider.gameObject);
+		EngineHost.Run(60);
+		Shows("tutorial_7");
+		Tap("collectButton");
+		Shows("tutorial_8");
+		Tap("collectButton");
+		EngineHost.Run(200);
+		Assert.StartsWith(Language.Get("tutorial_9").Split('{')[0], lesson.helpBoxText.text);
+		Tap("foundScreen/UIButtom_OK");
+		EngineHost.Run(200);
+		Shows("tutorial_10");
+		Assert.Equal(TutorialProgressManager.CraftingTutorialState.experimentCollected, InGameSerializedSingleton<TutorialProgressManager>.Instance.craftTutorialState);
+		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }
