@@ -50,6 +50,12 @@ public static partial class Scenes
 			// the level a result needs is a label of its own object
 			Add<UILabel>(l.gameObject);
 		}
+		foreach (GuiContainerCraftingRecipesExp r in all.OfType<GuiContainerCraftingRecipesExp>().Where(r => r.filter.pooledTable.contentHandler == r.recipeHandler && !r.StaticSubGuis.Contains(r.filter.pooledTable)))
+		{
+			// the recipes screen shows its table of owned recipes, its part on the screen clipped by the panel
+			r.StaticSubGuis.Add(r.filter.pooledTable);
+			r.filter.pooledTable.dragPanel.GetComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 1280f, 700f);
+		}
 		foreach (ExperimentSwitchingContainer c in all.OfType<ExperimentSwitchingContainer>().Where(c => c.tabs.Tabs != null && c.tabs.Tabs.Length == 2))
 		{
 			// the table sits on the general screen; the three slots' tabs follow the two screens' tabs; the
