@@ -44,7 +44,7 @@ public static partial class Scenes
 		{ "CircleShadow", new[] { typeof(MeshFilter) } },
 		{ "ItemToFoundInChest", new[] { typeof(GuiArea) } },
 		{ "LeaderboardGui", new[] { typeof(GuiArea) } },
-		{ "GuiRecipeCraftButton", new[] { typeof(GuiArea) } },
+		{ "GuiRecipeCraftButton", new[] { typeof(GuiAreaSimple) } },
 		{ "ReviveDialog", new[] { typeof(UIPanel) } },
 		{ "GuiElement_Stats_ItemTaken", new[] { typeof(GuiAreaSimple) } },
 		{ "EndMineLine", new[] { typeof(tk2dSprite), typeof(BoxCollider) } },

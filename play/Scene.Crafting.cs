@@ -50,6 +50,16 @@ public static partial class Scenes
 			// the level a result needs is a label of its own object
 			Add<UILabel>(l.gameObject);
 		}
+		foreach (GuiRecipeCraftButton b in all.OfType<GuiRecipeCraftButton>().Where(b => b.guiItemPositionsNormal.Length == 0))
+		{
+			// a known recipe's row places its two ingredients side by side, a special recipe's the same
+			b.guiItemPositionsNormal = b.guiItemPositionsSpecial = new[] { new Vector3(-150f, 0f, 0f), new Vector3(0f, 0f, 0f) };
+			// its result is a piece of gear, shown with its attributes
+			if (!(b._GuiItemResult is GuiEquipment))
+			{
+				b._GuiItemResult = Part<GuiEquipment>(b, "result");
+			}
+		}
 		foreach (GuiContainerCraftingRecipesExp r in all.OfType<GuiContainerCraftingRecipesExp>().Where(r => r.filter.pooledTable.contentHandler == r.recipeHandler && !r.StaticSubGuis.Contains(r.filter.pooledTable)))
 		{
 			// the recipes screen shows its table of owned recipes, its part on the screen clipped by the panel
