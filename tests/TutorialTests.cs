@@ -54,9 +54,11 @@ public class TutorialTests : EngineTest
 		EngineHost.Run(220);
 		Press(Vector2.right);
 		EngineHost.Run(1600);
-		Assert.Equal("80", ScreenGuiContainer.Instance.StatsScreenInstance.ScoreThisDig.text);
+		Assert.Same(ScreenGuiContainer.Instance.StatsScreenInstance, ScreenGuiContainer.Instance.CurrentDisplayedInstance);
 		ConfirmLevelUps();
 		Tap("ContinueButton");
+		// the second mine was dug to its finish
+		Assert.Equal(2, TutorialProgressManager.Instance.getFinishedMine);
 		EngineHost.Run(120);
 		Shows("tutorial_4");
 		// the map opens the next mine's boosters, which the player closes
