@@ -100,8 +100,7 @@ public static partial class Scenes
 			}
 			if (IsPrefab(f))
 			{
-				value.gameObject.SetActive(false);
-				templates.Add(value.gameObject);
+				MakeTemplate(value.gameObject);
 			}
 		}
 	}
@@ -174,6 +173,13 @@ public static partial class Scenes
 	static bool IsPrefab(FieldInfo f)
 	{
 		return f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || PrefabFields.Contains(f.Name);
+	}
+
+	// a prefab: it waits hidden, and what sits in it is no scene object
+	static void MakeTemplate(GameObject g)
+	{
+		g.SetActive(false);
+		templates.Add(g);
 	}
 
 	static GameObject TemplateOf(Transform t)

@@ -31,8 +31,7 @@ public static partial class Scenes
 			GuiAreaSimple area = Add<GuiAreaSimple>(item.gameObject);
 			area.AreaCollider = Part<BoxCollider>(item, "area");
 			area.AreaCollider.transform.localScale = new Vector3(250f, 340f, 1f);
-			item.gameObject.SetActive(false);
-			templates.Add(item.gameObject);
+			MakeTemplate(item.gameObject);
 			t.InventoryItemPrefab = item;
 			t.ItemsTablePrefM = Part<UITableDynamicXY>(t, "ItemsTablePrefM");
 			t.ItemsTablePrefM.gameObject.SetActive(false);

@@ -50,8 +50,7 @@ public static partial class Scenes
 			GuiCommonInstantier maker = Part<GuiCommonInstantier>(d.itemTable, "instantier");
 			Object.DestroyImmediate(maker.member.gameObject);
 			maker.member = Part<DestroyedItemTableItem>(maker, "member");
-			maker.member.gameObject.SetActive(false);
-			templates.Add(maker.member.gameObject);
+			MakeTemplate(maker.member.gameObject);
 			d.itemTable.GuiInstantierPrefab = maker;
 			d.StaticSubGuis.Add(d.itemTable);
 		}

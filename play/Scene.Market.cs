@@ -98,8 +98,7 @@ public static partial class Scenes
 		area.Size = area.DefaultSize = new Vector2(1000f, 200f);
 		Add<UIPanel>(line.gameObject);
 		Add<ScaleObjectsByGuiArea>(line.gameObject).myPanel = line.GetComponent<UIPanel>();
-		line.gameObject.SetActive(false);
-		templates.Add(line.gameObject);
+		MakeTemplate(line.gameObject);
 		return line;
 	}
 }

@@ -55,8 +55,7 @@ public static partial class Scenes
 					around.isTrigger = true;
 					around.size = new Vector3(3f * new BlockPositionMapper().ColDistance, 1f, 1f);
 				}
-				prefab.gameObject.SetActive(false);
-				templates.Add(prefab.gameObject);
+				MakeTemplate(prefab.gameObject);
 				g.Prefabs.Add((GeneratedObject)prefab);
 			}
 		}

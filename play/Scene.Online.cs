@@ -29,8 +29,7 @@ public static partial class Scenes
 			GiftFriendsInstantier maker = Part<GiftFriendsInstantier>(table, "instantier");
 			maker.member = Part<ClanMemberWithButton>(maker, "member");
 			Add<GuiAreaSimple>(maker.member.gameObject).Size = new Vector2(1100f, 150f);
-			maker.member.gameObject.SetActive(false);
-			templates.Add(maker.member.gameObject);
+			MakeTemplate(maker.member.gameObject);
 			table.contentInstantier = maker;
 		}
 		foreach (StatsScreen st in all.OfType<StatsScreen>())
