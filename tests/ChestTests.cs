@@ -30,12 +30,6 @@ public class ChestTests : EngineTest
 		EngineHost.Run(100);
 	}
 
-	static void Tap(GameObject g)
-	{
-		UICamera.Click(g);
-		EngineHost.Run(30);
-	}
-
 	// A chest taken in a dig leads to the decision screen, whose sell and open buttons show; selling pays its price.
 	[Fact]
 	public void ChestTakenInDigLeadsToDecisionAndSellsForItsPrice()

@@ -26,12 +26,6 @@ public class EndOfRunTests : EngineTest
 		Wallet.AddSession(Wallet.CoinItem, 30);
 	}
 
-	static void Tap(Component c)
-	{
-		UICamera.Click(c.gameObject);
-		EngineHost.Run(30);
-	}
-
 	// Job 5: with no energy left the miner stops and is offered a revive. The revive bought in the app
 	// goes to the carrier billing, which answers unpaid: nothing is given and the miner stays down. A
 	// revive for crystals takes nothing while too few, then 50, brings the miner back with 10 energy, and

@@ -33,14 +33,6 @@ public class EnergyTests : EngineTest
 		PlayerPrefs.SetString(key, GameSaver.SerializeObjectToString(data, data.GetType()));
 	}
 
-	static void Tap(string name)
-	{
-		GameObject target = Scenes.FindActive(name);
-		Assert.NotNull(target);
-		UICamera.Click(target);
-		EngineHost.Run(30);
-	}
-
 	// the lives the meter shows: its bottles less those whose fill (the missing life's cover) shows
 	static int MeterLives()
 	{

@@ -38,14 +38,6 @@ public class InventoryTests : EngineTest
 		Scenes.Start(DataPath, _ => { });
 	}
 
-	static void Tap(string path)
-	{
-		GameObject target = Scenes.FindActive(path);
-		Assert.NotNull(target);
-		UICamera.Click(target);
-		EngineHost.Run(30);
-	}
-
 	static string[] Labels(string name)
 	{
 		return Scenes.Screen().Where(l => l.StartsWith("label " + name + ":")).ToArray();

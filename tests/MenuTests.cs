@@ -25,12 +25,6 @@ public class MenuTests : EngineTest
 
 	EndScreenMainContainer Hub { get { return ScreenGuiContainer.Instance.MainScreenInstance.MainScreenSwitchableContainer; } }
 
-	void Tap(string button)
-	{
-		UICamera.Click(Scenes.FindActive(button));
-		EngineHost.Run(30);
-	}
-
 	// Job 2: before the tutorial opens them, the market, missions and clan buttons only tell that
 	// they are locked; the menu stays on the map.
 	[Fact]

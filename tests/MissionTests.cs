@@ -9,14 +9,6 @@ public class MissionTests : EngineTest
 {
 	static MissionManager Missions { get { return MissionManager.Instance; } }
 
-	static void Tap(string path)
-	{
-		GameObject target = Scenes.FindActive(path);
-		Assert.True(target != null, path);
-		UICamera.Click(target);
-		EngineHost.Run(30);
-	}
-
 	// A dig of mine 1 (60 m) finishes a half done "Dig 100 m" mission; closing the missions screen pays it
 	// and its star finishes the first megaquest, whose chest opens for free and holds a piece of gear.
 	[Fact]

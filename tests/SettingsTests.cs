@@ -11,12 +11,6 @@ public class SettingsTests : EngineTest
 {
 	Settings Settings { get { return InGameSerializedSingleton<Settings>.Instance; } }
 
-	void Tap(string button)
-	{
-		UICamera.Click(Scenes.FindActive(button));
-		EngineHost.Run(30);
-	}
-
 	// the player leaves the game: Unity pauses it
 	static void Leave()
 	{

@@ -23,12 +23,6 @@ public class ShopTests : EngineTest
 		Tap(shop.tabs.Tabs[(int)type].gameObject);
 	}
 
-	static void Tap(GameObject go)
-	{
-		UICamera.Click(go);
-		EngineHost.Run(30);
-	}
-
 	ShopButton Offer(string id)
 	{
 		return shop.showedButtons.Concat(shop.showedPackButtons).Concat(shop.showedChestButtons).First(b => b.myDesc.id == id);

@@ -33,6 +33,25 @@ public abstract class EngineTest : IDisposable
 		Scenes.Start(DataPath, _ => { });
 	}
 
+	// A tap on a shown object (found by name or path), after which the game runs on for 30 frames.
+	protected static void Tap(string path)
+	{
+		GameObject target = Scenes.FindActive(path);
+		Assert.True(target != null, path);
+		Tap(target);
+	}
+
+	protected static void Tap(Component c)
+	{
+		Tap(c.gameObject);
+	}
+
+	protected static void Tap(GameObject target)
+	{
+		UICamera.Click(target);
+		EngineHost.Run(30);
+	}
+
 	// The results count the dig's score up; each level it fills shows a level-up, which the player confirms.
 	protected static void ConfirmLevelUps()
 	{

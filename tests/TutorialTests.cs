@@ -6,13 +6,13 @@ public class TutorialTests : EngineTest
 {
 	TutorialGameController lesson;
 
-	void Tap(string name)
+	new void Tap(string name)
 	{
 		Tap(Scenes.FindActive(name));
 	}
 
 	// a tap is a touch too: the mouse is pressed for that frame
-	void Tap(GameObject target)
+	new void Tap(GameObject target)
 	{
 		UICamera.Click(target);
 		Press(Vector2.zero);
