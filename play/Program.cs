@@ -272,6 +272,10 @@ public static partial class Scenes
 		{
 			// the sprite shown for an item whose own sprite the atlas lacks, per equipment category
 			r.defaultEquipmentSprite = Enum.GetNames(typeof(EquipmentInventory.CATEGORIES)).Select(n => n.ToLower()).ToArray();
+			// a piece of gear's chance in a chest by its level's distance from the player's: the same level likeliest,
+			// a lower one less likely, a higher one less still and none ten levels up
+			r.greatThenLevelCurve = AnimationCurve.Linear(0f, 1f, 0.3f, 0f);
+			r.lessThenLevelCurve = AnimationCurve.Linear(0f, 1f, 0.3f, 0.2f);
 		}
 		foreach (LeaderboardControler l in all.OfType<LeaderboardControler>().Where(l => l.offlineUsers.Count == 0))
 		{
@@ -341,7 +345,9 @@ public static partial class Scenes
 		}
 		foreach (EndMineLine e in all.OfType<EndMineLine>())
 		{
-			// the finish line: a trigger across the mine that the miner's drill, known by its name and tag, passes
+			// the finish line: a trigger across the mine that the miner's drill, known by its name and tag, passes;
+			// the generator sets its place by the miner's, so it lies in the miner's scaled container
+			e.transform.parent = all.OfType<SizeManagerForGeneratig>().First().gameContainer;
 			BoxCollider line = e.GetComponent<BoxCollider>();
 			line.isTrigger = true;
 			line.size = new Vector3(1000f, 1f, 10f);

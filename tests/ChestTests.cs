@@ -101,4 +101,15 @@ public class ChestTests : EngineTest
 		Assert.Equal(had + (Found.foundItem.IsEquipment ? 1 : chest.contentCount), Held(chest.rewardName));
 		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
 	}
+
+	// Gear in a chest is drawn by its level's distance from the player's: at a level that no gear has
+	// (the table's levels count from 0: none is 2) the draw still gives gear, of a level near the player's.
+	[Fact]
+	public void ChestGearAtALevelNoGearHasIsOfANearLevel()
+	{
+		StartPastTutorial();
+		LevelManager.Instance.CurrentLevel = 2;
+		for (int i = 0; i < 20; i++)
+			Assert.InRange(ResourcesManager.Instance.getRandomEquipment().LevelLimit, 0, 12);
+	}
 }

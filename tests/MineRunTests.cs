@@ -223,4 +223,21 @@ public class MineRunTests : DigTest
 		Assert.False(enemies[1].gameObject.activeSelf);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
+
+	// Job 5: the finish line lies at the mine's depth: the miner digs on past the depth before it, and the dig
+	// ends, counted as the mine's whole depth, once the miner passes it (beside the columns, where nothing is placed).
+	[Fact]
+	public void TheDigEndsAtTheMinesDepthAndNotBefore()
+	{
+		StartDig();
+		int depth = MineManager.Instance.selectedMineData.mineDepth;
+		for (float d = depth / 2f; d < depth + 3f; d += 0.5f)
+		{
+			Miner.Instance.transform.localPosition = new Vector3(50f, GameController.Instance.StartCenterPosition.y - d * Miner.coordToMeter, 0f);
+			EngineHost.Step();
+			Assert.True(Miner.Instance.IsAlive || d > depth - 3f, d + " m");
+		}
+		Assert.False(Miner.Instance.IsAlive);
+		Assert.Equal(depth, DepthController.Instance.DepthInThisDig);
+	}
 }
