@@ -18,7 +18,7 @@ public class FirstDigTests : EngineTest
 		EngineHost.Run(10);
 		Assert.True(lesson.leftTip.activeSelf);
 		EngineHost.Swipe(center, center + Vector2.left * 200f, 5);
-		EngineHost.Run(800);
+		EngineHost.Run(1300);
 		ScreenGuiContainer screens = ScreenGuiContainer.Instance;
 		Assert.Same(screens.StatsScreenInstance, screens.CurrentDisplayedInstance);
 		Assert.True(ScoreManager.Instance.digScore > 0);

@@ -49,11 +49,13 @@ public class TutorialTests : EngineTest
 		Tap("StartDigButton");
 		Shows("tutorial_3");
 		Press(Vector2.down);
-		EngineHost.Run(160);
 		Press(Vector2.left);
-		EngineHost.Run(220);
+		EngineHost.Run(465);
 		Press(Vector2.right);
-		EngineHost.Run(1600);
+		EngineHost.Run(195);
+		Press(Vector2.left);
+		Press(Vector2.right);
+		EngineHost.Run(575);
 		Assert.Same(ScreenGuiContainer.Instance.StatsScreenInstance, ScreenGuiContainer.Instance.CurrentDisplayedInstance);
 		ConfirmLevelUps();
 		Tap("ContinueButton");
