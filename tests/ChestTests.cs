@@ -30,31 +30,13 @@ public class ChestTests : EngineTest
 		EngineHost.Run(100);
 	}
 
-	// As a player does: a tap is a touch (the mouse pressed for a frame); a swipe is a short drag.
-	static void Touch(string path)
-	{
-		UICamera.Click(Scenes.FindActive(path));
-		Swipe(Vector2.zero);
-	}
-
-	static void Swipe(Vector2 direction)
-	{
-		Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2);
-		EngineHost.Swipe(center, center + direction * 200f, 5);
-		EngineHost.Run(30);
-	}
-
 	// A chest taken in a dig played from the map (mine 4, open once mines 0-3 have a star; the shop, opened and
 	// closed first, draws a chest that mine's depth holds) leads to the decision screen, whose sell and open
 	// buttons show; selling pays its price.
 	[Fact]
 	public void ChestTakenInDigLeadsToDecisionAndSellsForItsPrice()
 	{
-		PlayerPrefs.SetString("TutorialProgressManager", "<TutorialData><finishedMine>5</finishedMine><allowMissions>true</allowMissions>"
-			+ "<craftingState>craftingCollected</craftingState><equipmentAllowed>true</equipmentAllowed></TutorialData>");
-		PlayerPrefs.SetString("MineManager", "<MineDataToSave><starsGained>" + string.Concat(Enumerable.Range(0, 4).Select(i =>
-			"<item><key><string>mine0" + i + "</string></key><value><float>3</float></value></item>")) + "</starsGained></MineDataToSave>");
-		StartPastTutorial();
+		StartWithMineFourOpen();
 		Touch("ShopButtonCollider");
 		EngineHost.PressKey(KeyCode.Escape);
 		EngineHost.Run(30);

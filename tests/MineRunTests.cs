@@ -240,4 +240,35 @@ public class MineRunTests : DigTest
 		Assert.False(Miner.Instance.IsAlive);
 		Assert.Equal(depth, DepthController.Instance.DepthInThisDig);
 	}
+
+	// Job 5, played from the map in mine 4 as a player steers: the teleport the miner takes sends it back up
+	// the mine, and the bag counts it.
+	[Fact]
+	public void TeleportTakenInADigSendsTheMinerBackUp()
+	{
+		StartWithMineFourOpen();
+		Touch("ShopButtonCollider");
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Run(30);
+		foreach (string path in new[] { "CraftingButtonCollider", "MineMapButtonCollider", "minePrefab3", "StartDigButton" })
+			Touch(path);
+		// the deepest point before the teleport is taken, and the highest after it
+		float before = 0f, after = float.MaxValue;
+		foreach (int step in new[] { 100, -1, 40, -1, 1, 280, 1, 45, -1, 210, 1, 265, 1, 60 })
+		{
+			if (step > 1)
+				for (int i = 0; i < step; i++)
+				{
+					EngineHost.Step();
+					if (SpecialInvetory.Instance.GetAmountInSessionBag("teleport") == 0)
+						before = Mathf.Max(before, DepthController.Instance.DepthInThisDig);
+					else
+						after = Mathf.Min(after, DepthController.Instance.DepthInThisDig);
+				}
+			else
+				Swipe(new Vector2(step, 0f));
+		}
+		Assert.Equal(1, SpecialInvetory.Instance.GetAmountInSessionBag("teleport"));
+		Assert.True(after < before - 10f, after + " m after " + before + " m");
+	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,30 @@ public abstract class EngineTest : IDisposable
 			PlayerPrefs.Save();
 		}
 		Scenes.Start(DataPath, _ => { });
+	}
+
+	// Starts on a save past the tutorial's lessons up to crafting, with mines 0-3 starred, so mine 4 is open on the map.
+	protected void StartWithMineFourOpen()
+	{
+		PlayerPrefs.SetString("TutorialProgressManager", "<TutorialData><finishedMine>5</finishedMine><allowMissions>true</allowMissions>"
+			+ "<craftingState>craftingCollected</craftingState><equipmentAllowed>true</equipmentAllowed></TutorialData>");
+		PlayerPrefs.SetString("MineManager", "<MineDataToSave><starsGained>" + string.Concat(Enumerable.Range(0, 4).Select(i =>
+			"<item><key><string>mine0" + i + "</string></key><value><float>3</float></value></item>")) + "</starsGained></MineDataToSave>");
+		StartPastTutorial();
+	}
+
+	// As a player does: a tap is a touch (the mouse pressed for a frame); a swipe is a short drag.
+	protected static void Touch(string path)
+	{
+		UICamera.Click(Scenes.FindActive(path));
+		Swipe(Vector2.zero);
+	}
+
+	protected static void Swipe(Vector2 direction)
+	{
+		Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2);
+		EngineHost.Swipe(center, center + direction * 200f, 5);
+		EngineHost.Run(30);
 	}
 
 	// A tap on a shown object (found by name or path), after which the game runs on for 30 frames.
