@@ -43,6 +43,8 @@ public static partial class Scenes
 			// a scene object, it initialises itself on waking; the collect button is tapped by its collider
 			p.StateInPool = PoolableObject.STATE_IN_POOL.STATIC;
 			p.collectButton.AddComponent<BoxCollider>();
+			// the check mark of a finished run is a sprite
+			Add<UISprite>(p.completeChacker.gameObject);
 		}
 		foreach (LevelRequiredLabel l in all.OfType<LevelRequiredLabel>().Where(l => l.GetComponent<UILabel>() == null))
 		{

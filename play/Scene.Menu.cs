@@ -25,6 +25,31 @@ public static partial class Scenes
 			// the crafting screen shows its switching screens (the experiment table or the recipes, with their tabs) with it
 			e.StaticSubGuis.Add(e.SwitchingContainer);
 		}
+		foreach (TutorialGameController t in all.OfType<TutorialGameController>().Where(t => t.generator.Prefabs.Count > 0 && !templates.Contains(t.stoneLine.gameObject)))
+		{
+			// the drill lesson's line of stones, a prefab: the generator's stone as wide as the five columns right of
+			// where the lesson places it
+			GeneratedObject line = (GeneratedObject)Object.Instantiate(t.generator.Prefabs.First(p => p.GetType() == typeof(Enemy)));
+			line.name = "stoneLine";
+			line.TakenCols = 5;
+			BoxCollider stones = line.GetComponent<BoxCollider>();
+			stones.center = new Vector3(2f * 5f, 0f, 0f);
+			stones.size = new Vector3(23f, 3f, 1f);
+			MakeTemplate(line.gameObject);
+			t.stoneLine = line;
+			// the trigger that meets a stone a row before the miner does goes down with the miner
+			Miner miner = all.OfType<Miner>().First();
+			t.beforeTrigger.transform.parent = miner.transform;
+			t.beforeTrigger.transform.localPosition = new Vector3(0f, -5f, 0f);
+			BoxCollider ahead = t.beforeTrigger.gameObject.AddComponent<BoxCollider>();
+			ahead.isTrigger = true;
+			ahead.size = new Vector3(1f, 1f, 10f);
+		}
+		foreach (TutorialGameController t in all.OfType<TutorialGameController>().Where(t => t.hintSprites.Length == 0))
+		{
+			// the hint box's sprite places beside its text, as many as the longest hint shows
+			t.hintSprites = Parts<UISprite>(t.helpBoxTransform, "hintSprite", 3);
+		}
 		foreach (CollectedItemsPanel p in all.OfType<CollectedItemsPanel>().Where(p => p.GetComponent<UIDraggablePanel>() == null))
 		{
 			// the results' collected items scroll on a draggable panel of their own

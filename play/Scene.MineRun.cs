@@ -73,6 +73,12 @@ public static partial class Scenes
 			c.tag = "Miner";
 			c.mColider = box;
 		}
+		foreach (MinerAnimator a in all.OfType<MinerAnimator>().Where(a => a.helmSprite.collection == null || a.helmSprite.collection.spriteDefinitions.Length == 0))
+		{
+			// the miner's helmets: the bare head, then the helmet sprite that a helmet shows (the items' own sprite)
+			a.helmSprite.collection = Part<tk2dSpriteCollectionData>(a.helmSprite, "helmets");
+			a.helmSprite.collection.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "head" }, new tk2dSpriteDefinition { name = "helmet" } };
+		}
 		foreach (LabelScript l in all.OfType<LabelScript>().Where(l => l.blickColor.Length == 0))
 		{
 			// the score label over the miner blinks in white

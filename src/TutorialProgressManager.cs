@@ -268,6 +268,7 @@ public class TutorialProgressManager : InGameSerializedSingleton<TutorialProgres
              Save();
 
 		equipmentIco.enabled = true;
+		equipmentAllowed = true;
 		equipment.updateAlpha(1.0f);
          }
      }

@@ -1,7 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// Job 16 through the game scene, from an empty save: the lessons from the second mine into the menu's crafting lessons.
+// Jobs 16 and 26 through the game scene, from an empty save: the lessons from the second mine through the menu's
+// crafting and equipping lessons to the third mine's drill lesson.
 public class TutorialTests : EngineTest
 {
 	TutorialGameController lesson;
@@ -25,9 +26,9 @@ public class TutorialTests : EngineTest
 		EngineHost.Run(30);
 	}
 
-	void Shows(string key)
+	void Shows(string key, params object[] args)
 	{
-		Assert.Equal(Language.Get(key), lesson.helpBoxText.text);
+		Assert.Equal(string.Format(Language.Get(key), args), lesson.helpBoxText.text);
 	}
 
 	// After the first dig, the second mine's dig shows its hint and runs to its results; then the menu leads the
@@ -49,11 +50,7 @@ public class TutorialTests : EngineTest
 		Tap("StartDigButton");
 		Shows("tutorial_3");
 		Press(Vector2.down);
-		EngineHost.Run(160);
-		Press(Vector2.left);
-		EngineHost.Run(220);
-		Press(Vector2.right);
-		EngineHost.Run(1600);
+		EngineHost.Run(1760);
 		Assert.Same(ScreenGuiContainer.Instance.StatsScreenInstance, ScreenGuiContainer.Instance.CurrentDisplayedInstance);
 		ConfirmLevelUps();
 		Tap("ContinueButton");
@@ -81,7 +78,41 @@ public class TutorialTests : EngineTest
 		Tap("foundScreen/UIButtom_OK");
 		EngineHost.Run(200);
 		Shows("tutorial_10");
-		Assert.Equal(TutorialProgressManager.CraftingTutorialState.experimentCollected, InGameSerializedSingleton<TutorialProgressManager>.Instance.craftTutorialState);
+		// the recipe is crafted, opened in its slot, sped up and collected
+		Tap("CraftingContainerPrefab0/ButtonCollider");
+		EngineHost.Run(60);
+		Shows("tutorial_11");
+		Tap("slot0");
+		Shows("tutorial_12");
+		Tap("collectButton");
+		Shows("tutorial_13");
+		Tap("collectButton");
+		EngineHost.Run(30);
+		// then the crafted helmet is equipped from the inventory's highlighted slot
+		Shows("tutorial_14");
+		Tap("InventoryButtonCollider");
+		Shows("tutorial_15");
+		Tap("Slot_HELMET/ButtonCollider");
+		string helmet = Language.Get(EquipmentSelectionScreen.GetNameSmall(EquipmentInventory.CATEGORIES.HELMET));
+		Shows("tutorial_16", helmet);
+		Tap("SelectionPanel/ElementPrefab0");
+		Shows("tutorial_17", helmet);
+		Tap("EquipButton");
+		// and the next mine is dug: the tutorial is finished
+		Tap("DigMoreButton");
+		Tap("DigMoreButton");
+		Tap("StartDigButton");
+		Assert.Equal(TutorialProgressManager.CraftingTutorialState.finished, InGameSerializedSingleton<TutorialProgressManager>.Instance.craftTutorialState);
+		// where the drill lesson stops the miner over a line of stones until it swipes down through them
+		EngineHost.Run(400);
+		Shows("tutorial_23");
+		Press(Vector2.down);
+		EngineHost.Run(1600);
+		ConfirmLevelUps();
+		Tap("ContinueButton");
+		Assert.Equal(3, TutorialProgressManager.Instance.getFinishedMine);
+		Assert.True(TutorialProgressManager.Instance.drillTutorialShowed);
+		Assert.Contains("<craftingState>finished</craftingState>", PlayerPrefs.GetString("TutorialProgressManager"));
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }
