@@ -47,7 +47,12 @@ public abstract class EngineTest : IDisposable
 	// As a player does: a tap is a touch (the mouse pressed for a frame); a swipe is a short drag.
 	protected static void Touch(string path)
 	{
-		UICamera.Click(Scenes.FindActive(path));
+		Touch(Scenes.FindActive(path));
+	}
+
+	protected static void Touch(GameObject target)
+	{
+		UICamera.Click(target);
 		Swipe(Vector2.zero);
 	}
 
