@@ -343,11 +343,13 @@ public static partial class Scenes
 			e.texts = Parts<tk2dTextMesh>(e, "text", 2);
 			e.gameObject.SetActive(false);
 		}
+		// the scaled game container, in which the miner digs and the generator puts the mine's objects
+		Transform container = all.OfType<SizeManagerForGeneratig>().First().gameContainer;
 		foreach (EndMineLine e in all.OfType<EndMineLine>())
 		{
 			// the finish line: a trigger across the mine that the miner's drill, known by its name and tag, passes;
 			// the generator sets its place by the miner's, so it lies in the miner's scaled container
-			e.transform.parent = all.OfType<SizeManagerForGeneratig>().First().gameContainer;
+			e.transform.parent = container;
 			BoxCollider line = e.GetComponent<BoxCollider>();
 			line.isTrigger = true;
 			line.size = new Vector3(1000f, 1f, 10f);
@@ -357,7 +359,6 @@ public static partial class Scenes
 			// the miner's animator sits on the miner's body, where MinerAnimator looks for it
 			m.MinerTransform = m.minerAnimator.transform;
 			// the miner digs inside the scaled game container, where the generator puts the mine's objects beside it
-			Transform container = all.OfType<SizeManagerForGeneratig>().First().gameContainer;
 			container.name = "GameContainer-scaled";
 			m.transform.parent = container;
 			m.gameContaintainerScaled = container;

@@ -30,16 +30,13 @@ public class ChestTests : EngineTest
 		EngineHost.Run(100);
 	}
 
-	// A chest taken in a dig played from the map (mine 4, open once mines 0-3 have a star; the shop, opened and
-	// closed first, draws a chest that mine's depth holds) leads to the decision screen, whose sell and open
-	// buttons show; selling pays its price.
+	// A chest taken in a dig played from the map (mine 4, open once mines 0-3 have a star; the chest drawn after
+	// the shop was opened and closed is one that mine's depth holds) leads to the decision screen, whose sell and
+	// open buttons show; selling pays its price.
 	[Fact]
 	public void ChestTakenInDigLeadsToDecisionAndSellsForItsPrice()
 	{
 		StartWithMineFourOpen();
-		Touch("ShopButtonCollider");
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(30);
 		Touch("MineMapButtonCollider");
 		Touch("minePrefab3");
 		Touch("StartDigButton");

@@ -247,9 +247,6 @@ public class MineRunTests : DigTest
 	public void TeleportTakenInADigSendsTheMinerBackUp()
 	{
 		StartWithMineFourOpen();
-		Touch("ShopButtonCollider");
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(30);
 		foreach (string path in new[] { "CraftingButtonCollider", "MineMapButtonCollider", "minePrefab3", "StartDigButton" })
 			Touch(path);
 		// the deepest point before the teleport is taken, and the highest after it

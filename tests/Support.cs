@@ -34,7 +34,9 @@ public abstract class EngineTest : IDisposable
 		Scenes.Start(DataPath, _ => { });
 	}
 
-	// Starts on a save past the tutorial's lessons up to crafting, with mines 0-3 starred, so mine 4 is open on the map.
+	// Starts on a save past the tutorial's lessons up to crafting, with mines 0-3 starred, so mine 4 is open on the map;
+	// the player opens the shop and closes it with the back key (which moves the game's random draws on, as the
+	// played digs that start here were steered for).
 	protected void StartWithMineFourOpen()
 	{
 		PlayerPrefs.SetString("TutorialProgressManager", "<TutorialData><finishedMine>5</finishedMine><allowMissions>true</allowMissions>"
@@ -42,6 +44,9 @@ public abstract class EngineTest : IDisposable
 		PlayerPrefs.SetString("MineManager", "<MineDataToSave><starsGained>" + string.Concat(Enumerable.Range(0, 4).Select(i =>
 			"<item><key><string>mine0" + i + "</string></key><value><float>3</float></value></item>")) + "</starsGained></MineDataToSave>");
 		StartPastTutorial();
+		Touch("ShopButtonCollider");
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Run(30);
 	}
 
 	// As a player does: a tap is a touch (the mouse pressed for a frame); a swipe is a short drag.
