@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class IAPManager
@@ -37,8 +38,17 @@ public class IAPManager
 
 	private bool loading;
 
+	// The store is asked at once for the offers the shop lists, so their prices show when it first opens.
 	public void Init()
 	{
+		ShopControler shop = FunSingleton<ShopControler>.Instance;
+		register(shop.addEnergy);
+		foreach (ShopScreen screen in shop.switcher.AllSwitchingGuis.OfType<ShopScreen>())
+		{
+			screen.myInapps.ForEach(register);
+			screen.specialInapps.ForEach(register);
+		}
+		LoadIAPData();
 	}
 
 	public void Release()

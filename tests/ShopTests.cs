@@ -65,6 +65,17 @@ public class ShopTests : EngineTest
 		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
+	// Issue 36: the app store is asked for the store offers' prices as the shop wakes, so the coin tab shows
+	// them at its first opening (a new start has a new IAPManager, as a new process would).
+	[Fact]
+	public void CoinTabShowsStorePricesAtFirstOpening()
+	{
+		typeof(IAPManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		OpenShop(ShopControler.ShopType.Coin, 0);
+		Assert.Equal(new[] { "$0.99", "$4.99" }, shop.showedButtons.Select(b => b.costLine.label[0].text));
+		Assert.Equal("$2.99", Assert.Single(shop.showedSpecialButtons).cost.text);
+	}
+
 	// Past mine 6 the game starts its first limited pack as the menu opens: a pop-up shows it with its time
 	// left, and the pack tab lists it; bought there it goes to the store, which answers unpaid.
 	[Fact]
