@@ -41,7 +41,7 @@ public class EquipmentItem : GuiElementWithContent
     protected override void Awake()
     {
         base.Awake();
-        this.categoryName.text = Language.Get(EquipmentSelectionScreen.GetName(this.Category));
+        this.categoryName.text = EquipmentSelectionScreen.GetName(this.Category);
         this.name = "Slot_" + this.Category.ToString();
         UIEventListener.Get(this.ButtonCollider.gameObject).onClick += delegate (GameObject go)
         {

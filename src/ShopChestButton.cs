@@ -26,7 +26,7 @@ public class ShopChestButton : ShopButton
     public override void reDraw()
     {
         base.reDraw();
-        chestName.text = Language.Get(myDesc.id);
+        chestName.text = myDesc.id;
         if (itemsToFound == null)
             itemsToFound = new List<ItemToFoundInChest>(4);
         // The shop maps the in-app id to a chest type, and the handler is asked for up to 4

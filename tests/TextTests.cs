@@ -5,7 +5,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Every key that the game's scripts look up by name has a row with a text in the language table.
+// Every key that the game's scripts look up by name has a row with a text in the language table, and a
+// label shows the text of the key the game sets on it.
 public class TextTests : EngineTest
 {
 	[Fact]
@@ -23,5 +24,17 @@ public class TextTests : EngineTest
 		int en = table[0].IndexOf("EN");
 		var texts = table.Skip(1).Where(row => row.Count > en && row[en].Length > 0).Select(row => row[0]).ToHashSet();
 		Assert.Empty(keys.Where(k => !texts.Contains(k)));
+	}
+
+	// Issue 36: the refill dialog, opened from the menu's energy meter with lives missing, shows its buttons' texts.
+	[Fact]
+	public void RefillDialogShowsTextsNotKeys()
+	{
+		PlayerPrefs.SetString("EnergyManagerWithBatteries", GameSaver.SerializeObjectToString(
+			new EnergyManagerWithBatteries.EnergyData { lives = 2 }, typeof(EnergyManagerWithBatteries.EnergyData)));
+		StartPastTutorial();
+		Tap("EnergyPlus");
+		Assert.Equal("Refill all", BigDialog.instance.button1Label.text);
+		Assert.Equal("Extra energy", BigDialog.instance.button2Label.text);
 	}
 }

@@ -1,6 +1,8 @@
 // Stand-in for NGUI 2.x UILabel with the game's local changes (getLineCount, lastLineLenght, lineSpacig, localizeText,
 // firstLineBeginChange, skipLongTextByDots, addDotToEnd, getFirstLineOffset). Text is laid out with a fixed character
-// width of half the font size so line counts and sizes follow the text; nothing is drawn.
+// width of half the font size so line counts and sizes follow the text; nothing is drawn. A text set while localizeText
+// is on shows the game's language table's text for it (Language.Get, found by name: NGUI and the game's scripts were
+// one assembly in the game).
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -21,16 +23,24 @@ public class UILabel : UIWidget
 	public bool supportEncoding = true;
 	public Effect effectStyle = Effect.None;
 	public Vector2 effectDistance = Vector2.one;
-	public bool localizeText;
+	public bool localizeText = true;
 	public int lineSpacig;
 	public int firstLineBeginChange;
 	public bool skipLongTextByDots;
 	public bool addDotToEnd;
 
 	public UIFont font { get { return mFont; } set { mFont = value; } }
-	public string text { get { return mText; } set { mText = value ?? ""; } }
+	public string text { get { return mText; } set { mText = value == null ? "" : localizeText ? Localize(value) : value; } }
 	public int lineWidth { get { return mMaxLineWidth; } set { mMaxLineWidth = value; } }
 	public int maxLineCount { get { return mMaxLineCount; } set { mMaxLineCount = value; } }
+
+	static System.Reflection.MethodInfo languageGet;
+
+	static string Localize(string key)
+	{
+		if (languageGet == null) languageGet = Runtime.FindType("Language").GetMethod("Get");
+		return (string)languageGet.Invoke(null, new object[] { key });
+	}
 
 	float Scale { get { float s = cachedTransform.localScale.x; return s > 0f ? s : 1f; } }
 	float FontSize { get { return mFont != null && mFont.size > 0 ? mFont.size : Scale; } }
