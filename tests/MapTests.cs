@@ -5,8 +5,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 3, through the game scene: the map screen's stars, its coins, the level-locked gold mine and the
-// event mines that a special offer switches on.
+// Job 3, through the game scene: the map screen's stars, its coins, the first world's mine numbers and unlock order,
+// the level-locked gold mine and the event mines that a special offer switches on.
 public class MapTests : EngineTest
 {
 	MineManager Mines { get { return InGameSerializedSingleton<MineManager>.Instance; } }
@@ -18,13 +18,18 @@ public class MapTests : EngineTest
 		PlayerPrefs.Save();
 	}
 
+	// the starsGained of a save: each mine's stars by its name
+	static string Stars(IEnumerable<(int mine, int stars)> mines)
+	{
+		return "<starsGained>" + string.Concat(mines.Select(m => "<item><key><string>mine" + m.mine.ToString("00") + "</string></key><value><float>" + m.stars + "</float></value></item>")) + "</starsGained>";
+	}
+
 	// the map screen counts the stars of the mines 1 to 3 (a star past the first on each) against the map's
 	// total, and its coins, some hours old, are collected by a tap
 	[Fact]
 	public void MapShowsGainedStarsAndItsCoinsAreCollected()
 	{
-		string stars = string.Concat(new[] { 3, 2, 4 }.Select((n, i) => "<item><key><string>mine0" + i + "</string></key><value><float>" + n + "</float></value></item>"));
-		PlayerPrefs.SetString("MineManager", "<MineDataToSave><selectedMine>mine00</selectedMine><starsGained>" + stars + "</starsGained><lastAddCoinDate>"
+		PlayerPrefs.SetString("MineManager", "<MineDataToSave><selectedMine>mine00</selectedMine>" + Stars(new[] { (0, 3), (1, 2), (3, 4) }) + "<lastAddCoinDate>"
 			+ DateTime.UtcNow.AddHours(-3).ToString("yyyy-MM-ddTHH:mm:ssZ") + "</lastAddCoinDate></MineDataToSave>");
 		StartPastTutorial();
 		MineMap map = (MineMap)ScreenGuiContainer.Instance.MainScreenInstance.MainScreenSwitchableContainer.GuiSubscreen_MineMap;
@@ -34,6 +39,29 @@ public class MapTests : EngineTest
 		CoinInMineMap coin = UnityEngine.Object.FindObjectsOfType<CoinInMineMap>().First(c => c.gameObject.activeInHierarchy);
 		UICamera.Click(coin.gameObject);
 		Assert.True(SpecialInvetory.Instance.CoinsCount > 0);
+	}
+
+	// the first world's mines read 1 to 11 along the map's path (0, 1, 3 ... 11), seen about the second and the ninth
+	// selected; a star on the second opens the third, the next on the path, and not the fourth
+	[Fact]
+	public void FirstWorldMinesReadInOrderAndOpenAlongThePath()
+	{
+		Dictionary<Vector3, MineItem> shown() => UnityEngine.Object.FindObjectsOfType<MineItem>().Where(m => m.gameObject.activeInHierarchy).ToDictionary(m => m.transform.localPosition);
+		Dictionary<Vector3, string> numbers = new Dictionary<Vector3, string>();
+		foreach (string selected in new[] { "mine09", "mine01" })
+		{
+			PlayerPrefs.SetString("MineManager", "<MineDataToSave><selectedMine>" + selected + "</selectedMine>" + Stars(new[] { (0, 2), (1, 2) }) + "</MineDataToSave>");
+			PlayerPrefs.Save();
+			StartPastTutorial();
+			foreach (KeyValuePair<Vector3, MineItem> m in shown().Where(m => m.Value.mineNum.gameObject.activeSelf))
+			{
+				numbers[m.Key] = m.Value.mineNum.text;
+			}
+		}
+		int[] path = { 0, 1, 3, 4, 5, 6, 7, 8, 9, 10, 11 };
+		Assert.Equal(Enumerable.Range(1, 11).Select(n => n.ToString()), path.Select(i => numbers.GetValueOrDefault(MinemapSetter.minePositions[i])));
+		Assert.False(shown()[MinemapSetter.minePositions[3]].mineLock.activeSelf);
+		Assert.True(shown()[MinemapSetter.minePositions[4]].mineLock.activeSelf);
 	}
 
 	// the gold mine opens at the player's level 8, not before
