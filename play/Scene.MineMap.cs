@@ -1,5 +1,5 @@
-// The mine map's parts: the map screen, its panel's clip range, the world gate dialog's friend holders and the
-// event mines that the special offers switch on.
+// The mine map's parts: the map screen, its panel's clip range, the world gates' pictures and the shadows past
+// them, the world gate dialog's friend holders and the event mines that the special offers switch on.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -54,6 +54,21 @@ public static partial class Scenes
 			UIPanel panel = m.dragPanel.GetComponent<UIPanel>() ?? Add<UIPanel>(m.dragPanel.gameObject);
 			panel.clipping = UIPanel.Clipping.SoftClip;
 			panel.clipRange = new Vector4(0f, 0f, 2048f * UnityEngine.Screen.width / UnityEngine.Screen.height, 2048f);
+		}
+		foreach (MinemapSetter m in all.OfType<MinemapSetter>().Where(m => m != null && m.minePartShadow.Length == 0))
+		{
+			// the shadow over the map past each world gate, one per gate (three on the map); the map switches
+			// them on and off by the gate's index
+			m.minePartShadow = Enumerable.Range(0, 3).Select(i => new GameObject("minePartShadow" + i)).ToArray();
+			foreach (GameObject shadow in m.minePartShadow)
+			{
+				shadow.transform.parent = m.transform;
+			}
+		}
+		foreach (MineGate g in all.OfType<MineGate>().Where(g => g != null && g.sprites.Length == 0))
+		{
+			// the gate's pictures: its middle, its lock and its two chains; the lock's grows as the gate breaks open
+			g.sprites = new[] { g.middle, g.locker, g.leftChain, g.rightChain }.Select(Add<UISprite>).ToArray();
 		}
 		foreach (MineGateDialog d in all.OfType<MineGateDialog>().Where(d => d != null && d.playerHolders.Length == 0))
 		{

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // Job 3, through the game scene: the map screen's stars, its coins, the first world's mine numbers and unlock order,
-// the level-locked gold mine and the event mines that a special offer switches on.
+// a world gate bought open, the level-locked gold mine and the event mines that a special offer switches on.
 public class MapTests : EngineTest
 {
 	MineManager Mines { get { return InGameSerializedSingleton<MineManager>.Instance; } }
@@ -62,6 +62,24 @@ public class MapTests : EngineTest
 		Assert.Equal(Enumerable.Range(1, 11).Select(n => n.ToString()), path.Select(i => numbers.GetValueOrDefault(MinemapSetter.minePositions[i])));
 		Assert.False(shown()[MinemapSetter.minePositions[3]].mineLock.activeSelf);
 		Assert.True(shown()[MinemapSetter.minePositions[4]].mineLock.activeSelf);
+	}
+
+	// a world gate with 18 of its 20 stars, bought open for crystals: the map breaks the gate open and then opens
+	// the next world's first mine as after any unlock, its dig screen up, with no error on the way
+	[Fact]
+	public void WorldGateBoughtOpenOpensTheNextWorldsFirstMine()
+	{
+		PlayerPrefs.SetString("MineManager", "<MineDataToSave><selectedMine>mine19</selectedMine>" + Stars(Enumerable.Range(0, 20).Select(i => (i, i == 12 ? 1 : 2))) + "</MineDataToSave>");
+		PlayerPrefs.SetString("SpecialInvetory", "<dictionary><item><key><string>item-crystal</string></key><value><int>100</int></value></item></dictionary>");
+		StartPastTutorial();
+		Assert.Equal(18, Mines.allGainedStars);
+		Tap("clickCollider");
+		Tap("mineGateDialog/unlockButton");
+		int errors = EngineHost.ErrorCount;
+		EngineHost.Run(400);
+		Assert.Equal(errors, EngineHost.ErrorCount);
+		Assert.Same(Mines.getMineForMinegate(0), Mines.selectedMineData);
+		Assert.True(ScreenGuiContainer.Instance.BoosterScreen.IsShowed);
 	}
 
 	// the gold mine opens at the player's level 8, not before
