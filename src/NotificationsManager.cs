@@ -82,7 +82,8 @@ public class NotificationsManager
 	
 	/// <summary>
 	/// Every flag must be the string "1" to count; a boxed number or any other value is ignored.
-	/// Only "1" is accepted for invite here, while the live path also accepts "2" and "3".
+	/// Only "1" is accepted for invite here, while the live path also accepts "2" and "3", and
+	/// gifts are not handled at start-up.
 	/// </summary>
 	protected void processStartUpNotification(System.Collections.IDictionary dic)
 	{
@@ -100,10 +101,6 @@ public class NotificationsManager
 			{
 				InGameSerializedSingleton<ClanManager>.Instance.removeInvitationTimer();
 			}
-		}
-		if (dic.Contains("gift") && dic["gift"] is string && dic["gift"] as string == "1" && !EnergyManagerWithBatteries.Instance.isInGame)
-		{
-			InGameSerializedSingleton<OnlineFeatures>.Instance.checkGifts(true);
 		}
 		if (dic.Contains("clanMSG") && dic["clanMSG"] is string && dic["clanMSG"] as string == "1")
 		{

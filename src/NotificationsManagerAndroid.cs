@@ -35,7 +35,7 @@ public class NotificationsManagerAndroid : NotificationsManager
 		GoogleCloudMessagingManager.registrationFailedEvent += gcmRegistrationFailedEvent;
 		GoogleCloudMessagingManager.unregistrationSucceededEvent += gcmUnregistrationSucceededEvent;
 		GoogleCloudMessagingManager.unregistrationFailedEvent += gcmUnregistrationFailedEvent;
-		// the notification the player opened the game by, if any
+		// Hands over the notification the player opened the game by, if there is one.
 		EtceteraAndroid.checkForNotifications();
 		GoogleCloudMessaging.checkForNotifications();
 	}
@@ -95,7 +95,7 @@ public class NotificationsManagerAndroid : NotificationsManager
 	public override void cancelLocalNotifications ()
 	{
 		base.cancelLocalNotifications ();
-		// the ones sent before the last quit and the ones sent since
+		// Cancels the ids saved before the last quit and the ones sent since.
 		foreach (string id in PlayerPrefs.GetString(sentLocalNotificationIdsKey, "").Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries))
 		{
 			EtceteraAndroid.cancelNotification(int.Parse(id));
@@ -108,7 +108,7 @@ public class NotificationsManagerAndroid : NotificationsManager
 	public override void setLocalNotification (float inTime, string txt, string title, string subtitle, Dictionary<string, string> specialParams)
 	{
 		base.setLocalNotification (inTime, txt, title, subtitle, specialParams);
-		// the extra data as the flat comma list that etceteraNotificationReceivedEvent reads back
+		// The extra data is sent as the flat comma list that etceteraNotificationReceivedEvent reads back.
 		List<string> extraData = new List<string>();
 		foreach (var param in specialParams)
 		{

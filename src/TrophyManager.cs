@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
-
-// The trophies a finished mine can earn, by kind: stars in the map's mines, the world gates opened, flawless and special mines.
-public enum TrophyType { Classic, Quest, Special }
 
 public class TrophyManager : FunSingleton<TrophyManager>
 {
@@ -175,7 +171,10 @@ public class TrophyManager : FunSingleton<TrophyManager>
 
     public void checkTrophy(params TrophyType[] types)
     {
-        checkTrophy(types.SelectMany(t => trophiesOfType[(int)t]).ToArray());
+        List<int> ids = new List<int>();
+        for (int i = 0; i < types.Length; i++)
+            ids.AddRange(trophiesOfType[(int)types[i]]);
+        checkTrophy(ids.ToArray());
     }
 
     public void setTrophyShowed(List<int> trophies)
