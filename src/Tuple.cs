@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 public class Tuple<T1, T2>
 {
 	public T1 Value1;
@@ -13,19 +11,6 @@ public class Tuple<T1, T2>
 	{
 		Value1 = value1;
 		Value2 = value2;
-	}
-
-	public override bool Equals(object obj)
-	{
-		Tuple<T1, T2> other = obj as Tuple<T1, T2>;
-		return other != null
-			&& EqualityComparer<T1>.Default.Equals(Value1, other.Value1)
-			&& EqualityComparer<T2>.Default.Equals(Value2, other.Value2);
-	}
-
-	public override int GetHashCode()
-	{
-		return EqualityComparer<T1>.Default.GetHashCode(Value1) * 31 + EqualityComparer<T2>.Default.GetHashCode(Value2);
 	}
 }
 
@@ -44,20 +29,5 @@ public class Tuple<T1, T2, T3>
 		Value1 = value1;
 		Value2 = value2;
 		Value3 = value3;
-	}
-
-	public override bool Equals(object obj)
-	{
-		Tuple<T1, T2, T3> other = obj as Tuple<T1, T2, T3>;
-		return other != null
-			&& EqualityComparer<T1>.Default.Equals(Value1, other.Value1)
-			&& EqualityComparer<T2>.Default.Equals(Value2, other.Value2)
-			&& EqualityComparer<T3>.Default.Equals(Value3, other.Value3);
-	}
-
-	public override int GetHashCode()
-	{
-		return (EqualityComparer<T1>.Default.GetHashCode(Value1) * 31 + EqualityComparer<T2>.Default.GetHashCode(Value2)) * 31
-			+ EqualityComparer<T3>.Default.GetHashCode(Value3);
 	}
 }

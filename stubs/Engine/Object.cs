@@ -26,21 +26,13 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Runtime.ScheduleDestroy(obj, t); }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Runtime.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
-        public static void DestroyObject(Object obj) { Destroy(obj); }
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.m_dontDestroy = true; else if (target != null) target.m_dontDestroy = true;
         }
 
-        public static Object Instantiate(Object original) { return Runtime.Clone(original, null, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Runtime.Clone(original, position, rotation, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Runtime.Clone(original, null, null, parent); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Runtime.Clone(original, null, null, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Runtime.Clone(original, position, rotation, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Runtime.Clone(original, null, null, parent); }
 
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -80,45 +72,35 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_activeSelf; } }
         public bool activeInHierarchy { get { return m_activeH; } }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public void SetActive(bool value) { if (m_activeSelf == value || m_destroyed) return; m_activeSelf = value; Runtime.RefreshActive(this); }
-        public bool CompareTag(string t) { return tag == t; }
 
         public Component AddComponent(Type type)
         {
             if (type == typeof(Transform)) return transform;
             foreach (var req in type.GetCustomAttributes<RequireComponent>(true))
-                foreach (var r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (r != null && GetComponent(r) == null && !r.IsAbstract) AddComponent(r);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null && !req.m_Type0.IsAbstract) AddComponent(req.m_Type0);
             var c = Runtime.CreateComponent(this, type);
             Runtime.ComponentAdded(c);
             return c;
         }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(string className) { return AddComponent(Runtime.FindType(className)); }
 
         internal IEnumerable<Component> Live() { return m_components.Where(c => !c.m_destroyed); }
         public Component GetComponent(Type type) { return type == null ? null : Live().FirstOrDefault(type.IsInstanceOfType); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type) { return Live().FirstOrDefault(c => c.GetType().Name == type); }
         public Component[] GetComponents(Type type) { return Live().Where(type.IsInstanceOfType).ToArray(); }
         public T[] GetComponents<T>() { return Live().OfType<T>().ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(Live().OfType<T>()); }
         IEnumerable<GameObject> Down(bool includeInactive) { return transform.Walk().Select(t => t.gameObject).Where(g => includeInactive || g.activeInHierarchy); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive) { return Down(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null); }
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Down(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Down(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         IEnumerable<GameObject> Up() { for (var t = transform; t != null; t = t.parent) yield return t.gameObject; }
         public Component GetComponentInParent(Type type) { return Up().Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null); }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
         public Component[] GetComponentsInParent(Type type, bool includeInactive = false) { return Up().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents(type)).ToArray(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Up().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray(); }
 
         public static GameObject Find(string name)
         {
@@ -133,7 +115,6 @@ namespace UnityEngine
         }
         public static GameObject FindGameObjectWithTag(string tag) { return Runtime.GameObjects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -142,32 +123,12 @@ namespace UnityEngine
             foreach (var c in Live().OfType<MonoBehaviour>().ToArray()) any |= Runtime.Call(c, methodName, value, true);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             bool any = false;
             foreach (var g in Down(false).ToArray()) foreach (var c in g.Live().OfType<MonoBehaviour>().ToArray()) any |= Runtime.Call(c, methodName, parameter, true);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (var g in Up().ToArray()) foreach (var c in g.Live().OfType<MonoBehaviour>().ToArray()) any |= Runtime.Call(c, methodName, value, true);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-        }
-
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
     }
 
     public partial class Component : Object
@@ -177,45 +138,16 @@ namespace UnityEngine
         public Transform transform { get { return m_go?.transform; } }
         public override string name { get { return m_go?.name; } set { if (m_go != null) m_go.name = value; } }
         public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
-        public bool CompareTag(string t) { return m_go.tag == t; }
         public Component GetComponent(Type type) { return m_go.GetComponent(type); }
         public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-        public Component GetComponent(string type) { return m_go.GetComponent(type); }
-        public Component[] GetComponents(Type type) { return m_go.GetComponents(type); }
         public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
-        public void GetComponents<T>(List<T> results) { m_go.GetComponents(results); }
-        public Component GetComponentInChildren(Type t) { return m_go.GetComponentInChildren(t); }
-        public Component GetComponentInChildren(Type t, bool includeInactive) { return m_go.GetComponentInChildren(t, includeInactive); }
         public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_go.GetComponentInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type t) { return m_go.GetComponentsInChildren(t); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_go.GetComponentsInChildren(t, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_go.GetComponentsInChildren(includeInactive, results); }
-        public Component GetComponentInParent(Type t) { return m_go.GetComponentInParent(t); }
         public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
         public Component[] GetComponentsInParent(Type t, bool includeInactive = false) { return m_go.GetComponentsInParent(t, includeInactive); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_go.GetComponentsInParent<T>(includeInactive); }
-        public void SendMessage(string m) { m_go.SendMessage(m); }
         public void SendMessage(string m, object v) { m_go.SendMessage(m, v); }
-        public void SendMessage(string m, SendMessageOptions o) { m_go.SendMessage(m, o); }
-        public void SendMessage(string m, object v, SendMessageOptions o) { m_go.SendMessage(m, v, o); }
-        public void BroadcastMessage(string m) { m_go.BroadcastMessage(m); }
-        public void BroadcastMessage(string m, object v) { m_go.BroadcastMessage(m, v); }
-        public void BroadcastMessage(string m, SendMessageOptions o) { m_go.BroadcastMessage(m, o); }
-        public void BroadcastMessage(string m, object v, SendMessageOptions o) { m_go.BroadcastMessage(m, v, o); }
-        public void SendMessageUpwards(string m) { m_go.SendMessageUpwards(m); }
-        public void SendMessageUpwards(string m, object v) { m_go.SendMessageUpwards(m, v); }
-        public void SendMessageUpwards(string m, SendMessageOptions o) { m_go.SendMessageUpwards(m, o); }
-        public void SendMessageUpwards(string m, object v, SendMessageOptions o) { m_go.SendMessageUpwards(m, v, o); }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
     }
 
     public partial class Behaviour : Component
@@ -229,6 +161,5 @@ namespace UnityEngine
     {
         public static ScriptableObject CreateInstance(Type type) { var o = (ScriptableObject)Activator.CreateInstance(type, true); o.name = ""; Runtime.Invoke(o, "Awake"); Runtime.Invoke(o, "OnEnable"); return o; }
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(string className) { return CreateInstance(Runtime.FindType(className)); }
     }
 }

@@ -26,12 +26,6 @@ namespace UnityEngine
             try { var g = new GameObject(name); if (component != null) g.AddComponent(component); GameObjects.Remove(g); foreach (var mb in g.m_components.OfType<MonoBehaviour>()) s_behaviours.Remove(mb); return g; }
             finally { s_suspend--; }
         }
-        internal static Type FindType(string name)
-        {
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies()) { var t = a.GetType(name, false); if (t != null) return t; }
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies()) { Type[] ts; try { ts = a.GetTypes(); } catch { continue; } var t = ts.FirstOrDefault(x => x.Name == name); if (t != null) return t; }
-            return null;
-        }
 
         internal static Component CreateComponent(GameObject go, Type type)
         {
@@ -125,27 +119,20 @@ namespace UnityEngine
             object r = null;
             try { r = pick.Invoke(target, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-            if (r is IEnumerator en && target is MonoBehaviour mb) StartCoroutine(mb, en, name);
+            if (r is IEnumerator en && target is MonoBehaviour mb) StartCoroutine(mb, en);
             return true;
-        }
-        internal static object CallResult(object target, string name, object arg)
-        {
-            var m = Methods(target.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == (arg == null ? 0 : 1)) ?? Methods(target.GetType(), name).FirstOrDefault();
-            if (m == null) { Debug.LogError("Coroutine '" + name + "' couldn't be started!"); return null; }
-            try { return m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
         }
         internal static void Message(object target, string name) { Call(target, name, null, false); }
         internal static void Message(object target, string name, object arg) { Call(target, name, arg, true); }
         internal static void Invoke(object target, string name) { Call(target, name, null, false); }
 
         // ---- coroutines
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner.m_destroyed || !owner.m_go.m_activeH)
             { Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!"); return null; }
-            var co = new Coroutine { m_owner = owner, m_root = routine, m_method = method };
+            var co = new Coroutine { m_owner = owner, m_root = routine };
             co.m_stack.Push(routine);
             s_coroutines.Add(co);
             Advance(co);

@@ -27,25 +27,19 @@ namespace UnityEngine
         internal static readonly Queue<KeyValuePair<Vector2, bool>> s_queue = new Queue<KeyValuePair<Vector2, bool>>();
         internal static KeyValuePair<Vector2, bool> s_want;
         internal static HashSet<KeyCode> s_keysNext = new HashSet<KeyCode>(), s_keys = new HashSet<KeyCode>(), s_keysPrev = new HashSet<KeyCode>();
-        static Vector2 s_pos, s_prevPos;
+        static Vector2 s_pos;
         static bool s_down, s_prevDown;
-        internal static void Reset() { s_queue.Clear(); s_want = default; s_keysNext.Clear(); s_keys.Clear(); s_keysPrev.Clear(); s_pos = s_prevPos = Vector2.zero; s_down = s_prevDown = false; }
+        internal static void Reset() { s_queue.Clear(); s_want = default; s_keysNext.Clear(); s_keys.Clear(); s_keysPrev.Clear(); s_pos = Vector2.zero; s_down = s_prevDown = false; }
         internal static void Advance()
         {
             if (s_queue.Count > 0) s_want = s_queue.Dequeue();
-            s_prevPos = s_pos; s_prevDown = s_down;
+            s_prevDown = s_down;
             s_pos = s_want.Key; s_down = s_want.Value;
             s_keysPrev = s_keys; s_keys = s_keysNext; s_keysNext = new HashSet<KeyCode>();
         }
         public static Vector3 mousePosition { get { return s_pos; } }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_down && !s_prevDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !s_down && s_prevDown; }
-        public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_keys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_keysPrev.Contains(key) && !s_keys.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(ParseKey(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(ParseKey(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(ParseKey(name)); }
-        static KeyCode ParseKey(string n) { KeyCode k; return Enum.TryParse(n.Replace(" ", ""), true, out k) ? k : KeyCode.None; }
     }
 }

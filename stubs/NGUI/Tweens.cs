@@ -27,7 +27,6 @@ public class TweenPosition : UITweener
 
 public class TweenScale : UITweener
 {
-	public Transform cachedTransform { get { return transform; } }
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
 
@@ -50,15 +49,12 @@ public class TweenScale : UITweener
 
 public class TweenRotation : UITweener
 {
-	public Transform cachedTransform { get { return transform; } }
 	public Vector3 from;
 	public Vector3 to;
 
 	public Quaternion rotation { get { return transform.localRotation; } set { transform.localRotation = value; } }
 
 	protected override void OnUpdate(float factor, bool isFinished) { rotation = Quaternion.Euler(from * (1f - factor) + to * factor); }
-
-	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot) { return Begin(go, duration, rot, 0f); }
 
 	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot, float delay)
 	{
@@ -140,8 +136,6 @@ public class TweenColor : UITweener
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished) { color = Color.Lerp(from, to, factor); }
-
-	public static TweenColor Begin(GameObject go, float duration, Color color) { return Begin(go, duration, color, 0f); }
 
 	public static TweenColor Begin(GameObject go, float duration, Color color, float delay)
 	{

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class UIAtlas : MonoBehaviour
 {
-	public enum Coordinates { Pixels, TexCoords }
+	public enum Coordinates { Pixels }
 
 	[System.Serializable]
 	public class Sprite

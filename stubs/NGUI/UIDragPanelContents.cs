@@ -1,5 +1,5 @@
-// Stand-in for NGUI 2.x UIDragPanelContents with the game's changeDraggablePanel: hands presses and drags on its
-// object to the draggable panel above it.
+// Stand-in for NGUI 2.x UIDragPanelContents with the game's changeDraggablePanel: hands presses on its object to
+// the draggable panel above it.
 using UnityEngine;
 
 public class UIDragPanelContents : MonoBehaviour
@@ -17,5 +17,4 @@ public class UIDragPanelContents : MonoBehaviour
 	public void changeDraggablePanel() { draggablePanel = NGUITools.FindInParents<UIDraggablePanel>(gameObject); }
 
 	void OnPress(bool pressed) { if (enabled && draggablePanel != null) draggablePanel.Press(pressed); }
-	void OnDrag(Vector2 delta) { if (enabled && draggablePanel != null) draggablePanel.Drag(delta); }
 }

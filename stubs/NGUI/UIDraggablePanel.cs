@@ -1,5 +1,5 @@
 // Stand-in for NGUI 2.x UIDraggablePanel with the game's local changes (onMovePerformed, panelClip, stopScroll,
-// AlignToPos, RestrictByVectors, alignToCenter): moves its panel's content by drags, springs and alignment; the clip
+// AlignToPos, RestrictByVectors, alignToCenter): moves its panel's content by springs and alignment; the clip
 // range follows the moves as in NGUI.
 using System;
 using UnityEngine;
@@ -7,7 +7,7 @@ using UnityEngine;
 [RequireComponent(typeof(UIPanel))]
 public class UIDraggablePanel : MonoBehaviour
 {
-	public enum DragEffect { None, Momentum, MomentumAndSpring }
+	public enum DragEffect { None, MomentumAndSpring = 2 }
 	public delegate void OnDragFinished();
 
 	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
@@ -113,11 +113,5 @@ public class UIDraggablePanel : MonoBehaviour
 		if (pressed) { stopScroll(); return; }
 		if (restrictWithinPanel) RestrictWithinBounds(dragEffect == DragEffect.None);
 		if (onDragFinished != null) onDragFinished();
-	}
-
-	public void Drag(Vector2 delta)
-	{
-		if (!enabled || !gameObject.activeInHierarchy) return;
-		MoveRelative(Vector3.Scale(new Vector3(delta.x, delta.y, 0f) * UIRoot.scale, scale));
 	}
 }

@@ -1,4 +1,5 @@
-// Stand-in for NGUI 2.x UIEventListener: turns the OnClick/OnPress/OnDrag messages UICamera sends into delegate calls.
+// Stand-in for NGUI 2.x UIEventListener: turns the OnClick/OnPress messages UICamera sends into delegate calls
+// (nothing drags, so onDrag only keeps the game's handlers).
 using UnityEngine;
 
 public class UIEventListener : MonoBehaviour
@@ -13,7 +14,6 @@ public class UIEventListener : MonoBehaviour
 
 	void OnClick() { if (onClick != null) onClick(gameObject); }
 	void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
-	void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
 
 	public static UIEventListener Get(GameObject go)
 	{

@@ -4,6 +4,4 @@ using UnityEngine;
 public class UIFont : MonoBehaviour
 {
 	public int size = 32;
-	public Material material;
-	public UIAtlas atlas;
 }

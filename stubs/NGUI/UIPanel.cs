@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
-	public enum Clipping { None, HardClip, AlphaClip, SoftClip }
+	public enum Clipping { None, SoftClip = 3 }
 
 	[SerializeField] float mAlpha = 1f;
 	[SerializeField] Vector4 mClipRange = Vector4.zero;

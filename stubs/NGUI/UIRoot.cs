@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling { PixelPerfect, FixedSize, FixedSizeOnMobiles }
+	public enum Scaling { PixelPerfect, FixedSize }
 
 	public static List<UIRoot> list = new List<UIRoot>();
 

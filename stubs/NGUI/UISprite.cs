@@ -1,9 +1,9 @@
-// Stand-in for NGUI 2.x UISprite (simple, sliced, tiled and filled): keeps atlas, sprite name and fill; nothing is drawn.
+// Stand-in for NGUI 2.x UISprite (simple, sliced and tiled): keeps atlas, sprite name and fill; nothing is drawn.
 using UnityEngine;
 
 public class UISprite : UIWidget
 {
-	public enum Type { Simple, Sliced, Tiled, Filled }
+	public enum Type { Simple, Sliced, Tiled }
 
 	[SerializeField] UIAtlas mAtlas;
 	[SerializeField] string mSpriteName;

@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2.x UIWidget (the game's locally changed build): keeps colour, depth, pivot and material; nothing is drawn.
+// Stand-in for NGUI 2.x UIWidget (the game's locally changed build): keeps colour, depth and pivot; nothing is drawn.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -8,7 +8,6 @@ public class UIWidget : MonoBehaviour
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected int mDepth;
-	[SerializeField] protected Material mMat;
 	public bool forceDontChangeMaterial;
 	Transform mTrans;
 
@@ -18,13 +17,12 @@ public class UIWidget : MonoBehaviour
 	public float alpha { get { return mColor.a; } set { Color c = mColor; c.a = value; mColor = c; } }
 	public virtual Pivot pivot { get { return mPivot; } set { mPivot = value; } }
 	public int depth { get { return mDepth; } set { mDepth = value; } }
-	public virtual Material material { get { return mMat; } set { mMat = value; } }
 
 	// Size of the widget in units of its local scale (a plain widget covers one unit).
 	public virtual Vector2 relativeSize { get { return Vector2.one; } }
 
-	// The changed NGUI swaps the widget's material unless told not to.
-	public void changeMaterial(Material m) { if (!forceDontChangeMaterial) mMat = m; }
+	// The changed NGUI swaps the widget's material unless told not to; nothing is drawn, so there is none to swap.
+	public void changeMaterial(Material m) { }
 
 	public virtual void MakePixelPerfect()
 	{

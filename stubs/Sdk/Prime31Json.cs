@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Json helper (Json.decode/encode, JsonObject). Decoding is handed on to
+// Stand-in for Prime31's Json helper (Json.decode, JsonObject). Decoding is handed on to
 // Newtonsoft.Json and its tokens are turned into the plain values the game casts to: objects as
 // JsonObject (a Dictionary<string, object>), arrays as List<object>, whole numbers as long, other
 // numbers as double, and bool, string or null. Text that is not JSON decodes to null.
@@ -28,11 +28,6 @@ namespace Prime31
 			{
 				return null;
 			}
-		}
-
-		public static string encode(object obj)
-		{
-			return JsonConvert.SerializeObject(obj);
 		}
 
 		static object plain(JToken token)

@@ -43,26 +43,10 @@ static class Form
     {
         var f = new Dictionary<string, string>();
         string text = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd();
-        string type = req.ContentType ?? "";
-        int b = type.IndexOf("boundary=");
-        if (b >= 0)
+        foreach (var kv in text.Split('&', StringSplitOptions.RemoveEmptyEntries))
         {
-            foreach (var part in text.Split("--" + type.Substring(b + 9).Trim('"')))
-            {
-                int n = part.IndexOf("name=\""), h = part.IndexOf("\r\n\r\n");
-                if (n < 0 || h < 0) continue;
-                string name = part.Substring(n + 6, part.IndexOf('"', n + 6) - n - 6);
-                string val = part.Substring(h + 4);
-                f[name] = val.EndsWith("\r\n") ? val[..^2] : val;
-            }
-        }
-        else
-        {
-            foreach (var kv in text.Split('&', StringSplitOptions.RemoveEmptyEntries))
-            {
-                int e = kv.IndexOf('=');
-                if (e > 0) f[WebUtility.UrlDecode(kv[..e])] = WebUtility.UrlDecode(kv[(e + 1)..]);
-            }
+            int e = kv.IndexOf('=');
+            if (e > 0) f[WebUtility.UrlDecode(kv[..e])] = WebUtility.UrlDecode(kv[(e + 1)..]);
         }
         return f;
     }

@@ -4,38 +4,25 @@ using UnityEngine;
 
 namespace Vectrosity
 {
-	public enum LineType { Continuous, Discrete }
-	public enum Joins { Fill, Weld, None }
+	public enum LineType { Continuous }
+	public enum Joins { Weld = 1 }
 
 	public class VectorLine
 	{
 		public static int vectorLayer = 31;
 		public static int vectorLayer3D;
 
-		public string name;
 		public Vector3[] points3;
-		public Color color;
-		public Material material;
-		public float lineWidth;
-		public LineType lineType;
-		public Joins joins;
-		public float textureScale;
 		public GameObject vectorObject;
 
 		public VectorLine(string name, Vector3[] points, Color color, Material material, float width, LineType lineType, Joins joins)
 		{
-			this.name = name;
 			points3 = points;
-			this.color = color;
-			this.material = material;
-			lineWidth = width;
-			this.lineType = lineType;
-			this.joins = joins;
 			vectorObject = new GameObject(name);
 			vectorObject.layer = vectorLayer;
 		}
 
-		public void SetTextureScale(float scale) { textureScale = scale; }
+		public void SetTextureScale(float scale) { }
 
 		// Fills points 0..segments along a spline through splinePoints.
 		public void MakeSpline(Vector3[] splinePoints, int segments, bool loop)
@@ -61,12 +48,5 @@ namespace Vectrosity
 		}
 
 		public void Draw3D() { }
-
-		public static void Destroy(ref VectorLine line)
-		{
-			if (line == null) return;
-			if (line.vectorObject != null) Object.Destroy(line.vectorObject);
-			line = null;
-		}
 	}
 }

@@ -12,9 +12,8 @@ public class tk2dSpriteAnimationFrame
 [System.Serializable]
 public class tk2dSpriteAnimationClip
 {
-	public enum WrapMode { Loop, LoopSection, Once, PingPong, RandomFrame, RandomLoop, Single }
+	public enum WrapMode { Loop, LoopSection, Once, PingPong, Single = 6 }
 
-	public string name = "Default";
 	public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
 	public float fps = 30f;
 	public int loopStart;
@@ -53,8 +52,6 @@ public class tk2dAnimatedSprite : tk2dSprite
 	}
 
 	public void Stop() { mPlaying = false; }
-
-	public bool IsPlaying(string name) { return mPlaying && CurrentClip != null && CurrentClip.name == name; }
 
 	void ShowFrame(int frame)
 	{

@@ -19,16 +19,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	public Vector3 setScaleSafety { set { if (mScale != value) scale = value; } }
 
 	public int GetSpriteIdByName(string name) { return mCollection != null ? mCollection.GetSpriteIdByName(name) : -1; }
-
-	public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
-
-	public bool SetSprite(string spriteName)
-	{
-		int id = GetSpriteIdByName(spriteName);
-		if (id >= 0) spriteId = id;
-		return id >= 0;
-	}
-
 }
 
 public class tk2dSprite : tk2dBaseSprite { }

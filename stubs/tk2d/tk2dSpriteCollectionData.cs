@@ -8,7 +8,6 @@ public class tk2dSpriteDefinition
 	public string name;
 	// [0] centre and [1] size of the sprite before trimming.
 	public Vector3[] untrimmedBoundsData = new Vector3[] { Vector3.zero, Vector3.one };
-	public Material material;
 }
 
 public class tk2dSpriteCollectionData : MonoBehaviour
