@@ -38,7 +38,7 @@ public class UILabel : UIWidget
 
 	static string Localize(string key)
 	{
-		if (languageGet == null) languageGet = Runtime.FindType("Language").GetMethod("Get");
+		if (languageGet == null) languageGet = System.Array.Find(System.AppDomain.CurrentDomain.GetAssemblies(), a => a.GetType("Language") != null).GetType("Language").GetMethod("Get");
 		return (string)languageGet.Invoke(null, new object[] { key });
 	}
 
