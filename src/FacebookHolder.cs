@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Prime31;
 using UnityEngine;
@@ -98,9 +99,18 @@ public class FacebookHolder
 		parent.setSocialId(OnlineFeatures.SocialNetworks.facebook, meData.id);
 		parent.AddFbReward();
 		InGameSerializedSingleton<ClanManager>.Instance.updateSocialDataMask(OnlineFeatures.SocialNetworks.facebook);
+		parent.StartCoroutine(idLoaded());
+	}
+
+	// The listeners ask the server, which knows the player by the online id: the friends load once the id is back, and
+	// friendsLoaded tells the listeners.
+	private IEnumerator idLoaded()
+	{
+		while (isOnline && !parent.dataObject.isSet)
+		{
+			yield return null;
+		}
 		checkFriends();
-		changed();
-		parent.onSocialDataLoaded();
 	}
 
 	public void checkFriends()

@@ -85,15 +85,9 @@ public class OnlineTests : EngineTest, IDisposable
 		Until(() => online.dataObject.isSet && online.canLoadLDB && friends.All(f => online.isFriend(FacebookId(f), null)));
 	}
 
-	// Job 15 (issue 28): the results' login button signs the player in; the server's id is saved, and the next
-	// start is signed in again under the same id.
-	[Fact]
-	public void LoginButtonSignsInAndTheOnlineIdIsSaved()
+	// A dig from the map, given up: the results show the leaderboard, whose login button the player taps.
+	static void DigAndSignInOnResults()
 	{
-		Open("dora");
-		OnlineFeatures online = OnlineFeatures.Instance;
-		Assert.False(online.isOnline);
-		// a dig from the map, given up: the results show the leaderboard with its login button
 		UICamera.Click(UnityEngine.Object.FindObjectOfType<MinemapSetter>().mines[0].gameObject);
 		EngineHost.Run(30);
 		UICamera.Click(ScreenGuiContainer.Instance.BoosterScreen.StartDigButton);
@@ -103,6 +97,17 @@ public class OnlineTests : EngineTest, IDisposable
 		UICamera.Click(Miner.Instance.reviveDialog.dieButton);
 		EngineHost.Run(100);
 		UICamera.Click(((LeaderboardInstantier)ScreenGuiContainer.Instance.StatsScreenInstance.ldbTable.contentInstantier).loginButton.gameObject);
+	}
+
+	// Job 15 (issue 28): the results' login button signs the player in; the server's id is saved, and the next
+	// start is signed in again under the same id.
+	[Fact]
+	public void LoginButtonSignsInAndTheOnlineIdIsSaved()
+	{
+		Open("dora");
+		OnlineFeatures online = OnlineFeatures.Instance;
+		Assert.False(online.isOnline);
+		DigAndSignInOnResults();
 		Until(() => online.dataObject.isSet && online.myName == "dora");
 		long id = online.dataObject.myId;
 
@@ -110,6 +115,22 @@ public class OnlineTests : EngineTest, IDisposable
 		Until(() => OnlineFeatures.Instance.canLoadLDB);
 		Assert.Equal(id, OnlineFeatures.Instance.dataObject.myId);
 		Assert.True(OnlineFeatures.Instance.dataObject.isSet);
+	}
+
+	// Job 15 (issue 36): signed in on the results, the table reloads once the server's id is back: it shows the
+	// player's own row and a friend's score.
+	[Fact]
+	public void SignInOnResultsShowsOwnRowAndFriendsScore()
+	{
+		Play("anna");
+		int score = Run(120);
+		for (int i = 0; i < 50; i++, Thread.Sleep(5)) EngineHost.Step(); // the score's reply comes back
+		Open("bob", "anna");
+		DigAndSignInOnResults();
+		UITableWithPooledContent table = ScreenGuiContainer.Instance.StatsScreenInstance.ldbTable;
+		Func<LeaderBoardData[]> rows = () => table.GetComponentsInChildren<LeaderboardGui>().Select(r => r.GetContent() as LeaderBoardData).Where(d => d != null).ToArray();
+		Until(() => rows().Any(d => d.playerName == "anna" && d.score == score));
+		Assert.Single(rows(), d => d.isMe);
 	}
 
 	// Runs frames until the server's reply has been handled (at most 10 s).
