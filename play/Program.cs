@@ -233,7 +233,7 @@ public static partial class Scenes
 				screen.gameObject.SetActive(false);
 			}
 		}
-		foreach (Component c in all.Where(c => c is ClanNameInserter || c is MineGateDialog || c is ShopPackPopupper))
+		foreach (Component c in all.Where(c => c is ClanNameInserter || c is MineGateDialog || c is ShopPackPopupper || c is ClanLeaderboardLastResult))
 		{
 			c.gameObject.SetActive(false);
 		}
