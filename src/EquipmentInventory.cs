@@ -579,8 +579,12 @@ public class EquipmentInventory : InGameSerializedSingleton<EquipmentInventory>
 		}
 	}
 
+	// The menu calls this on its frames with no dialog up: a gift left waiting (it came while a dialog was up, or before
+	// a quit) shows once no returned item is left to show.
 	public void mayShowOnolineMarketReturnedItems()
 	{
+		if (!data.haveSomeReturnedMarketItems)
+			showNextGift();
 		if (!data.haveSomeReturnedMarketItems || BigDialog.instance.IsShowed)
 			return;
 		foreach (EquipmentItemData item in GetAllItems())

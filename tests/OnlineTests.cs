@@ -306,24 +306,30 @@ public class OnlineTests : EngineTest, IDisposable
 		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
 	}
 
+	// The player gives a helmet to his one friend, TO: the sell dialog's friends button lists the friend with a gift button.
+	void Gift(string to)
+	{
+		OnlineFeatures online = OnlineFeatures.Instance;
+		Assert.True(online.getFriendsToGift(true));
+		Until(() => online.friendsToGift.Count == 1);
+		int held = EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet");
+		EquipmentItemData item = EquipmentInventory.Instance.Add(ResourcesManager.Instance.equipments["Basic helmet"], EquipmentItemData.EquipmentGenerateType.basicItem);
+		BigDialog.instance.showBigSellDialog(item);
+		UICamera.Click(BigDialog.instance.button2);
+		ClanMemberWithButton row = null;
+		Until(() => (row = BigDialog.instance.giftDialog.table.GetComponentsInChildren<ClanMemberWithButton>().SingleOrDefault(r => r.GetContent() != null)) != null);
+		Assert.Equal(to, row.playerName.text);
+		UICamera.Click(row.button);
+		Until(() => EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet") == held);
+	}
+
 	// A gift to a friend who plays: it arrives with his next check and goes into his inventory.
 	[Fact]
 	public void GiftReachesFriendsInventory()
 	{
 		Play("bob");
 		Play("anna", "bob");
-		OnlineFeatures online = OnlineFeatures.Instance;
-		Assert.True(online.getFriendsToGift(true));
-		Until(() => online.friendsToGift.Count == 1);
-		EquipmentItemData item = EquipmentInventory.Instance.Add(ResourcesManager.Instance.equipments["Basic helmet"], EquipmentItemData.EquipmentGenerateType.basicItem);
-		// the sell dialog's friends button lists the friend with a gift button
-		BigDialog.instance.showBigSellDialog(item);
-		UICamera.Click(BigDialog.instance.button2);
-		ClanMemberWithButton row = null;
-		Until(() => (row = BigDialog.instance.giftDialog.table.GetComponentsInChildren<ClanMemberWithButton>().SingleOrDefault(r => r.GetContent() != null)) != null);
-		Assert.Equal("bob", row.playerName.text);
-		UICamera.Click(row.button);
-		Until(() => EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet") == 0);
+		Gift("bob");
 
 		Play("bob");
 		TutorialProgressManager.Instance.equipmentAllowed = true; // past the crafting lessons
@@ -331,6 +337,32 @@ public class OnlineTests : EngineTest, IDisposable
 		Until(() => BigDialog.instance.IsShowed);
 		UICamera.Click(BigDialog.instance.button2);
 		Assert.Equal(1, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
+	}
+
+	// Job 9 (issue 36): the seller's next start shows her sold item's notice and two friends' gifts one after another
+	// (what comes while another is up waits for it); she holds both gifts.
+	[Fact]
+	public void SoldNoticeAndTwoGiftsShowInTurnAtStart()
+	{
+		Play("anna");
+		TutorialProgressManager.Instance.equipmentAllowed = true; // past the crafting lessons
+		EquipmentItemData item = Offer();
+		Play("bob", "anna");
+		Gift("anna");
+		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, item.onlineCost);
+		MarketManager.Instance.buyEquipment(Find(item));
+		Until(() => MarketManager.Instance.mData.equipmentList.Count == 0);
+		Play("carl", "anna");
+		Gift("anna");
+
+		Open("anna");
+		for (int i = 0; i < 3; i++)
+		{
+			Until(() => BigDialog.instance.IsShowed);
+			Tap(BigDialog.instance.button2);
+		}
+		Assert.Equal(2, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
+		Assert.Equal(item.onlineCost, SpecialInvetory.Instance.CoinsCount);
 	}
 
 	// An item someone else bought first leaves the offer and costs nothing.
