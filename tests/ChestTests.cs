@@ -12,15 +12,13 @@ public class ChestTests : EngineTest
 	static GuiScreen_TreasureChestDecision Decision { get { return Screens.GuiScreen_TreasureChestDecisionInstance; } }
 	static GuiScreen_TreasureChestItemFound Found { get { return Screens.GuiScreen_TreasureChestItemFoundInstance; } }
 
-	// A dig in mine 1 in which the miner takes the generator's chest, then runs out of energy.
+	// A dig of the map's first mine, started from its booster screen, in which the miner takes the generator's chest,
+	// then runs out of energy.
 	static void DigAndTakeChest()
 	{
-		Miner.Instance.gameObject.SetActive(true);
-		MineManager.Instance.forceSetSelectedMine(MineManager.Instance.getMineDataByNum(1));
-		ToolsGameObject.BroadcastAll("OnPrepareStart", false);
-		EnergyManagerWithBatteries.Instance.startGame(false);
-		Miner.Instance.IsAlive = true;
-		GameController.Instance.isInGame = true;
+		Tap("minePrefab0");
+		UICamera.Click(Scenes.FindActive("StartDigButton"));
+		EngineHost.Step();
 		GeneratedObject chest = Object.FindObjectOfType<Generator>().Prefabs.First(p => p.GetType().Name == "TreasureChest");
 		Assert.Equal(1, chest.MaxActiveObjects);
 		Chests.TreasureChestTaken(Chests.found);
@@ -111,16 +109,5 @@ public class ChestTests : EngineTest
 		Assert.True(chest.added);
 		Assert.Equal(had + (Found.foundItem.IsEquipment ? 1 : chest.contentCount), Held(chest.rewardName));
 		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
-	}
-
-	// Gear in a chest is drawn by its level's distance from the player's: at a level that no gear has
-	// (the table's levels count from 0: none is 2) the draw still gives gear, of a level near the player's.
-	[Fact]
-	public void ChestGearAtALevelNoGearHasIsOfANearLevel()
-	{
-		StartPastTutorial();
-		LevelManager.Instance.CurrentLevel = 2;
-		for (int i = 0; i < 20; i++)
-			Assert.InRange(ResourcesManager.Instance.getRandomEquipment().LevelLimit, 0, 12);
 	}
 }

@@ -12,16 +12,12 @@ public class EndOfRunTests : EngineTest
 	static ScreenGuiContainer Screens { get { return ScreenGuiContainer.Instance; } }
 	static EndGameProgressManager EndGame { get { return EndGameProgressManager.Instance; } }
 
-	// A dig in mine 1 under way, with 2 wood and 30 coins in the dig's bags.
+	// A dig of the map's first mine started from its booster screen, with 2 wood and 30 coins in the dig's bags.
 	void Dig()
 	{
-		Digger.gameObject.SetActive(true);
-		MineManager.Instance.forceSetSelectedMine(MineManager.Instance.getMineDataByNum(1));
-		AttributeManager.Instance.digHealth = 50;
-		ToolsGameObject.BroadcastAll("OnPrepareStart", false);
-		Energy.startGame(false);
-		Digger.IsAlive = true;
-		GameController.Instance.isInGame = true;
+		Tap("minePrefab0");
+		UICamera.Click(Scenes.FindActive("StartDigButton"));
+		EngineHost.Step();
 		InventoryOfItems.Instance.AddSession("wood", 2);
 		Wallet.AddSession(Wallet.CoinItem, 30);
 	}
@@ -132,6 +128,8 @@ public class EndOfRunTests : EngineTest
 		Assert.Same(Screens.GuiScreen_TreasureChestDecisionInstance, Screens.CurrentDisplayedInstance);
 		Assert.Equal(EndGameProgressManager.DataToSend.SeeNextEndLevel.TreasureChest, EndGame.data.endLevelState);
 		Assert.Same(chests.chestData, EndGame.data.chestData);
+		Tap(Screens.GuiScreen_TreasureChestDecisionInstance.UIButton_Sell);
+		Tap(Screens.StatsScreenInstance.ContinueButton);
 
 		EquipmentInventory equipment = EquipmentInventory.Instance;
 		EquipmentItemData helmet = equipment.Add(ResourcesManager.Instance.getEquipmentByName("Basic helmet"), EquipmentItemData.EquipmentGenerateType.basicItem);

@@ -11,8 +11,8 @@ public class EnergyTests : EngineTest
 	static SpecialInvetory Wallet { get { return SpecialInvetory.Instance; } }
 
 	// A save past the tutorial with the given lives, the last refill minutes back, crystals, the fire and
-	// magnet boosters open (mines 7 and 11 reached) and no free booster uses.
-	void Start(int lives, double minutesBack, int crystals)
+	// magnet boosters open (mines 7 and 11 reached) and no free booster uses but one of the booster named free.
+	void Start(int lives, double minutesBack, int crystals, string free = null)
 	{
 		Save("TutorialProgressManager", new TutorialProgressManager.TutorialData { finishedMine = 0, allowMissions = true, seeBoosterUnlockedDialog = 7 });
 		Save("EnergyManagerWithBatteries", new EnergyManagerWithBatteries.EnergyData { lives = lives, lastRefillUtc = DateTime.UtcNow.AddMinutes(-minutesBack) });
@@ -21,7 +21,7 @@ public class EnergyTests : EngineTest
 		Save("SpecialInvetory", wallet);
 		foreach (string booster in BoosterSelectScreen.boosteNames)
 		{
-			Save(booster, new BoosterSelect.BoosterSelectData { freeUse = 0 });
+			Save(booster, new BoosterSelect.BoosterSelectData { freeUse = booster == free ? 1 : 0 });
 		}
 		string stars = string.Concat(Enumerable.Range(0, 11).Select(i => "<item><key><string>mine" + i.ToString("00") + "</string></key><value><float>1</float></value></item>"));
 		PlayerPrefs.SetString("MineManager", "<MineDataToSave><starsGained>" + stars + "</starsGained></MineDataToSave>");
@@ -64,6 +64,27 @@ public class EnergyTests : EngineTest
 		Assert.Equal(100, Wallet.DiamondsCount);
 		Assert.True(FunSingleton<GemSetManager>.Instance.inUse);
 		Assert.True(Miner.Instance.coinMagnet.activeSelf);
+	}
+
+	// Job 4: a booster's free use goes before crystals; closing the booster screen gives back what the boosters
+	// took, and a dig started keeps it spent.
+	[Fact]
+	public void FreeUseGoesFirstAndClosingTheBoostersGivesBackWhatTheyTook()
+	{
+		Start(5, 0, 100, "fireMagic");
+		BoosterSelect fire = ScreenGuiContainer.Instance.BoosterScreen.boosterSelects[0];
+		Tap("minePrefab0");
+		Tap("fireMagic");
+		Tap("coinMagnet");
+		Assert.Equal((0, 0), (fire.data.freeUse, Wallet.DiamondsCount));
+		Tap("BoosterScreen/hideButton");
+		Assert.Equal((1, 100), (fire.data.freeUse, Wallet.DiamondsCount));
+
+		Tap("minePrefab0");
+		Tap("fireMagic");
+		Tap("StartDigButton");
+		Assert.True(GameController.Instance.isInGame);
+		Assert.Equal((0, 100), (fire.data.freeUse, Wallet.DiamondsCount));
 	}
 
 	// Issue 18: two lives whose last refill lies 45 minutes back are four, the next in 15 minutes; the meter's

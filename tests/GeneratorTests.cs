@@ -6,16 +6,6 @@ using Xunit;
 // A dig in the game scene as play builds it: past the tutorial, a mine tapped on the map and the dig started.
 public abstract class DigTest : EngineTest
 {
-	internal static T Make<T>(string name, bool active = true, Transform parent = null) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		if (!active)
-			go.SetActive(false);
-		if (parent != null)
-			go.transform.parent = parent;
-		return go.AddComponent<T>();
-	}
-
 	protected GeneratorController controller;
 	protected GeneratorWithCustomConfigs gen;
 	protected Collider drill;

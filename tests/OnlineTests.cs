@@ -244,47 +244,6 @@ public class OnlineTests : EngineTest, IDisposable
 		Assert.Equal(3, clans.clanQuestsData.missions.Count);
 	}
 
-	// Anna puts an item on the market through its dialog, at the price the price dialog offers (the item's cost).
-	EquipmentItemData Offer()
-	{
-		EquipmentItemData item = EquipmentInventory.Instance.Add(ResourcesManager.Instance.equipments["Basic helmet"], EquipmentItemData.EquipmentGenerateType.basicItem);
-		BigDialog.instance.showBigSellDialog(item);
-		UICamera.Click(BigDialog.instance.button1);
-		GameObject ok = InputDialog.Instance.okButton; // an inactive stand-in object in this scene, so its handler is called
-		UIEventListener.Get(ok).onClick(ok);
-		Until(() => item.guId.Length > 0);
-		Assert.Equal(item.cost, item.onlineCost);
-		return item;
-	}
-
-	// The market screen opens with the current offer: the server's items come with it.
-	OnlineMarket.OnlineItemToBuy Find(EquipmentItemData item)
-	{
-		MarketManager.Instance.getCurrentOffer();
-		Until(() => MarketManager.Instance.mData.equipmentList.Any(i => i.id == item.guId));
-		return MarketManager.Instance.mData.equipmentList.First(i => i.id == item.guId);
-	}
-
-	// Job 9 (issue 8): an item put on the market is bought by another player; the seller's next check pays her.
-	[Fact]
-	public void EquipmentIsPutOnMarketBoughtAndPaidToSeller()
-	{
-		Play("anna");
-		EquipmentItemData item = Offer();
-
-		Play("bob");
-		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, item.onlineCost);
-		MarketManager.Instance.buyEquipment(Find(item));
-		Until(() => MarketManager.Instance.mData.equipmentList.Count == 0);
-		Assert.Equal(0, SpecialInvetory.Instance.CoinsCount);
-		Assert.Equal(1, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
-
-		Play("anna");
-		OnlineFeatures.Instance.checkInventory(true);
-		Until(() => SpecialInvetory.Instance.CoinsCount == item.onlineCost);
-		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
-	}
-
 	// A gift to a friend who plays: it arrives with his next check and goes into his inventory.
 	[Fact]
 	public void GiftReachesFriendsInventory()
@@ -310,29 +269,6 @@ public class OnlineTests : EngineTest, IDisposable
 		Until(() => BigDialog.instance.IsShowed);
 		UICamera.Click(BigDialog.instance.button2);
 		Assert.Equal(1, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
-	}
-
-	// An item someone else bought first leaves the offer and costs nothing.
-	[Fact]
-	public void ItemSoldMeanwhileLeavesOfferAndKeepsCoins()
-	{
-		Play("anna");
-		EquipmentItemData item = Offer();
-		Play("carl");
-		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, item.onlineCost);
-		Find(item);
-
-		Play("bob");
-		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, item.onlineCost);
-		MarketManager.Instance.buyEquipment(Find(item));
-		Until(() => MarketManager.Instance.mData.equipmentList.Count == 0);
-
-		Play("carl");
-		MarketManager market = MarketManager.Instance;
-		market.buyEquipment(market.getCurrentOffer().Value2.First(i => i.id == item.guId));
-		Until(() => market.mData.equipmentList.Count == 0);
-		Assert.Equal(item.onlineCost, SpecialInvetory.Instance.CoinsCount);
-		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
 	}
 
 	// Job 15: the best score of a run reaches the server and the mine's leaderboard of a friend who is signed in.

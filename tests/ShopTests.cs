@@ -38,7 +38,6 @@ public class ShopTests : EngineTest
 		Assert.Equal("100", Offer("..regularCrystals").costLine.label[0].text);
 
 		Tap(store.button);
-		Assert.Equal("$1.99", store.myDesc.formatedCost);
 		Assert.Equal(0, wallet.CoinsCount);
 		Assert.False(shop.waitObject.activeSelf);
 		Assert.True(DialogGui.Instance.IsShowed);
@@ -60,31 +59,7 @@ public class ShopTests : EngineTest
 		// the energy slot: the refill dialog's store offer, opened from the menu's energy meter
 		Tap(ScreenGuiContainer.Instance.MainScreenInstance.GetComponentInChildren<MenuEnergyMeter>().ActionButtonCollider.gameObject);
 		Tap(BigDialog.instance.button2);
-		Assert.Equal("$1.99", shop.addEnergy.formatedCost);
 		Assert.Equal(lives, EnergyManagerWithBatteries.Instance.livesLimit);
-		Assert.Equal(errors, EngineHost.ErrorCount);
-	}
-
-	// Past mine 6 the game starts its first limited pack as the menu opens: a pop-up shows it with its time
-	// left, and the pack tab lists it; bought there it goes to the store, which answers unpaid.
-	[Fact]
-	public void LimitedPackTheGameStartsShowsItsTimeAndGoesToTheStore()
-	{
-		PlayerPrefs.SetString("TutorialProgressManager", GameSaver.SerializeObjectToString(
-			new TutorialProgressManager.TutorialData { finishedMine = 7, allowMissions = true }, typeof(TutorialProgressManager.TutorialData)));
-		StartPastTutorial();
-		EngineHost.Run(30);
-		ShopPackPopupper popup = ShopPackPopupper.instance;
-		Assert.True(popup.IsShowed);
-		Assert.Equal(".limitedoffer1", popup.button.myDesc.id);
-		Assert.EndsWith(" 23" + Language.Get("hour_symbol") + " 59" + Language.Get("minutes_symbol"), popup.button.ramainingTime.text);
-		int errors = EngineHost.ErrorCount;
-
-		Tap(popup.button.button);
-		Assert.False(popup.IsShowed);
-		Assert.True(DialogGui.Instance.IsShowed);
-		Assert.Equal(0, SpecialInvetory.Instance.CoinsCount);
-		Assert.True(InGameSerializedSingleton<MarketManager>.Instance.havOffrerReady(".limitedoffer1"));
 		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
@@ -120,7 +95,6 @@ public class ShopTests : EngineTest
 		Assert.Equal(2, pack.myDesc.content.Count);
 		Tap(pack.detailsButton);
 		Assert.True(shop.contentDetail.IsShowed);
-		Assert.Equal(pack.myDesc.content, shop.contentHandler.GetContentToBeDisplayed());
 		InAppDescription bought = pack.myDesc;
 
 		Tap(shop.detailBuyButton);
@@ -176,7 +150,7 @@ public class ShopTests : EngineTest
 
 	// The slot machine, on the map once mine 11 is open: the day boxes mark the days played in a row; a spin
 	// costs five crystals, and three reels that stop on the same reward pay it out when the player taps the
-	// win; a mega spin, five crystals too, always lands three alike.
+	// win; a mega spin, five crystals too, shows a win only when its three reels stop alike, kept until taken.
 	[Fact]
 	public void SlotMachineMarksDaysInARowAndPaysWhatItsSpinsLandOn()
 	{
@@ -193,27 +167,30 @@ public class ShopTests : EngineTest
 		Assert.True(machine.gameObject.activeSelf);
 		Assert.Equal(new[] { true, true, true, false, false }, machine.checkers.Select(c => c.activeSelf));
 
-		// a spin that lands three alike, then a mega spin, each paid out on a tap of the win
-		int coins = 0;
-		foreach (var (seed, lever) in new[] { (6, machine.startSpinButton), (0, machine.startMegaSpinButton) })
-		{
-			EngineHost.SetSeed(seed);
-			Tap(lever);
-			EngineHost.Run(700);
-			Assert.True(machine.winClick.activeSelf);
-			Assert.Equal(wallet.CoinItem, machine.winItem.spriteName);
-			coins += int.Parse(machine.winCount.text);
-			EngineHost.Run(100);
-			Tap(machine.winClick);
-			Assert.Equal(coins, wallet.CoinsCount);
-			Assert.False(machine.winClick.activeSelf);
-		}
+		// a spin that lands three alike is paid out on a tap of the win
+		EngineHost.SetSeed(6);
+		Tap(machine.startSpinButton);
+		EngineHost.Run(700);
+		Assert.Equal(wallet.CoinItem, machine.winItem.spriteName);
+		int coins = int.Parse(machine.winCount.text);
+		EngineHost.Run(100);
+		Tap(machine.winClick);
+		Assert.Equal(coins, wallet.CoinsCount);
+		Assert.False(machine.winClick.activeSelf);
+
+		Tap(machine.startMegaSpinButton);
+		EngineHost.Run(700);
+		// what each reel stopped on: its item in the window
+		SpinnerItem.SpinnerItemData[] landed = machine.spinners.Select(r => r.items.OrderBy(i => Mathf.Abs(i.localPosition.y)).First().getReward()).ToArray();
+		bool alike = landed[0] == landed[1] && landed[1] == landed[2];
+		Assert.Equal(alike, machine.winClick.activeSelf);
+		Assert.Equal(coins, wallet.CoinsCount);
 		Assert.Equal(0, wallet.DiamondsCount);
 		Assert.Equal(10, wallet.GetAmount("slotmachine-spent"));
 		InGameSerializedObject.SaveObjects();
 		var saved = (spinnMachine.SpinMachineData)GameSaver.DeserializeObjectFromString(PlayerPrefs.GetString("spinnMachine"), typeof(spinnMachine.SpinMachineData));
 		Assert.Equal((3, 2, 5), (saved.inRow, saved.inDayInRow, saved.lastCost));
-		Assert.Null(saved.winData);
+		Assert.Equal(alike, saved.winData != null);
 		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 }

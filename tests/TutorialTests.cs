@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 16 and 26 through the game scene, from an empty save: the lessons from the second mine through the menu's
-// crafting and equipping lessons to the third mine's drill lesson.
+// Job 16 (the tutorial) through the game scene, from an empty save: the lessons from the first dig and the second mine
+// through the menu's crafting and equipping lessons to the third mine's drill lesson.
 public class TutorialTests : EngineTest
 {
 	TutorialGameController lesson;
@@ -12,15 +12,18 @@ public class TutorialTests : EngineTest
 		Assert.Equal(string.Format(Language.Get(key), args), lesson.helpBoxText.text);
 	}
 
-	// After the first dig, the second mine's dig shows its hint and runs to its results; then the menu leads the
-	// crafting lessons one by one (the ingredients, the first experiment, its speed-up and its recipe), each saved.
+	// The first dig asks for a swipe right, then left; after it, the second mine's dig shows its hint and runs to its
+	// results; then the menu leads the crafting lessons one by one (the ingredients, the first experiment, its speed-up
+	// and its recipe), each saved.
 	[Fact]
 	public void SecondMineAndTheMenuLessonsFollowInTurn()
 	{
 		Scenes.Start(DataPath, _ => { });
 		lesson = Object.FindObjectOfType<TutorialGameController>();
 		EngineHost.Run(70);
+		Assert.True(lesson.rightTip.activeSelf);
 		Swipe(Vector2.right);
+		Assert.True(lesson.leftTip.activeSelf);
 		Swipe(Vector2.left);
 		EngineHost.Run(800);
 		ConfirmLevelUps();
