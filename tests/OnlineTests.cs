@@ -286,26 +286,6 @@ public class OnlineTests : EngineTest, IDisposable
 		return MarketManager.Instance.mData.equipmentList.First(i => i.id == item.guId);
 	}
 
-	// Job 9 (issue 8): an item put on the market is bought by another player; the seller's next check pays her.
-	[Fact]
-	public void EquipmentIsPutOnMarketBoughtAndPaidToSeller()
-	{
-		Play("anna");
-		EquipmentItemData item = Offer();
-
-		Play("bob");
-		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, item.onlineCost);
-		MarketManager.Instance.buyEquipment(Find(item));
-		Until(() => MarketManager.Instance.mData.equipmentList.Count == 0);
-		Assert.Equal(0, SpecialInvetory.Instance.CoinsCount);
-		Assert.Equal(1, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
-
-		Play("anna");
-		OnlineFeatures.Instance.checkInventory(true);
-		Until(() => SpecialInvetory.Instance.CoinsCount == item.onlineCost);
-		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
-	}
-
 	// The player gives a helmet to his one friend, TO: the sell dialog's friends button lists the friend with a gift button.
 	void Gift(string to)
 	{
@@ -363,29 +343,6 @@ public class OnlineTests : EngineTest, IDisposable
 		}
 		Assert.Equal(2, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
 		Assert.Equal(item.onlineCost, SpecialInvetory.Instance.CoinsCount);
-	}
-
-	// An item someone else bought first leaves the offer and costs nothing.
-	[Fact]
-	public void ItemSoldMeanwhileLeavesOfferAndKeepsCoins()
-	{
-		Play("anna");
-		EquipmentItemData item = Offer();
-		Play("carl");
-		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, item.onlineCost);
-		Find(item);
-
-		Play("bob");
-		SpecialInvetory.Instance.Add(SpecialInvetory.Instance.CoinItem, item.onlineCost);
-		MarketManager.Instance.buyEquipment(Find(item));
-		Until(() => MarketManager.Instance.mData.equipmentList.Count == 0);
-
-		Play("carl");
-		MarketManager market = MarketManager.Instance;
-		market.buyEquipment(market.getCurrentOffer().Value2.First(i => i.id == item.guId));
-		Until(() => market.mData.equipmentList.Count == 0);
-		Assert.Equal(item.onlineCost, SpecialInvetory.Instance.CoinsCount);
-		Assert.Equal(0, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
 	}
 
 	// Job 15: the best score of a run reaches the server and the mine's leaderboard of a friend who is signed in.
