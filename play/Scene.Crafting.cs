@@ -31,6 +31,10 @@ public static partial class Scenes
 			GuiAreaSimple area = Add<GuiAreaSimple>(item.gameObject);
 			area.AreaCollider = Part<BoxCollider>(item, "area");
 			area.AreaCollider.transform.localScale = new Vector3(250f, 340f, 1f);
+			// its button scales when pressed: the scale sits on the button's collider, where the row switches it off
+			// while none of the item is left
+			Object.DestroyImmediate(item.ButtonScale.gameObject);
+			item.ButtonScale = Add<UIButtonScale>(item.ButtonCollider.gameObject);
 			MakeTemplate(item.gameObject);
 			t.InventoryItemPrefab = item;
 			t.ItemsTablePrefM = Part<UITableDynamicXY>(t, "ItemsTablePrefM");

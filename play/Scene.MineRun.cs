@@ -1,5 +1,6 @@
 // The mine run's parts of the game scene: the generator's prefab per kind of generated object, its pools
-// (the mana potion and the ingredients), the enemies' near-miss triggers and the set values of the prefabs.
+// (the mana potion and the ingredients), the enemies' near-miss triggers, the miner's coin magnet and the set
+// values of the prefabs.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -72,6 +73,16 @@ public static partial class Scenes
 			box.size = new Vector3(1f, 1f, 10f);
 			c.tag = "Miner";
 			c.mColider = box;
+		}
+		foreach (Miner m in all.OfType<Miner>().Where(m => m.coinMagnet.GetComponent<Collider>() == null))
+		{
+			// the magnet booster draws in the coins a cell each way around the miner (the next column to each side),
+			// as deep as the drill reaches
+			BlockPositionMapper cells = new BlockPositionMapper();
+			BoxCollider magnet = m.coinMagnet.AddComponent<BoxCollider>();
+			magnet.isTrigger = true;
+			magnet.size = new Vector3(3f * cells.ColDistance, 3f * cells.RowDistance, 10f);
+			m.coinMagnet.tag = "CoinMagnet";
 		}
 		foreach (MinerAnimator a in all.OfType<MinerAnimator>().Where(a => a.helmSprite.collection == null || a.helmSprite.collection.spriteDefinitions.Length == 0))
 		{

@@ -85,4 +85,24 @@ public class CraftingTests : EngineTest
 		Assert.False(lab.startExperiment(helmet, 0));
 		Assert.Equal(2, InventoryOfItems.Instance.GetAmount("plastic"));
 	}
+
+	// Issue 35: Basic fibre and plastic tapped onto the experiment table, the Basic clothes recipe known: Try it takes
+	// them and starts crafting Basic clothes in the first slot, with no exception.
+	[Fact]
+	public void TryItOnAKnownRecipesIngredientsStartsItsCraftingInASlot()
+	{
+		string bag = "<dictionary><item><key><string>Basic fibre</string></key><value><int>3</int></value></item><item><key><string>plastic</string></key><value><int>1</int></value></item></dictionary>";
+		PlayerPrefs.SetString("InventoryOfItems", bag);
+		PlayerPrefs.SetString("InventoryOfMaxTakenItems", bag);
+		PlayerPrefs.SetString("InventoryOfRecipes", "<RecipesData><owned><item><key><string>Basic clothes</string></key><value><int>1</int></value></item></owned></RecipesData>");
+		PlayerPrefs.SetString("TutorialProgressManager", "<TutorialData><finishedMine>5</finishedMine><allowMissions>true</allowMissions><equipmentAllowed>true</equipmentAllowed><craftingState>finished</craftingState></TutorialData>");
+		StartPastTutorial();
+		Tap("CraftingButtonCollider");
+		Tap("InventoryItemPrefab0/ButtonCollider");
+		Tap("InventoryItemPrefab1/ButtonCollider");
+		Tap("TryItButtonCollider");
+		Assert.True(ExperimentProgressManager.Instance.stillRun(0));
+		Assert.Equal("Basic clothes", ExperimentProgressManager.Instance.getExperimentData(0).recipeName);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
 }

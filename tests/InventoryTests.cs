@@ -23,12 +23,12 @@ public class InventoryTests : EngineTest
 		return Head + "<dictionary>" + items + "</dictionary>";
 	}
 
-	void Start(int coins, int crystals, int dust = 0, bool destroyed = false)
+	void Start(int coins, int crystals, int dust = 0, bool destroyed = false, int helmet = 0)
 	{
 		string lists = "<SerializableListOfEquipmentItemData>" + Item("Basic helmet", 20) + Item("Iron helmet", 30) + "</SerializableListOfEquipmentItemData><SerializableListOfEquipmentItemData>" + Item("Basic pickaxe", 25) + "</SerializableListOfEquipmentItemData>"
 			+ string.Concat(Enumerable.Repeat("<SerializableListOfEquipmentItemData />", 4));
 		PlayerPrefs.SetString("EquipmentInventory", Head + "<SerializableEquipmentDataObject><Inventories>" + lists + "</Inventories><alreadyDestroyed>"
-			+ (destroyed ? Item("Plastic helmet", 0) + Item("Basic clothes", 0) : "") + "</alreadyDestroyed><EquippedItems><int>0</int><int>0</int><int>-1</int><int>-1</int><int>-1</int><int>-1</int></EquippedItems></SerializableEquipmentDataObject>");
+			+ (destroyed ? Item("Plastic helmet", 0) + Item("Basic clothes", 0) : "") + "</alreadyDestroyed><EquippedItems><int>" + helmet + "</int><int>0</int><int>-1</int><int>-1</int><int>-1</int><int>-1</int></EquippedItems></SerializableEquipmentDataObject>");
 		PlayerPrefs.SetString("SpecialInvetory", Bag("item-coin", coins, "item-crystal", crystals, "magic_dust", dust));
 		PlayerPrefs.SetString("InventoryOfItems", Bag("plastic", 3, "wood", 2));
 		PlayerPrefs.SetString("LevelManager", Head + "<LevelData><level>5</level></LevelData>");
@@ -59,6 +59,28 @@ public class InventoryTests : EngineTest
 		Assert.Equal("Iron helmet", EquipmentInventory.Instance.GetEquippedItem(EquipmentInventory.CATEGORIES.HELMET).name);
 		Application.Quit();
 		Assert.Contains("<EquippedItems><int>1</int>", System.Text.RegularExpressions.Regex.Replace(PlayerPrefs.GetString("EquipmentInventory"), @"\s", ""));
+	}
+
+	// Issue 35: with nothing worn the slot's selection places both helmets and the second is equipped; the magic
+	// description replaces the health one; the Helm filter lists the held helmets after the ingredient rows.
+	[Fact]
+	public void BothHelmetsAreSelectableTheMagicDescriptionReplacesTheHealthOneAndTheHelmFilterFollowsIngredients()
+	{
+		Start(100, 3, helmet: -1);
+		Tap("InventoryButtonCollider");
+		Tap("Slot_HELMET/ButtonCollider");
+		Tap("ElementPrefab1");
+		Tap("EquipButton");
+		Assert.Equal("Basic helmet", EquipmentInventory.Instance.GetEquippedItem(EquipmentInventory.CATEGORIES.HELMET).name);
+		Tap("healthHelp");
+		Tap("magicHelp");
+		Assert.Equal(new[] { "label TitleName: MAGIC" }, Labels("TitleName"));
+		Tap("MarketButtonCollider");
+		Tap("InventoryTab");
+		Assert.Contains("label itemName: plastic", Scenes.Screen());
+		Tap("inventoryFilter/Helm");
+		Assert.Equal(new[] { "label Name: Basic helmet", "label Name: Iron helmet" }, Labels("Name"));
+		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
 	[Fact]

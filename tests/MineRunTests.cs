@@ -268,4 +268,30 @@ public class MineRunTests : DigTest
 		Assert.Equal(1, SpecialInvetory.Instance.GetAmountInSessionBag("teleport"));
 		Assert.True(after < before - 10f, after + " m after " + before + " m");
 	}
+
+	// Job 4, played from the map in mine 1: the magnet booster chosen on the booster screen draws in the coins
+	// beside the miner, so the same dig takes more coins with it than without it.
+	[Fact]
+	public void TheSameDigTakesMoreCoinsWithTheMagnetBooster()
+	{
+		int without = CoinsOfADigInMineOne(false);
+		Assert.True(CoinsOfADigInMineOne(true) > without, without + " coins without the magnet");
+	}
+
+	// The coins that a dig in mine 1 takes in 700 frames, started on a save with the magnet open (mines 1-11 starred).
+	int CoinsOfADigInMineOne(bool magnet)
+	{
+		PlayerPrefs.DeleteAll();
+		PlayerPrefs.SetString("TutorialProgressManager", "<TutorialData><finishedMine>0</finishedMine><allowMissions>true</allowMissions><seeBoosterUnlockedDialog>7</seeBoosterUnlockedDialog></TutorialData>");
+		PlayerPrefs.SetString("MineManager", "<MineDataToSave><starsGained>" + string.Concat(Enumerable.Range(0, 11).Select(i =>
+			"<item><key><string>mine" + i.ToString("00") + "</string></key><value><float>1</float></value></item>")) + "</starsGained></MineDataToSave>");
+		PlayerPrefs.Save();
+		StartPastTutorial();
+		Tap("minePrefab0");
+		if (magnet)
+			Tap("coinMagnet");
+		Tap("StartDigButton");
+		EngineHost.Run(700);
+		return SpecialInvetory.Instance.SessionCoins;
+	}
 }
