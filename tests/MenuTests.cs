@@ -121,7 +121,8 @@ public class MenuTests : EngineTest
 		Assert.Equal(0, Wallet.DiamondsCount);
 		Mines.savedData.forceUnlocked[gate.name] = false;
 
-		for (int i = 0; i < 7; i++)
+		// the numbered mines 1 to 7 (place 2, the gold mine, is off the path)
+		foreach (int i in new[] { 0, 1, 3, 4, 5, 6, 7 })
 		{
 			Mines.savedData.starsGained[All[i].name] = 4;
 		}
@@ -139,7 +140,7 @@ public class MenuTests : EngineTest
 		tutorial.SerializedObject = new TutorialProgressManager.TutorialData { finishedMine = 1 };
 		Assert.False(tutorial.craftingAllowed);
 
-		Mines.forceSetSelectedMine(Mines.getMineDataByNum(2));
+		Mines.forceSetSelectedMine(Mines.getMineDataByNum(3));
 		tutorial.finishMine();
 		Assert.Equal(2, tutorial.getFinishedMine);
 		Assert.True(tutorial.craftingAllowed);
