@@ -18,7 +18,8 @@ public static partial class Scenes
 		new[] { "LoadingScene" },
 		// The game scene: first the data tables, then every saved object in the order their Awake loads them
 		// (SaveManager.SaveAll reads the seventh one as MineManager), then the managers, the interface and
-		// its dialogs, and last the miner and the game controller, whose Start opens the menu or the first dig.
+		// its dialogs, and last the mine's generator, the miner and the game controller, whose Start opens the
+		// menu or the first dig.
 		new[]
 		{
 			"ResourcesManager",
@@ -31,7 +32,7 @@ public static partial class Scenes
 			"_FlurryManager", "EgameStart", "ParticlesPlayer",
 			"GuiManager", "ScreenGuiContainer", "ShopControler", "ClanNameInserter", "DialogBG", "DialogGui", "BigDialog",
 			"AchievmentDialog", "ClanMissionResultDialog", "FullInventoryDialog", "InputDialog", "ShopPackPopupper",
-			"Miner", "GameController",
+			"GeneratorWithCustomConfigs", "Miner", "GameController",
 		},
 	};
 
@@ -233,7 +234,7 @@ public static partial class Scenes
 				screen.gameObject.SetActive(false);
 			}
 		}
-		foreach (Component c in all.Where(c => c is ClanNameInserter || c is MineGateDialog || c is ShopPackPopupper))
+		foreach (Component c in all.Where(c => c is ClanNameInserter || c is MineGateDialog || c is ShopPackPopupper || c is AchievmentDialog))
 		{
 			c.gameObject.SetActive(false);
 		}
@@ -382,12 +383,8 @@ public static partial class Scenes
 		}
 		foreach (StatsScreen st in all.OfType<StatsScreen>().Where(st => st.statLines.Length == 0))
 		{
-			// the score lines: treasures, items and two more, which the results' animation counts up in turn
-			st.statLines = Parts<StatsLinePreparer>(st, "statLine", 4);
-			st.statsScreen.distance = st.statLines[0];
-			st.statsScreen.items = st.statLines[1];
-			st.statsScreen.drilled = st.statLines[2];
-			st.statsScreen.nearMiss = st.statLines[3];
+			// the score lines: treasures, items and two more, the ones the results' animation counts up in turn
+			st.statLines = new[] { st.statsScreen.distance, st.statsScreen.items, st.statsScreen.drilled, st.statsScreen.nearMiss };
 			// the dig's score counts up on the screen's score label
 			st.statsScreen.score = st.ScoreThisDig;
 		}

@@ -1,5 +1,5 @@
 // The chest parts of the game scene: the chest manager's prefab is the generator's chest, so that its
-// one-chest-per-dig rule reaches the chests the generator places.
+// one-chest-per-dig rule reaches the chests the generator places; the decision screen's sell price.
 using System.Linq;
 using UnityEngine;
 
@@ -11,6 +11,11 @@ public static partial class Scenes
 		foreach (TreasureChestManager m in all.OfType<TreasureChestManager>().Where(m => chest != null && m.treasurechestPrefab != chest))
 		{
 			m.treasurechestPrefab = chest;
+		}
+		foreach (GuiScreen_TreasureChestDecision d in all.OfType<GuiScreen_TreasureChestDecision>())
+		{
+			// the sell price shows on the sell button, which the first megaquest chest hides
+			d.UILabel_SellPrice.transform.parent = d.UIButton_Sell.transform;
 		}
 	}
 }

@@ -1,4 +1,5 @@
-// The main menu's and the tutorial's parts of the game scene: the menu's gated buttons and the results' item panel.
+// The main menu's and the tutorial's parts of the game scene: the menu's gated buttons and its screens, and the
+// results' item panel.
 using System.Linq;
 using UnityEngine;
 
@@ -19,6 +20,12 @@ public static partial class Scenes
 			// the crafting and equipment buttons flash while their lesson waits
 			t.craftingIco.transform.parent = menu.CraftingButtonCollider.transform;
 			t.equipmentIco.transform.parent = menu.InventoryButtonCollider.transform;
+		}
+		foreach (EndScreen e in all.OfType<EndScreen>().Where(e => !e.StaticSubGuis.Contains(e.MainScreenSwitchableContainer)))
+		{
+			// the menu shows its switching screens with it: the map, unless it opens another itself
+			e.StaticSubGuis.Add(e.MainScreenSwitchableContainer);
+			e.MainScreenSwitchableContainer.DefaultGui = e.MainScreenSwitchableContainer.GuiSubscreen_MineMap;
 		}
 		foreach (ExperimentScreen e in all.OfType<ExperimentScreen>().Where(e => !e.StaticSubGuis.Contains(e.SwitchingContainer)))
 		{

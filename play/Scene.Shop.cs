@@ -23,6 +23,8 @@ public static partial class Scenes
 			{
 				s.tabs.Tabs[i].AssociatedScreen = s.switcher.AllSwitchingGuis[i];
 			}
+			// a pack's details show its name, and close with it
+			s.detailName.transform.parent = s.contentDetail.transform;
 		}
 		foreach (ShopControler s in all.OfType<ShopControler>().Where(s => s.addEnergy.id == ""))
 		{
@@ -65,6 +67,8 @@ public static partial class Scenes
 			m.titles = m.boxSprites.Select(d => Part<UILabel>(d, "title")).ToArray();
 			m.checkers = m.boxSprites.Select(d => Part<UISprite>(d, "checker").gameObject).ToArray();
 			m.frees = m.boxSprites.Select(d => Part<UISprite>(d, "free").gameObject).ToArray();
+			// the won item and its count show in the win, which the machine hides once the win is taken
+			m.winItem.transform.parent = m.winCount.transform.parent = m.winTransform;
 		}
 		foreach (MinemapSetter m in all.OfType<MinemapSetter>().Where(m => m.GetComponentInChildren<SlotMachineIco>(true) == null))
 		{

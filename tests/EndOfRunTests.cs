@@ -171,13 +171,15 @@ public class EndOfRunTests : EngineTest
 	}
 
 	// Job 6 (issue 25), signed in: a dig scoring items fills the XP to level 4, whose reward is paid; the trophy dialog
-	// shows the sign-in trophy, and once shared, the level trophy on the next page; closing pays both and marks them.
+	// shows the sign-in trophy (hidden until then), and once shared, the level trophy on the next page; closing pays both and marks them.
 	[Fact]
 	public void SignedInDigToALevelShowsItsTrophiesPageByPageAndPaysThem()
 	{
 		StartPastTutorial();
 		OnlineFeatures.Instance.tryLoginFB(null);
 		EngineHost.Run(100);
+		// the trophy dialog waits hidden until it is shown
+		Assert.Null(Scenes.FindActive("AchievmentDialog/downButton"));
 		int crystals = Wallet.DiamondsCount;
 		LevelManager levels = LevelManager.Instance;
 		levels.CurrentLevel = 3;

@@ -39,6 +39,10 @@ public class MenuTests : EngineTest
 			DialogGui.Instance.Hide();
 			EngineHost.Run(30);
 		}
+		// the quit dialog after them shows its own two buttons' labels, not the one button's
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Run(30);
+		Assert.DoesNotContain(Scenes.Screen(), l => l.StartsWith("label fourthButtonText"));
 	}
 
 	// Job 2: during the crafting tutorial, leaving for another screen asks first; continuing switches.

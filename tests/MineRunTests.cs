@@ -268,4 +268,29 @@ public class MineRunTests : DigTest
 		Assert.Equal(1, SpecialInvetory.Instance.GetAmountInSessionBag("teleport"));
 		Assert.True(after < before - 10f, after + " m after " + before + " m");
 	}
+
+	// Job 5 for a returning player, past the tutorial (whose layer the menu hides): the dig from the map goes
+	// down from the top and ends, given up at the revive or at the finish, with a score on the results' four
+	// lines, and the mine's stars are saved as a number.
+	[Fact]
+	public void ReturningPlayersDigGoesDownAndEndsWithAScore()
+	{
+		PlayerPrefs.SetString("TutorialProgressManager", "<TutorialData><finishedMine>5</finishedMine><allowMissions>true</allowMissions><craftingState>finished</craftingState></TutorialData>");
+		StartPastTutorial();
+		foreach (string path in new[] { "MineMapButtonCollider", "minePrefab0", "StartDigButton" })
+			Tap(path);
+		Assert.InRange(DepthController.Instance.DepthInThisDig, 1f, 59f);
+		for (int i = 0; i < 20 && ScreenGuiContainer.Instance.CurrentDisplayedInstance != ScreenGuiContainer.Instance.StatsScreenInstance; i++)
+		{
+			if (Miner.Instance.reviveDialog.gameObject.activeSelf)
+				foreach (string path in new[] { "reviveDialog/dieButton", "FullInventoryDialog/die" })
+					Tap(path);
+			EngineHost.Run(100);
+		}
+		Assert.Same(ScreenGuiContainer.Instance.StatsScreenInstance, ScreenGuiContainer.Instance.CurrentDisplayedInstance);
+		Assert.True(ScoreManager.Instance.digScore > 0);
+		EngineHost.Run(300);
+		Assert.Equal(4, Scenes.Screen().Count(l => l.StartsWith("label myName: ")));
+		Assert.False(float.IsNaN(MineManager.Instance.savedData.starsGained["mine00"]));
+	}
 }

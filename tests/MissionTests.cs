@@ -9,7 +9,8 @@ public class MissionTests : EngineTest
 {
 	static MissionManager Missions { get { return MissionManager.Instance; } }
 
-	// A dig of mine 1 (60 m) finishes a half done "Dig 100 m" mission; closing the missions screen pays it
+	// A dig of mine 1, given up where the miner falls (some 45 m down), finishes a "Dig 100 m" mission 60 m done;
+	// closing the missions screen pays it
 	// and its star finishes the first megaquest, whose chest opens for free and holds a piece of gear.
 	[Fact]
 	public void DigFinishesMissionWhichPaysAndFinishesTheMegaquestWhoseChestOpens()
@@ -20,22 +21,28 @@ public class MissionTests : EngineTest
 			finishedMine = 5, allowMissions = true, equipmentAllowed = true, craftingState = TutorialProgressManager.CraftingTutorialState.finished,
 		}, typeof(TutorialProgressManager.TutorialData)));
 		StartPastTutorial();
-		// 50 of its 100 m dug before
+		// 60 of its 100 m dug before
 		MissionManager.Mission dig = Missions.getMissions().First(m => m.missionID == 3);
-		dig.formaterData[1] = 50;
-		dig.completeFract = 0.5f;
+		dig.formaterData[1] = 60;
+		dig.completeFract = 0.6f;
 		Missions.getMegaquest().completedStar = Missions.getMegaquest().toFinish - 1;
 		Tap("DigMoreButton");
 		Tap("StartDigButton");
-		EngineHost.Run(3000);
+		EngineHost.Run(1000);
+		Tap("reviveDialog/dieButton");
+		Tap("FullInventoryDialog/die");
+		ConfirmLevelUps();
 		Tap("ContinueButton");
 		Assert.True(dig.completeFract >= 1f);
+		int coins = SpecialInvetory.Instance.CoinsCount;
 		Tap("MissionsButtonCollider");
 		Tap("MineMapButtonCollider");
-		Assert.Equal(dig.reward.count, SpecialInvetory.Instance.CoinsCount);
+		Assert.Equal(coins + dig.reward.count, SpecialInvetory.Instance.CoinsCount);
 		Assert.DoesNotContain(dig, Missions.getMissions());
 		Assert.Equal(2, Missions.getMegaquest().count);
 		Assert.True(ScreenGuiContainer.Instance.GuiScreen_TreasureChestDecisionInstance.IsShowed);
+		// the first megaquest chest can't be sold: no sell button, no price
+		Assert.False(ScreenGuiContainer.Instance.GuiScreen_TreasureChestDecisionInstance.UILabel_SellPrice.gameObject.activeInHierarchy);
 		Tap("UIButtom_Open");
 		Tap("UIButtom_OK");
 		Assert.Single(EquipmentInventory.Instance.GetAllItems());
@@ -79,5 +86,23 @@ public class MissionTests : EngineTest
 		Assert.Equal(coins + sell, SpecialInvetory.Instance.CoinsCount);
 		Assert.Null(Missions.megaquestrewardData);
 		Assert.False(ScreenGuiContainer.Instance.GuiScreen_TreasureChestDecisionInstance.IsShowed);
+	}
+
+	// Job 2: a start with a finished mission not yet paid opens the menu on the map; the missions button shows
+	// the missions and pays the finished one.
+	[Fact]
+	public void StartWithAFinishedMissionShowsTheMapAndTheMissionsPayIt()
+	{
+		StartPastTutorial();
+		MissionManager.Mission done = Missions.getMissions()[0];
+		done.completeFract = 1f;
+		Application.Quit();
+		StartPastTutorial();
+		EndScreenMainContainer hub = ScreenGuiContainer.Instance.MainScreenInstance.MainScreenSwitchableContainer;
+		Assert.True(hub.GuiSubscreen_MineMap.IsShowed);
+		Tap("MissionsButtonCollider");
+		EngineHost.Run(200);
+		Assert.True(hub.GuiSubscreen_Missions.IsShowed);
+		Assert.Equal(done.reward.count, SpecialInvetory.Instance.CoinsCount);
 	}
 }

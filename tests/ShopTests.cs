@@ -125,6 +125,7 @@ public class ShopTests : EngineTest
 
 		Tap(shop.detailBuyButton);
 		Assert.False(shop.contentDetail.IsShowed);
+		Assert.False(shop.detailName.gameObject.activeInHierarchy);
 		Assert.Equal(0, wallet.DiamondsCount);
 		Assert.Equal(500, wallet.CoinsCount);
 		Assert.Equal(5, wallet.GetAmount(SpecialInvetory.magicDustName));
@@ -207,6 +208,7 @@ public class ShopTests : EngineTest
 			Tap(machine.winClick);
 			Assert.Equal(coins, wallet.CoinsCount);
 			Assert.False(machine.winClick.activeSelf);
+			Assert.False(machine.winCount.gameObject.activeInHierarchy);
 		}
 		Assert.Equal(0, wallet.DiamondsCount);
 		Assert.Equal(10, wallet.GetAmount("slotmachine-spent"));

@@ -443,7 +443,10 @@ namespace UnityEngine
                         found = instances.Values.Concat(GameObjects.SelectMany(g => g.m_components)).FirstOrDefault(c => !c.m_destroyed && (c.GetType() == ft || (rule == FillAs.Shared || IsSingleton(ft)) && ft.IsInstanceOfType(c)));
                     if (found == null)
                     {
-                        var g = new GameObject(f.Name, owner, Type.EmptyTypes);
+                        // a part named after one of the holder's objects and more (fourthButtonText after fourthButton) sits in that object
+                        var named = typeof(MonoBehaviour).IsAssignableFrom(ft) ? SerializedFields(target.GetType()).Where(x => x.FieldType == typeof(GameObject) && f.Name.Length > x.Name.Length && f.Name.StartsWith(x.Name))
+                            .OrderBy(x => x.Name.Length).Select(x => x.GetValue(target) as GameObject).LastOrDefault(x => x != null && x.transform.m_parent == owner) : null;
+                        var g = new GameObject(f.Name, named != null ? named.transform : owner, Type.EmptyTypes);
                         found = g.AddComponent(ft);
                         if (shared) instances[ft] = found;
                         foreach (var c in g.m_components.ToArray()) FillFields(c, instances, g.transform, depth + 1);
