@@ -110,6 +110,7 @@ public class ShopTests : EngineTest
 
 		Tap(shop.detailBuyButton);
 		Assert.False(shop.contentDetail.IsShowed);
+		Assert.False(shop.detailName.gameObject.activeInHierarchy);
 		Assert.Equal(0, wallet.DiamondsCount);
 		Assert.Equal(500, wallet.CoinsCount);
 		Assert.Equal(5, wallet.GetAmount(SpecialInvetory.magicDustName));
@@ -188,6 +189,7 @@ public class ShopTests : EngineTest
 		Tap(machine.winClick);
 		Assert.Equal(coins, wallet.CoinsCount);
 		Assert.False(machine.winClick.activeSelf);
+		Assert.False(machine.winCount.gameObject.activeInHierarchy);
 
 		Tap(machine.startMegaSpinButton);
 		EngineHost.Run(700);
