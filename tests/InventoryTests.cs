@@ -74,10 +74,10 @@ public class InventoryTests : EngineTest
 		Assert.Equal("Basic helmet", EquipmentInventory.Instance.GetEquippedItem(EquipmentInventory.CATEGORIES.HELMET).name);
 		Tap("healthHelp");
 		Tap("magicHelp");
-		Assert.Equal(new[] { "label TitleName: MAGIC" }, Labels("TitleName"));
+		Assert.Equal(new[] { "label TitleName: Magic" }, Labels("TitleName"));
 		Tap("MarketButtonCollider");
 		Tap("InventoryTab");
-		Assert.Contains("label itemName: plastic", Scenes.Screen());
+		Assert.Contains("label itemName: Plastic", Scenes.Screen());
 		Tap("inventoryFilter/Helm");
 		Assert.Equal(new[] { "label Name: Basic helmet", "label Name: Iron helmet" }, Labels("Name"));
 		Assert.Equal(0, EngineHost.ErrorCount);
