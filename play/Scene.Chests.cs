@@ -1,5 +1,5 @@
 // The chest parts of the game scene: the chest manager's prefab is the generator's chest, so that its
-// one-chest-per-dig rule reaches the chests the generator places; the decision screen's sell price.
+// one-chest-per-dig rule reaches the chests the generator places; the decision screen's sell price; the chest items' names.
 using System.Linq;
 using UnityEngine;
 
@@ -16,6 +16,11 @@ public static partial class Scenes
 		{
 			// the sell price shows on the sell button, which the first megaquest chest hides
 			d.UILabel_SellPrice.transform.parent = d.UIButton_Sell.transform;
+		}
+		foreach (ItemToFoundInChest i in all.OfType<ItemToFoundInChest>())
+		{
+			// a chest item's name is looked up by the game itself, so its label shows the text as it is given
+			i.showName.localizeText = false;
 		}
 	}
 }
