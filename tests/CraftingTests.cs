@@ -86,7 +86,7 @@ public class CraftingTests : EngineTest
 		Assert.Equal(2, InventoryOfItems.Instance.GetAmount("plastic"));
 	}
 
-	// Issue 35: Basic fibre and plastic tapped onto the experiment table, the Basic clothes recipe known: Try it takes
+	// Job 8 (issue 35): Basic fibre and plastic tapped onto the experiment table, the Basic clothes recipe known: Try it takes
 	// them and starts crafting Basic clothes in the first slot, with no exception.
 	[Fact]
 	public void TryItOnAKnownRecipesIngredientsStartsItsCraftingInASlot()

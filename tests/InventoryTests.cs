@@ -61,7 +61,7 @@ public class InventoryTests : EngineTest
 		Assert.Contains("<EquippedItems><int>1</int>", System.Text.RegularExpressions.Regex.Replace(PlayerPrefs.GetString("EquipmentInventory"), @"\s", ""));
 	}
 
-	// Issue 35: with nothing worn the slot's selection places both helmets and the second is equipped; the magic
+	// Job 7 (issue 35): with nothing worn the slot's selection places both helmets and the second is equipped; the magic
 	// description replaces the health one; the Helm filter lists the held helmets after the ingredient rows.
 	[Fact]
 	public void BothHelmetsAreSelectableTheMagicDescriptionReplacesTheHealthOneAndTheHelmFilterFollowsIngredients()

@@ -117,8 +117,8 @@ public class OnlineTests : EngineTest, IDisposable
 		Assert.True(OnlineFeatures.Instance.dataObject.isSet);
 	}
 
-	// Job 15 (issue 36): signed in on the results, the table reloads once the server's id is back: it shows the
-	// player's own row and a friend's score.
+	// Job 15: a run's score reaches the server; a friend signed in on the results sees the table reload once the
+	// server's id is back: it shows the player's own row and the friend's score.
 	[Fact]
 	public void SignInOnResultsShowsOwnRowAndFriendsScore()
 	{
@@ -343,19 +343,6 @@ public class OnlineTests : EngineTest, IDisposable
 		}
 		Assert.Equal(2, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
 		Assert.Equal(item.onlineCost, SpecialInvetory.Instance.CoinsCount);
-	}
-
-	// Job 15: the best score of a run reaches the server and the mine's leaderboard of a friend who is signed in.
-	[Fact]
-	public void RunScoreReachesFriendsLeaderboard()
-	{
-		Play("anna");
-		int score = Run(120);
-		for (int i = 0; i < 50; i++, Thread.Sleep(5)) EngineHost.Step(); // the score's reply comes back
-
-		Play("bob", "anna");
-		LeaderboardControler.Instance.getDataForSelectedMine();
-		Until(() => LeaderboardControler.Instance.getDataForSelectedMine(false).Any(d => d.playerName == "anna" && d.score == score));
 	}
 
 	// Job 15 on the sign-in stand-ins: not signed in, the game stays offline: the mine's leaderboard is the offline

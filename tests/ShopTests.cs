@@ -63,7 +63,7 @@ public class ShopTests : EngineTest
 		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
-	// Issue 36: the app store is asked for the store offers' prices as the shop wakes, so the coin tab shows
+	// Job 10 (issue 36): the app store is asked for the store offers' prices as the shop wakes, so the coin tab shows
 	// them at its first opening (a new start has a new IAPManager, as a new process would).
 	[Fact]
 	public void CoinTabShowsStorePricesAtFirstOpening()
