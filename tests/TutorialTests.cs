@@ -33,18 +33,15 @@ public class TutorialTests : EngineTest
 		Touch("DigMoreButton");
 		Touch("StartDigButton");
 		Shows("tutorial_3");
-		Swipe(Vector2.down);
+		// the second mine (place 3 on the map) is steered round its stones; its net across three columns costs one hit
+		EngineHost.Run(10);
 		Swipe(Vector2.left);
+		EngineHost.Run(475);
+		Swipe(Vector2.right);
 		EngineHost.Run(465);
 		Swipe(Vector2.right);
-		EngineHost.Run(195);
+		EngineHost.Run(130);
 		Swipe(Vector2.left);
-		Swipe(Vector2.right);
-		EngineHost.Run(220);
-		for (int i = 0; i < 4; i++)
-			Swipe(Vector2.left);
-		EngineHost.Run(10);
-		Swipe(Vector2.right);
 		EngineHost.Run(400);
 		Assert.Same(ScreenGuiContainer.Instance.StatsScreenInstance, ScreenGuiContainer.Instance.CurrentDisplayedInstance);
 		ConfirmLevelUps();
