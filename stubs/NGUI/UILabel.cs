@@ -1,8 +1,8 @@
 // Stand-in for NGUI 2.x UILabel with the game's local changes (getLineCount, lastLineLenght, lineSpacig, localizeText,
 // firstLineBeginChange, skipLongTextByDots, addDotToEnd, getFirstLineOffset). Text is laid out with a fixed character
 // width of half the font size so line counts and sizes follow the text; nothing is drawn. A text set while localizeText
-// is on shows the game's language table's text for it (Language.Get, found by name: NGUI and the game's scripts were
-// one assembly in the game).
+// is on shows the game's language table's text for it (Language.Get in the game's assembly, found by name: NGUI and the
+// game's scripts were one assembly in the game).
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -38,7 +38,7 @@ public class UILabel : UIWidget
 
 	static string Localize(string key)
 	{
-		if (languageGet == null) languageGet = System.Array.Find(System.AppDomain.CurrentDomain.GetAssemblies(), a => a.GetType("Language") != null).GetType("Language").GetMethod("Get");
+		if (languageGet == null) languageGet = System.Type.GetType("Language, Game").GetMethod("Get");
 		return (string)languageGet.Invoke(null, new object[] { key });
 	}
 
