@@ -15,6 +15,8 @@ public class ShopScreen : Gui
 
 	private static ShopScreen laidOutBy;
 
+	private static string laidOutOffers;
+
 	public override void UpdateContent()
 	{
 		base.UpdateContent();
@@ -24,7 +26,8 @@ public class ShopScreen : Gui
 	public void reDraw(bool force)
 	{
 		ShopControler shop = FunSingleton<ShopControler>.Instance;
-		if (!force && laidOutBy == this)
+		string offers = string.Join(",", myInapps.FindAll(d => !d.regular && InGameSerializedSingleton<MarketManager>.Instance.havOffrerReady(d.id)).ConvertAll(d => d.id).ToArray());
+		if (!force && laidOutBy == this && laidOutOffers == offers)
 		{
 			shop.showedSpecialButtons.ForEach(o => o.reDraw());
 			shop.showedButtons.ForEach(o => o.reDraw());
@@ -37,6 +40,7 @@ public class ShopScreen : Gui
 		free(shop.showedPackButtons);
 		free(shop.showedChestButtons);
 		laidOutBy = this;
+		laidOutOffers = offers;
 		Vector3 position = Vector3.zero;
 		for (int i = 0; i < specialInapps.Count; i++)
 		{

@@ -120,7 +120,7 @@ public class ShopTests : EngineTest
 	}
 
 	// A limited pack is listed only while its offer runs; the offer's start announces it in a pop-up,
-	// and buying it there ends the offer.
+	// and buying it there ends the offer. The shop opened again lists the next pack (issue 40).
 	[Fact]
 	public void LimitedPackShowsWhenItsOfferStartsAndBuyingItEndsTheOffer()
 	{
@@ -136,6 +136,9 @@ public class ShopTests : EngineTest
 		Assert.Equal(0, wallet.DiamondsCount);
 		Assert.False(market.havOffrerReady("..limitedCrystals"));
 		Assert.False(popup.IsShowed);
+		market.offerStart(".limitedoffer1", System.TimeSpan.FromDays(1));
+		Tap("limitedOfferButton");
+		Assert.Equal(".limitedoffer1", Assert.Single(shop.showedPackButtons, b => !b.myDesc.regular).myDesc.id);
 	}
 
 	// A chest bought for crystals closes the shop and shows what the chest holds, to be taken.
