@@ -385,6 +385,12 @@ public static partial class Scenes
 		{
 			// the score lines: treasures, items and two more, the ones the results' animation counts up in turn
 			st.statLines = new[] { st.statsScreen.distance, st.statsScreen.items, st.statsScreen.drilled, st.statsScreen.nearMiss };
+			// each line shows its object's name: named for what it counts
+			string[] counted = { "TREASURES", "ITEMS", "ENEMIES", "NEAR_MISSES" };
+			for (int i = 0; i < counted.Length; i++)
+			{
+				st.statLines[i].name = counted[i];
+			}
 			// the dig's score counts up on the screen's score label
 			st.statsScreen.score = st.ScoreThisDig;
 		}
@@ -474,6 +480,8 @@ public static partial class Scenes
 			// the crafting filter's own table of the owned recipes, a craft button each
 			c.filter.pooledTable = Part<UITableWithPooledContent>(c.filter, "pooledTable");
 			c.filter.pooledTable.contentHandler = c.recipeHandler;
+			// its titles: the recipes of a category, the special recipes
+			c.filter.titleText = new[] { "Recipes", "Special_recipes" };
 			c.filter.pooledTable.contentInstantier = (GuiInstantier)Part(typeof(Starter).Assembly.GetType("GuiInstantierCraftingContainer"), c.filter.pooledTable, "instantier");
 			// a filter button per category, tagged as RecipeFilter reads it
 			c.filter.filterButtons = new[] { "Helm", "PickAxe", "Clothes", "Magic", "Ring", "Lantern", "Ingredient" }.Select(t => Part<FilterButton>(c.filter, t)).ToArray();

@@ -70,6 +70,8 @@ public static partial class Scenes
 			// the recipes screen shows its table of owned recipes, its part on the screen clipped by the panel
 			r.StaticSubGuis.Add(r.filter.pooledTable);
 			r.filter.pooledTable.dragPanel.GetComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 1280f, 700f);
+			// the no-recipe text sits in its holder, shown while the list is empty
+			r.noRecipeLabel.transform.parent = r.noRecipeHolder.transform;
 		}
 		foreach (ExperimentSwitchingContainer c in all.OfType<ExperimentSwitchingContainer>().Where(c => c.tabs.Tabs != null && c.tabs.Tabs.Length == 2))
 		{

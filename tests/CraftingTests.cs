@@ -87,7 +87,7 @@ public class CraftingTests : EngineTest
 	}
 
 	// Job 8 (issue 35): Basic fibre and plastic tapped onto the experiment table, the Basic clothes recipe known: Try it takes
-	// them and starts crafting Basic clothes in the first slot, with no exception.
+	// them and starts crafting Basic clothes in the first slot, with no exception; the recipes tab lists the recipe.
 	[Fact]
 	public void TryItOnAKnownRecipesIngredientsStartsItsCraftingInASlot()
 	{
@@ -103,6 +103,13 @@ public class CraftingTests : EngineTest
 		Tap("TryItButtonCollider");
 		Assert.True(ExperimentProgressManager.Instance.stillRun(0));
 		Assert.Equal("Basic clothes", ExperimentProgressManager.Instance.getExperimentData(0).recipeName);
+		// the recipes tab: no special recipe yet, then the clothes listed under the recipes' own title (issue 41)
+		Tap("RecipesTab");
+		Assert.Contains("label title: Special recipes", Scenes.Screen());
+		Assert.Contains("label noRecipeLabel: You have no special recipes yet.", Scenes.Screen());
+		Tap("Clothes");
+		Assert.Contains("label title: Recipes", Scenes.Screen());
+		Assert.DoesNotContain(Scenes.Screen(), l => l.StartsWith("label noRecipeLabel"));
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }

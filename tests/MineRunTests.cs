@@ -184,7 +184,7 @@ public class MineRunTests : DigTest
 
 	// Job 5 for a returning player, past the tutorial (whose layer the menu hides): the dig from the map goes
 	// down from the top and ends, given up at the revive or at the finish, with a score on the results' four
-	// lines, and the mine's stars are saved as a number.
+	// lines, each named for what it counts (issue 41), and the mine's stars are saved as a number.
 	[Fact]
 	public void ReturningPlayersDigGoesDownAndEndsWithAScore()
 	{
@@ -203,7 +203,7 @@ public class MineRunTests : DigTest
 		Assert.Same(ScreenGuiContainer.Instance.StatsScreenInstance, ScreenGuiContainer.Instance.CurrentDisplayedInstance);
 		Assert.True(ScoreManager.Instance.digScore > 0);
 		EngineHost.Run(300);
-		Assert.Equal(4, Scenes.Screen().Count(l => l.StartsWith("label myName: ")));
+		Assert.Equal(new[] { "Treasures", "Items", "Enemies", "Near misses" }, Scenes.Screen().Where(l => l.StartsWith("label myName: ")).Select(l => l.Substring(14)));
 		Assert.False(float.IsNaN(MineManager.Instance.savedData.starsGained["mine00"]));
 	}
 }

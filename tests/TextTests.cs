@@ -5,8 +5,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Every key that the game's scripts look up by name has a row with a text in the language table, and a
-// label shows the text of the key the game sets on it.
+// Every key that the game's scripts look up by name or set on a label (a word, not a symbol such as "?") has a row
+// with a text in the language table, and a label shows the text of the key the game sets on it.
 public class TextTests : EngineTest
 {
 	[Fact]
@@ -18,7 +18,7 @@ public class TextTests : EngineTest
 			dir = Path.GetDirectoryName(dir);
 		}
 		var keys = Directory.GetFiles(Path.Combine(dir, "src"), "*.cs")
-			.SelectMany(f => Regex.Matches(File.ReadAllText(f), @"Language\.Get\s*\(\s*""([^""]*)""\s*\)").Select(m => m.Groups[1].Value))
+			.SelectMany(f => Regex.Matches(File.ReadAllText(f), @"Language\.Get\s*\(\s*""([^""]*)""\s*\)|\.text\s*=\s*""([A-Za-z_]\w+)"";").Select(m => m.Groups[1].Value + m.Groups[2].Value))
 			.Distinct();
 		var table = ResourcesManager.parseCSV(Resources.Load<TextAsset>(Language.tableName).text.Replace("\r", ""));
 		int en = table[0].IndexOf("EN");
