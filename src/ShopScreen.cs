@@ -26,7 +26,8 @@ public class ShopScreen : Gui
 	public void reDraw(bool force)
 	{
 		ShopControler shop = FunSingleton<ShopControler>.Instance;
-		string offers = string.Join(",", myInapps.FindAll(d => !d.regular && InGameSerializedSingleton<MarketManager>.Instance.havOffrerReady(d.id)).ConvertAll(d => d.id).ToArray());
+		List<InAppDescription> limited = myInapps.FindAll(d => !d.regular && InGameSerializedSingleton<MarketManager>.Instance.havOffrerReady(d.id));
+		string offers = string.Join(",", limited.ConvertAll(d => d.id).ToArray());
 		if (!force && laidOutBy == this && laidOutOffers == offers)
 		{
 			shop.showedSpecialButtons.ForEach(o => o.reDraw());
@@ -53,7 +54,7 @@ public class ShopScreen : Gui
 		for (int i = 0; i < myInapps.Count; i++)
 		{
 			InAppDescription desc = myInapps[i];
-			if (!desc.regular && !InGameSerializedSingleton<MarketManager>.Instance.havOffrerReady(desc.id))
+			if (!desc.regular && !limited.Contains(desc))
 			{
 				continue;
 			}
