@@ -182,7 +182,7 @@ public class AchievmentDialog : GuiRoot, IDialog{
 			pager.selectPage(0);
 			Show();
 		} else {
-			pager.selectPage(usePage);
+			pager.selectPage(pageIndex);
 		}
 	}
 
