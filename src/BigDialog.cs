@@ -1467,6 +1467,7 @@ public class BigDialog : GuiRoot, IDialog
         setSize(1350);
 
         trapCount = 0;
+        UIEventListener.Get(button4).onClick -= trapClicked;
         UIEventListener.Get(button4).onClick += trapClicked;
         imageTexture.gameObject.SetActive(false);
         topCount.SetActive(false);
