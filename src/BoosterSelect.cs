@@ -70,6 +70,10 @@ public class BoosterSelect : InGameSerializedObject
 			addValue *= -1;
 			data.decreased = true;
 		}
+		else
+		{
+			data.decreased = false;
+		}
 
 		if (addValue < 0 || onlyDecrease == false)
 		{

@@ -66,6 +66,20 @@ public class EnergyTests : EngineTest
 		Assert.True(Miner.Instance.coinMagnet.activeSelf);
 	}
 
+	// A booster picked and put back before the dig is not counted as spent on it.
+	[Fact]
+	public void BoosterPutBackBeforeTheDigIsNotCountedSpent()
+	{
+		Start(5, 0, 200);
+		Tap("minePrefab0");
+		Tap("fireMagic");
+		Tap("coinMagnet");
+		Tap("coinMagnet");
+		Tap("StartDigButton");
+		Assert.True(GameController.Instance.isInGame);
+		Assert.Equal((100, 100), (Wallet.DiamondsCount, Wallet.GetAmount("booster-spent")));
+	}
+
 	// Job 4: a booster's free use goes before crystals; closing the booster screen gives back what the boosters
 	// took, and a dig started keeps it spent.
 	[Fact]
