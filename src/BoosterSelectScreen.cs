@@ -671,7 +671,7 @@ public class BoosterSelectScreen : GuiRoot, IDialog
 			StringBuilder stringBuilder = new StringBuilder();
 			if (lockTime.TotalHours >= 1.0)
 			{
-				stringBuilder.Append(lockTime.TotalHours.ToString("####0"));
+				stringBuilder.Append(((int)lockTime.TotalHours).ToString("####0"));
 				stringBuilder.Append(Language.Get("hour_symbol"));
 				stringBuilder.Append(" ");
 				stringBuilder.Append(lockTime.Minutes.ToString("####0"));
@@ -817,6 +817,7 @@ public class BoosterSelectScreen : GuiRoot, IDialog
 			{
 				EquipmentItemData equippedItem = EquipmentInventory.Instance.GetEquippedItem((EquipmentInventory.CATEGORIES)j);
 				List<EquipmentItemData> equipmentInCategory = EquipmentInventory.Instance.GetEquipmentInCategory((EquipmentInventory.CATEGORIES)j);
+				equipmentItemData = null;
 				int num = 0;
 				if (equippedItem != null)
 				{
@@ -999,6 +1000,7 @@ public class BoosterSelectScreen : GuiRoot, IDialog
 	private void lddLoadComplete(bool ok)
 	{
 		this.connectionLabel.text = "db_failed";
+		this.connectionLabel.gameObject.SetActive(this.connectionLabel.gameObject.activeSelf && !ok);
 		if (ok && this.ldbTable.IsShowed)
 		{
 			this.ldbTable.UpdateContent();
