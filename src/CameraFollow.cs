@@ -22,7 +22,6 @@ public class CameraFollow : FunBehaviour
     {
         if (followedTransform != null)
         {
-            _bufferNextPosition.z = transform.position.z;
             transform.position = _bufferNextPosition;
             _bufferNextPosition.x = transform.position.x;
             _bufferNextPosition.z = transform.position.z;
