@@ -83,7 +83,7 @@ public class ClanInviteDialog : Gui
 				} else {
 						InGameSerializedSingleton<OnlineFeatures>.Instance.friendsToGiftChanged += dataUpdated;
 						Debug.Log ("show clan invite dialog as GIFT " + InGameSerializedSingleton<OnlineFeatures>.Instance.friendsToGift.Count);
-						if (InGameSerializedSingleton<OnlineFeatures>.Instance.getFriendsToGift (InGameSerializedSingleton<ClanManager>.Instance.friendsToInvite.Count < 1)) {
+						if (InGameSerializedSingleton<OnlineFeatures>.Instance.getFriendsToGift (InGameSerializedSingleton<OnlineFeatures>.Instance.friendsToGift.Count < 1)) {
 								errorText.enabled = true;
 								errorText.text = "connecting";
 								table.Hide ();
