@@ -976,6 +976,8 @@ public class ClanManager : InGameSerializedSingleton<ClanManager>
 						if(onClanDataChanged!=null){
 							onClanDataChanged ();
 						}
+					}else{
+						updatingClanDetails = false;
 					}
 				}, (string s, int i, object o) => 
 					{
