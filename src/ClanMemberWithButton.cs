@@ -53,7 +53,7 @@ public class ClanMemberWithButton : Gui, IGuiContainable
 
     private void askedCb(bool result,long askedId)
     {
-        if (myData.id == askedId)
+        if (myData != null && myData.id == askedId)
         {
             if (result)
             {
