@@ -261,7 +261,8 @@ public class ClanQuests
 						check2 = false;
 					}
 					
-					number2++;
+					if (check2)
+						number2++;
 				}
 				
 	            if (missions.Count > number2)
