@@ -72,9 +72,9 @@ public class CollectedItemsPanel : Gui
 		base.Start();
 
 		int txtLinecount = completeToCollectText.getLineCount();
-		// When the label wraps to any lines, the label and its background are both lifted by 15
-		// units together so they stay aligned.
-		if (txtLinecount > 0)
+		// When the label wraps onto more than one line, the label and its background are both
+		// lifted by 15 units together so they stay aligned.
+		if (txtLinecount > 1)
 		{
 			var pos = completeToCollectText.cachedTransform.localPosition;
 			pos.y += 15;
