@@ -2100,7 +2100,7 @@ public class DialogGui : GuiRoot , IDialog
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			if (s.TotalHours > 1f)
 			{
-				sb.Append(s.TotalHours.ToString("####0"));
+				sb.Append(((int)s.TotalHours).ToString("####0"));
 				sb.Append(Language.Get("hour_symbol"));
 				sb.Append(" ");
 			}
