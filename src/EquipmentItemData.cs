@@ -905,9 +905,9 @@ public class EquipmentItemData : System.IComparable, System.IComparable<Equipmen
                 {
                     var select = UnityEngine.Random.Range(0, effectList[effectList.Count - 1].Value2);
                     nextEffect = effectList[0].Value1;
-                    for (int j = 0; j < effectList.Count && effectList[j].Value2 < select; ++j)
+                    for (int j = 0; j < effectList.Count - 1 && effectList[j].Value2 <= select; ++j)
                     {
-                        nextEffect = effectList[j].Value1;
+                        nextEffect = effectList[j + 1].Value1;
                     }
                     this.effects[++lastIndex] = nextEffect;
                     this.effectsSubvalues[lastIndex] = ItemsEffects.getEffectObject[nextEffect](UnityEngine.Random.Range(1, 101) / 100f,
@@ -939,9 +939,9 @@ public class EquipmentItemData : System.IComparable, System.IComparable<Equipmen
                     {
                         int[] tempEffects = this.effects;
                         object[] tempSubValues = this.effectsSubvalues;
-                        this.effects = new int[positiveCount + negativeCount];
-                        this.effectsSubvalues = new object[positiveCount + negativeCount];
-                        for (int db = 0; db <= i; ++db)
+                        this.effects = new int[lastIndex - i + positiveCount + negativeCount];
+                        this.effectsSubvalues = new object[lastIndex - i + positiveCount + negativeCount];
+                        for (int db = 0; db <= lastIndex; ++db)
                         {
                             this.effects[db] = tempEffects[db];
                             this.effectsSubvalues[db] = tempSubValues[db];
@@ -961,9 +961,9 @@ public class EquipmentItemData : System.IComparable, System.IComparable<Equipmen
                 {
                     var select = UnityEngine.Random.Range(0, effectList[effectList.Count - 1].Value2);
                     nextEffect = effectList[0].Value1;
-                    for (int j = 0; j < effectList.Count && effectList[j].Value2 < select; ++j)
+                    for (int j = 0; j < effectList.Count - 1 && effectList[j].Value2 <= select; ++j)
                     {
-                        nextEffect = effectList[j].Value1;
+                        nextEffect = effectList[j + 1].Value1;
                     }
                     this.effects[++lastIndex] = nextEffect;
                     this.effectsSubvalues[lastIndex] = ItemsEffects.getEffectObject[nextEffect](UnityEngine.Random.Range(1, 101) / 100f,
@@ -991,9 +991,9 @@ public class EquipmentItemData : System.IComparable, System.IComparable<Equipmen
                     {
                         int[] tempEffects = this.effects;
                         object[] tempSubValues = this.effectsSubvalues;
-                        this.effects = new int[positiveCount + negativeCount];
-                        this.effectsSubvalues = new object[positiveCount + negativeCount];
-                        for (int db = 0; db <= i + positiveCount; ++db)
+                        this.effects = new int[lastIndex - i + negativeCount];
+                        this.effectsSubvalues = new object[lastIndex - i + negativeCount];
+                        for (int db = 0; db <= lastIndex; ++db)
                         {
                             this.effects[db] = tempEffects[db];
                             this.effectsSubvalues[db] = tempSubValues[db];
@@ -1138,9 +1138,9 @@ public class EquipmentItemData : System.IComparable, System.IComparable<Equipmen
             {
                 var select = UnityEngine.Random.Range(0, effectList[effectList.Count - 1].Value2);
                 var newEffect = effectList[0].Value1;
-                for (int j = 0; j < effectList.Count && effectList[j].Value2 < select; ++j)
+                for (int j = 0; j < effectList.Count - 1 && effectList[j].Value2 <= select; ++j)
                 {
-                    newEffect = effectList[j].Value1;
+                    newEffect = effectList[j + 1].Value1;
                 }
                 temp[temp.Length - 1] = newEffect;
                 tempVal[temp.Length - 1] = ItemsEffects.getEffectObject[newEffect](UnityEngine.Random.Range(1, 101) / 100f,

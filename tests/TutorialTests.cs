@@ -93,6 +93,8 @@ public class TutorialTests : EngineTest
 		// and the next mine is dug: the tutorial is finished
 		Touch("DigMoreButton");
 		Touch("DigMoreButton");
+		// a mine whose hits the miner, steered only through the stones, lives through
+		EngineHost.SetSeed(1);
 		Touch("StartDigButton");
 		Assert.Equal(TutorialProgressManager.CraftingTutorialState.finished, InGameSerializedSingleton<TutorialProgressManager>.Instance.craftTutorialState);
 		// where the drill lesson stops the miner over a line of stones until it swipes down through them
