@@ -397,5 +397,9 @@ public class EquipmentItemSelectionPanel : Gui
         {
             xButtonTween.setBeforStartAndDisable();
         }
+        if (xButtonTweenFG != null)
+        {
+            xButtonTweenFG.setBeforStartAndDisable();
+        }
     }
 }
