@@ -142,7 +142,7 @@ public class ExperimentProgressManager : InGameSerializedSingleton<ExperimentPro
 			TutorialProgressManager.Instance.craftingStarted();
 
 			refreshEquipment = refreshEquipment || !InventoryOfItems.Instance.Remove(recipeToTry.item1, recipeToTry.item1Count);
-			refreshEquipment = refreshEquipment || !InventoryOfItems.Instance.Remove(recipeToTry.item2, recipeToTry.item2Count);
+			refreshEquipment = !InventoryOfItems.Instance.Remove(recipeToTry.item2, recipeToTry.item2Count) || refreshEquipment;
 			if (recipeToTry is InventoryItemSpecialRecipe)
 			{
 				InventoryItemSpecialRecipe recipe = recipeToTry as InventoryItemSpecialRecipe;
