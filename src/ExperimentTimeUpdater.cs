@@ -20,6 +20,7 @@ public class ExperimentTimeUpdater : MonoBehaviour
 			if (data.state == ExperimentProgressManager.ExperimentState.inProgress)
 			{
 				int price = InGameSerializedSingleton<ExperimentProgressManager>.Instance.getSpeedupCost(data.timeToFinish);
+				costSprite.gameObject.SetActive(true);
 
 				costText.text = string.Format(Language.Get("finish_for"), price);
 
