@@ -99,7 +99,7 @@ public class Gui : PoolableHideable
 	{
 		get
 		{
-			return transform.localPosition + new  Vector3(-Area.Extends.x, Area.Extends.y);
+			return HasArea ? transform.localPosition + new  Vector3(-Area.Extends.x, Area.Extends.y) : transform.localPosition;
 		}
 		set
 		{
