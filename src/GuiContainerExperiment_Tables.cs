@@ -94,6 +94,7 @@ public class GuiContainerExperiment_Tables : UITableDynamicXY
 	public override void InitialiseObject ()
 	{
 		base.InitialiseObject ();
+		InventoryOfItems.Instance.OnItemAmountChanged -= HandleItemAmountChanged;
 		InventoryOfItems.Instance.OnItemAmountChanged += HandleItemAmountChanged;
 	}
 	void HandleItemAmountChanged (string item, int newAmount, int change)
@@ -199,7 +200,7 @@ public class GuiContainerExperiment_Tables : UITableDynamicXY
 	}
 	private void AddItemToTable(InventoryItem ingredient, bool use)
 	{
-		if(actualTableInstanceM.SubGuisInstantiated.Count >= 6)
+		if(actualTableInstanceM.SubGuisInstantiated.Count >= itemsPerTable)
 		{
 			CreateNextTableM();
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -84,6 +85,20 @@ public class CraftingTests : EngineTest
 		InventoryOfItems.Instance.Add("wood", 2, true);
 		Assert.False(lab.startExperiment(helmet, 0));
 		Assert.Equal(2, InventoryOfItems.Instance.GetAmount("plastic"));
+	}
+
+	// Four kinds of ingredients found lie on the experiment's pages three to a page, as many as a page shows.
+	[Fact]
+	public void ExperimentPagesHoldAsManyIngredientsAsAPageShows()
+	{
+		string bag = "<dictionary>" + string.Concat(new[] { "Basic fibre", "plastic", "wood", "Onyx" }.Select(i => "<item><key><string>" + i + "</string></key><value><int>1</int></value></item>")) + "</dictionary>";
+		PlayerPrefs.SetString("InventoryOfItems", bag);
+		PlayerPrefs.SetString("InventoryOfMaxTakenItems", bag);
+		PlayerPrefs.SetString("TutorialProgressManager", "<TutorialData><finishedMine>5</finishedMine><allowMissions>true</allowMissions><equipmentAllowed>true</equipmentAllowed><craftingState>finished</craftingState></TutorialData>");
+		StartPastTutorial();
+		Tap("CraftingButtonCollider");
+		GuiContainerExperiment_Tables tables = UnityEngine.Object.FindObjectOfType<ExperimentScreen>().GuiContainer_ExperimentTablesInstance;
+		Assert.Equal(new[] { 3, 1 }, tables.Tables.Select(t => ((UITableDynamicXY)t).SubGuisInstantiated.Count));
 	}
 
 	// Job 8 (issue 35): Basic fibre and plastic tapped onto the experiment table, the Basic clothes recipe known: Try it takes
