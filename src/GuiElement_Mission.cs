@@ -129,7 +129,8 @@ public class GuiElement_Mission : GuiElementWithContent {
 		ts.method = UITweener.Method.EaseIn;
 		ts.style = UITweener.Style.Once;
 		ts.onFinished = this.onFinishScaleLast;
-		collectParticles.Play();
+		if (collectParticles!=null)
+			collectParticles.Play();
 		
 	}
 	void onFinishScaleUp(UITweener s){
