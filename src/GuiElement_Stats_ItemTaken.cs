@@ -64,6 +64,7 @@ public class GuiElement_Stats_ItemTaken : GuiElementWithContent
             this.newLabel.transform.localPosition = localPosition;
             this.newLabel.SetActive(false);
         }
+        this.finalAlpha = 1f;
         if (this.TypedContent.inventoryItem is InventoryItemIngredient)
         {
             if (InGameSerializedSingleton<MineManager>.Instance.canSaveDiggedItems)
