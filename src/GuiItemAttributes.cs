@@ -20,6 +20,7 @@ public class GuiItemAttributes : Gui, IGuiContainable
 	private int nextShow;
 	private float toStart = float.MinValue;
 	private int[] attributeNums = new int[3]; 
+	private object loadedContent;
 
 	private AnimationCurve curve;
 
@@ -27,6 +28,7 @@ public class GuiItemAttributes : Gui, IGuiContainable
 
 	public void LoadFromContent(object loadContent)
 	{
+		loadedContent = loadContent;
 		if(loadContent is String){
 			Name.text = loadContent as string;
 			Durability.text = "?";
@@ -123,7 +125,7 @@ public class GuiItemAttributes : Gui, IGuiContainable
 	}
 
 	public object GetContent(){
-		return Item;
+		return loadedContent;
 	}
 
 	public float startTweens(AnimationCurve withCurve, UITweener.OnFinished lastTweenSet, float baseDalay){
