@@ -37,9 +37,10 @@ public class ExperimentTimeUpdater : MonoBehaviour
 					pos.x = cachedXsprite;
 					costSprite.localPosition = pos;
 
-				int h = Mathf.FloorToInt( data.timeToFinish / (60 * 60) );
-				int m = Mathf.FloorToInt((data.timeToFinish - h * (60 * 60) ) / 60);
-				int s = Mathf.CeilToInt(data.timeToFinish - (h * (60 * 60)) - m * 60 );
+				float left = Mathf.Ceil(data.timeToFinish);
+				int h = Mathf.FloorToInt( left / (60 * 60) );
+				int m = Mathf.FloorToInt((left - h * (60 * 60) ) / 60);
+				int s = Mathf.CeilToInt(left - (h * (60 * 60)) - m * 60 );
 
 
 				string st = h > 0 ? 

@@ -113,7 +113,7 @@ public class GuiRecipe : GuiElementWithContent {
 		
 		if (craftTime != null)
 		{
-			float time = TypedContent.CraftingTimeSeconds;
+			float time = Mathf.Ceil(TypedContent.CraftingTimeSeconds);
 			int hours = Mathf.FloorToInt(time / 3600);
 			time -= hours * 3600;
 			int minutes = Mathf.FloorToInt(time / 60);
