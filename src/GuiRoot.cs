@@ -151,6 +151,8 @@ public class GuiRoot:Gui
 	public virtual void RemoveSubGui(Gui subGui){
 		MyAssert.EqualsObj(true, SubGuisInstantiated.Contains(subGui), "Trying to remove nonregistered subgui");
 		SubGuisInstantiated.Remove(subGui);
+		subGui.ObjectFreed-=SubGuiFreed;
+		subGui.AreaOfGuiChanged -= OnSubGuiSizeChanged;
 	}
 	/**
 	 * Removes subGui invisibly, when freed it is actually removed
