@@ -16,6 +16,7 @@ public class GuiScreenExperimentResult : GuiRoot
     public override void InitialiseObject()
     {
         base.InitialiseObject();
+        InGameSerializedSingleton<ExperimentProgressManager>.Instance.someExperimentFinish -= ProgressFinished;
         InGameSerializedSingleton<ExperimentProgressManager>.Instance.someExperimentFinish += ProgressFinished;
     }
 
