@@ -498,15 +498,15 @@ public class IngredientObjectGetter : SingleObjectGetter
                             }
                         }
                     }
-                    if (i < Nodes.Count)
+                    if (vynechej == 0 && i < Nodes.Count)
                     {
                         Nodes[i].GenerateMappedLimit += diference;
                     }
-                    if (i < Nodes2.Count)
+                    if (vynechej == 0 && i < Nodes2.Count)
                     {
                         Nodes2[i].GenerateMappedLimit += diference2;
                     }
-                    if(i< nodes3.Count)
+                    if(vynechej == 0 && i< nodes3.Count)
                     {
                         nodes3[i].GenerateMappedLimit += diference3;
                     }
