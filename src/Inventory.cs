@@ -48,7 +48,7 @@ public class Inventory<ItemT> :  InGameSerializedObject
 	}
 	public int itemsTypeCount{get{
 			int c = 0;
-			foreach(KeyValuePair<ItemT,int> pair in _invetoryBag.Content)
+			foreach(KeyValuePair<ItemT,int> pair in InvetoryBag.Content)
 				if(pair.Value>0)
 					c++;
 			return c;
