@@ -34,7 +34,7 @@ public class InventoryItemRecipe : ScriptableObject, IComparable
             {
                 // null recipes are the minimal
                 if (result == null)
-                    return 1;
+                    return o.result == null ? 0 : 1;
                 else if (o.result == null)
                     return -1;
 
@@ -80,7 +80,7 @@ public class InventoryItemRecipe : ScriptableObject, IComparable
         if(recipe  is InventoryItemSpecialRecipe != this  is InventoryItemSpecialRecipe)
             return false;
 
-        return !IsEmpty() && !recipe.IsEmpty() &&
+        return item1 != null && item2 != null && recipe.item1 != null && recipe.item2 != null &&
                ((recipe.item1.name.Equals(item1.name) && recipe.item2.name.Equals(item2.name)) ||
                 (recipe.item1.name.Equals(item2.name) && recipe.item2.name.Equals(item1.name)));
     }
@@ -90,7 +90,7 @@ public class InventoryItemRecipe : ScriptableObject, IComparable
         if (IsEmpty())
             return "EMPTY RECIPE";
 
-        return "Recipe: " + name + " = " + item1.name + "," + item2.name + "=>" + result.name;
+        return "Recipe: " + name + " = " + (item1 != null ? item1.name : "null") + "," + (item2 != null ? item2.name : "null") + "=>" + (result != null ? result.name : "null");
     }
 
     public InventoryItemRecipe AsGameRecipe

@@ -32,6 +32,6 @@ public class InventoryItemSpecialRecipe : InventoryItemRecipe
 
     public override string ToString()
     {
-        return string.Format("SPECIAL recipe {0}: {1} + {2} + {3} => {4} (lvl {5} )", name, item1.name, item2.name,item3!=null?item3.name:"Crystals", result.name, (result.LevelLimit+1));
+        return string.Format("SPECIAL recipe {0}: {1} + {2} + {3} => {4} (lvl {5} )", name, item1 != null ? item1.name : "null", item2 != null ? item2.name : "null",item3!=null?item3.name:"Crystals", result != null ? result.name : "null", result != null ? result.LevelLimit+1 : 0);
     }
 }
