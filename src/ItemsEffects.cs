@@ -440,7 +440,7 @@ public class ItemsEffects
 													  new int[]{12},
 													  new int[]{15},
 													  new int[]{14},				//15
-													  new int[]{},
+													  new int[]{28},
 													  new int[]{18,24,27,31,32},
 													  new int[]{17,24,27,31,32},
 													  new int[]{8},
