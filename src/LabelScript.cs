@@ -208,7 +208,7 @@ public class LabelScript : PoolableObject
                     Vector3 basicPosition = cachedTransform.localPosition;
 
                     basicPosition.y = baseYpos + moveYCurve.Evaluate(xInterval);
-                    basicPosition.x = baseXpos + moveYCurve.Evaluate(xInterval) * xMult;
+                    basicPosition.x = baseXpos + moveXCurve.Evaluate(xInterval) * xMult;
                     cachedTransform.localPosition = basicPosition;
                 }
             }
