@@ -274,7 +274,8 @@ public class LeaderboardControler : FunSingleton<LeaderboardControler>
             {
                 int usersCount = UnityEngine.Random.Range(5, 15);
                 int opponenstOver = UnityEngine.Random.Range(0, usersCount);
-                retList = new List<LeaderBoardData>(usersCount + 1);
+                if (retList == null)
+                    retList = new List<LeaderBoardData>(usersCount + 1);
                 for (int i = 0; i < usersCount; i++)
                 {
                     LeaderBoardData kachna = ScriptableObject.CreateInstance<LeaderBoardData>();
@@ -374,7 +375,7 @@ public class LeaderboardControler : FunSingleton<LeaderboardControler>
                 
                 
                 
-                if (willbeBeated >= 0)
+                if (willbeBeated >= 0 && ldbForMine[willbeBeated].newProbability >= 0 && ldbForMine[willbeBeated].newProbability < offlineUsers.Count)
                 {
                     beatedHolder.setBeated(offlineUsers[ldbForMine[willbeBeated].newProbability].name, offlineUsers[ldbForMine[willbeBeated].newProbability].pictureUrl);
                 }
