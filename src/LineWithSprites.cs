@@ -101,7 +101,7 @@ public class LineWithSprites : MonoBehaviour {
 		case UIWidget.Pivot.Right:
 			float rightPos = 0;
 			for(int i = Math.Max(text.Length,spriteNames.Length); i >= 0; i--){
-				if(sprites.Length > i && spriteNames.Length > i && !String.IsNullOrEmpty(spriteNames[i])){
+				if(sprites.Length > i && spriteNames.Length > i && sprites[i] != null && !String.IsNullOrEmpty(spriteNames[i])){
 					sprites[i].pivot = UIWidget.Pivot.Right;
 					pos = sprites[i].cachedTransform.localPosition;
 					pos.x = point.x + rightPos;
@@ -109,7 +109,7 @@ public class LineWithSprites : MonoBehaviour {
 					rightPos -= singleSizesSpr[i];
 					rightPos-=spaceBeforeSprite;
 				}
-				if(text.Length > i && label.Length > i){
+				if(text.Length > i && label.Length > i && text[i] != null && label[i] != null){
 					label[i].pivot = UIWidget.Pivot.Right;
 					pos = label[i].cachedTransform.localPosition;
 					pos.x = point.x + rightPos;
