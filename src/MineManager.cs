@@ -580,10 +580,6 @@ public class MineManager : InGameSerializedSingleton<MineManager>
             {
                 mineData.totalyDiggedWon.Add(selectedMineName, 0);
             }
-            else
-            {
-                mineData.totalyDiggedWon[selectedMineName]++;
-            }
         }
 
         float lastStar = 0;
