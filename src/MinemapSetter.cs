@@ -280,13 +280,13 @@ public class MinemapSetter : Gui {
 				if(coinPos.y < minePos.y) {
 					//do zpata
 					coinPos.y = minePos.y-minMineDistY-UnityEngine.Random.Range(0,50);
-					if(coinPos.y < to) {
+					if(coinPos.y < from) {
 						coinPos.y = minePos.y+minMineDistY+UnityEngine.Random.Range(0,50);
 					}
 				} else {
 					//do predu
 					coinPos.y = minePos.y+minMineDistY+UnityEngine.Random.Range(0,50);
-					if(coinPos.y > from) {
+					if(coinPos.y > to) {
 						coinPos.y = minePos.y-minMineDistY-UnityEngine.Random.Range(0,50);
 					}
 				}
@@ -744,7 +744,7 @@ public class MinemapSetter : Gui {
 		if(IsShowed && (mine.lockType==DataForMine.LockType.mineQuestLock)) {
 			if(mine.mineIndex<0) {
 				int eventIndex=(-1-(mine.mineIndex - -99990));
-				if((eventIndex>=0) && (eventIndex<3) && eventMine[eventIndex]!=null) {
+				if((eventIndex>=0) && (eventIndex<eventMine.Count) && eventMine[eventIndex]!=null) {
 					eventMine[eventIndex].showBuyUnlockAnim();
 				}
 			} else if(mines[mine.mineIndex]!=null) {
