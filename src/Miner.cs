@@ -1339,7 +1339,7 @@ public class Miner : FunSingleton<Miner>
     private INPUT_STATE lastInputState;
     private void SetInputState(INPUT_STATE state)
     {
-        if (this.InputStateChanged != null && lastInputState != state)
+        if (this.InputStateChanged != null && (lastInputState != state || state != INPUT_STATE.FREE))
         {
             this.InputStateChanged(state);
         }
