@@ -173,7 +173,7 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
 
     public bool acceptFriendsToUnlock(List<long> forced, int num)
     {
-        if (onlineData.FbUsedIds.Count < num)
+        if (onlineData.FbUnusedIds.Count < num)
         {
             return false;
         }
@@ -433,7 +433,7 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
         sendStarter(49, wf, toHash, (string s, object o) =>
         {
             lastGiftChecked = DateTime.UtcNow;
-            string snField = socialNetworkFieldName[socialPlatform.GetSocialNetwork()];
+            string snField = socialPlatform != null ? socialNetworkFieldName[socialPlatform.GetSocialNetwork()] : string.Empty;
             var k0 = Json.decode(s);
             if (k0 != null && k0 is Dictionary<string, object>)
             {
@@ -543,12 +543,11 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
                         }
                     }
                 }
-                friendsToGiftAskInProgress = false;
-                friendsToGiftError = false;
-                if (friendsToGiftChanged != null)
-                    friendsToGiftChanged(true);
             }
-
+            friendsToGiftAskInProgress = false;
+            friendsToGiftError = false;
+            if (friendsToGiftChanged != null)
+                friendsToGiftChanged(true);
         }, (string s, int n, object o) =>
         {
             lastFriendRefredsh = DateTime.UtcNow.AddMinutes(-4.0);
@@ -1200,6 +1199,7 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
         if (!isOnline)
         {
             inserted("9 - not online", null);
+            return;
         }
         StringBuilder toHash = new StringBuilder();
         WWWForm wf = new WWWForm();
@@ -1671,6 +1671,7 @@ public class OnlineFeatures : InGameSerializedSingleton<OnlineFeatures>
             if (index >= 0)
             {
                 gcFbIdPairs[index].fbId = fbId;
+                long.TryParse(fbId, out gcFbIdPairs[index].fbIdNum);
                 gcFbIdPairs[index].socialPlatformId = spId;
             }
             else
