@@ -88,7 +88,7 @@ public class PoolableHideable : PoolableObject
             {
                 Hide();
             }
-            else
+            else if (!hideInProgress)
             {
                 SimplePoolDestory();
             }
