@@ -78,7 +78,7 @@ public class ResourcesManager : MonoBehaviour
         {
             get
             {
-                return Caching.IsVersionCached(name, versionBundle);
+                return Caching.IsVersionCached(url, versionBundle);
             }
         }
 
@@ -149,6 +149,7 @@ public class ResourcesManager : MonoBehaviour
             if (unload)
             {
                 bundle.Unload(false);
+                bundle = null;
             }
             return res;
         }
