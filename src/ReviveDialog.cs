@@ -50,9 +50,13 @@ public class ReviveDialog : MonoBehaviour, IDialog
         mineQuest.preset();
         if (cost <= 0)
             reviceCostLabel.text = Language.Get("FREE");//"darmowy";
+        else
+            reviceCostLabel.text = cost.ToString();
 
         if (smallCost <= 0)
             smallReviveCostLabel.text = Language.Get("FREE");
+        else
+            smallReviveCostLabel.text = smallCost.ToString();
 
         string[] btns = new string[] { "item-crystal" };
         string[] strs;
@@ -138,6 +142,7 @@ public class ReviveDialog : MonoBehaviour, IDialog
     public float timer = fullTimer;
     void Update()
     {
+        timer -= Time.deltaTime;
         if (timer < 0)
         {
             hide();

@@ -35,6 +35,7 @@ public class EndOfRunTests : EngineTest
 		Assert.False(Digger.IsAlive);
 		Assert.True(Digger.reviveDialog.gameObject.activeSelf);
 		Assert.True(Digger.reviveDialog.reviveButton.activeInHierarchy);
+		Assert.Equal("50", Digger.reviveDialog.smallReviveCostLabel.text);
 
 		Tap(Digger.reviveDialog.reviveButton.transform);
 		Assert.Equal(0, Wallet.DiamondsCount);
@@ -64,6 +65,13 @@ public class EndOfRunTests : EngineTest
 		Tap(Digger.reviveDialog.dieButton.transform);
 		Tap(FullInventoryDialog.instance.die.transform);
 		EngineHost.Run(100);
+		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
+
+		// a revive left untaken till its countdown runs out ends the dig as well
+		Tap(Screens.StatsScreenInstance.ContinueButton);
+		Dig();
+		Energy.DecreaseGameEnergy(1000, "spider", false, true);
+		EngineHost.Run(1200);
 		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
 	}
 
