@@ -215,7 +215,7 @@ public class SaveManager {
 			byte[] allData = cloudDataStream.ToArray();
 			Debug("SaveAll - saveData - " + allData.Length + " bytes");
 
-			if(checkObject == null)
+			if(checkObject == null && !forceOverwrite)
 			{
 				delayedSaveData = new DelayedSaveData {
 					level = InGameSerializedSingleton<LevelManager>.Instance.CurrentLevel,
@@ -224,7 +224,7 @@ public class SaveManager {
 					data = allData
 				};
 			}
-			else if(forceOverwrite || checkObject.badData ||
+			else if(forceOverwrite || checkObject == null || checkObject.badData ||
 			        CanGameValuesBeNewer(InGameSerializedSingleton<LevelManager>.Instance.CurrentLevel, InGameSerializedSingleton<LevelManager>.Instance.experiences, InGameSerializedSingleton<EndGameProgressManager>.Instance.data.mineNumber,
 			                          checkObject.level, checkObject.xp, checkObject.digCount))
 			{
@@ -261,7 +261,8 @@ public class SaveManager {
 					if(long.TryParse(PlayerPrefs.GetString(cloudSaveUtcTimeKey), out localSaveTimeUtc))
 					{
 						Debug("IsCloudDataNewer - compare - " + new System.DateTime(localSaveTimeUtc) + " (" + localSaveTimeUtc + ", " + saveTimeUtc + ")");
-						return saveTimeUtc > localSaveTimeUtc;
+						if(saveTimeUtc > localSaveTimeUtc)
+							return true;
 					}
 				} catch(Exception e) {
 					checkObject = new CheckObject {
