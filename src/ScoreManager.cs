@@ -150,7 +150,7 @@ public class ScoreManager : InGameSerializedObject
 			{
 				newArray[i] = 0;
 			}
-			highScoreData.partScore = newArray;
+			highScoreData.nonmultiplayScoreParts = newArray;
 		}
 		if (highScoreData.nonmultiplayScoreParts.Length < 12)
 		{
@@ -281,7 +281,7 @@ public class ScoreManager : InGameSerializedObject
 
 	public int prewTreasureScore
 	{
-		get{return typedScorePrewForMine[2] + typedScorePrewForMine[3] + typedScorePrewForMine[6] + nonmultiplayScoreParts[9];}
+		get{return typedScorePrewForMine[2] + typedScorePrewForMine[3] + typedScorePrewForMine[6] + typedScorePrewForMine[9];}
 	}
 
 	public int actualTreasureScore
@@ -794,7 +794,7 @@ public class ScoreManager : InGameSerializedObject
 			}
 			else
 			{
-				if(s[0] == '9' && s[1] == '9' && s[2] == '9' && s[s.Length - 1] == '1' && s[s.Length - 2] == ' ')
+				if(s.Length >= 3 && s[0] == '9' && s[1] == '9' && s[2] == '9' && s[s.Length - 1] == '1' && s[s.Length - 2] == ' ')
 				{
 					synchronized = SynchronizeState.synchronized;
 					InGameSerializedSingleton<ClanManager>.Instance.removeClanDetailTimer();
