@@ -40,7 +40,7 @@ public class ScreenGuiContainer : SwitchingGuiContainer
     public void setTopholder(TopHolderState state)
     {
         topHolder.SetActive(state != TopHolderState.notVisible);
-        mainButton.SetActive(state != TopHolderState.notVisible);
+        mainButton.SetActive(state != TopHolderState.notVisible && state != TopHolderState.visible);
     }
 
     public GainedItemSpriteMover setSpriteAndMove(string spriteName, MoverSpriteTarget target, Vector3 startPos, float spriteScale, bool scale = true, float inTime = 0.5f, float delay = 0f)
