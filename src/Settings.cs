@@ -275,7 +275,7 @@ public class Settings
 			string what = string.Empty;
 			int hmm = 0;
 			string translate = "COINS";
-			if (offLast.TotalDays >= 7) {
+			if (offLast.TotalDays >= 14) {
 				hmm = reward14d;
 				what = SpecialInvetory.Instance.DiamondItem;
 				translate = "CRYSTALS";
