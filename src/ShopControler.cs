@@ -249,7 +249,8 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 		
 		if (!inProgress)
 		{
-			FunSingleton<GuiManager>.Instance.LockInput();
+			if (!isShowed)
+				FunSingleton<GuiManager>.Instance.LockInput();
 			for (int i = 0; i < switcher.AllSwitchingGuis.Count; ++i)
 			{
 
@@ -458,7 +459,7 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 		switch (id)
 		{
 			case "..WoodenChest":
-				rand = UnityEngine.Random.Range(0, 1);
+				rand = UnityEngine.Random.Range(0, 2);
 				if (rand == 0)
 				{
 					type = TreasureChestManager.TreasureChestData.TYPE_COINS;
@@ -469,7 +470,7 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 				}
 			break;
 			case "..BronzeChest":
-				rand = UnityEngine.Random.Range(1, 40);
+				rand = UnityEngine.Random.Range(1, 41);
 				if (rand <= 40 && rand > 39)
 				{
 					type = TreasureChestManager.TreasureChestData.TYPE_CRYSTALS;
@@ -492,7 +493,7 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 				}
 			break;
 			case "..SilverChest":
-				rand = UnityEngine.Random.Range(1, 40);
+				rand = UnityEngine.Random.Range(1, 41);
 				if (rand <= 40 && rand > 35)
 				{
 					type = TreasureChestManager.TreasureChestData.TYPE_CRYSTALS;
@@ -515,7 +516,7 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 				}
 			break;
 			case "..GoldenChest":
-				rand = UnityEngine.Random.Range(1, 40);
+				rand = UnityEngine.Random.Range(1, 41);
 				if (rand <= 40 && rand > 35)
 				{
 					type = TreasureChestManager.TreasureChestData.TYPE_EQUIPMENT_CRS_EQ;
@@ -538,7 +539,7 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 				}
 			break;
 			case "..CrystalChest":
-				rand = UnityEngine.Random.Range(1, 40);
+				rand = UnityEngine.Random.Range(1, 41);
 				if (rand <= 40 && rand > 35)
 				{
 					type = TreasureChestManager.TreasureChestData.TYPE_COINS;
@@ -596,7 +597,7 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 				}
 			}
 			
-			if (resValue.Length == 1 && newResValue[0].Length > 0 && resName[0] == SpecialInvetory.Instance.DiamondItem)
+			if (resValue.Length == 1 && !string.IsNullOrEmpty(newResValue[0]) && resName[0] == SpecialInvetory.Instance.DiamondItem)
 			{
 				//info
 				int val = 0;
@@ -620,7 +621,7 @@ public class ShopControler : FunSingleton<ShopControler>, IDialog
 				}
 			}
 			else
-			if (resValue.Length == 1 && newResValue[0].Length > 0 && resName[0] == SpecialInvetory.Instance.CoinItem)
+			if (resValue.Length == 1 && !string.IsNullOrEmpty(newResValue[0]) && resName[0] == SpecialInvetory.Instance.CoinItem)
 			{
 				//info
 				int val = 0;

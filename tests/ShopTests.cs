@@ -163,6 +163,16 @@ public class ShopTests : EngineTest
 		Assert.Equal(had + chest.contentCount, held());
 	}
 
+	// The top bar's "+" over the shown shop turns it to that tab and leaves the screen answering touches.
+	[Fact]
+	public void TopBarPlusOverTheShopTurnsItsTabAndLeavesTouchesOn()
+	{
+		OpenShop(ShopControler.ShopType.Chests, 30);
+		Tap(ScreenGuiContainer.Instance.addCoins);
+		Assert.True(shop.switcher.AllSwitchingGuis[(int)ShopControler.ShopType.Coin].IsShowed);
+		Assert.False(FunSingleton<GuiManager>.Instance.inputLock.IsLocked());
+	}
+
 	// The slot machine, on the map once mine 11 is open: the day boxes mark the days played in a row; a spin
 	// costs five crystals, and three reels that stop on the same reward pay it out when the player taps the
 	// win; a mega spin, five crystals too, shows a win only when its three reels stop alike, kept until taken.
