@@ -110,7 +110,7 @@ public class SizeManagerForGeneratig : FunSingleton<SizeManagerForGeneratig>
 			if(resizeStyle == ResizeStyle.ParentTransformScale)
 			{
 				gameContainer.localScale = new Vector3(sc, sc, sc);
-				speedScale = myScale;
+				speedScale = sc;
 			}
 			else if (resizeStyle == ResizeStyle.CameraOrthosizeScale)
 			{
