@@ -255,6 +255,9 @@ public class SpecialOfferManager
 		hashString,
 		(s, o) => {
 			StopAllCoroutines();
+			for (int k = 0; k < startLoadidgMine.Count; k++) {
+				startLoadidgMine[k] = false;
+			}
 			textureLoaded = false;
 			Destroy(textureToShow);
 			textureToShow = null;
@@ -317,7 +320,7 @@ public class SpecialOfferManager
 								if (mineEvent.ContainsKey("worldNumber") 
 									&& mineEvent["worldNumber"] is long) {
 									worldId = (int)((long)mineEvent["worldNumber"]);
-									if (worldId >= 0 && worldId < 3) {
+									if (worldId >= 0 && worldId < SpecialMines) {
 									
 										int questType = 0;
 										if (mineEvent.ContainsKey("questType")  
