@@ -120,6 +120,7 @@ public class SpiderNetEnemy : Enemy
     public override void OnTriggerExit(Collider col)
     {
         base.OnTriggerExit(col);
+        if (col.tag != "Miner") return;
         EnergyDecrease = baseDecreaseEnergy;
         canShowLabel = true;
         Miner.Instance.useSpiderwebSpeed = false;
