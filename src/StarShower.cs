@@ -35,6 +35,7 @@ public class StarShower : MonoBehaviour
         this.showTime = float.MinValue;
         if (canShow)
         {
+            this.animControler.scoreReached -= new Action<float>(this.onScoreShow);
             this.animControler.scoreReached += new Action<float>(this.onScoreShow);
         }
         else
@@ -62,6 +63,14 @@ public class StarShower : MonoBehaviour
             TweenRotation.Begin(this.star.gameObject, 0.4f, Quaternion.identity, 0f);
             ScreenGuiContainer.Instance.playExplosionOnPos(this.placeholder.cachedTransform.position, this.star.cachedTransform.parent, 0.33f, 2);
             ParticlesPlayer.particlePlayer.playSound(this.starSound, 1f);
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (this.animControler != null)
+        {
+            this.animControler.scoreReached -= new Action<float>(this.onScoreShow);
         }
     }
 }
