@@ -169,7 +169,7 @@ public class StatsAnimController : MonoBehaviour
 			}
 			else
 			{
-				statsScreen.experienceInProgressBar.text=dispScore.ToString("N0",Language.usedCultureInfo);
+				statsScreen.experienceInProgressBar.text=allScore.ToString("N0",Language.usedCultureInfo);
 			}
 			if (scoreReached!=null)
 				scoreReached(ScoreManager.Instance.digScore);
@@ -285,7 +285,7 @@ public class StatsAnimController : MonoBehaviour
 			
 			starProgress.updateProgress(star+1+starT);
 
-            if (star > 2)
+            if (star == 2 && dispScore > starLimits[2])
             {
                 if (!bonusCoinsStarted)
                 {
