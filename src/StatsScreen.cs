@@ -218,6 +218,8 @@ public class StatsScreen : GuiRoot
     private void hideParticles()
     {
         levelUpScreen.topParticles.Stop();
+        levelUpScreen.leftparticles.Stop();
+        levelUpScreen.rightparticles.Stop();
         InGameSerializedSingleton<TutorialProgressManager>.Instance.canShowAllMines = false;
     }
 
@@ -511,6 +513,7 @@ public class StatsScreen : GuiRoot
         connectionLabel.text = "db_failed";
         if (ok)
         {
+            connectionLabel.gameObject.SetActive(false);
             if (ldbTable.IsShowed)
             {
                 ldbTable.UpdateContent();
