@@ -54,6 +54,9 @@ public class SubstituedEnemy : Enemy {
 
 	void addItem () {
 
+		if ( item == null ) {
+			return;
+		}
 		labelOffset.x = 1.8f;
 
 		Miner.Instance.onSpriteDisplay ( item.SpriteName , labelOffset );
