@@ -168,7 +168,7 @@ public class TabContainer : Gui
     {
         for (int i = 0; i < Tabs.Length; i++)
         {
-            Tabs[i].ButtonCollider.enabled = (enable && !Tabs[i].AssociatedScreen.IsShowed);
+            Tabs[i].ButtonCollider.enabled = (enable && (Tabs[i].AssociatedScreen != null ? !Tabs[i].AssociatedScreen.IsShowed : Tabs[i] != SelectedTab));
         }
     }
 }
