@@ -4,7 +4,7 @@ public static class ToolsVector {
 
 	//lerp except that it will not clamp between val1 and val2
 	public static float NonClamperLerp(float val1, float val2, float lerpValue){
-		return (val2-val1) * lerpValue + 0.0001f + val1;
+		return (val2-val1) * lerpValue + val1;
 	}
 	public static Vector3 NonClamperLerp(Vector3 val1, Vector3 val2, float lerpValue){
 		return new Vector3( NonClamperLerp(val1.x, val2.x, lerpValue),
@@ -20,9 +20,9 @@ public static class ToolsVector {
 	}
 
 	public static Vector3 RoundVectorAtZero(Vector3 vector){
-		float x = vector.x>1?vector.x:0.0001f;
-		float y = vector.y>1?vector.y:0.0001f;
-		float z = vector.z>1?vector.z:0.0001f;
+		float x = vector.x!=0?vector.x:0.0001f;
+		float y = vector.y!=0?vector.y:0.0001f;
+		float z = vector.z!=0?vector.z:0.0001f;
 		return new Vector3(x,y,z);
 	}
 
