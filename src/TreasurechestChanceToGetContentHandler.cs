@@ -292,7 +292,7 @@ public class TreasurechestChanceToGetContentHandler : GuiContentHandler
 				counter++;
 			}
 		}
-		if (counter < 1)
+		if (counter < 1 && _ingredients.Count > 0)
 		{	
 			result.Add(_ingredients[UnityEngine.Random.Range(0, _ingredients.Count)]);
 		}
