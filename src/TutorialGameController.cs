@@ -212,8 +212,8 @@ public class TutorialGameController : MonoBehaviour
 	private Action waitCallback;
 
 	/// <summary>
-	/// Counts frames spent in step1WaitToTap's wait loop. The field is never reset, so the "== 1"
-	/// unfreeze there only happens during the first run in this object's lifetime.
+	/// Counts frames spent in step1WaitToTap's wait loop. The field is reset before that loop, so
+	/// the "== 1" unfreeze there happens once per run.
 	/// </summary>
 	private int tutorial1TapCount;
 
@@ -920,7 +920,7 @@ public class TutorialGameController : MonoBehaviour
 					}
 					tappingHand.stopTapping();
 					yield return null;
-					StartCoroutine(startCrafting());
+					StartCoroutine(speedUpCrafting());
 					yield break;
 				}
 				yield return null;
@@ -2029,6 +2029,11 @@ public class TutorialGameController : MonoBehaviour
 				yield return new WaitForSeconds(0.3f);
 			}
 			swipeTutorialMask = 0;
+			hand.updateBasePos(downAnchor, -150f, 230f, 300f);
+			hand.direction = Vector2.right;
+			hand.startInterval = 1f;
+			hand.allowed = true;
+			downSwipeBG.SetActive(value: true);
 			if ((swipeTutorialMask & 3) < 3)
 			{
 				if ((swipeTutorialMask & 1) == 0)
@@ -2089,6 +2094,7 @@ public class TutorialGameController : MonoBehaviour
 		cachedTapcecker.swipeDirs.Clear();
 		cachedTapcecker.canTooTop = true;
 		rightTip.SetActive(value: true);
+		tutorial1TapCount = 0;
 		while ((swipeTutorialMask & 2) == 0)
 		{
 			tutorial1TapCount++;
