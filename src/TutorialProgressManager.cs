@@ -330,6 +330,7 @@ public class TutorialProgressManager : InGameSerializedSingleton<TutorialProgres
          if (!myData.experimentTutorialFullyFinished && myData.craftingState > TutorialProgressManager.CraftingTutorialState.notStarted && !myData.experimentScreenShowed)
          {
              myData.experimentScreenShowed = true;
+             Save();
          }
      }
 
