@@ -75,7 +75,7 @@ public class UIProgressBar : Gui
         {
             HasFinished = false;
         }
-        if (newValue >= 1f && !HasFinished)
+        if (newValue >= ConsiderFinishValue && !HasFinished)
         {
             if (this.ReachedFullProgress != null)
             {
