@@ -49,6 +49,15 @@ public class UISpriteOnOff : FunBehaviour
 		}
 	}
 
+	private void OnDestroy()
+	{
+		if (this.HookedUpGuiInstance != null)
+		{
+			this.HookedUpGuiInstance.OnShowStarted -= new Action(this.HookedGuiShowed);
+			this.HookedUpGuiInstance.OnHideStarted -= new Action(this.HookedGuiHiden);
+		}
+	}
+
 	public void HookedGuiShowed()
 	{
 		if ((this.changeUse & UISpriteOnOff.ChangeUse.color) != 0)
