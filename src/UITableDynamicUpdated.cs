@@ -63,11 +63,11 @@ public abstract class UITableDynamicUpdated : UITableDynamic
         List<Gui> loadedInstances = ContentainbleGuiInstantier.GetLoadedInstances(objectsToAdd);
         AddSubGuis(loadedInstances);
         bool flag = sorted;
-        if (parentPanel != null)
+        if (parentPanel != null || flag)
         {
             for (int j = 0; j < SubGuisInstantiated.Count; j++)
             {
-                if (SubGuisInstantiated[j] is GuiElement)
+                if (parentPanel != null && SubGuisInstantiated[j] is GuiElement)
                 {
                     (SubGuisInstantiated[j] as GuiElement).panel = parentPanel;
                 }
