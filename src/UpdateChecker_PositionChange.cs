@@ -29,7 +29,7 @@ public class UpdateChecker_PositionChange : PoolableObjectActive
         _CheckedTransform = checkedTransform;
         ChangeTolerance = distanceTolerance;
         TypeOfChecking = typeOfChecking;
-        lastPositon = checkedTransform.transform.position;
+        lastPositon = typeOfChecking == TYPE_OF_CHECKING.DISTANCE_XY_LOCAL ? checkedTransform.localPosition : checkedTransform.position;
     }
 
     public override void InitialiseObject()
