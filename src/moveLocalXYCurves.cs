@@ -13,8 +13,8 @@ public class moveLocalXYCurves : ActionWithDuration {
 
     public Vector2 GetPositionForPhase(float phase) {
         Vector2 result = Vector2.zero;
-        result.x = Mathf.Lerp(Source.x, Destination.x, MoveCurveX.GetYValue(ActionPhase));
-        result.y = Mathf.Lerp(Source.y, Destination.y, MoveCurveY.GetYValue(ActionPhase));
+        result.x = Mathf.Lerp(Source.x, Destination.x, MoveCurveX.GetYValue(phase));
+        result.y = Mathf.Lerp(Source.y, Destination.y, MoveCurveY.GetYValue(phase));
         return result;
     }
 
