@@ -48,6 +48,7 @@ class nguiFPS : MonoBehaviour
     {
         frames = 1;
 		StartCoroutine(FPS());
+		CancelInvoke("updateDisplay");
 		InvokeRepeating("updateDisplay", 0, 1);
     }
 

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: MonoBehaviour, coroutines, yield instructions and InvokeRepeating.
+// Stands in for the Unity engine: MonoBehaviour, coroutines, yield instructions, InvokeRepeating and CancelInvoke.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -12,6 +12,7 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { Runtime.StopCoroutines(c => c.m_owner == this && c.m_root == routine); }
         public void StopAllCoroutines() { Runtime.StopCoroutines(c => c.m_owner == this); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Runtime.AddInvoke(this, methodName, time, repeatRate); }
+        public void CancelInvoke(string methodName) { Runtime.s_invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
     }
 
     public partial class YieldInstruction { }
