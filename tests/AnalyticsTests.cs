@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 18: the game's analytics hooks reach the Umeng stand-in, which logs each call.
+// The game's analytics hooks reach the Umeng stand-in, which logs each call.
 public class AnalyticsTests : EngineTest
 {
 	// A dig started from the map reports its level's start to Umeng, and its end (a player before the third

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 12 through the game scene: a chest won in a dig, the decision screen (sell or open for crystals),
+// Through the game scene: a chest won in a dig, the decision screen (sell or open for crystals),
 // what it holds, and the won chest kept over a restart.
 public class ChestTests : EngineTest
 {

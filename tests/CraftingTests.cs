@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 8: crafting. A known recipe takes its two ingredients into a slot, whose timer runs in the menu
+// Crafting. A known recipe takes its two ingredients into a slot, whose timer runs in the menu
 // or is cut short for crystals, and collecting gives the gear; an untried pair is an experiment that
 // teaches its recipe.
 public class CraftingTests : EngineTest
@@ -101,7 +101,7 @@ public class CraftingTests : EngineTest
 		Assert.Equal(new[] { 3, 1 }, tables.Tables.Select(t => ((UITableDynamicXY)t).SubGuisInstantiated.Count));
 	}
 
-	// Job 8 (issue 35): Basic fibre and plastic tapped onto the experiment table, the Basic clothes recipe known: Try it takes
+	// Basic fibre and plastic tapped onto the experiment table, the Basic clothes recipe known: Try it takes
 	// them and starts crafting Basic clothes in the first slot, with no exception; the recipes tab lists the recipe.
 	[Fact]
 	public void TryItOnAKnownRecipesIngredientsStartsItsCraftingInASlot()
@@ -118,7 +118,7 @@ public class CraftingTests : EngineTest
 		Tap("TryItButtonCollider");
 		Assert.True(ExperimentProgressManager.Instance.stillRun(0));
 		Assert.Equal("Basic clothes", ExperimentProgressManager.Instance.getExperimentData(0).recipeName);
-		// the recipes tab: no special recipe yet, then the clothes listed under the recipes' own title (issue 41)
+		// the recipes tab: no special recipe yet, then the clothes listed under the recipes' own title
 		Tap("RecipesTab");
 		Assert.Contains("label title: Special recipes", Scenes.Screen());
 		Assert.Contains("label noRecipeLabel: You have no special recipes yet.", Scenes.Screen());

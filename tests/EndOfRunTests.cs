@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 5 and 6 through the game scene: the miner's death and revive, the end of the run (the dig's bags
+// Through the game scene: the miner's death and revive, the end of the run (the dig's bags
 // into the inventories, the results kept over a restart, worn-out items, the chest), the results screen,
 // level up and trophies.
 public class EndOfRunTests : EngineTest
@@ -22,7 +22,7 @@ public class EndOfRunTests : EngineTest
 		Wallet.AddSession(Wallet.CoinItem, 30);
 	}
 
-	// Job 5: with no energy left the miner stops and is offered a revive. The revive bought in the app
+	// With no energy left the miner stops and is offered a revive. The revive bought in the app
 	// goes to the carrier billing, which answers unpaid: nothing is given and the miner stays down. A
 	// revive for crystals takes nothing while too few, then 50, brings the miner back with 10 energy, and
 	// the next one costs 100.
@@ -75,7 +75,7 @@ public class EndOfRunTests : EngineTest
 		Assert.Same(Screens.StatsScreenInstance, Screens.CurrentDisplayedInstance);
 	}
 
-	// Jobs 5-6: a death ends the dig on the results screen; going on keeps the dig's coins but not its
+	// A death ends the dig on the results screen; going on keeps the dig's coins but not its
 	// ingredients and opens the menu. A dig that reaches the finish keeps the ingredients too.
 	[Fact]
 	public void DeathKeepsCoinsButNotIngredientsAFinishedDigKeepsBoth()
@@ -103,7 +103,7 @@ public class EndOfRunTests : EngineTest
 		Assert.Equal(2, InventoryOfItems.Instance.GetAmount("wood"));
 	}
 
-	// Job 5: the results of a dig outlive a restart on the results screen: the game opens on them with
+	// The results of a dig outlive a restart on the results screen: the game opens on them with
 	// the dig's bag as it was, and going on then stores it.
 	[Fact]
 	public void ResultsComeBackAfterRestartWithTheDigsBag()
@@ -122,7 +122,7 @@ public class EndOfRunTests : EngineTest
 		Assert.Same(Screens.MainScreenInstance, Screens.CurrentDisplayedInstance);
 	}
 
-	// Job 5: the end of the run leads on to what the dig left: a chest taken opens the chest screen instead
+	// The end of the run leads on to what the dig left: a chest taken opens the chest screen instead
 	// of the results and is kept for it; an equipped item worn out in the dig leads from the results to repair.
 	[Fact]
 	public void ChestTakenOpensChestScreenAndWornOutItemLeadsToRepair()
@@ -151,7 +151,7 @@ public class EndOfRunTests : EngineTest
 		Assert.Equal(EndGameProgressManager.DataToSend.SeeNextEndLevel.Repair, EndGame.data.endLevelState);
 	}
 
-	// Job 6: a level reached in the run shows the level-up screen over the results and switches the level;
+	// A level reached in the run shows the level-up screen over the results and switches the level;
 	// while it shows, the results can't be left; its button returns to them, and going on opens the menu.
 	[Fact]
 	public void LevelUpHoldsTheResultsUntilDone()
@@ -176,7 +176,7 @@ public class EndOfRunTests : EngineTest
 		Assert.Equal(1, levels.CurrentLevel);
 	}
 
-	// Job 6 (issue 25), signed in: a dig scoring items fills the XP to level 4, whose reward is paid; the trophy dialog
+	// Signed in: a dig scoring items fills the XP to level 4, whose reward is paid; the trophy dialog
 	// shows the sign-in trophy (hidden until then), and once shared, the level trophy on the next page; closing pays both and marks them.
 	[Fact]
 	public void SignedInDigToALevelShowsItsTrophiesPageByPageAndPaysThem()

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 4 and 13 through the game scene as play builds it: paying for boosters at the dig start, the main
+// Through the game scene as play builds it: paying for boosters at the dig start, the main
 // menu's energy meter, the refill dialog, and the life a dig uses.
 public class EnergyTests : EngineTest
 {
@@ -41,7 +41,7 @@ public class EnergyTests : EngineTest
 		return fills.Length - fills.Count(s => s.fillAmount > 0f);
 	}
 
-	// Issue 17: boosters paid beyond the crystals refuse the dig with the not-enough message; unselecting one
+	// Boosters paid beyond the crystals refuse the dig with the not-enough message; unselecting one
 	// gives back what it cost; with enough crystals the dig starts with both boosters on.
 	[Fact]
 	public void TooFewCrystalsForTheBoostersRefuseTheDigEnoughStartItWithThem()
@@ -80,7 +80,7 @@ public class EnergyTests : EngineTest
 		Assert.Equal((100, 100), (Wallet.DiamondsCount, Wallet.GetAmount("booster-spent")));
 	}
 
-	// Job 4: a booster's free use goes before crystals; closing the booster screen gives back what the boosters
+	// A booster's free use goes before crystals; closing the booster screen gives back what the boosters
 	// took, and a dig started keeps it spent.
 	[Fact]
 	public void FreeUseGoesFirstAndClosingTheBoostersGivesBackWhatTheyTook()
@@ -101,7 +101,7 @@ public class EnergyTests : EngineTest
 		Assert.Equal((0, 100), (fire.data.freeUse, Wallet.DiamondsCount));
 	}
 
-	// Issue 18: two lives whose last refill lies 45 minutes back are four, the next in 15 minutes; the meter's
+	// Two lives whose last refill lies 45 minutes back are four, the next in 15 minutes; the meter's
 	// "+" opens the refill dialog with its price and wait; too few crystals are refused, enough fill the lives.
 	[Fact]
 	public void MeterShowsRefilledLivesAndItsPlusRefillsForCrystals()
@@ -128,7 +128,7 @@ public class EnergyTests : EngineTest
 		Assert.Equal(5, Energy.getLives());
 	}
 
-	// Issue 18: a dig uses a life, which the meter shows back in the menu; with none left the dig start
+	// A dig uses a life, which the meter shows back in the menu; with none left the dig start
 	// opens the refill dialog instead.
 	[Fact]
 	public void DigUsesALifeSeenOnTheMeterAndWithNoneLeftOpensTheRefill()

@@ -41,7 +41,7 @@ public abstract class DigTest : EngineTest
 	}
 }
 
-// Issue 7 / job 5: the mine generator places the rows of a mine from its DataForMine.
+// The mine generator places the rows of a mine from its DataForMine.
 public class GeneratorTests : DigTest
 {
 	// Every placed object sits on its own cells inside the grid, at the mapper's position, and is one the mine names.
@@ -63,7 +63,7 @@ public class GeneratorTests : DigTest
 		}
 	}
 
-	// Issue 7's check: the rows ahead of the miner hold the mine's shapes and items (a shape of three
+	// The rows ahead of the miner hold the mine's shapes and items (a shape of three
 	// started on the last row runs two rows on), and clearing the game removes them all.
 	[Fact]
 	public void GeneratesTheRowsOfAMineFromItsDataAndClearsThem()
@@ -80,7 +80,7 @@ public class GeneratorTests : DigTest
 		Assert.Empty(Placed());
 	}
 
-	// Job 5: rows follow the miner down, the second config takes over at its depth, rows left behind
+	// Rows follow the miner down, the second config takes over at its depth, rows left behind
 	// are freed, and past the mine's depth the finish rows of coins fill every column.
 	[Fact]
 	public void FollowsTheMinerSwitchesConfigByDepthAndEndsWithTheFinishRows()

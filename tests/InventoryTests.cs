@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 7: inventory and equipment. A save past the tutorial with two helmets, a pickaxe, ingredients, a few
+// Inventory and equipment. A save past the tutorial with two helmets, a pickaxe, ingredients, a few
 // crystals and coins: the six slots, equipping, the upgrade dialog, the held items with the slot offer, repair.
 public class InventoryTests : EngineTest
 {
@@ -61,7 +61,7 @@ public class InventoryTests : EngineTest
 		Assert.Contains("<EquippedItems><int>1</int>", System.Text.RegularExpressions.Regex.Replace(PlayerPrefs.GetString("EquipmentInventory"), @"\s", ""));
 	}
 
-	// Job 7 (issue 35): with nothing worn the slot's selection places both helmets and the second is equipped; the magic
+	// With nothing worn the slot's selection places both helmets and the second is equipped; the magic
 	// description replaces the health one; the Helm filter lists the held helmets after the ingredient rows.
 	[Fact]
 	public void BothHelmetsAreSelectableTheMagicDescriptionReplacesTheHealthOneAndTheHelmFilterFollowsIngredients()

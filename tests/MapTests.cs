@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 3, through the game scene: the map screen's stars, its coins, the first world's mine numbers and unlock order,
+// Through the game scene: the map screen's stars, its coins, the first world's mine numbers and unlock order,
 // a world gate bought open, the level-locked gold mine and the event mines that a special offer switches on.
 public class MapTests : EngineTest
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 9: the market screen's offers, buying, the paid and the timed refresh, the limited offers and the daily
+// The market screen's offers, buying, the paid and the timed refresh, the limited offers and the daily
 // rewards, on a save past the crafting lessons (the online market's selling, buying and gifts: OnlineTests).
 public class MarketTests : EngineTest
 {

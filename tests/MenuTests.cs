@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 2, 3, 16, 17 and 18, through the game scene: the menu's tutorial gates and quit dialog, the mine
+// Through the game scene: the menu's tutorial gates and quit dialog, the mine
 // map's unlock rules, the tutorial progress, the settings' welcome-back reward and notification asks,
 // and the analytics hooks.
 public class MenuTests : EngineTest
@@ -25,7 +25,7 @@ public class MenuTests : EngineTest
 
 	EndScreenMainContainer Hub { get { return ScreenGuiContainer.Instance.MainScreenInstance.MainScreenSwitchableContainer; } }
 
-	// Job 2: before the tutorial opens them, the market, missions and clan buttons only tell that
+	// Before the tutorial opens them, the market, missions and clan buttons only tell that
 	// they are locked; the menu stays on the map.
 	[Fact]
 	public void LockedMenuButtonsShowNoticeAndStayOnMap()
@@ -45,7 +45,7 @@ public class MenuTests : EngineTest
 		Assert.DoesNotContain(Scenes.Screen(), l => l.StartsWith("label fourthButtonText"));
 	}
 
-	// Job 2: during the crafting tutorial, leaving for another screen asks first; continuing switches.
+	// During the crafting tutorial, leaving for another screen asks first; continuing switches.
 	[Fact]
 	public void CraftingTutorialAsksBeforeLeaving()
 	{
@@ -58,7 +58,7 @@ public class MenuTests : EngineTest
 		Assert.Same(Hub.GuiSubscreen_Missions, Hub.CurrentDisplayedInstance);
 	}
 
-	// Job 2: Escape on another screen goes back to the map; Escape on the map asks to quit.
+	// Escape on another screen goes back to the map; Escape on the map asks to quit.
 	[Fact]
 	public void EscapeReturnsToMapThenAsksToQuit()
 	{
@@ -75,7 +75,7 @@ public class MenuTests : EngineTest
 		Assert.Same(Hub.GuiSubscreen_MineMap, Hub.CurrentDisplayedInstance);
 	}
 
-	// Job 3: a quest-locked mine opens when the mine before it has a star, or for crystals; each
+	// A quest-locked mine opens when the mine before it has a star, or for crystals; each
 	// crystal unlock raises the next price; a locked mine can't be played, an open one is selected.
 	[Fact]
 	public void QuestLockedMineOpensByStarOrCrystalsAndOnlyOpenMinesPlay()
@@ -102,7 +102,7 @@ public class MenuTests : EngineTest
 		Assert.Equal(second.name, Mines.savedData.selectedMine);
 	}
 
-	// Job 3: a world gate needs a star on the mine before it and 20 stars in all (a star past the first
+	// A world gate needs a star on the mine before it and 20 stars in all (a star past the first
 	// on each mine counts); short of the stars, playing it opens the gate dialog, which tells how many are
 	// missing, closes by its x and opens the world for crystals.
 	[Fact]
@@ -134,7 +134,7 @@ public class MenuTests : EngineTest
 		Assert.True(Mines.isMineUnlocked(gate));
 	}
 
-	// Job 16: finishing the second mine starts the crafting tutorial (crafting open, the market not
+	// Finishing the second mine starts the crafting tutorial (crafting open, the market not
 	// yet); finishing an earlier mine again never lowers the progress.
 	[Fact]
 	public void FinishingSecondMineOpensCraftingButNotMarket()
@@ -156,7 +156,7 @@ public class MenuTests : EngineTest
 		Assert.Equal(2, tutorial.getFinishedMine);
 	}
 
-	// Job 17: a player back after six days gets 3 crystals once, three frames after coming back.
+	// A player back after six days gets 3 crystals once, three frames after coming back.
 	[Fact]
 	public void WelcomeBackRewardIsGivenOnceForDaysAway()
 	{
@@ -173,7 +173,7 @@ public class MenuTests : EngineTest
 		Assert.Equal(before + 3, Wallet.DiamondsCount);
 	}
 
-	// Job 17: the notification question is asked at most twice, five days apart, unless forced;
+	// The notification question is asked at most twice, five days apart, unless forced;
 	// turning notifications on registers for pushes.
 	[Fact]
 	public void NotificationAskIsSpacedAndCapped()

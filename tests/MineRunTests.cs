@@ -2,10 +2,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5-6: in the dig, enemy hits, near misses, magic flasks, the finish line, a teleport and the score.
+// In the dig, enemy hits, near misses, magic flasks, the finish line, a teleport and the score.
 public class MineRunTests : DigTest
 {
-	// Job 5: running into an enemy the generator placed costs the miner the enemy's damage in game
+	// Running into an enemy the generator placed costs the miner the enemy's damage in game
 	// energy, once, and frees its cell.
 	[Fact]
 	public void EnemyHitCostsGameEnergyOnceAndFreesItsCell()
@@ -21,7 +21,7 @@ public class MineRunTests : DigTest
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
-	// Jobs 5-6: what the miner takes scores; at the end of the dig the score is multiplied by
+	// What the miner takes scores; at the end of the dig the score is multiplied by
 	// the mine's multiplier, kept as the mine's best and given to the level as experience.
 	[Fact]
 	public void RunScoreIsMultipliedAtTheEndKeptAsTheMinesBestAndGivenAsExperience()
@@ -44,7 +44,7 @@ public class MineRunTests : DigTest
 		Assert.Equal(before + taken, LevelManager.Instance.experiences);
 	}
 
-	// Job 5: each magic flask the miner takes fills one flask of the bar and adds a mana potion to the
+	// Each magic flask the miner takes fills one flask of the bar and adds a mana potion to the
 	// dig's bag; the last one needed starts the magic, and after it the generator places no more flasks.
 	[Fact]
 	public void MagicFlasksFillTheBarAndTheLastNeededStartsTheMagic()
@@ -74,7 +74,7 @@ public class MineRunTests : DigTest
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
-	// Job 5 from the map: the coins and the crystal taken in the dig reach the wallet once the run is over.
+	// From the map: the coins and the crystal taken in the dig reach the wallet once the run is over.
 	[Fact]
 	public void CoinsAndCrystalsTakenInTheDigReachTheWalletAfterTheRun()
 	{
@@ -96,7 +96,7 @@ public class MineRunTests : DigTest
 		Assert.Equal(crystals + 1, wallet.DiamondsCount);
 	}
 
-	// Job 5: passing close by an enemy without touching it is a near miss that scores; running into
+	// Passing close by an enemy without touching it is a near miss that scores; running into
 	// it is none.
 	[Fact]
 	public void PassingBesideAnEnemyIsANearMissButHittingItIsNot()
@@ -111,7 +111,7 @@ public class MineRunTests : DigTest
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
-	// Job 5: the finish line lies at the mine's depth: the miner digs on past the depth before it, and the dig
+	// The finish line lies at the mine's depth: the miner digs on past the depth before it, and the dig
 	// ends, counted as the mine's whole depth, once the miner passes it (beside the columns, where nothing is placed).
 	[Fact]
 	public void TheDigEndsAtTheMinesDepthAndNotBefore()
@@ -128,7 +128,7 @@ public class MineRunTests : DigTest
 		Assert.Equal(depth, DepthController.Instance.DepthInThisDig);
 	}
 
-	// Job 5, played from the map in mine 4 as a player steers: the teleport the miner takes sends it back up
+	// Played from the map in mine 4 as a player steers: the teleport the miner takes sends it back up
 	// the mine, and the bag counts it.
 	[Fact]
 	public void TeleportTakenInADigSendsTheMinerBackUp()
@@ -156,7 +156,7 @@ public class MineRunTests : DigTest
 		Assert.True(after < before - 10f, after + " m after " + before + " m");
 	}
 
-	// Job 4, played from the map in mine 1: the magnet booster chosen on the booster screen draws in the coins
+	// Played from the map in mine 1: the magnet booster chosen on the booster screen draws in the coins
 	// beside the miner, so the same dig takes more coins with it than without it.
 	[Fact]
 	public void TheSameDigTakesMoreCoinsWithTheMagnetBooster()
@@ -182,9 +182,9 @@ public class MineRunTests : DigTest
 		return SpecialInvetory.Instance.SessionCoins;
 	}
 
-	// Job 5 for a returning player, past the tutorial (whose layer the menu hides): the dig from the map goes
+	// For a returning player, past the tutorial (whose layer the menu hides): the dig from the map goes
 	// down from the top and ends, given up at the revive or at the finish, with a score on the results' four
-	// lines, each named for what it counts (issue 41), and the mine's stars are saved as a number.
+	// lines, each named for what it counts, and the mine's stars are saved as a number.
 	[Fact]
 	public void ReturningPlayersDigGoesDownAndEndsWithAScore()
 	{

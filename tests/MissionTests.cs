@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 11: missions, through the menu's missions screen. Finished missions pay their reward when the screen
+// Missions, through the menu's missions screen. Finished missions pay their reward when the screen
 // closes and their stars fill the megaquest, whose chest opens on its decision screen; a mission is skipped
 // for crystals.
 public class MissionTests : EngineTest
@@ -68,7 +68,7 @@ public class MissionTests : EngineTest
 		Assert.NotSame(first, Missions.getMissions()[0]);
 	}
 
-	// Job 12: from the second megaquest on, its chest may be sold for coins instead.
+	// From the second megaquest on, its chest may be sold for coins instead.
 	[Fact]
 	public void LaterMegaquestChestSellsForCoins()
 	{
@@ -88,7 +88,7 @@ public class MissionTests : EngineTest
 		Assert.False(ScreenGuiContainer.Instance.GuiScreen_TreasureChestDecisionInstance.IsShowed);
 	}
 
-	// Job 2: a start with a finished mission not yet paid opens the menu on the map; the missions button shows
+	// A start with a finished mission not yet paid opens the menu on the map; the missions button shows
 	// the missions and pays the finished one.
 	[Fact]
 	public void StartWithAFinishedMissionShowsTheMapAndTheMissionsPayIt()

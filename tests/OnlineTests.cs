@@ -39,7 +39,7 @@ static class GameServer
 	}
 }
 
-// Jobs 9, 14 and 15: the market, clans and scores through the game's own classes against the server stand-in.
+// The market, clans and scores through the game's own classes against the server stand-in.
 // Each player is a game with its own save folder; the server keeps what they sent.
 public class OnlineTests : EngineTest, IDisposable
 {
@@ -99,7 +99,7 @@ public class OnlineTests : EngineTest, IDisposable
 		UICamera.Click(((LeaderboardInstantier)ScreenGuiContainer.Instance.StatsScreenInstance.ldbTable.contentInstantier).loginButton.gameObject);
 	}
 
-	// Job 15 (issue 28): the results' login button signs the player in; the server's id is saved, and the next
+	// The results' login button signs the player in; the server's id is saved, and the next
 	// start is signed in again under the same id.
 	[Fact]
 	public void LoginButtonSignsInAndTheOnlineIdIsSaved()
@@ -117,7 +117,7 @@ public class OnlineTests : EngineTest, IDisposable
 		Assert.True(OnlineFeatures.Instance.dataObject.isSet);
 	}
 
-	// Job 15: a run's score reaches the server; a friend signed in on the results sees the table reload once the
+	// A run's score reaches the server; a friend signed in on the results sees the table reload once the
 	// server's id is back: it shows the player's own row and the friend's score.
 	[Fact]
 	public void SignInOnResultsShowsOwnRowAndFriendsScore()
@@ -156,7 +156,7 @@ public class OnlineTests : EngineTest, IDisposable
 
 	string Unique(string prefix) { return prefix + DataPath.Substring(DataPath.Length - 8); }
 
-	// Job 14 (issue 8): a clan is created, a second player finds it, joins (the clan's details name its founder and
+	// A clan is created, a second player finds it, joins (the clan's details name its founder and
 	// member) and leaves it.
 	[Fact]
 	public void ClanIsCreatedFoundJoinedAndLeft()
@@ -319,7 +319,7 @@ public class OnlineTests : EngineTest, IDisposable
 		Assert.Equal(1, EquipmentInventory.Instance.getCountItemWithBaseName("Basic helmet"));
 	}
 
-	// Job 9 (issue 36): the seller's next start shows her sold item's notice and two friends' gifts one after another
+	// The seller's next start shows her sold item's notice and two friends' gifts one after another
 	// (what comes while another is up waits for it); she holds both gifts.
 	[Fact]
 	public void SoldNoticeAndTwoGiftsShowInTurnAtStart()
@@ -345,7 +345,7 @@ public class OnlineTests : EngineTest, IDisposable
 		Assert.Equal(item.onlineCost, SpecialInvetory.Instance.CoinsCount);
 	}
 
-	// Job 15 on the sign-in stand-ins: not signed in, the game stays offline: the mine's leaderboard is the offline
+	// On the sign-in stand-ins: not signed in, the game stays offline: the mine's leaderboard is the offline
 	// one with the player in it, and the market offers its ingredients without asking the server for equipment.
 	[Fact]
 	public void NotSignedInGameStaysOffline()

@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 1: start and save. The start reaches the game scene, every saved object survives a save and a fresh
+// Start and save. The start reaches the game scene, every saved object survives a save and a fresh
 // start, scene 0 reloads into a working game; and the rules the save rests on.
 public class SaveTests : EngineTest, IDisposable
 {

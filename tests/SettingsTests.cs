@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 17, through the game scene: the settings screen's switches and the miner choice, kept for the next start.
+// Through the game scene: the settings screen's switches and the miner choice, kept for the next start.
 public class SettingsTests : EngineTest
 {
 	Settings Settings { get { return InGameSerializedSingleton<Settings>.Instance; } }

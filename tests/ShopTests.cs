@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 10: the shop and the slot machine of the game scene. The menu's shop button opens the shop; its tabs
+// The shop and the slot machine of the game scene. The menu's shop button opens the shop; its tabs
 // lay their offers out as buttons; a tap buys a game-currency offer at once, while a store offer (coins,
 // packs, the coin doubler) goes to the app store, which answers unpaid, so nothing is granted.
 public class ShopTests : EngineTest
@@ -63,7 +63,7 @@ public class ShopTests : EngineTest
 		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
-	// Job 10 (issue 36): the app store is asked for the store offers' prices as the shop wakes, so the coin tab shows
+	// The app store is asked for the store offers' prices as the shop wakes, so the coin tab shows
 	// them at its first opening (a new start has a new IAPManager, as a new process would).
 	[Fact]
 	public void CoinTabShowsStorePricesAtFirstOpening()
@@ -120,7 +120,7 @@ public class ShopTests : EngineTest
 	}
 
 	// A limited pack is listed only while its offer runs; the offer's start announces it in a pop-up,
-	// and buying it there ends the offer. The shop opened again lists the next pack (issue 40).
+	// and buying it there ends the offer. The shop opened again lists the next pack.
 	[Fact]
 	public void LimitedPackShowsWhenItsOfferStartsAndBuyingItEndsTheOffer()
 	{

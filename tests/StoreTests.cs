@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using CAT = EquipmentInventory.CATEGORIES;
 
-// Job 7 and issue 5: the stores (crystals and coins, inventory slots, equipment) driven through the real
+// The stores (crystals and coins, inventory slots, equipment) driven through the real
 // game scene: paying, filling and repairing.
 public class StoreTests : EngineTest
 {
@@ -24,7 +24,7 @@ public class StoreTests : EngineTest
 		return Equipment.Add(ResourcesManager.Instance.getEquipmentByName(name), EquipmentItemData.EquipmentGenerateType.basicItem);
 	}
 
-	// Job 7: ten more slots for crystals; too few crystals buy nothing and show the not-enough dialog; each
+	// Ten more slots for crystals; too few crystals buy nothing and show the not-enough dialog; each
 	// purchase raises the price, up to the last one in the table.
 	[Fact]
 	public void BuyingSlotsNeedsEnoughCrystalsAndRaisesThePrice()
@@ -45,7 +45,7 @@ public class StoreTests : EngineTest
 		Assert.Equal(errors, EngineHost.ErrorCount);
 	}
 
-	// Issue 5: past the inventory size a dig's new kinds stay out while kinds already owned still stack.
+	// Past the inventory size a dig's new kinds stay out while kinds already owned still stack.
 	[Fact]
 	public void FullInventoryKeepsNewKindsOutButStacksOwnedOnes()
 	{
@@ -66,7 +66,7 @@ public class StoreTests : EngineTest
 		Assert.Equal(0, Slots.freeSlots);
 	}
 
-	// Job 7: equipping one item of a category; the stats follow it, and taking another item out of the
+	// Equipping one item of a category; the stats follow it, and taking another item out of the
 	// category keeps the same item equipped.
 	[Fact]
 	public void EquippedItemStaysEquippedWhenAnotherLeaves()
@@ -86,7 +86,7 @@ public class StoreTests : EngineTest
 		Assert.Equal(0, Equipment.getActualStatsModifiers().health);
 	}
 
-	// Job 7: a worn-out equipped item leaves the inventory at the end of a dig; repairing all costs the sum of
+	// A worn-out equipped item leaves the inventory at the end of a dig; repairing all costs the sum of
 	// their crystals and coins, nothing when too few, and brings them back whole and equipped.
 	[Fact]
 	public void WornOutItemsAreRepairedOnlyWhenPaid()

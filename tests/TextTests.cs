@@ -26,7 +26,7 @@ public class TextTests : EngineTest
 		Assert.Empty(keys.Where(k => !texts.Contains(k)));
 	}
 
-	// Job 13 (issue 36): the refill dialog, opened from the menu's energy meter with lives missing, shows its buttons' texts.
+	// The refill dialog, opened from the menu's energy meter with lives missing, shows its buttons' texts.
 	[Fact]
 	public void RefillDialogShowsTextsNotKeys()
 	{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 16 (the tutorial) through the game scene, from an empty save: the lessons from the first dig and the second mine
+// The tutorial through the game scene, from an empty save: the lessons from the first dig and the second mine
 // through the menu's crafting and equipping lessons to the third mine's drill lesson.
 public class TutorialTests : EngineTest
 {
