@@ -87,15 +87,21 @@ public class CraftingTests : EngineTest
 		Assert.Equal(2, InventoryOfItems.Instance.GetAmount("plastic"));
 	}
 
+	// A player past the crafting lessons whose bag, and the ingredients ever found, are the given ones.
+	void StartWithBag(string bag)
+	{
+		PlayerPrefs.SetString("InventoryOfItems", bag);
+		PlayerPrefs.SetString("InventoryOfMaxTakenItems", bag);
+		PlayerPrefs.SetString("TutorialProgressManager", "<TutorialData><finishedMine>5</finishedMine><allowMissions>true</allowMissions><equipmentAllowed>true</equipmentAllowed><craftingState>finished</craftingState></TutorialData>");
+		StartPastTutorial();
+	}
+
 	// Four kinds of ingredients found lie on the experiment's pages three to a page, as many as a page shows.
 	[Fact]
 	public void ExperimentPagesHoldAsManyIngredientsAsAPageShows()
 	{
 		string bag = "<dictionary>" + string.Concat(new[] { "Basic fibre", "plastic", "wood", "Onyx" }.Select(i => "<item><key><string>" + i + "</string></key><value><int>1</int></value></item>")) + "</dictionary>";
-		PlayerPrefs.SetString("InventoryOfItems", bag);
-		PlayerPrefs.SetString("InventoryOfMaxTakenItems", bag);
-		PlayerPrefs.SetString("TutorialProgressManager", "<TutorialData><finishedMine>5</finishedMine><allowMissions>true</allowMissions><equipmentAllowed>true</equipmentAllowed><craftingState>finished</craftingState></TutorialData>");
-		StartPastTutorial();
+		StartWithBag(bag);
 		Tap("CraftingButtonCollider");
 		GuiContainerExperiment_Tables tables = UnityEngine.Object.FindObjectOfType<ExperimentScreen>().GuiContainer_ExperimentTablesInstance;
 		Assert.Equal(new[] { 3, 1 }, tables.Tables.Select(t => ((UITableDynamicXY)t).SubGuisInstantiated.Count));
@@ -107,11 +113,8 @@ public class CraftingTests : EngineTest
 	public void TryItOnAKnownRecipesIngredientsStartsItsCraftingInASlot()
 	{
 		string bag = "<dictionary><item><key><string>Basic fibre</string></key><value><int>3</int></value></item><item><key><string>plastic</string></key><value><int>1</int></value></item></dictionary>";
-		PlayerPrefs.SetString("InventoryOfItems", bag);
-		PlayerPrefs.SetString("InventoryOfMaxTakenItems", bag);
 		PlayerPrefs.SetString("InventoryOfRecipes", "<RecipesData><owned><item><key><string>Basic clothes</string></key><value><int>1</int></value></item></owned></RecipesData>");
-		PlayerPrefs.SetString("TutorialProgressManager", "<TutorialData><finishedMine>5</finishedMine><allowMissions>true</allowMissions><equipmentAllowed>true</equipmentAllowed><craftingState>finished</craftingState></TutorialData>");
-		StartPastTutorial();
+		StartWithBag(bag);
 		Tap("CraftingButtonCollider");
 		Tap("InventoryItemPrefab0/ButtonCollider");
 		Tap("InventoryItemPrefab1/ButtonCollider");
