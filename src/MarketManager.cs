@@ -638,13 +638,9 @@ public class MarketManager : InGameSerializedSingleton<MarketManager>
 			if (myData.totalClaimed > 0)
 			{
 				int month = timeNow.Month + timeNow.Year * yearMultiplierForDailyRewards;
-				if (myData.forMonthAndYear != month)
-				{
-					myData.claimDayInMonth = 1;
-				}
 				int year = myData.forMonthAndYear / yearMultiplierForDailyRewards;
 				int today_month = myData.forMonthAndYear % yearMultiplierForDailyRewards;
-				DateTime claimTime = new DateTime(year, today_month, myData.claimDayInMonth);
+				DateTime claimTime = new DateTime(year, today_month, 1).AddDays(myData.claimDayInMonth - 1);
 				DateTime now = new DateTime(timeNow.Year, timeNow.Month, timeNow.Day);
                 if (!claimTime.Equals(now))
                 {
@@ -653,6 +649,10 @@ public class MarketManager : InGameSerializedSingleton<MarketManager>
                         myData.claimedCount = 0;
                     }
                 }
+				if (myData.forMonthAndYear != month)
+				{
+					myData.claimDayInMonth = 0;
+				}
 			}
             anyDataLoaded = true;
 			timeOffset = timeNow - DateTime.Now.AddSeconds(2);
